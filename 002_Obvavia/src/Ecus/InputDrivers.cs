@@ -1,0 +1,11 @@
+namespace Obvavia.Ecus
+{
+    internal enum InputDrivers : byte
+    {
+        GenericInternalSignal          = 1,
+        GenericExternalDigitalSignal   = 2,
+        EngineSpeedSignal              = 3,
+        AnalogueResistanceLowRange     = 4,
+        AnalogueResistanceHighRange    = 5
+    }
+}

@@ -1,0 +1,46 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Obvavia.Graph;
+
+namespace Obvavia.LanguageModel.ConnectorUpdateStrategies
+{
+    internal class SampleAndHoldInputStrategy : FirstConnectedUnitRules
+    {
+        public override void Update(Connector connectorToUpdate, IEnumerable<Connector> inputConnectors, IEnumerable<Connector> outputConnectors)
+        {
+            if (connectorToUpdate.ConnectorUsage == ConnectorUsage.Sample)
+            {
+                return;
+            }
+
+            base.Update(connectorToUpdate, inputConnectors, outputConnectors);
+        }
+
+        protected override IEnumerable<Connector> FilterInputs(IEnumerable<Connector> inputs)
+        {
+            return inputs.Where(i => i.ConnectorUsage != ConnectorUsage.Sample);
+        }
+
+        public override object Clone()
+        {
+            return new SampleAndHoldInputStrategy();
+        }
+    }
+
+    internal class SampleAndHoldOutputStrategy<TUnitAggregateStrategy> : IOutputConnectorsUpdateStrategy, ICloneable 
+        where TUnitAggregateStrategy : IUnitAggregateStrategy, new()
+    {
+        public object Clone()
+        {
+            return new SampleAndHoldOutputStrategy<TUnitAggregateStrategy>();
+        }
+
+        public TUnitAggregateStrategy UnitAggregateStrategy { get; }
+
+        public SampleAndHoldOutputStrategy()
+        {
+            UnitAggregateStrategy = new TUnitAggregateStrategy();
+        }
+    }
+}

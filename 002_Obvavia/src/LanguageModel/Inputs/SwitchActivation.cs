@@ -1,0 +1,9 @@
+namespace Obvavia.LanguageModel.Inputs
+{
+    public enum SwitchActivation
+    {
+        NotApplicable,
+        ActiveHigh,
+        ActiveLow
+    }
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace Obvavia.LanguageModel.Operators
+{
+    public interface IAnalogueSwitchOperator : IOperator
+    {
+        IEnumerable<int> DataPoints { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Obvavia.LanguageModel.Operators
+{
+    public interface IOperatorWithState : IOperator
+    {
+        byte Id { get; }
+    }
+}

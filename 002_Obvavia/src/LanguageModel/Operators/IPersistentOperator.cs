@@ -1,0 +1,9 @@
+using Obvavia.Graph;
+
+namespace Obvavia.LanguageModel.Operators
+{
+    public interface IPersistentOperator : IOperator
+    {
+        bool IsPersistent { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+namespace Obvavia.LanguageModel
+{
+    public enum OutputType
+    {
+        OutputPin,
+        ControlSignal,
+        UnknownOutput,
+        MessageOutput,
+        InternalVariableSetSignal
+    }
+}

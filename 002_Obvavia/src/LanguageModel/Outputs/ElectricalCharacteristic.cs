@@ -1,0 +1,9 @@
+namespace Obvavia.LanguageModel.Outputs
+{
+    public enum ElectricalCharacteristic
+    {
+        HighSide,
+        LowSide,
+        PushPull
+    }
+}

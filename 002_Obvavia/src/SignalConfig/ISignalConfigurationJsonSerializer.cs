@@ -1,0 +1,7 @@
+namespace Obvavia.SignalConfig
+{
+    public interface ISignalConfigurationJsonSerializer
+    {
+        string Serialize(IReadOnlySignalConfigurationDatabase db);
+    }
+}

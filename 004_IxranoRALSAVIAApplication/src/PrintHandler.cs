@@ -1,0 +1,368 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Documents;
+using System.Windows.Media;
+using Ixrano.RALSAVIA.Infrastructure.Resource;
+using Ixrano.RALSAVIA.Logic;
+using Obvavia.LanguageModel.Inputs;
+using Obvavia.LanguageModel.Outputs;
+using Ixrano.RALSAVIA.Infrastructure;
+using Ixrano.RALSAVIA.Logic.ToolBoxItems;
+using Ixrano.RALSAVIA.Logic.UIItems;
+
+namespace Ixrano.RALSAVIA.Application
+{
+  public class PrintHandler
+  {
+    private readonly Project _project;
+
+    public PrintHandler(Project project)
+    {
+      this._project = project;
+    }
+
+    public void ShowPrintDialog()
+    {
+      SelectPrintDialog selectPrintDialog = new SelectPrintDialog() { Owner = System.Windows.Application.Current.MainWindow };
+      selectPrintDialog.ShowDialog();
+      bool? dialogResult = selectPrintDialog.DialogResult;
+      bool flag = false;
+      if (dialogResult.GetValueOrDefault() == flag && dialogResult.HasValue)
+        return;
+      System.Windows.Input.Mouse.OverrideCursor = System.Windows.Input.Cursors.Wait;
+      RalsaviaManager.Instance.FunctionObjectWindowHandler.Clear();
+      List<UIFunctionObject> source1 = new List<UIFunctionObject>();
+      foreach (SchemeAndStatus schemesAndStatuse in this._project.SchemesAndStatuses)
+        source1.AddRange(schemesAndStatuse.DesignerCanvas.GetAllUIItems().OfType<UIFunctionObject>());
+      foreach (UIFunctionObject uiFunctionObject in source1)
+      {
+        uiFunctionObject.IsExpanded = false;
+        uiFunctionObject.DetachCanvasFromContent();
+      }
+      List<Viewbox> itemContainers = (List<Viewbox>) null;
+      FlowDocument document;
+      if (selectPrintDialog.IsFunctionsSelected)
+        document = this.CreateFunctionFlowDocument(out itemContainers);
+      else if (selectPrintDialog.IsConnectionChartSelected)
+        document = this.CreateUsedPinsFlowDocument();
+      else
+        document = this.CreateValidateChartDocument();
+      string title;
+      if (selectPrintDialog.IsFunctionsSelected)
+        title = Utils.GetText("LogicDiagramsTitle");
+      else if (selectPrintDialog.IsConnectionChartSelected)
+        title = Utils.GetText("ConnectionChartText");
+      else
+        title = Utils.GetText("ValidateChartText");
+      System.Windows.Input.Mouse.OverrideCursor = (System.Windows.Input.Cursor) null;
+      FlowDocViewer flowDocViewer = new FlowDocViewer(title, document) { Owner = System.Windows.Application.Current.MainWindow };
+      try
+      {
+        flowDocViewer.ShowDialog();
+      }
+      catch (Exception ex)
+      {
+        Taldanex.LogFramework.LogHandlerFactory.CommonLogHandler.WriteSeriousLogEvent("Print dialog failed due to internal bug in .NET 4");
+        flowDocViewer.Close();
+      }
+      if (itemContainers == null)
+        return;
+      foreach (Viewbox viewbox in itemContainers)
+        viewbox.Child = (UIElement) null;
+    }
+
+    private FlowDocument CreateUsedPinsFlowDocument()
+    {
+      List<ToolBoxItemInputOutput> source = Project.Instance.ToolBoxItemStatusManager.GetAllPhysicalPinsInUse();
+      FlowDocument destination = new FlowDocument();
+      Table table = new Table();
+      BlockUIContainer block1 = new BlockUIContainer((UIElement) Utils.CreateImage("pack://application:,,,/RALSAVIA;component/Resources/ixrano.jpg"));
+      destination.Blocks.Add((Block) block1);
+      Bold bold = new Bold();
+      bold.FontSize = 16.0;
+      bold.Inlines.Add((Inline) new Run(Utils.GetText("ConnectionChartText") + "\n"));
+      Paragraph paragraph = new Paragraph();
+      paragraph.Inlines.Add((Inline) bold);
+      destination.Blocks.Add((Block) paragraph);
+      destination.Blocks.Add((Block) table);
+      table.Columns.Add(new TableColumn());
+      table.Columns.Add(new TableColumn());
+      table.Columns.Add(new TableColumn());
+      table.RowGroups.Add(new TableRowGroup());
+      table.RowGroups[0].Rows.Add(new TableRow());
+      TableRow row = table.RowGroups[0].Rows[0];
+      row.Background = (Brush) Brushes.Silver;
+      row.Cells.Add(new TableCell((Block) new Paragraph((Inline) new Bold((Inline) new Run(Utils.GetText("IoAliasText"))))));
+      row.Cells.Add(new TableCell((Block) new Paragraph((Inline) new Bold((Inline) new Run(Utils.GetText("IoNamePresentationText"))))));
+      row.Cells.Add(new TableCell((Block) new Paragraph((Inline) new Bold((Inline) new Run(Utils.GetText("PinText"))))));
+      row.Cells.Add(new TableCell((Block) new Paragraph((Inline) new Bold((Inline) new Run(Utils.GetText("SignalTypeText"))))));
+      for (int index = 0; index < source.Count; ++index)
+      {
+        int number = index + 1;
+        table.RowGroups[0].Rows.Add(new TableRow());
+        row = table.RowGroups[0].Rows[number];
+        if (index % 2 != 0)
+          row.Background = (Brush) Brushes.AliceBlue;
+        ToolBoxItemInputOutput tbItem = source[index];
+        row.Cells.Add(new TableCell((Block) new Paragraph((Inline) new Run(((ToolBoxItem) tbItem).PresentationText))));
+        row.Cells.Add(new TableCell((Block) new Paragraph((Inline) new Run(((ToolBoxItem) tbItem).OriginalPresentationText))));
+        row.Cells.Add(new TableCell((Block) new Paragraph((Inline) new Run(tbItem.PhysicalPin))));
+        this.PrintIconAndIoName(row, (ToolBoxItem) tbItem);
+      }
+      return destination;
+    }
+
+    private void PrintIconAndIoName(TableRow row, ToolBoxItem tbItem)
+    {
+      System.Windows.Controls.Image image = (System.Windows.Controls.Image) null;
+      if (tbItem.ItemType == ItemType.DigitalInput)
+      {
+        if (tbItem.BicItem is IDigitalInputPin bicItem)
+        {
+          if (bicItem.SwitchActivation == SwitchActivation.High)
+          {
+            image = Utils.CreateImage("pack://application:,,,/RALSAVIA.Logic;component/Resources/ActiveHigh.png");
+            image.Width = image.Height = 20.0;
+          }
+          else if (bicItem.SwitchActivation == SwitchActivation.Low)
+          {
+            image = Utils.CreateImage("pack://application:,,,/RALSAVIA.Logic;component/Resources/ActiveLow.png");
+            image.Width = image.Height = 20.0;
+          }
+        }
+      }
+      else if (tbItem.ItemType == ItemType.AnalogInput || tbItem.ItemType == ItemType.AnalogOutput)
+      {
+        image = Utils.CreateImage("pack://application:,,,/RALSAVIA.Logic;component/Resources/Analog.png");
+        image.Width = image.Height = 20.0;
+      }
+      else if (tbItem.ItemType == ItemType.DigitalOutput || tbItem.ItemType == ItemType.AnalogOrDigitalOutput)
+      {
+        if (!(tbItem.BicItem is IOutputPin bicItem))
+          return;
+        if (bicItem.ElectricalCharacteristic == ElectricalCharacteristic.Source)
+        {
+          image = Utils.CreateImage("pack://application:,,,/RALSAVIA.Logic;component/Resources/Source.png");
+          image.Width = image.Height = 20.0;
+        }
+        else if (bicItem.ElectricalCharacteristic == ElectricalCharacteristic.Sink)
+        {
+          image = Utils.CreateImage("pack://application:,,,/RALSAVIA.Logic;component/Resources/Sink.png");
+          image.Width = image.Height = 20.0;
+        }
+      }
+      Paragraph paragraph = new Paragraph();
+      if (image != null)
+        paragraph.Inlines.Add((UIElement) image);
+      paragraph.Inlines.Add(this.GetPresentationForItemType(tbItem.ItemType));
+      row.Cells.Add(new TableCell((Block) paragraph));
+    }
+
+    private string GetPresentationForItemType(ItemType itemType)
+    {
+      switch (itemType)
+      {
+        case ItemType.DigitalInput:
+          return Utils.GetText("DigitalInputText");
+        case ItemType.AnalogInput:
+          return Utils.GetText("AnalogInputText");
+        case ItemType.DigitalOutput:
+          return Utils.GetText("DigitalOutputText");
+        case ItemType.AnalogOutput:
+          return Utils.GetText("AnalogOutputText");
+        case ItemType.AnalogOrDigitalOutput:
+          return Utils.GetText("AnalogOrDigitalSignalText");
+        default:
+          return string.Empty;
+      }
+    }
+
+    private FlowDocument CreateFunctionFlowDocument(out List<Viewbox> itemContainers)
+    {
+      FlowDocument destination = new FlowDocument();
+      itemContainers = new List<Viewbox>();
+      BlockUIContainer block1 = new BlockUIContainer((UIElement) Utils.CreateImage("pack://application:,,,/RALSAVIA;component/Resources/ixrano.jpg"));
+      destination.Blocks.Add((Block) block1);
+      Bold bold1 = new Bold();
+      bold1.FontSize = 30.0;
+      bold1.Inlines.Add((Inline) new Run("\n\n\n" + Utils.GetText("LogicDiagramsText")));
+      Paragraph paragraph1 = new Paragraph();
+      paragraph1.TextAlignment = TextAlignment.Center;
+      paragraph1.Inlines.Add((Inline) bold1);
+      destination.Blocks.Add((Block) paragraph1);
+      Run projectNameRun = new Run(this._project.ProjectName);
+      Paragraph paragraph2 = new Paragraph();
+      paragraph2.TextAlignment = TextAlignment.Center;
+      paragraph2.Inlines.Add((Inline) projectNameRun);
+      destination.Blocks.Add((Block) paragraph2);
+      foreach (SchemeAndStatus schemesAndStatuse in this._project.SchemesAndStatuses)
+      {
+        destination.Blocks.Add((Block) new Paragraph((Inline) new Run("\f"))
+        {
+          BreakPageBefore = true
+        });
+        bold1 = new Bold();
+        bold1.FontSize = 22.0;
+        bold1.Inlines.Add((Inline) new Run(schemesAndStatuse.SchemeNameAlias));
+        paragraph1 = new Paragraph();
+        paragraph1.TextAlignment = TextAlignment.Center;
+        paragraph1.Inlines.Add((Inline) bold1);
+        destination.Blocks.Add((Block) paragraph1);
+        Run run = new Run(schemesAndStatuse.DesignerCanvas.SchemeDescription);
+        paragraph1 = new Paragraph();
+        paragraph1.TextAlignment = TextAlignment.Center;
+        paragraph1.Inlines.Add((Inline) run);
+        destination.Blocks.Add((Block) paragraph1);
+        Viewbox viewbox = new Viewbox();
+        viewbox.Child = (UIElement) schemesAndStatuse.DesignerCanvas;
+        viewbox.MaxWidth = 650.0;
+        viewbox.IsEnabled = false;
+        itemContainers.Add(viewbox);
+        BlockUIContainer block2 = new BlockUIContainer((UIElement) viewbox);
+        destination.Blocks.Add((Block) block2);
+        List<ToolBoxItemInputOutput> allPinsInUseOnCanvas = schemesAndStatuse.DesignerCanvas.GetAllPinsInUseOnCanvas();
+        Table table = new Table();
+        destination.Blocks.Add((Block) table);
+        table.Columns.Add(new TableColumn());
+        table.Columns.Add(new TableColumn());
+        table.Columns.Add(new TableColumn());
+        table.Columns.Add(new TableColumn());
+        table.RowGroups.Add(new TableRowGroup());
+        table.RowGroups[0].Rows.Add(new TableRow());
+        TableRow row1 = table.RowGroups[0].Rows[0];
+        row1.Background = (Brush) Brushes.Silver;
+        row1.Cells.Add(new TableCell((Block) new Paragraph((Inline) new Bold((Inline) new Run(Utils.GetText("IoAliasText"))))));
+        row1.Cells.Add(new TableCell((Block) new Paragraph((Inline) new Bold((Inline) new Run(Utils.GetText("IoNamePresentationText"))))));
+        row1.Cells.Add(new TableCell((Block) new Paragraph((Inline) new Bold((Inline) new Run(Utils.GetText("PinText"))))));
+        row1.Cells.Add(new TableCell((Block) new Paragraph((Inline) new Bold((Inline) new Run(Utils.GetText("SignalTypeText"))))));
+        for (int index = 0; index < allPinsInUseOnCanvas.Count; ++index)
+        {
+          int number = index + 1;
+          table.RowGroups[0].Rows.Add(new TableRow());
+          row1 = table.RowGroups[0].Rows[number];
+          if (index % 2 != 0)
+            row1.Background = (Brush) Brushes.AliceBlue;
+          ToolBoxItemInputOutput tbItem = allPinsInUseOnCanvas[index];
+          row1.Cells.Add(new TableCell((Block) new Paragraph((Inline) new Run(((ToolBoxItem) tbItem).PresentationText))));
+          row1.Cells.Add(new TableCell((Block) new Paragraph((Inline) new Run(((ToolBoxItem) tbItem).OriginalPresentationText))));
+          row1.Cells.Add(new TableCell((Block) new Paragraph((Inline) new Run(tbItem.PhysicalPin))));
+          this.PrintIconAndIoName(row1, (ToolBoxItem) tbItem);
+        }
+      }
+      List<UIFunctionObject> source = new List<UIFunctionObject>();
+      foreach (SchemeAndStatus schemesAndStatuse in this._project.SchemesAndStatuses)
+        source.AddRange(schemesAndStatuse.DesignerCanvas.GetAllUIItems().OfType<UIFunctionObject>());
+      if (source.Count > 0)
+      {
+        destination.Blocks.Add((Block) new Paragraph((Inline) new Run("\f"))
+        {
+          BreakPageBefore = true
+        });
+        bold1 = new Bold();
+        bold1.FontSize = 22.0;
+        bold1.Inlines.Add((Inline) new Run(Utils.GetText("FunctionObjectsText")));
+        paragraph1 = new Paragraph();
+        paragraph1.TextAlignment = TextAlignment.Center;
+        paragraph1.Inlines.Add((Inline) bold1);
+        destination.Blocks.Add((Block) paragraph1);
+        foreach (UIFunctionObject uiFunctionObject in source)
+        {
+          destination.Blocks.Add((Block) new Paragraph((Inline) new Run("\f"))
+          {
+            BreakPageBefore = true
+          });
+          bold1 = new Bold();
+          bold1.FontSize = 16.0;
+          bold1.Inlines.Add((Inline) new Run(uiFunctionObject.ToolBoxItem.PresentationText));
+          paragraph1 = new Paragraph();
+          paragraph1.TextAlignment = TextAlignment.Center;
+          paragraph1.Inlines.Add((Inline) bold1);
+          destination.Blocks.Add((Block) paragraph1);
+          Viewbox viewbox = new Viewbox();
+          viewbox.Child = (UIElement) uiFunctionObject.DesignerCanvas;
+          viewbox.MaxWidth = 650.0;
+          viewbox.IsEnabled = false;
+          itemContainers.Add(viewbox);
+          BlockUIContainer block = new BlockUIContainer((UIElement) viewbox);
+          destination.Blocks.Add((Block) block);
+        }
+      }
+      return destination;
+    }
+
+    private FlowDocument CreateValidateChartDocument()
+    {
+      List<ErrorData> projectErrors = this._project.GetProjectErrors();
+      FlowDocument destination = new FlowDocument();
+      BlockUIContainer block1 = new BlockUIContainer((UIElement) Utils.CreateImage("pack://application:,,,/RALSAVIA;component/Resources/ixrano.jpg"));
+      destination.Blocks.Add((Block) block1);
+      Bold bold = new Bold();
+      bold.FontSize = 16.0;
+      bold.Inlines.Add((Inline) new Run(Utils.GetText("ValidateChartText") + "\n"));
+      Paragraph paragraph1 = new Paragraph();
+      paragraph1.Inlines.Add((Inline) bold);
+      destination.Blocks.Add((Block) paragraph1);
+      if (projectErrors.Count == 0)
+      {
+        bold = new Bold();
+        bold.FontSize = 12.0;
+        bold.Inlines.Add((Inline) new Run(Utils.GetText("AllLogicDiagramsAreCorrectMessage")));
+        Paragraph paragraph2 = new Paragraph();
+        paragraph2.TextAlignment = TextAlignment.Left;
+        paragraph2.Inlines.Add((Inline) bold);
+        destination.Blocks.Add((Block) paragraph2);
+        return destination;
+      }
+      IEnumerable<BicProgramErrorData> source1 = projectErrors.OfType<BicProgramErrorData>();
+      if (source1.Any<BicProgramErrorData>())
+      {
+        bold = new Bold();
+        bold.FontSize = 12.0;
+        bold.Inlines.Add((Inline) new Run(Utils.GetText("BicProgramErrorsMessage")));
+        Paragraph paragraph2 = new Paragraph();
+        paragraph2.TextAlignment = TextAlignment.Left;
+        paragraph2.Inlines.Add((Inline) bold);
+        destination.Blocks.Add((Block) paragraph2);
+        foreach (IErrorCode errorCode in source1.SelectMany<BicProgramErrorData, IErrorCode>((Func<BicProgramErrorData, IEnumerable<IErrorCode>>) (err => err.ErrorCodes)))
+        {
+          FlowDocumentScrollViewer documentScrollViewer = new FlowDocumentScrollViewer();
+          documentScrollViewer.Document = destination;
+          Taldanex.MVVMFramework.Converters.System.Windows.Controls.ControlExtensions.TryParseAndAppendHtml((Control) documentScrollViewer, errorCode.Description);
+          documentScrollViewer.Document = (FlowDocument) null;
+        }
+      }
+      foreach (IGrouping<string, ItemErrorData> grouping in projectErrors.OfType<ItemErrorData>().GroupBy<ItemErrorData, string>((Func<ItemErrorData, string>) (err => err.SchemaNameAlias)))
+      {
+        bold = new Bold();
+        bold.FontSize = 12.0;
+        bold.Inlines.Add((Inline) new Run(grouping.Key));
+        Paragraph paragraph2 = new Paragraph();
+        paragraph2.TextAlignment = TextAlignment.Left;
+        paragraph2.Inlines.Add((Inline) bold);
+        destination.Blocks.Add((Block) paragraph2);
+        foreach (ItemErrorData itemErrorData in grouping)
+        {
+          Paragraph paragraph3 = new Paragraph();
+          paragraph3.Padding = new Thickness(0.0, 5.0, 0.0, 0.0);
+          paragraph3.Inlines.Add((Inline) new Underline((Inline) new Run(itemErrorData.AffectedItem.PresentationText)));
+          destination.Blocks.Add((Block) paragraph3);
+          if (itemErrorData.ErrorCodes != null)
+          {
+            foreach (IErrorCode errorCode in itemErrorData.ErrorCodes)
+            {
+              FlowDocumentScrollViewer documentScrollViewer = new FlowDocumentScrollViewer();
+              documentScrollViewer.Document = destination;
+              Taldanex.MVVMFramework.Converters.System.Windows.Controls.ControlExtensions.TryParseAndAppendHtml((Control) documentScrollViewer, errorCode.Description);
+              documentScrollViewer.Document = (FlowDocument) null;
+            }
+          }
+        }
+        destination.Blocks.Add((Block) new Paragraph((Inline) new Run("\n")));
+      }
+      return destination;
+    }
+  }
+}

@@ -1,0 +1,68 @@
+namespace Ixrano.RALSAVIA.Application.ViewModels
+{
+    using System;
+
+    using Ixrano.RALSAVIA.Logic;
+
+    using Ixrano.Taldanex.MVVMFramework.Command;
+    using Ixrano.Taldanex.MVVMFramework.ViewModel;
+
+    using System.Collections.ObjectModel;
+
+    using Obvavia.InternalVariables;
+    using Obvavia.SignalConfig;
+
+    using Ixrano.RALSAVIA.Logic.ToolBoxItems;
+    using Ixrano.Taldanex.LogFramework;
+    using Ixrano.RALSAVIA.Logic.AppSettings;
+    using Ixrano.RALSAVIA.PresentationFramework;
+    using Ixrano.RALSAVIA.PresentationFramework.Shared;
+    using Ixrano.RALSAVIA.Model;
+
+    using global::RALSAVIA.Infrastructure.Infrastructure;
+
+    public class InternalVariableViewModel : ViewModelBase
+	{
+	    public event EventHandler NoMoreSpaceForInternalVariables;
+	    private readonly ProjectHandler _projectHandler;
+	    private InternalVariableManager _internalVariableManager => _projectHandler.Project.InternalVariableManager;
+
+        private CategoryBase _selectedCategoryBase;
+	    public CategoryBase SelectedCategoryBase
+	    {
+	        get { return _selectedCategoryBase; }
+	        set
+	        {
+	            if (_selectedCategoryBase != null)
+	            {
+	                _selectedCategoryBase.IsSelected = false;
+	            }
+	            _selectedCategoryBase = value;
+	            if (_selectedCategoryBase != null)
+	            {
+	                _selectedCategoryBase.IsSelected = true;
+	            }
+	        }
+        }
+
+        internal InternalVariableViewModel(ProjectHandler projectHandler)
+        {
+            _projectHandler = projectHandler;
+        }
+
+        public ObservableCollection<CategoryBase> InternalVariables => _internalVariableManager.InternalVariables;    
+
+		public void AddVariable()
+		{
+			var internalVariable = new InternalVariable();
+			try
+			{
+                _internalVariableManager.AddInternalVariable(internalVariable);
+            }
+		    catch (NotEnoughIdentifiersException)
+		    {
+		        NoMoreSpaceForInternalVariables.Invoke(this, new EventArgs());
+            }
+		}
+	}
+}

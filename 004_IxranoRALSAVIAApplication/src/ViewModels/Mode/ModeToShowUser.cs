@@ -1,0 +1,8 @@
+namespace Ixrano.RALSAVIA.Application.ViewModels.Mode
+{
+    public enum ModeToShowUser
+    {
+        NewBicProjectMode,
+        OpenBicProjectMode
+    }
+}

@@ -1,0 +1,6 @@
+using Ixrano.RALSAVIA.Logic.ToolBoxItems;
+
+namespace Ixrano.RALSAVIA.Application.ViewModels.Operator
+{
+    public delegate void SelectedItem(ToolBoxItem toolboxItem);
+}

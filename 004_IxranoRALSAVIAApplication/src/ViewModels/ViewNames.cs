@@ -1,0 +1,4 @@
+namespace Ixrano.RALSAVIA.Application.ViewModels
+{
+    public delegate void SetSearchFocusEventHandler();
+}

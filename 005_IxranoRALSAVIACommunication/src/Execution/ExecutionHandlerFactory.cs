@@ -1,0 +1,20 @@
+using Ixrano.RALSAVIA.Communication.Interface;
+using Ixrano.RALSAVIA.Infrastructure.Communication.Diagnostic;
+using System;
+
+namespace Ixrano.RALSAVIA.Communication.Execution
+{
+    class ExecutionHandlerFactory
+    {
+        public static IExecutionHandler CreateExecutionHandler(ExecutionHandlerType executionHandlerType)
+        {
+            switch (executionHandlerType)
+            {
+                case ExecutionHandlerType.WCFExecutionHandler:
+                    return new WCFExecutionHandler();
+                default:
+                    throw new ArgumentException("No support for execution handler type " + executionHandlerType.ToString());
+            }
+        }
+    }
+}

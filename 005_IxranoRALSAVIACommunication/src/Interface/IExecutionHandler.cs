@@ -1,0 +1,9 @@
+using System;
+
+namespace Ixrano.RALSAVIA.Communication.Interface
+{
+    interface IExecutionHandler
+    {
+        void Execute(Action actionToExecute);
+    }
+}

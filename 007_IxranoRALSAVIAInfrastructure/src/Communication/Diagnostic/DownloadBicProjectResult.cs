@@ -1,0 +1,11 @@
+namespace Ixrano.RALSAVIA.Infrastructure.Communication.Diagnostic
+{
+    public enum DownloadBicProjectResult
+    {
+        Success,
+        ServerSideError,
+        NoBicProjectFound,
+        CommunicationError,
+        InternalError
+    }
+}

@@ -1,0 +1,7 @@
+namespace Ixrano.RALSAVIA.Infrastructure.Communication.Diagnostic
+{
+    public enum ExecutionHandlerType
+    {
+        Wcf
+    }
+}

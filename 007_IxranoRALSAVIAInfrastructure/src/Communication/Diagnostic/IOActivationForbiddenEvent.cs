@@ -1,0 +1,4 @@
+namespace Ixrano.RALSAVIA.Infrastructure.Communication.Diagnostic
+{
+    public delegate void IOActivationForbiddenEvent(bool conditionValue);
+}

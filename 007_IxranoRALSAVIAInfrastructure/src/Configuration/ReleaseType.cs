@@ -1,0 +1,10 @@
+namespace Ixrano.RALSAVIA.Infrastructure.Configuration
+{
+    public enum ReleaseType
+    {
+        Release,
+        Preliminary,
+        FieldTest,
+        Unknown
+    }
+}

@@ -1,0 +1,9 @@
+namespace Ixrano.RALSAVIA.Infrastructure.Configuration
+{
+    public enum Skins
+    {
+        None,
+        Tanja,
+        Noe
+    }
+}

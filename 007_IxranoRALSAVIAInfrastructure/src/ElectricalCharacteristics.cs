@@ -1,0 +1,18 @@
+using System.Diagnostics.CodeAnalysis;
+
+namespace Ixrano.RALSAVIA.Infrastructure
+{
+    /// <summary>
+    /// The different electrical characteristics for BIC output nodes:
+    /// PushPull
+    /// LowSide
+    /// HighSide
+    /// </summary>
+    [ExcludeFromCodeCoverage]
+    public enum ElectricalCharacteristics
+    {
+        PushPull = 0,
+        LowSide = 1,
+        HighSide = 2,
+    }
+}

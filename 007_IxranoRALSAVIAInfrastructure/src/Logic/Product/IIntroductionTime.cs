@@ -1,0 +1,25 @@
+using System.Collections.Generic;
+
+namespace Ixrano.RALSAVIA.Infrastructure.Logic.Product
+{
+    /// <summary>
+    /// Represents a Introduction time entry
+    /// </summary>
+    public interface IIntroductionTime
+    {
+        /// <summary>
+        /// SOP value
+        /// </summary>
+        uint Sop { get; }
+
+        /// <summary>
+        /// Ecu reference
+        /// </summary>
+        string EcuReference { get; }
+
+        /// <summary>
+        /// List of required fpcs
+        /// </summary>
+        List<IFpc> RequiredFpcs { get; }
+    }
+}

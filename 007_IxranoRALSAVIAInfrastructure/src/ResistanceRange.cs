@@ -1,0 +1,16 @@
+using System.Diagnostics.CodeAnalysis;
+
+namespace Ixrano.RALSAVIA.Infrastructure
+{
+    /// <summary>
+    /// The different resistance ranges for BIC input nodes:
+    /// High
+    /// Low
+    /// </summary>
+    [ExcludeFromCodeCoverage]
+    public enum ResistanceRange
+    {
+        High,
+        Low
+    };
+}

@@ -1,0 +1,9 @@
+namespace Ixrano.RALSAVIA.Infrastructure.Resource.IO
+{
+    public enum CommandType
+    {
+        ReadIO,
+        ControlIO,
+        None
+    }
+}

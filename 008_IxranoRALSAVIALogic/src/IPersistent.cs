@@ -1,0 +1,7 @@
+namespace Ixrano.RALSAVIA.Logic
+{
+  interface IPersistent
+  {
+    bool IsPersistent { get; set; }
+  }
+}

@@ -1,0 +1,10 @@
+using System;
+namespace Ixrano.RALSAVIA.Logic.UIItems
+{
+  /// <summary>
+  /// Defines the event handler for deleting function objects.
+  /// </summary>
+  /// <param name="sender">The object that raised the event</param>
+  /// <param name="e">The event args.</param>
+  public delegate void DeleteFunctionObjectEventHandler(object sender, EventArgs e);
+}

@@ -1,0 +1,8 @@
+namespace Ralsavia.Model
+{
+	public enum ConnectorType
+	{
+		Internal = 0,
+		External = 1
+	}
+}

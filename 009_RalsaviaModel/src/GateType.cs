@@ -1,0 +1,40 @@
+namespace Ralsavia.Model
+{
+	public enum GateType 
+	{
+		And = 0,
+		Or = 1,
+		Not = 2,
+		Branch = 3,
+		Toggle = 4,
+		SetReset = 5,
+		Timer = 6,
+		Constant = 7,
+		GreaterThan = 8,
+		GreaterThanOrEqualTo = 9,
+		LessThan = 10,
+		LessThanOrEqualTo = 11,
+		NotEqualTo = 12,
+		EqualTo = 13,
+		Multiply = 14,
+		Divide = 15,
+		Add = 16,
+		Subtract = 17,
+		Switch = 18,
+		LinearConversion = 19,
+		StepwiseLinearConversion = 20,
+		AnalogToDigitalConversion = 21,
+		UnitScaling = 22,
+		Delay = 23,
+		OnDelayTimer = 24,
+		OffDelayTimer = 25,
+		DigitalSampleAndHold = 26,
+		PulseGenerator = 27,
+		ToggleWithPersistent = 28,
+		SampleAndHoldWithPersistent = 29,
+		SetResetWithPersistent = 30,
+		BooleanSwitch = 31,
+		PushButtonWithPersistent = 32,
+		PushButton = 33
+    }
+}

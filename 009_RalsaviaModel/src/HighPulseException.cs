@@ -1,0 +1,9 @@
+using System;
+
+namespace Ralsavia.Model
+{
+    public class HighPulseException : Exception
+    {
+        public HighPulseException() { }
+    }
+}

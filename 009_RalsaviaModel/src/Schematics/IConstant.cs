@@ -1,0 +1,9 @@
+using Ixrano.Units;
+
+namespace Ralsavia.Model.Schematics
+{
+	public interface IConstant : IGate
+	{
+		Measure Value { get; }
+	}
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace Ralsavia.Model.Schematics
+{
+    public interface IOutput : INode
+    {
+        String Name { get; }
+        OutputType OutputType { get; }
+    }
+}

@@ -1,0 +1,10 @@
+using Ixrano.Taldanex.Infrastructure.Conditions;
+using Ixrano.Taldanex.Infrastructure.IGDT;
+
+namespace Ixrano.Taldanex.ConditionFramework.Evaluation
+{
+    internal interface IVariableDataType : IVariable
+    {
+        DataType DataType { get; }
+    }
+}

@@ -1,0 +1,12 @@
+using System.IO;
+
+namespace System.IO
+{
+	public static class ExtendedMethod
+	{
+		public static void Rename(this FileInfo fileInfo, string newName)
+		{
+			fileInfo.MoveTo(newName);
+		}
+	}
+}

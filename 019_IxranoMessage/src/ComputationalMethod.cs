@@ -1,0 +1,5 @@
+namespace Ixrano.Message
+{
+	public abstract class ComputationalMethod
+	{ }
+}

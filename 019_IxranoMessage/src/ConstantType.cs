@@ -1,0 +1,11 @@
+namespace Ixrano.Message
+{
+    /// <summary>
+    /// Message constant type definitions.
+    /// </summary>
+    public enum ConstantType
+    {
+        Internal,
+        Physical
+    }
+}

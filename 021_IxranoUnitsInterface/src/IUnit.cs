@@ -1,0 +1,10 @@
+namespace Ixrano.Units.Interface
+{
+    public interface IUnit
+    {
+        string Name { get; }
+        PhysicalQuantity PhysicalQuantity { get; }
+        Fraction Factor { get; }
+        int Offset { get; }
+    }
+}

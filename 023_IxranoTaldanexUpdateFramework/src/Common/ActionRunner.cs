@@ -1,0 +1,20 @@
+using System;
+
+namespace Ixrano.Taldanex.UpdateFramework.Common
+{
+    internal class ActionRunner<T>
+    {
+        public virtual void Run(Action<T> action, T data)
+        {
+            action.BeginInvoke(data, null, null);
+        }
+    }
+
+    internal class SynchronousActionRunner<T> : ActionRunner<T>
+    {
+        public override void Run(Action<T> action, T data)
+        {
+            action.Invoke(data);
+        }
+    }
+}
