@@ -5,7 +5,6 @@ namespace Ixrano.RALSAVIA.Infrastructure
     /// <summary>
     /// Contains the different statues of a I/O or Variable
     /// </summary>
-    [ExcludeFromCodeCoverage]
     public enum DataStatus
     {
         /// <summary>

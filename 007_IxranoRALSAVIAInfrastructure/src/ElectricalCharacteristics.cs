@@ -8,7 +8,6 @@ namespace Ixrano.RALSAVIA.Infrastructure
     /// LowSide
     /// HighSide
     /// </summary>
-    [ExcludeFromCodeCoverage]
     public enum ElectricalCharacteristics
     {
         PushPull = 0,

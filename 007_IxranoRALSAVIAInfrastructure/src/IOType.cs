@@ -5,7 +5,6 @@ namespace Ixrano.RALSAVIA.Infrastructure
     /// <summary>
     /// Contains the different io data types 
     /// </summary>
-    [ExcludeFromCodeCoverage]
     public enum IOType
     {
         /// <summary>

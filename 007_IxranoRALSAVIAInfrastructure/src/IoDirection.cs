@@ -5,7 +5,6 @@ namespace Ixrano.RALSAVIA.Infrastructure
     /// <summary>
     /// The different directions for BIC nodes
     /// </summary>
-    [ExcludeFromCodeCoverage]
     public enum IoDirection
     {
         Out,

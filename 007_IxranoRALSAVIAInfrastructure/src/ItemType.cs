@@ -5,7 +5,6 @@ namespace Ixrano.RALSAVIA.Infrastructure
     /// <summary>
     /// Enum representing which item the current Itembase represents
     /// </summary>
-    [ExcludeFromCodeCoverage]
     public enum ItemType
     {
         AND,

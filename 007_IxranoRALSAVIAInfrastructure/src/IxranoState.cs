@@ -5,7 +5,6 @@ namespace Ixrano.RALSAVIA.Infrastructure
     /// <summary>
     /// Contains the different states of a IOData
     /// </summary>
-    [ExcludeFromCodeCoverage]
     public enum IxranoState
     {
         /// <summary>

@@ -8,7 +8,6 @@ namespace Ixrano.RALSAVIA.Infrastructure
     /// If the product type is set to none, the bic project can be compiled for both
     /// TRUCK and BUS.
     /// </summary>
-    [ExcludeFromCodeCoverage]
     public enum ProductType
     {
         Truck,

@@ -7,7 +7,6 @@ namespace Ixrano.RALSAVIA.Infrastructure
     /// High
     /// Low
     /// </summary>
-    [ExcludeFromCodeCoverage]
     public enum ResistanceRange
     {
         High,

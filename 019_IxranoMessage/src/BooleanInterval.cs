@@ -11,7 +11,7 @@ namespace Ixrano.Message
 		[DataMember] public Boolean HasInverseInternalValue { get; set; }
 		[DataMember] public TypedValue InverseInternalValue { get; set; }
 
-		public BooleanInterval(Boolean value, Range range, Boolean hasInverseInternalValue, TypedValue inverseInternalValue)
+		public BooleanInterval(Boolean value, Range range, Boolean hasInverseInternalValue = false, TypedValue inverseInternalValue = null)
 		{
 			Value = value;
 			Range = range ?? throw new ArgumentNullException(nameof(range));

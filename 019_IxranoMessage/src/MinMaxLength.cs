@@ -21,7 +21,7 @@ namespace Ixrano.Message
 				HasMaxByteLength = true;
 			}
 		}
-		[DataMember] public Boolean HasMaxByteLength { get; private set; }
+		[DataMember] public Boolean HasMaxByteLength { get; set; }
 		[DataMember] public Termination Termination { get; set; }
 	}
 }

@@ -17,20 +17,20 @@ namespace Ixrano.Message
 		public TextTable(
 			String defaultIntervalText,
 			Boolean hasDefaultInterval,
-			List<TextTableInterval> textTableIntervals)
+			List<TextTableInterval> intervals)
 		{
-			if (textTableIntervals == null)
+			if (intervals == null)
 			{
-				throw new ArgumentNullException(nameof(textTableIntervals));
+				throw new ArgumentNullException(nameof(intervals));
 			}
-			if (textTableIntervals.Count == 0)
+			if (intervals.Count == 0)
 			{
-				throw new ArgumentException("Value cannot be an empty collection.", nameof(textTableIntervals));
+				throw new ArgumentException("Value cannot be an empty collection.", nameof(intervals));
 			}
 
 			DefaultIntervalText = defaultIntervalText;
 			HasDefaultInterval = hasDefaultInterval;
-			Intervals = textTableIntervals;
+			Intervals = intervals;
 		}
 	}
 }

@@ -86,6 +86,30 @@ namespace Ixrano.Message
 
 
     [Serializable]
+    public abstract class TypedValue
+    {
+        [DataMember]
+        public DataType DataType { get; internal set; }
+
+        public static TypedValue CreateBoolean(Boolean value) => new TypedValue<Boolean> { DataType = DataType.Boolean, Value = value };
+        public static TypedValue CreateUInt32(UInt32 value) => new TypedValue<UInt32> { DataType = DataType.UInt32, Value = value };
+        public static TypedValue CreateInt32(Int32 value) => new TypedValue<Int32> { DataType = DataType.Int32, Value = value };
+        public static TypedValue CreateFloat32(Single value) => new TypedValue<Single> { DataType = DataType.Float32, Value = value };
+        public static TypedValue CreateFloat64(Double value) => new TypedValue<Double> { DataType = DataType.Float64, Value = value };
+        public static TypedValue CreateByteField(List<Byte> value) => new TypedValue<List<Byte>> { DataType = DataType.ByteField, Value = value };
+        public static TypedValue CreateAsciiString(String value) => new TypedValue<String> { DataType = DataType.AsciiString, Value = value };
+
+        public TypedValue Clone()
+            => DataType == DataType.ByteField ? CreateByteField(new List<Byte>(this.AsByteField().Value)) : (TypedValue)MemberwiseClone();
+
+        public override Boolean Equals(Object obj)
+            => obj is TypedValue other && DataType == other.DataType;
+
+        public override Int32 GetHashCode()
+            => DataType.GetHashCode();
+    }
+
+    [Serializable]
     public class TypedValue<T> : TypedValue, IEquatable<TypedValue<T>>
     {
         [DataMember]

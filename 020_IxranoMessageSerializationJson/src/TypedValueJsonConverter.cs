@@ -25,27 +25,27 @@ namespace Ixrano.Message.Serialization.Json
             writer.WritePropertyName("Value");
             switch (value.DataType)
             {
-                case DataType.ASCII_STRING:
+                case DataType.AsciiString:
                     // A null from the cast, or a null string payload, stops the write with
                     // ArgumentException instead of writing a null Value.
                     writer.WriteValue(TypedValueCasts.AsAsciiString(value)?.Value ?? throw new ArgumentException());
                     break;
-                case DataType.BOOLEAN:
+                case DataType.Boolean:
                     writer.WriteValue(TypedValueCasts.AsBoolean(value)?.Value ?? throw new ArgumentException());
                     break;
-                case DataType.BYTE:
-                    writer.WriteValue(TypedValueCasts.AsByteField(value)?.Value ?? throw new ArgumentException());
+                case DataType.ByteField:
+                    writer.WriteValue(TypedValueCasts.AsByteField(value)?.Value?.ToArray() ?? throw new ArgumentException());
                     break;
-                case DataType.FLOAT32:
+                case DataType.Float32:
                     writer.WriteValue(TypedValueCasts.AsFloat32(value)?.Value ?? throw new ArgumentException());
                     break;
-                case DataType.FLOAT64:
+                case DataType.Float64:
                     writer.WriteValue(TypedValueCasts.AsFloat64(value)?.Value ?? throw new ArgumentException());
                     break;
-                case DataType.INT32:
+                case DataType.Int32:
                     writer.WriteValue(TypedValueCasts.AsInt32(value)?.Value ?? throw new ArgumentException());
                     break;
-                case DataType.UINT32:
+                case DataType.UInt32:
                     writer.WriteValue(TypedValueCasts.AsUInt32(value)?.Value ?? throw new ArgumentException());
                     break;
                 default:
@@ -57,6 +57,8 @@ namespace Ixrano.Message.Serialization.Json
 
         public override TypedValue ReadJson(JsonReader reader, Type objectType, TypedValue existingValue, bool hasExistingValue, Newtonsoft.Json.JsonSerializer serializer)
         {
+            if (reader.TokenType == JsonToken.Null) return null;
+
             // JObject.Load consumes the whole object and leaves the reader at its end, which is
             // where the serializer expects it.
             var jObject = JObject.Load(reader);
@@ -68,21 +70,21 @@ namespace Ixrano.Message.Serialization.Json
 
             switch ((DataType)dataType)
             {
-                case DataType.ASCII_STRING:
+                case DataType.AsciiString:
                     return TypedValue.CreateAsciiString(jObject["Value"].Value<string>());
-                case DataType.BOOLEAN:
+                case DataType.Boolean:
                     return TypedValue.CreateBoolean(jObject["Value"].Value<bool>());
-                case DataType.BYTE:
+                case DataType.ByteField:
                     // The Value token is converted to a byte array and then copied into a list for
                     // the factory.
-                    return TypedValue.CreateByteField(jObject["Value"].Value<byte[]>().ToList());
-                case DataType.FLOAT32:
+                    return TypedValue.CreateByteField(jObject["Value"].ToObject<byte[]>().ToList());
+                case DataType.Float32:
                     return TypedValue.CreateFloat32(jObject["Value"].Value<float>());
-                case DataType.FLOAT64:
+                case DataType.Float64:
                     return TypedValue.CreateFloat64(jObject["Value"].Value<double>());
-                case DataType.INT32:
+                case DataType.Int32:
                     return TypedValue.CreateInt32(jObject["Value"].Value<int>());
-                case DataType.UINT32:
+                case DataType.UInt32:
                     return TypedValue.CreateUInt32(jObject["Value"].Value<uint>());
                 default:
                     throw new NotImplementedException($"Deserialization of DataType {dataType} has not been implemented.");

@@ -3,7 +3,6 @@ using System.Diagnostics.CodeAnalysis;
 
 namespace Ixrano.RALSAVIA.Infrastructure.Communication
 {
-    [ExcludeFromCodeCoverage]
     public interface ICommunicationManager
     {
         IDiagnosticCommunicationDispatcher DiagnosticCommunicationDispatcherMockUp { set; }

@@ -4,6 +4,7 @@ namespace Ixrano.RALSAVIA.Infrastructure.Configuration
     {
         None,
         Tanja,
-        Noe
+        Noe,
+        Ixrano
     }
 }

@@ -8,8 +8,9 @@ namespace Ixrano.Message.Coding
 {
 	internal class CodedValueExtractor
 	{
-		public static BitArray Extract(IList<byte> data, IList<byte> fullBytesInData, Position position, Length length, uint bytePositionBehindPreviousParameter, ref uint bytePositionAfterThisParameter, ByteOrder byteOrder)
+		public static BitArray Extract(IList<byte> data, IList<byte> fullBytesInData, Position position, Length length, uint bytePositionBehindPreviousParameter, out uint bytePositionAfterThisParameter, ByteOrder byteOrder)
 		{
+			bytePositionAfterThisParameter = 0;
 			uint bytePosition;
 			uint bitPosition;
 

@@ -7,7 +7,7 @@ namespace Ixrano.Message.Coding
 {
 	internal class CodedValueInjector
 	{
-		public static void Inject(IList<byte> data, BitArray codedValue, Position position, Length length, uint bytePositionBehindPreviousParameter, ref uint bytePositionAfterThisParameter)
+		public static void Inject(IList<byte> data, BitArray codedValue, Position position, Length length, uint bytePositionBehindPreviousParameter, out uint bytePositionAfterThisParameter)
 		{
 			uint bytePosition = bytePositionBehindPreviousParameter;
 			uint bitPosition = 0;

@@ -5,7 +5,6 @@ using System.Diagnostics.CodeAnalysis;
 
 namespace Ixrano.RALSAVIA.Infrastructure.Communication.Diagnostic
 {
-    [ExcludeFromCodeCoverage]
     public interface IDiagnosticCommunicationDispatcher
     {
         event ProgressCallBackEvent ProgressCallBackEvent;

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Ixrano.RALSAVIA.Infrastructure.Resource.Product;
 
 namespace Ixrano.RALSAVIA.Infrastructure.Logic.Product
 {
