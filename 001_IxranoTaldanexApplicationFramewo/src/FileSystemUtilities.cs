@@ -10,7 +10,7 @@ namespace Ixrano.Taldanex.ApplicationFramework
         {
             try
             {
-                Directory.GetAccessControl(folderPath);
+                new DirectoryInfo(folderPath).GetAccessControl();
                 return true;
             }
             catch (UnauthorizedAccessException)

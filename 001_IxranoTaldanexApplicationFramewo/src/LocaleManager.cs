@@ -5,7 +5,6 @@ using System.Windows;
 using Ixrano.Taldanex.LogFramework;
 using System.Globalization;
 using System.Windows.Markup;
-using Infrastructure.AppFramework.Utilities;
 
 namespace Ixrano.Taldanex.ApplicationFramework
 {

@@ -22,7 +22,7 @@ namespace Ixrano.RALSAVIA.Communication
 
         public static IIxranoStateIOData CreateIoData(string name, string value, IOType ioType, IxranoState ixranoState)
         {
-            return new IxranoStateIOData(new DiagnosticInterface.IxranoStateIOData(name, value, Utils.ConvertToIoType(ioType), Utils.ConvertToIxranoState(ixranoState), DiagnosticInterface.DataStatus.Success));
+            return new IxranoStateIOData(new DiagnosticInterface.IxranoStateIOData(name, value, Utils.ConvertToIoType(ioType), Utils.ConvertToIxranoState(ixranoState), DiagnosticInterface.DataStatus.Ok));
         }
     }
 }

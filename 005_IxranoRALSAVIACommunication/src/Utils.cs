@@ -10,14 +10,14 @@ namespace Ixrano.RALSAVIA.Communication
         {
             switch (progressResult)
             {
-                case DiagnosticInterface.ProgressResult.InProgress:
-                    return ProgressResult.InProgress;
-                case DiagnosticInterface.ProgressResult.Failure:
-                    return ProgressResult.Failure;
-                case DiagnosticInterface.ProgressResult.Success:
-                    return ProgressResult.Success;
+                case DiagnosticInterface.ProgressResult.Pending:
+                    return ProgressResult.Pending;
+                case DiagnosticInterface.ProgressResult.Failed:
+                    return ProgressResult.Failed;
+                case DiagnosticInterface.ProgressResult.Succeded:
+                    return ProgressResult.Succedded;
                 default:
-                    return ProgressResult.InProgress;
+                    return ProgressResult.Pending;
             }
         }
 
@@ -27,16 +27,16 @@ namespace Ixrano.RALSAVIA.Communication
             {
                 case DiagnosticInterface.DownloadBicProjectResult.Success:
                     return DownloadBicProjectResult.Success;
-                case DiagnosticInterface.DownloadBicProjectResult.ConditionsNotFulfilled:
-                    return DownloadBicProjectResult.ConditionsNotFulfilled;
-                case DiagnosticInterface.DownloadBicProjectResult.NoProjectLoadedInECU:
-                    return DownloadBicProjectResult.NoProjectLoadedInECU;
-                case DiagnosticInterface.DownloadBicProjectResult.TimeOut:
-                    return DownloadBicProjectResult.TimeOut;
-                case DiagnosticInterface.DownloadBicProjectResult.ErrorOccurred:
-                    return DownloadBicProjectResult.ErrorOccurred;
+                case DiagnosticInterface.DownloadBicProjectResult.ServerSideError:
+                    return DownloadBicProjectResult.ServerSideError;
+                case DiagnosticInterface.DownloadBicProjectResult.NoBicProjectFound:
+                    return DownloadBicProjectResult.NoBicProjectFound;
+                case DiagnosticInterface.DownloadBicProjectResult.CommunicationError:
+                    return DownloadBicProjectResult.CommunicationError;
+                case DiagnosticInterface.DownloadBicProjectResult.InternalError:
+                    return DownloadBicProjectResult.InternalError;
                 default:
-                    return DownloadBicProjectResult.ErrorOccurred;
+                    return DownloadBicProjectResult.InternalError;
             }
         }
 
@@ -46,14 +46,14 @@ namespace Ixrano.RALSAVIA.Communication
             {
                 case DiagnosticInterface.UploadBicProjectResult.Success:
                     return UploadBicProjectResult.Success;
-                case DiagnosticInterface.UploadBicProjectResult.ConditionsNotFulfilled:
-                    return UploadBicProjectResult.ConditionsNotFulfilled;
-                case DiagnosticInterface.UploadBicProjectResult.NoProjectLoadedInECU:
-                    return UploadBicProjectResult.NoProjectLoadedInECU;
-                case DiagnosticInterface.UploadBicProjectResult.Error:
-                    return UploadBicProjectResult.Error;
+                case DiagnosticInterface.UploadBicProjectResult.ServerSideError:
+                    return UploadBicProjectResult.ServerSideError;
+                case DiagnosticInterface.UploadBicProjectResult.CommunicationError:
+                    return UploadBicProjectResult.CommunicationError;
+                case DiagnosticInterface.UploadBicProjectResult.InternalError:
+                    return UploadBicProjectResult.InternalError;
                 default:
-                    return UploadBicProjectResult.Error;
+                    return UploadBicProjectResult.InternalError;
             }
         }
 
@@ -61,14 +61,14 @@ namespace Ixrano.RALSAVIA.Communication
         {
             switch (productType)
             {
-                case DiagnosticInterface.ProductType.Ecu:
-                    return ProductType.Ecu;
-                case DiagnosticInterface.ProductType.Aec:
-                    return ProductType.Aec;
-                case DiagnosticInterface.ProductType.Mcm:
-                    return ProductType.Mcm;
+                case DiagnosticInterface.ProductType.Truck:
+                    return ProductType.Truck;
+                case DiagnosticInterface.ProductType.Bus:
+                    return ProductType.Bus;
+                case DiagnosticInterface.ProductType.None:
+                    return ProductType.None;
                 default:
-                    return ProductType.Mcm;
+                    return ProductType.None;
             }
         }
 
@@ -76,12 +76,12 @@ namespace Ixrano.RALSAVIA.Communication
         {
             switch (ioType)
             {
-                case DiagnosticInterface.IOType.Input:
-                    return IOType.Input;
-                case DiagnosticInterface.IOType.Output:
-                    return IOType.Output;
+                case DiagnosticInterface.IOType.IxranoState:
+                    return IOType.IxranoState;
+                case DiagnosticInterface.IOType.Other:
+                    return IOType.Other;
                 default:
-                    return IOType.Output;
+                    return IOType.Other;
             }
         }
 
@@ -89,18 +89,18 @@ namespace Ixrano.RALSAVIA.Communication
         {
             switch (ixranoState)
             {
-                case DiagnosticInterface.IxranoState.OEM_DEFAULT:
-                    return IxranoState.OEM_DEFAULT;
-                case DiagnosticInterface.IxranoState.IXRANO_DEFAULT:
-                    return IxranoState.IXRANO_DEFAULT;
-                case DiagnosticInterface.IxranoState.OEM_SUPERVISOR:
-                    return IxranoState.OEM_SUPERVISOR;
-                case DiagnosticInterface.IxranoState.IXRANO_SUPERVISOR:
-                    return IxranoState.IXRANO_SUPERVISOR;
-                case DiagnosticInterface.IxranoState.BACKEND_PASSTHROUGH:
-                    return IxranoState.BackendPassthrough;
+                case DiagnosticInterface.IxranoState.Active1:
+                    return IxranoState.Active1;
+                case DiagnosticInterface.IxranoState.Active2:
+                    return IxranoState.Active2;
+                case DiagnosticInterface.IxranoState.NotActive:
+                    return IxranoState.NotActive;
+                case DiagnosticInterface.IxranoState.NotAvailable:
+                    return IxranoState.NotAvailable;
+                case DiagnosticInterface.IxranoState.Error:
+                    return IxranoState.Error;
                 default:
-                    return IxranoState.BackendPassthrough;
+                    return IxranoState.Error;
             }
         }
 
@@ -108,20 +108,20 @@ namespace Ixrano.RALSAVIA.Communication
         {
             switch (status)
             {
-                case DiagnosticInterface.DataStatus.Success:
-                    return DataStatus.Success;
-                case DiagnosticInterface.DataStatus.NotFound:
-                    return DataStatus.NotFound;
-                case DiagnosticInterface.DataStatus.ProviderOfflineError:
-                    return DataStatus.ProviderOfflineError;
-                case DiagnosticInterface.DataStatus.SignalProviderError:
-                    return DataStatus.SignalProviderError;
-                case DiagnosticInterface.DataStatus.PriorityError:
-                    return DataStatus.PriorityError;
-                case DiagnosticInterface.DataStatus.RateLimiterReject:
-                    return DataStatus.RateLimiterReject;
+                case DiagnosticInterface.DataStatus.Ok:
+                    return DataStatus.Ok;
+                case DiagnosticInterface.DataStatus.ErrorData:
+                    return DataStatus.ErrorData;
+                case DiagnosticInterface.DataStatus.NotValidData:
+                    return DataStatus.NotValidData;
+                case DiagnosticInterface.DataStatus.Replaced:
+                    return DataStatus.Replaced;
+                case DiagnosticInterface.DataStatus.InvalidArg:
+                    return DataStatus.InvalidArg;
+                case DiagnosticInterface.DataStatus.UnableToReadStatus:
+                    return DataStatus.UnableToReadStatus;
                 default:
-                    return DataStatus.ProviderOfflineError;
+                    return DataStatus.NotValidData;
             }
         }
 
@@ -129,12 +129,12 @@ namespace Ixrano.RALSAVIA.Communication
         {
             switch (ioType)
             {
-                case IOType.Input:
-                    return DiagnosticInterface.IOType.Input;
-                case IOType.Output:
-                    return DiagnosticInterface.IOType.Output;
+                case IOType.IxranoState:
+                    return DiagnosticInterface.IOType.IxranoState;
+                case IOType.Other:
+                    return DiagnosticInterface.IOType.Other;
                 default:
-                    return DiagnosticInterface.IOType.Output;
+                    return DiagnosticInterface.IOType.Other;
             }
         }
 
@@ -142,18 +142,18 @@ namespace Ixrano.RALSAVIA.Communication
         {
             switch (ixranoState)
             {
-                case IxranoState.OEM_DEFAULT:
-                    return DiagnosticInterface.IxranoState.OEM_DEFAULT;
-                case IxranoState.IXRANO_DEFAULT:
-                    return DiagnosticInterface.IxranoState.IXRANO_DEFAULT;
-                case IxranoState.OEM_SUPERVISOR:
-                    return DiagnosticInterface.IxranoState.OEM_SUPERVISOR;
-                case IxranoState.IXRANO_SUPERVISOR:
-                    return DiagnosticInterface.IxranoState.IXRANO_SUPERVISOR;
-                case IxranoState.BackendPassthrough:
-                    return DiagnosticInterface.IxranoState.BACKEND_PASSTHROUGH;
+                case IxranoState.Active1:
+                    return DiagnosticInterface.IxranoState.Active1;
+                case IxranoState.Active2:
+                    return DiagnosticInterface.IxranoState.Active2;
+                case IxranoState.NotActive:
+                    return DiagnosticInterface.IxranoState.NotActive;
+                case IxranoState.NotAvailable:
+                    return DiagnosticInterface.IxranoState.NotAvailable;
+                case IxranoState.Error:
+                    return DiagnosticInterface.IxranoState.Error;
                 default:
-                    return DiagnosticInterface.IxranoState.BACKEND_PASSTHROUGH;
+                    return DiagnosticInterface.IxranoState.Error;
             }
         }
 
@@ -161,20 +161,20 @@ namespace Ixrano.RALSAVIA.Communication
         {
             switch (status)
             {
-                case DataStatus.Success:
-                    return DiagnosticInterface.DataStatus.Success;
-                case DataStatus.NotFound:
-                    return DiagnosticInterface.DataStatus.NotFound;
-                case DataStatus.ProviderOfflineError:
-                    return DiagnosticInterface.DataStatus.ProviderOfflineError;
-                case DataStatus.SignalProviderError:
-                    return DiagnosticInterface.DataStatus.SignalProviderError;
-                case DataStatus.PriorityError:
-                    return DiagnosticInterface.DataStatus.PriorityError;
-                case DataStatus.RateLimiterReject:
-                    return DiagnosticInterface.DataStatus.RateLimiterReject;
+                case DataStatus.Ok:
+                    return DiagnosticInterface.DataStatus.Ok;
+                case DataStatus.ErrorData:
+                    return DiagnosticInterface.DataStatus.ErrorData;
+                case DataStatus.NotValidData:
+                    return DiagnosticInterface.DataStatus.NotValidData;
+                case DataStatus.Replaced:
+                    return DiagnosticInterface.DataStatus.Replaced;
+                case DataStatus.InvalidArg:
+                    return DiagnosticInterface.DataStatus.InvalidArg;
+                case DataStatus.UnableToReadStatus:
+                    return DiagnosticInterface.DataStatus.UnableToReadStatus;
                 default:
-                    return DiagnosticInterface.DataStatus.ProviderOfflineError;
+                    return DiagnosticInterface.DataStatus.NotValidData;
             }
         }
     }

@@ -41,7 +41,7 @@ namespace Ixrano.Taldanex.UpdateFramework
         {
             try
             {
-                if (FileSystem.FileExists(successfullInstallPath))
+                if (FileSystem.DirectoryExists(successfullInstallPath))
                 {
                     SendInstallProgress(installProgress, 100);
                     return;

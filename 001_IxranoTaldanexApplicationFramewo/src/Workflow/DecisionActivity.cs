@@ -52,7 +52,7 @@ namespace Ixrano.Taldanex.ApplicationFramework.Workflow
           _wh.Set();
         }
       };
-      activityProgressCallBack.BeginInvoke(activityProgressData, workflow, activityProgressCallBack.EndInvoke, null);
+      System.Threading.Tasks.Task.Run(() => activityProgressCallBack(activityProgressData, workflow));
       _wh.WaitOne();
 
       ActivityReference nextActivity;

@@ -10,7 +10,7 @@ namespace Ixrano.RALSAVIA.Communication.Execution
         {
             switch (executionHandlerType)
             {
-                case ExecutionHandlerType.WCFExecutionHandler:
+                case ExecutionHandlerType.Wcf:
                     return new WCFExecutionHandler();
                 default:
                     throw new ArgumentException("No support for execution handler type " + executionHandlerType.ToString());

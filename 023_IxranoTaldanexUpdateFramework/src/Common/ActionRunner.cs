@@ -6,7 +6,7 @@ namespace Ixrano.Taldanex.UpdateFramework.Common
     {
         public virtual void Run(Action<T> action, T data)
         {
-            action.BeginInvoke(data, null, null);
+            System.Threading.Tasks.Task.Run(() => action(data));
         }
     }
 

@@ -46,7 +46,7 @@ namespace Ixrano.RALSAVIA.Communication.Diagnostic.WCF
          WcfSession = new WCFSession();
          // Every proxy call is wrapped in a lambda and passed to this handler, so whatever the
          // WcfChannel handler does around a call applies to all requests alike.
-         ExecutionHandler = ExecutionHandlerFactory.CreateExecutionHandler(ExecutionHandlerType.WcfChannel);
+         ExecutionHandler = ExecutionHandlerFactory.CreateExecutionHandler(ExecutionHandlerType.Wcf);
 
          ///Register callbacks
          WcfSession.CallBack.ProgressCallBackEvent += OnProgressCallBackEvent;
@@ -54,10 +54,10 @@ namespace Ixrano.RALSAVIA.Communication.Diagnostic.WCF
          // translate them and re-raise them as this class's events.
          WcfSession.CallBack.IOActivationForbiddenCallBackEvent += OnIOActivationForbiddenCallBackEvent;
 
-         // The 'as' cast yields null when the proxy is not an IServiceChannel. The constructor
+         // The 'as' cast yields null when the proxy is not an IClientChannel. The constructor
          // then returns without channel subscriptions, so _isFaulted stays false and
          // CommunicationFaultedEvent never fires.
-         var channel = WcfSession.CommunicationProxy as IServiceChannel;
+         var channel = WcfSession.CommunicationProxy as IClientChannel;
          if (channel == null) return;
 
          // Faulted both sets the flag and notifies subscribers, whereas Closed only notifies.
@@ -115,9 +115,9 @@ namespace Ixrano.RALSAVIA.Communication.Diagnostic.WCF
       {
          ThrowIfFaultedState();
 
-         // Starts as UNKNOWN, and that value is what gets converted if the assignment inside the
+         // Starts as None, and that value is what gets converted if the assignment inside the
          // lambda does not take place.
-         DiagnosticInterface.ProductType productTypeTmp = DiagnosticInterface.ProductType.UNKNOWN;
+         DiagnosticInterface.ProductType productTypeTmp = DiagnosticInterface.ProductType.None;
          ExecutionHandler.Execute(() => { productTypeTmp = WcfSession.CommunicationProxy.GetProductType(); });
          // The service enum is converted to the Infrastructure enum only after Execute returns.
          productType = Utils.ConvertToProductType(productTypeTmp);
@@ -733,9 +733,9 @@ namespace Ixrano.RALSAVIA.Communication.Diagnostic.WCF
       {
          ThrowIfFaultedState();
 
-         // Starts as UNKNOWN, so the converted result is the UNKNOWN mapping if no assignment
+         // Starts as InternalError, so the converted result is the InternalError mapping if no assignment
          // happens.
-         DiagnosticInterface.UploadBicProjectResult uploadBicProjectResultTmp = DiagnosticInterface.UploadBicProjectResult.UNKNOWN;
+         DiagnosticInterface.UploadBicProjectResult uploadBicProjectResultTmp = DiagnosticInterface.UploadBicProjectResult.InternalError;
          ExecutionHandler.Execute(() =>
          {
             uploadBicProjectResultTmp = WcfSession.CommunicationProxy.UploadConfigFileToIxrano(bicProgramId, bicConfigFile);
@@ -747,7 +747,7 @@ namespace Ixrano.RALSAVIA.Communication.Diagnostic.WCF
       {
          ThrowIfFaultedState();
 
-         DiagnosticInterface.DownloadBicProjectResult downloadBicProjectResultTmp = DiagnosticInterface.DownloadBicProjectResult.UNKNOWN;
+         DiagnosticInterface.DownloadBicProjectResult downloadBicProjectResultTmp = DiagnosticInterface.DownloadBicProjectResult.InternalError;
          byte[] bicFileBufferTmp = null;
          ExecutionHandler.Execute(() =>
          {

@@ -1,5 +1,5 @@
 /*
- * Creates a duplex named-pipe client to a local diagnostic service, exposing the channel as
+ * Creates a duplex TCP (localhost) client to a local diagnostic service, exposing the channel as
  * CommunicationProxy and the callback object that receives service-to-client calls. The
  * constructor builds and opens the channel synchronously, logging warnings rather than throwing on
  * setup failures. Dispose or the finalizer later closes the channel once.
@@ -65,14 +65,14 @@ namespace Ixrano.RALSAVIA.Communication.Diagnostic.WCF
                 // The callback instance is passed to the factory so the service can call back into
                 // it; timeouts are unlimited at the binding level, and message and buffer sizes
                 // are capped at 100000000 bytes.
-                _duplexChannelFactory = new DuplexChannelFactory<IRalsavia>(_callBack, new NetNamedPipeBinding()
+                _duplexChannelFactory = new DuplexChannelFactory<IRalsavia>(new InstanceContext(_callBack), new NetTcpBinding()
                 {
                     SendTimeout = TimeSpan.MaxValue,
                     ReceiveTimeout = TimeSpan.MaxValue,
                     MaxBufferSize = 100000000,
                     MaxReceivedMessageSize = 100000000
                 },
-                    new EndpointAddress("net.pipe://localhost/RALSAVIA/RalsaviaCommunicationChannel"));
+                    new EndpointAddress("net.tcp://localhost/RALSAVIA/RalsaviaCommunicationChannel"));
 
                 CommunicationProxy = _duplexChannelFactory.CreateChannel();
 

@@ -54,7 +54,7 @@ namespace Ixrano.Taldanex.LogFramework
 		{
 			lock (_lockObject)
 			{
-				var fullName = _fileInfo.DirectoryName + "\\" + fileName;
+				var fullName = Path.Combine(_fileInfo.DirectoryName, fileName);
 				var fileInfo = new FileInfo(fullName);
 				OpenStream(fileInfo, false);
 				_fileInfo = fileInfo;
@@ -65,7 +65,7 @@ namespace Ixrano.Taldanex.LogFramework
 		{
 			lock (_lockObject)
 			{
-				var fullName = _fileInfo.DirectoryName + "\\" + fileName;
+				var fullName = Path.Combine(_fileInfo.DirectoryName, fileName);
 				var fileInfo = new FileInfo(fullName);
 
 				if (File.Exists(fileInfo.FullName))
@@ -90,7 +90,7 @@ namespace Ixrano.Taldanex.LogFramework
 			string newFullName;
 			lock (_lockObject)
 			{
-				newFullName = _fileInfo.DirectoryName + "\\" + fileName;
+				newFullName = Path.Combine(_fileInfo.DirectoryName, fileName);
 
 				if (File.Exists(newFullName))
 				{

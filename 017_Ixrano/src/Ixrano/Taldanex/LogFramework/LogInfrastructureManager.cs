@@ -86,7 +86,7 @@ namespace Ixrano.Taldanex.LogFramework
                     string date = now.ToString("yyyy-MM-dd", new CultureInfo("sv-SE", true));
                     string dateTime = now.ToString("HHmmss", new CultureInfo("sv-SE", true));
 
-                    logFilePath = Path.Combine(logFilePath, date + "-" + dateTime + "\\");
+                    logFilePath = Path.Combine(logFilePath, date + "-" + dateTime + Path.DirectorySeparatorChar);
                 }
             }
             catch (Exception) { }
@@ -301,6 +301,7 @@ namespace Ixrano.Taldanex.LogFramework
         FaultReportIndex,
         UpdateRunner,
         RunningUpdatesGui,
+        CommonLogger,
     }
     public enum LogStructure
     {

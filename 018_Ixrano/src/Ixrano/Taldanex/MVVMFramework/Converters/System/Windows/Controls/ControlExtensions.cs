@@ -32,7 +32,7 @@ namespace Ixrano.Taldanex.MVVMFramework.Converters.System.Windows.Controls
         public static bool TryParseHtml(
             this Control reader,
             string html,
-            bool isCompleteDocument,
+            bool isCompleteDocument = false,
             CultureInfo converterCulture = null)
         {
             if (reader == null)

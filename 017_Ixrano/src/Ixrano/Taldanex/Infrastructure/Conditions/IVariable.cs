@@ -1,0 +1,7 @@
+namespace Ixrano.Taldanex.Infrastructure.Conditions
+{
+	public interface IVariable
+	{
+		string GetValue();
+	}
+}

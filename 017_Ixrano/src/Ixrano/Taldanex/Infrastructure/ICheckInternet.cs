@@ -1,0 +1,7 @@
+namespace Ixrano.Taldanex.Infrastructure
+{
+	public interface ICheckInternet
+	{
+		bool HasInternetConnection { get; }
+	}
+}

@@ -1,0 +1,6 @@
+namespace Ixrano.Taldanex.UpdateFramework.Interface
+{
+    public interface IIncrementDescriptor : IUpdateDescriptor
+    {
+    }
+}

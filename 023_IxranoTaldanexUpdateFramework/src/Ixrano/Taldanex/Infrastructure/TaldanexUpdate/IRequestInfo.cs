@@ -1,0 +1,6 @@
+namespace Ixrano.Taldanex.Infrastructure.TaldanexUpdate
+{
+    public interface IRequestInfo
+    {
+    }
+}

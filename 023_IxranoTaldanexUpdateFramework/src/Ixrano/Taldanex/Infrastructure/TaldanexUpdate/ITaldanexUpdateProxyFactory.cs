@@ -1,0 +1,7 @@
+namespace Ixrano.Taldanex.Infrastructure.TaldanexUpdate
+{
+    public interface ITaldanexUpdateProxyFactory
+    {
+        ITaldanexUpdateProxy GetTaldanexUpdateProxyInstance(bool useCert);
+    }
+}
