@@ -2,6 +2,7 @@ using System;
 using Ixrano.Taldanex.ConditionFramework.Exceptions;
 using Ixrano.Taldanex.Infrastructure;
 using Ixrano.Taldanex.Infrastructure.Conditions;
+using static Ixrano.Taldanex.Infrastructure.IGDT;
 using Ixrano.Taldanex.Infrastructure.Logging;
 using Ixrano.Taldanex.ConditionFramework.Operators;
 
@@ -184,7 +185,7 @@ namespace Ixrano.Taldanex.ConditionFramework.Evaluation
             return _parseTree.GetConditionAsString();
         }
 
-        public bool Evaluate()
+        public virtual bool Evaluate()
         {
             try
             {

@@ -5,6 +5,7 @@ using Ixrano.Taldanex.ConditionFramework.Nodes;
 using Ixrano.Taldanex.ConditionFramework.Operators;
 using Ixrano.Taldanex.Infrastructure;
 using Ixrano.Taldanex.Infrastructure.Conditions;
+using static Ixrano.Taldanex.Infrastructure.IGDT;
 
 namespace Ixrano.Taldanex.ConditionFramework.Evaluation
 {
@@ -20,7 +21,7 @@ namespace Ixrano.Taldanex.ConditionFramework.Evaluation
 
             if (Root != null)
             {
-                evalResult = Root.TryEvaluate(out var answer);
+                evalResult = Root.TryEvaluate(out bool answer);
                 if (!evalResult)
                 {
                     throw new ConditionNotEvaluatedInternalException("ConditionTree.Evaluate()-FAILS:");
@@ -30,7 +31,7 @@ namespace Ixrano.Taldanex.ConditionFramework.Evaluation
             }
             else if (_unaryRoot != null)
             {
-                evalResult = _unaryRoot.TryEvaluate(out var answer);
+                evalResult = _unaryRoot.TryEvaluate(out bool answer);
                 if (!evalResult)
                 {
                     throw new ConditionNotEvaluatedInternalException("ConditionTree.Evaluate()-FAILS:");

@@ -1,5 +1,5 @@
 using Ixrano.Taldanex.Infrastructure.Conditions;
-using Ixrano.Taldanex.Infrastructure.IGDT;
+using static Ixrano.Taldanex.Infrastructure.IGDT;
 
 namespace Ixrano.Taldanex.ConditionFramework.Evaluation
 {

@@ -20,7 +20,7 @@ namespace Ixrano.Taldanex.ConditionFramework.Evaluation
             _lastTimeEval = (UInt64) Environment.TickCount - BestBefore - 1;
         }
 
-        public bool Eval()
+        public override bool Evaluate()
         {
             UInt64 timeNow = 0;
             lock (MutexActive)
@@ -41,7 +41,7 @@ namespace Ixrano.Taldanex.ConditionFramework.Evaluation
             {
                 lock (MutexActive)
                 {
-                    _returnValue = Evaluate();
+                    _returnValue = base.Evaluate();
                     _lastTimeEval = (UInt64) Environment.TickCount;
                 }
             }
