@@ -53,7 +53,7 @@ namespace Ixrano.RALSAVIA.Serialize.LogicDiagramEnvelope.Version1
                     "0",
                     "0",
                     "0",
-                    ProductType.OPERATING_SYSTEM,
+                    ProductType.None,
                     logicDiagram,
                     string.Empty);
             return logicDiagramEnvelope;
@@ -392,12 +392,12 @@ namespace Ixrano.RALSAVIA.Serialize.LogicDiagramEnvelope.Version1
             foreach (XElement customCanvasElement in customCanvasTextElement.Elements("CustomCanvasText"))
             {
                 string customText = Utils.GetOptionalXmlElementValue(customCanvasElement, "CustomText");
-                double left = double.Parse(Utils.GetMandatoryXmlElementValue(customCanvasElement, "Left"));
-                double top = double.Parse(Utils.GetMandatoryXmlElementValue(customCanvasElement, "Top"));
+                double left = double.Parse(Utils.GetMandatoryXmlElementValue(customCanvasElement, "Left"), System.Globalization.CultureInfo.InvariantCulture);
+                double top = double.Parse(Utils.GetMandatoryXmlElementValue(customCanvasElement, "Top"), System.Globalization.CultureInfo.InvariantCulture);
                 string connectedItemID = Utils.GetOptionalXmlElementValue(customCanvasElement, "ConnectedItemID");
 
-                double desiredItemLeft = double.Parse(Utils.GetOptionalXmlElementValue(customCanvasElement, "ItemLeft"));
-                double desiredItemTop = double.Parse(Utils.GetOptionalXmlElementValue(customCanvasElement, "ItemTop"));
+                double desiredItemLeft = double.Parse(Utils.GetOptionalXmlElementValue(customCanvasElement, "ItemLeft"), System.Globalization.CultureInfo.InvariantCulture);
+                double desiredItemTop = double.Parse(Utils.GetOptionalXmlElementValue(customCanvasElement, "ItemTop"), System.Globalization.CultureInfo.InvariantCulture);
 
                 ModelCustomCanvasText modelCustomCanvasText =
                     new ModelCustomCanvasText(customText, left, top, connectedItemID, desiredItemLeft, desiredItemTop);

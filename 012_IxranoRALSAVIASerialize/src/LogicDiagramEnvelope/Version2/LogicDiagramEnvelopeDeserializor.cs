@@ -23,9 +23,9 @@ namespace Ixrano.RALSAVIA.Serialize.LogicDiagramEnvelope.Version2
         /// <returns>LogicDiagramEnvelope</returns>
         public static ISLogicDiagramEnvelope DeserializeLogicDiagramEnvelope(XElement logicDiagramEnvelopeElement)
         {
-            string majorVersion = Utils.GetMandatoryXmlElementValue(logicDiagramEnvelopeElement, nameof(ISLogicDiagramEnvelope.MajorVersion));
-            string minorVersion = Utils.GetMandatoryXmlElementValue(logicDiagramEnvelopeElement, nameof(ISLogicDiagramEnvelope.MinorVersion));
-            string revision = Utils.GetMandatoryXmlElementValue(logicDiagramEnvelopeElement, nameof(ISLogicDiagramEnvelope.Revision));
+            string majorVersion = Utils.GetMandatoryXmlElementValue(logicDiagramEnvelopeElement, "MajorVersion");
+            string minorVersion = Utils.GetMandatoryXmlElementValue(logicDiagramEnvelopeElement, "MinorVersion");
+            string revision = Utils.GetMandatoryXmlElementValue(logicDiagramEnvelopeElement, "Revision");
             string completeNumber = Utils.GetMandatoryXmlElementValue(logicDiagramEnvelopeElement, nameof(ISLogicDiagramEnvelope.CompleteNumber));
             ProductType vehicleType = (ProductType)Enum.Parse(typeof(ProductType), Utils.GetMandatoryXmlElementValue(logicDiagramEnvelopeElement, "VehicleType"));
 
@@ -56,10 +56,10 @@ namespace Ixrano.RALSAVIA.Serialize.LogicDiagramEnvelope.Version2
         /// <returns>LogicDiagram</returns>
         private static Infrastructure.Serialize.Project.Model.Interface.ISLogicDiagram DeserializeLogicDiagram(XElement logicDiagramElement)
         {
-            string schemeName = Utils.GetMandatoryXmlElementValue(logicDiagramElement, nameof(Infrastructure.Serialize.Project.Model.Interface.ISLogicDiagram.SchemeName));
-            string schemeNameAlias = Utils.GetMandatoryXmlElementValue(logicDiagramElement, nameof(Infrastructure.Serialize.Project.Model.Interface.ISLogicDiagram.SchemeNameAlias));
-            bool schemeNameChangeAllowed = bool.Parse(Utils.GetMandatoryXmlElementValue(logicDiagramElement, nameof(Infrastructure.Serialize.Project.Model.Interface.ISLogicDiagram.SchemeNameChangeAllowed)));
-            bool schemeIsLocked = bool.Parse(Utils.GetMandatoryXmlElementValue(logicDiagramElement, nameof(Infrastructure.Serialize.Project.Model.Interface.ISLogicDiagram.SchemeIsLocked)));
+            string schemeName = Utils.GetMandatoryXmlElementValue(logicDiagramElement, "SchemeName");
+            string schemeNameAlias = Utils.GetMandatoryXmlElementValue(logicDiagramElement, "SchemeNameAlias");
+            bool schemeNameChangeAllowed = bool.Parse(Utils.GetMandatoryXmlElementValue(logicDiagramElement, "SchemeNameChangeAllowed"));
+            bool schemeIsLocked = bool.Parse(Utils.GetMandatoryXmlElementValue(logicDiagramElement, "SchemeIsLocked"));
             string description = Utils.GetMandatoryXmlElementValue(logicDiagramElement, "Description");
             var items = DeserializeItems(logicDiagramElement.Element("UIItems"));
             var connections = DeserializeConnections(logicDiagramElement.Element("Connections"));
@@ -235,7 +235,7 @@ namespace Ixrano.RALSAVIA.Serialize.LogicDiagramEnvelope.Version2
             double top = double.Parse(Utils.GetMandatoryXmlElementValue(functionObjectElement, nameof(FunctionObject.Top)), CultureInfo.InvariantCulture);
             string id = Utils.GetMandatoryXmlElementValue(functionObjectElement, nameof(FunctionObject.ID));
             string uniqueID = Utils.GetMandatoryXmlElementValue(functionObjectElement, nameof(FunctionObject.UniqueID));
-            ushort identifier = ushort.Parse(Utils.GetMandatoryXmlElementValue(functionObjectElement, nameof(FunctionObject.Identifier)), CultureInfo.InvariantCulture);
+            ushort identifier = ushort.Parse(Utils.GetMandatoryXmlElementValue(functionObjectElement, "Identifier"), CultureInfo.InvariantCulture);
             Infrastructure.Serialize.Project.Model.Interface.ISLogicDiagram logicDiagram = DeserializeLogicDiagram(functionObjectElement.Element("Scheme"));
             XElement inputConnectorElement = functionObjectElement.Element("InputConnectors");
             if (inputConnectorElement == null)
@@ -286,7 +286,7 @@ namespace Ixrano.RALSAVIA.Serialize.LogicDiagramEnvelope.Version2
                 var text = Utils.GetOptionalXmlElementValue(customText, "CustomText");
                 double left = double.Parse(Utils.GetMandatoryXmlElementValue(customText, nameof(Infrastructure.Serialize.Project.Model.Interface.ISCustomCanvasText.Left)), CultureInfo.InvariantCulture);
                 double top = double.Parse(Utils.GetMandatoryXmlElementValue(customText, nameof(Infrastructure.Serialize.Project.Model.Interface.ISCustomCanvasText.Top)), CultureInfo.InvariantCulture);
-                string connectedItemId = Utils.GetOptionalXmlElementValue(customText, nameof(Infrastructure.Serialize.Project.Model.Interface.ISCustomCanvasText.ConnectedItemID));
+                string connectedItemId = Utils.GetOptionalXmlElementValue(customText, "ConnectedItemID");
                 double itemLeft = double.Parse(Utils.GetOptionalXmlElementValue(customText, "ItemLeft"), CultureInfo.InvariantCulture);
                 double itemTop = double.Parse(Utils.GetOptionalXmlElementValue(customText, "ItemTop"), CultureInfo.InvariantCulture);
 
