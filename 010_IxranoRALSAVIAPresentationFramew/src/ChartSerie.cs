@@ -197,7 +197,7 @@ namespace Ixrano.RALSAVIA.PresentationFramework
                return;
             }
             //A scenario that draws a scattered path
-            if (Type == ChartViewer.ChartType.Scatter)
+            if (Type == ChartViewer.ChartType.Scatter || Type == ChartViewer.ChartType.Fault)
             {
                 if (visibilityCondition.IsChecked != true)
                     return;

@@ -72,8 +72,9 @@ namespace Ixrano.RALSAVIA.PresentationFramework
             ClusteredColumns,
             StackedColumns,
             ScrollableLog,
-            FixedSizeLog
-
+            FixedSizeLog,
+            Scatter,
+            Fault
         };
         
         public ObservableCollection<LegendData> LegendDataList

@@ -109,7 +109,7 @@ namespace Ixrano.RALSAVIA.PresentationFramework
             switch (extButton)
             {
                 // With OK only firstBtn stays visible, so Closed reports OK however the window is
-                // closed. Any value outside the six cases leaves all three buttons visible with no
+                // closed. Any value outside the seven cases leaves all three buttons visible with no
                 // captions.
                 case ExtendedMessageBoxButton.OK:
                     this.secondBtn.Visibility = Visibility.Collapsed;
@@ -150,6 +150,11 @@ namespace Ixrano.RALSAVIA.PresentationFramework
                     this.firstBtn.Content = UIResources.Get<string>("RALSAVIA.PresentationFramework", "FirstButtonText");
                     this.secondBtn.Content = UIResources.Get<string>("RALSAVIA.PresentationFramework", "SecondButtonText");
                     this.thirdBtn.Content = UIResources.Get<string>("RALSAVIA.PresentationFramework", "ThirdButtonText");
+                    break;
+                case ExtendedMessageBoxButton.CancelNoSave:
+                    this.firstBtn.Content = UIResources.Get<string>("RALSAVIA.PresentationFramework", "OkButtonText");
+                    this.secondBtn.Content = UIResources.Get<string>("RALSAVIA.PresentationFramework", "NoSaveButtonText");
+                    this.thirdBtn.Content = UIResources.Get<string>("RALSAVIA.PresentationFramework", "CancelButtonText");
                     break;
             }
 
@@ -400,6 +405,11 @@ namespace Ixrano.RALSAVIA.PresentationFramework
                     this.firstBtn.Content = UIResources.Get<string>("RALSAVIA.PresentationFramework", "FirstButtonText");
                     this.secondBtn.Content = UIResources.Get<string>("RALSAVIA.PresentationFramework", "SecondButtonText");
                     this.thirdBtn.Content = UIResources.Get<string>("RALSAVIA.PresentationFramework", "ThirdButtonText");
+                    break;
+                case ExtendedMessageBoxButton.CancelNoSave:
+                    this.firstBtn.Content = UIResources.Get<string>("RALSAVIA.PresentationFramework", "OkButtonText");
+                    this.secondBtn.Content = UIResources.Get<string>("RALSAVIA.PresentationFramework", "NoSaveButtonText");
+                    this.thirdBtn.Content = UIResources.Get<string>("RALSAVIA.PresentationFramework", "CancelButtonText");
                     break;
             }
 
@@ -1100,6 +1110,13 @@ namespace Ixrano.RALSAVIA.PresentationFramework
                     // Any outcome other than firstBtn, including closing without a click, is
                     // Cancel.
                     this.currentResult = this.currentButtonClick == this.firstBtn.Name ? ExtendedMessageBoxResult.OK : ExtendedMessageBoxResult.Cancel;
+                }
+                else if (this.currentButtonConfig == ExtendedMessageBoxButton.CancelNoSave.ToString())
+                {
+                    // OK saves, No save gives No; Cancel or closing without a click leaves the
+                    // answer Undefined.
+                    this.currentResult = this.currentButtonClick == this.firstBtn.Name ? ExtendedMessageBoxResult.OK
+                        : this.currentButtonClick == this.secondBtn.Name ? ExtendedMessageBoxResult.No : ExtendedMessageBoxResult.Undefined;
                 }
             }
             else

@@ -10,6 +10,7 @@ namespace Ixrano.RALSAVIA.PresentationFramework
         OK,
         OkCancel,
         YesNo,
-        YesNoCancel
+        YesNoCancel,
+        CancelNoSave
     }
 }

@@ -8,6 +8,8 @@ namespace Ixrano.RALSAVIA.PresentationFramework
         Error,
         Information,
         Question,
-        Warning
+        Warning,
+        None,
+        Asterisk = Information
     }
 }

@@ -12,6 +12,7 @@ namespace Ixrano.RALSAVIA.PresentationFramework
         OK,
         Second,
         Third,
-        Yes
+        Yes,
+        Undefined
     }
 }
