@@ -484,7 +484,7 @@ namespace Ixrano.RALSAVIA.Resource
 
         private IReadOnlyDictionary<string, IRalsaviaPhysicalQuantityList> ReadPhysicalQuantities()
         {
-            List<IPLC> physicalQuantities = DatabaseBackendEcu.GetPlcs("RALSAVIAPhysicalQuantityList");
+            List<IPLC> physicalQuantities = DatabaseBackendMeasurement.GetPlcs("RALSAVIAPhysicalQuantityList");
             if (physicalQuantities != null)
             {
                 return physicalQuantities.Select(x => new RalsaviaPhysicalQuantityList(x)).Cast<IRalsaviaPhysicalQuantityList>().ToDictionary(x => x.Name, x => x);
@@ -496,7 +496,7 @@ namespace Ixrano.RALSAVIA.Resource
         
         private IReadOnlyDictionary<string, IRalsaviaUnitSystem> ReadUnitSystems()
         {
-            List<IPLC> unitSystems = DatabaseBackendEcu.GetPlcs("RALSAVIAUnitList");
+            List<IPLC> unitSystems = DatabaseBackendMeasurement.GetPlcs("RALSAVIAUnitList");
             if (unitSystems != null)
             {
                 return unitSystems.Select(x => new RalsaviaUnitSystem(x, GetPhysicalQuantities())).Cast<IRalsaviaUnitSystem>().ToDictionary(x => x.Name, x => x);

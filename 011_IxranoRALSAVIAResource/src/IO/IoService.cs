@@ -15,7 +15,7 @@ namespace Ixrano.RALSAVIA.Resource.IO
         internal IoService(IPLC plc)
         {
             _plc = plc;
-            _commandType = CommandType.Invalid;
+            _commandType = CommandType.None;
             _minValue = double.NaN;
             _maxValue = double.NaN;
             _resolution = double.NaN;
@@ -119,7 +119,7 @@ namespace Ixrano.RALSAVIA.Resource.IO
         {
             get
             {
-                if (_commandType == CommandType.Invalid)
+                if (_commandType == CommandType.None)
                 {
                     var att = _plc.GetAttribute("CommandType");
                     if (att != null)
@@ -127,11 +127,11 @@ namespace Ixrano.RALSAVIA.Resource.IO
                         string type = att.ToString();
                         if (type.Equals("readIO", StringComparison.OrdinalIgnoreCase))
                         {
-                            _commandType = CommandType.ReadIo;
+                            _commandType = CommandType.ReadIO;
                         }
                         else if (type.Equals("controlIO", StringComparison.OrdinalIgnoreCase))
                         {
-                            _commandType = CommandType.ControlIo;
+                            _commandType = CommandType.ControlIO;
                         }
                     }
                 }
