@@ -49,7 +49,7 @@ namespace Obvavia
         ///     Signal Configuration database that is used by the Language manager.
         /// </param>
         /// <returns>The compiled program.</returns>
-        IBicProgram CompileBic(bool createStandardProgram, uint licenseSerialNumberFingerprint);
+        IBicProgram CompileBic(bool createStandardProgram = false, uint licenseSerialNumberFingerprint = 0u);
 
         /// <summary>
         /// Converts signal configurations to a list of bytes that can be deserialized to restore the original data.

@@ -16,15 +16,15 @@ namespace Obvavia.Snapshot
             Unit unit = input.OutputConnectors.First().Unit;
             switch (input.CurrentSignalRepresentations.First().Type)
             {
-                case SignalRepresentationType.DigitalSignal_Represented:
+                case SignalRepresentationType.Digital:
                     return new ParameterValue(
                         name,
-                        new Scaling(DataType.Unsigned, DataType.Unsigned, Encoding.Gaussian, ByteOrder.LittleEndian, null, null, null, null, null),
+                        new Scaling(DataType.Int32, DataType.Int32, Encoding.Default, ByteOrder.LittleEndian, null, null, null, null, null),
                         new StandardLength(8),
                         null);
 
-                case SignalRepresentationType.Scalar_Represented:
-                case SignalRepresentationType.Scalar_Represented_ErrorFlag:
+                case SignalRepresentationType.Analogue:
+                case SignalRepresentationType.Instrument:
                     if (unit == GetUnitSystem<RalsaviaSI>().MetresPerHour
                         || unit == GetUnitSystem<RalsaviaSI>().Millivolt
                         || unit == GetUnitSystem<RalsaviaSI>().Milliampere
@@ -44,7 +44,7 @@ namespace Obvavia.Snapshot
                     {
                         return new ParameterValue(
                             name,
-                            new Scaling(DataType.Unsigned, DataType.Signed, Encoding.Gaussian, ByteOrder.LittleEndian, unit, null, null, null, null)
+                            new Scaling(DataType.Int32, DataType.UInt32, Encoding.Default, ByteOrder.LittleEndian, unit, null, null, null, null)
                             {
                                 PhysicalToInternalComputationalMethod = new LinearFormula(new Numerator(1d, 2147483648d), new Denominator(1d)),
                                 InternalToPhysicalComputationalMethod = new LinearFormula(new Numerator(1d, int.MinValue), new Denominator(1d))
@@ -57,7 +57,7 @@ namespace Obvavia.Snapshot
                     {
                         return new ParameterValue(
                             name,
-                            new Scaling(DataType.Unsigned, DataType.Signed, Encoding.Gaussian, ByteOrder.LittleEndian, unit, null, null, null, null)
+                            new Scaling(DataType.Int32, DataType.UInt32, Encoding.Default, ByteOrder.LittleEndian, unit, null, null, null, null)
                             {
                                 PhysicalToInternalComputationalMethod = new LinearFormula(new Numerator(10d, 2147483648d), new Denominator(1d)),
                                 InternalToPhysicalComputationalMethod = new LinearFormula(new Numerator(1d, int.MinValue), new Denominator(10d))
@@ -71,7 +71,7 @@ namespace Obvavia.Snapshot
                     {
                         return new ParameterValue(
                             name,
-                            new Scaling(DataType.Unsigned, DataType.Signed, Encoding.Gaussian, ByteOrder.LittleEndian, unit, null, null, null, null)
+                            new Scaling(DataType.Int32, DataType.UInt32, Encoding.Default, ByteOrder.LittleEndian, unit, null, null, null, null)
                             {
                                 PhysicalToInternalComputationalMethod = new LinearFormula(new Numerator(100d, 2147483648d), new Denominator(1d)),
                                 InternalToPhysicalComputationalMethod = new LinearFormula(new Numerator(1d, int.MinValue), new Denominator(100d))
@@ -85,7 +85,7 @@ namespace Obvavia.Snapshot
                     {
                         return new ParameterValue(
                             name,
-                            new Scaling(DataType.Unsigned, DataType.Signed, Encoding.Gaussian, ByteOrder.LittleEndian, unit, null, null, null, null)
+                            new Scaling(DataType.Int32, DataType.UInt32, Encoding.Default, ByteOrder.LittleEndian, unit, null, null, null, null)
                             {
                                 PhysicalToInternalComputationalMethod = new LinearFormula(new Numerator(1000d, 2147483648d), new Denominator(1d)),
                                 InternalToPhysicalComputationalMethod = new LinearFormula(new Numerator(1d, int.MinValue), new Denominator(1000d))
@@ -96,14 +96,14 @@ namespace Obvavia.Snapshot
 
                     return new ParameterValue(
                         name,
-                        new Scaling(DataType.Unsigned, DataType.Signed, Encoding.Gaussian, ByteOrder.LittleEndian, unit, null, null, null, null),
+                        new Scaling(DataType.Int32, DataType.UInt32, Encoding.Default, ByteOrder.LittleEndian, unit, null, null, null, null),
                         new StandardLength(32),
                         null);
 
-                case SignalRepresentationType.Vector_Represented:
+                case SignalRepresentationType.Potentiometer:
                     return new ParameterValue(
                         name,
-                        new Scaling(DataType.Unsigned, DataType.Signed, Encoding.Gaussian, ByteOrder.LittleEndian, unit, null, null, null, null)
+                        new Scaling(DataType.Int32, DataType.UInt32, Encoding.Default, ByteOrder.LittleEndian, unit, null, null, null, null)
                         {
                             PhysicalToInternalComputationalMethod = new LinearFormula(new Numerator(1d, 2147483648d), new Denominator(1d)),
                             InternalToPhysicalComputationalMethod = new LinearFormula(new Numerator(1d, int.MinValue), new Denominator(1d))

@@ -33,14 +33,14 @@ namespace Obvavia.Snapshot
                 messageDefinition.Parameters.Add(
                     new ParameterValue(
                         "Id", 
-                        new Scaling(DataType.Unsigned, DataType.Unsigned, Encoding.Gaussian, ByteOrder.LittleEndian, null, null, null, null, null), 
+                        new Scaling(DataType.Int32, DataType.Int32, Encoding.Default, ByteOrder.LittleEndian, null, null, null, null, null), 
                         new StandardLength(8), 
                         null));
 
                 messageDefinition.Parameters.Add(
                     new ParameterValue(
                         "Value", 
-                        new Scaling(DataType.Unsigned, DataType.Unsigned, Encoding.Gaussian, ByteOrder.LittleEndian, null, null, null, null, null), 
+                        new Scaling(DataType.Int32, DataType.Int32, Encoding.Default, ByteOrder.LittleEndian, null, null, null, null, null), 
                         new StandardLength(8), 
                         null));
             }
@@ -50,14 +50,14 @@ namespace Obvavia.Snapshot
                 messageDefinition.Parameters.Add(
                     new ParameterValue(
                         "Id", 
-                        new Scaling(DataType.Unsigned, DataType.Unsigned, Encoding.Gaussian, ByteOrder.LittleEndian, null, null, null, null, null), 
+                        new Scaling(DataType.Int32, DataType.Int32, Encoding.Default, ByteOrder.LittleEndian, null, null, null, null, null), 
                         new StandardLength(8), 
                         null));
 
                 messageDefinition.Parameters.Add(
                     new ParameterValue(
                         "Value", 
-                        new Scaling(DataType.Unsigned, DataType.Unsigned, Encoding.Gaussian, ByteOrder.LittleEndian, null, null, null, null, null), 
+                        new Scaling(DataType.Int32, DataType.Int32, Encoding.Default, ByteOrder.LittleEndian, null, null, null, null, null), 
                         new StandardLength(8), 
                         null));
             }
@@ -67,14 +67,14 @@ namespace Obvavia.Snapshot
                 messageDefinition.Parameters.Add(
                     new ParameterValue(
                         "Id", 
-                        new Scaling(DataType.Unsigned, DataType.Unsigned, Encoding.Gaussian, ByteOrder.LittleEndian, null, null, null, null, null), 
+                        new Scaling(DataType.Int32, DataType.Int32, Encoding.Default, ByteOrder.LittleEndian, null, null, null, null, null), 
                         new StandardLength(8), 
                         null));
 
                 messageDefinition.Parameters.Add(
                     new ParameterValue(
                         "Value", 
-                        new Scaling(DataType.Unsigned, DataType.Unsigned, Encoding.Gaussian, ByteOrder.LittleEndian, null, null, null, null, null), 
+                        new Scaling(DataType.Int32, DataType.Int32, Encoding.Default, ByteOrder.LittleEndian, null, null, null, null, null), 
                         new StandardLength(32), 
                         null));
             }
@@ -84,14 +84,14 @@ namespace Obvavia.Snapshot
                 messageDefinition.Parameters.Add(
                     new ParameterValue(
                         "Id", 
-                        new Scaling(DataType.Unsigned, DataType.Unsigned, Encoding.Gaussian, ByteOrder.LittleEndian, null, null, null, null, null), 
+                        new Scaling(DataType.Int32, DataType.Int32, Encoding.Default, ByteOrder.LittleEndian, null, null, null, null, null), 
                         new StandardLength(8), 
                         null));
 
                 messageDefinition.Parameters.Add(
                     new ParameterValue(
                         "Value", 
-                        new Scaling(DataType.Unsigned, DataType.Unsigned, Encoding.Gaussian, ByteOrder.LittleEndian, null, null, null, null, null), 
+                        new Scaling(DataType.Int32, DataType.Int32, Encoding.Default, ByteOrder.LittleEndian, null, null, null, null, null), 
                         new StandardLength(32), 
                         null));
             }

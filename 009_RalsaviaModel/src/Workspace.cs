@@ -1,4 +1,3 @@
-using Obvavia.LanguageModel;
 using Ralsavia.Model.Implementation;
 using Ralsavia.Model.Schematics;
 using Ixrano.Units;

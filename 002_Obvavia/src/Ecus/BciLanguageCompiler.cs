@@ -137,7 +137,7 @@ namespace Obvavia.Ecus
             var serializer = new SignalConfigurationSerializer(database, traceCallback);
             var signalConfigurationCode = serializer.Serialize().ToList();
 
-            _programCode.Add((byte)BCiInstruction.SIGNAL_CFG);
+            _programCode.Add((byte)Command.SignalConfiguration);
             _programCode.AddRange(signalConfigurationCode);
         }
 
@@ -166,7 +166,7 @@ namespace Obvavia.Ecus
 
             var sourceConnector = inputConnector.ConnectedTo.Source;
 
-            if (sourceConnector.OppositeConnector != null && sourceConnector.Type == ConnectorType.SchemaExternal)
+            if (sourceConnector.OppositeConnector != null && sourceConnector.Type == ConnectorType.ItemExternal)
             {
                 CompileRecursivelyFromConnector(sourceConnector.OppositeConnector);
                 InsertMetaExitSchemaScope();
@@ -419,7 +419,7 @@ namespace Obvavia.Ecus
             out int temporaryRegistersIndexInCode, out int stackSizeIndexInCode)
         {
             Trace("BEGIN_SCHEMA");
-            _programCode.Add((byte) BCiInstruction.BEGIN_SCHEMA);
+            _programCode.Add((byte) Command.BeginSchema);
 
             var uniqueInputsList = new List<string>();
             var uniqueInputs = new List<Input>();
@@ -532,20 +532,20 @@ namespace Obvavia.Ecus
             {
                 throw new InternalErrorException("Non-empty stack when ending a schema during compilation!");
             }
-            _programCode.Add((byte)BCiInstruction.END_SCHEMA);
+            _programCode.Add((byte)Command.EndSchema);
         }
 
         private void InsertBye()
         {
             Trace("BYE");
-            _programCode.Add((byte)BCiInstruction.BYE);
+            _programCode.Add((byte)Command.Bye);
         }
 
         private void InsertAndOperator(int numberOfInputs)
         {
             Trace($"AND {numberOfInputs}");
 
-            _programCode.Add((byte)BCiInstruction.AND);
+            _programCode.Add((byte)Command.And);
             _programCode.Add((byte)numberOfInputs);
             EmulateEcuStack(Command.And, numberOfInputs);
         }
@@ -554,7 +554,7 @@ namespace Obvavia.Ecus
         {
             Trace($"OR {numberOfInputs}");
 
-            _programCode.Add((byte) BCiInstruction.OR);
+            _programCode.Add((byte) Command.Or);
             _programCode.Add((byte)numberOfInputs);
             EmulateEcuStack(Command.Or, numberOfInputs);
         }
@@ -563,7 +563,7 @@ namespace Obvavia.Ecus
         {
             Trace("NOT");
 
-            _programCode.Add((byte) BCiInstruction.NOT);
+            _programCode.Add((byte) Command.Not);
             EmulateEcuStack(Command.Not);
         }
 
@@ -573,17 +573,17 @@ namespace Obvavia.Ecus
             _persistentRegisters.AllocateRegister(toggleOperator, out var indexOfRegister);
 
             Trace($"PLOAD {indexOfRegister}");
-            _programCode.Add((byte) BCiInstruction.PLOAD);
+            _programCode.Add((byte) Command.PLoad);
             _programCode.Add((byte)indexOfRegister);
             EmulateEcuStack(Command.PLoad);
 
             Trace($"TOGGLE, ID:{toggleOperator.Id}");
-            _programCode.Add((byte)BCiInstruction.TOGGLE);
+            _programCode.Add((byte)Command.Toggle);
             _programCode.Add(toggleOperator.Id);
             EmulateEcuStack(Command.Toggle);
 
             Trace($"PSTORE {indexOfRegister}");
-            _programCode.Add((byte)BCiInstruction.PSTORE);
+            _programCode.Add((byte)Command.PStore);
             _programCode.Add((byte)indexOfRegister);
             EmulateEcuStack(Command.PStore);
         }
@@ -594,34 +594,34 @@ namespace Obvavia.Ecus
             _persistentRegisters.AllocateRegister(persistentToggleOperator, out var indexOfRegister);
 
             Trace($"PLOAD {indexOfRegister}");
-            _programCode.Add((byte) BCiInstruction.PLOAD);
+            _programCode.Add((byte) Command.PLoad);
             _programCode.Add((byte)indexOfRegister);
             EmulateEcuStack(Command.PLoad);
 
             if (persistentToggleOperator.IsPersistent == false)
             {
                 Trace($"TOGGLE, ID:{persistentToggleOperator.Id}");
-                _programCode.Add((byte)BCiInstruction.TOGGLE);
+                _programCode.Add((byte)Command.Toggle);
                 _programCode.Add(persistentToggleOperator.Id);
                 EmulateEcuStack(Command.Toggle);
             }
             else
             {
                 Trace($"PERSISTENT TOGGLE, ID:{persistentToggleOperator.Id}");
-                _programCode.Add((byte)BCiInstruction.PERSISTENT_TOGGLE);
+                _programCode.Add((byte)Command.PersistentToggle);
                 _programCode.Add(persistentToggleOperator.Id);
                 EmulateEcuStack(Command.PersistentToggle);
             }
 
             Trace($"PSTORE {indexOfRegister}");
-            _programCode.Add((byte)BCiInstruction.PSTORE);
+            _programCode.Add((byte)Command.PStore);
             _programCode.Add((byte)indexOfRegister);
             EmulateEcuStack(Command.PStore);
         }
 
         private void InsertILoad(Input input)
         {
-            _programCode.Add((byte) BCiInstruction.ILOAD);
+            _programCode.Add((byte) Command.Iload);
 
             if (!_inputs.FindIndexOfRegister(input.Name, out uint registerIndex))
             {
@@ -642,7 +642,7 @@ namespace Obvavia.Ecus
                 throw new InternalErrorException("Trying to insert OStore with connector that doesn't belong to an Output");
             }
 
-            _programCode.Add((byte) BCiInstruction.OSTORE);
+            _programCode.Add((byte) Command.OStore);
 
             if (!_outputs.FindIndexOfRegister(inputConnectorForOutput.UniqueId, out uint registerIndex))
             {
@@ -658,7 +658,7 @@ namespace Obvavia.Ecus
 
         private void InsertRStore(BranchOperator item)
         {
-            _programCode.Add((byte) BCiInstruction.RSTORE);
+            _programCode.Add((byte) Command.RStore);
             _temporaryRegisters.AllocateRegister(item, out uint registerToUse);
             Trace($"RSTORE {registerToUse}");
             _programCode.Add((byte) registerToUse);
@@ -667,7 +667,7 @@ namespace Obvavia.Ecus
 
         private void InsertRLoad(BranchOperator item)
         {
-            _programCode.Add((byte) BCiInstruction.RLOAD);
+            _programCode.Add((byte) Command.RLoad);
 
             if (!_temporaryRegisters.FindIndexOfRegister(item, out uint registerIndex))
             {
@@ -686,19 +686,19 @@ namespace Obvavia.Ecus
             _persistentRegisters.AllocateRegister(setResetOperator, out var indexOfRegister);
 
             Trace($"PLOAD {indexOfRegister}");
-            _programCode.Add((byte) BCiInstruction.PLOAD);
+            _programCode.Add((byte) Command.PLoad);
             _programCode.Add((byte)indexOfRegister);
             EmulateEcuStack(Command.PLoad);
 
             setResetOperator.Id = NextId(true, false);
             Trace($"SET-RESET, ID:{setResetOperator.Id}");
-            _programCode.Add((byte)BCiInstruction.SET_RESET);
+            _programCode.Add((byte)Command.SetReset);
             _programCode.Add(setResetOperator.Id);
 
             EmulateEcuStack(Command.SetReset);
 
             Trace($"PSTORE {indexOfRegister}");
-            _programCode.Add((byte)BCiInstruction.PSTORE);
+            _programCode.Add((byte)Command.PStore);
             _programCode.Add((byte)indexOfRegister);
             EmulateEcuStack(Command.PStore);
         }
@@ -709,27 +709,27 @@ namespace Obvavia.Ecus
             _persistentRegisters.AllocateRegister(setResetWithPersistentOperator, out var indexOfRegister);
 
             Trace($"PLOAD {indexOfRegister}");
-            _programCode.Add((byte) BCiInstruction.PLOAD);
+            _programCode.Add((byte) Command.PLoad);
             _programCode.Add((byte)indexOfRegister);
             EmulateEcuStack(Command.PLoad);
 
             if (setResetWithPersistentOperator.IsPersistent == false)
             {
                 Trace($"SET-RESET, ID:{setResetWithPersistentOperator.Id}");
-                _programCode.Add((byte)BCiInstruction.SET_RESET);
+                _programCode.Add((byte)Command.SetReset);
                 _programCode.Add(setResetWithPersistentOperator.Id);
                 EmulateEcuStack(Command.SetReset);
             }
             else
             {
                 Trace($"PERSISTENT SET-RESET, ID:{setResetWithPersistentOperator.Id}");
-                _programCode.Add((byte)BCiInstruction.PERSISTENT_SET_RESET);
+                _programCode.Add((byte)Command.PersistentSetReset);
                 _programCode.Add(setResetWithPersistentOperator.Id);
                 EmulateEcuStack(Command.PersistentSetReset);
             }
 
             Trace($"PSTORE {indexOfRegister}");
-            _programCode.Add((byte)BCiInstruction.PSTORE);
+            _programCode.Add((byte)Command.PStore);
             _programCode.Add((byte)indexOfRegister);
             EmulateEcuStack(Command.PStore);
         }
@@ -737,7 +737,7 @@ namespace Obvavia.Ecus
         private void InsertConstant(Constant constant)
         {
             Trace($"CONSTANT, VALUE: {constant.Value}");
-            _programCode.Add((byte) BCiInstruction.CONSTANT);
+            _programCode.Add((byte) Command.Constant);
 
             InsertIntegerValue(constant.Value);
             InsertMetaUnit(constant.OutputConnectors[0].Unit);
@@ -750,19 +750,19 @@ namespace Obvavia.Ecus
             _persistentRegisters.AllocateRegister(timerOperator, out var indexOfRegister);
 
             Trace($"PLOAD {indexOfRegister}");
-            _programCode.Add((byte) BCiInstruction.PLOAD);
+            _programCode.Add((byte) Command.PLoad);
             _programCode.Add((byte)indexOfRegister);
             EmulateEcuStack(Command.PLoad);
 
             timerOperator.Id = NextId(false, false);
             Trace($"TIMER, ID:{timerOperator.Id}");
-            _programCode.Add((byte)BCiInstruction.TIMER);
+            _programCode.Add((byte)Command.Timer);
             _programCode.Add(timerOperator.Id);
 
             EmulateEcuStack(Command.Timer);
 
             Trace($"PSTORE {indexOfRegister}");
-            _programCode.Add((byte)BCiInstruction.PSTORE);
+            _programCode.Add((byte)Command.PStore);
             _programCode.Add((byte)indexOfRegister);
             EmulateEcuStack(Command.PStore);
         }
@@ -772,19 +772,19 @@ namespace Obvavia.Ecus
             _persistentRegisters.AllocateRegister(onDelayTimerOperator, out var indexOfRegister);
 
             Trace($"PLOAD {indexOfRegister}");
-            _programCode.Add((byte)BCiInstruction.PLOAD);
+            _programCode.Add((byte)Command.PLoad);
             _programCode.Add((byte)indexOfRegister);
             EmulateEcuStack(Command.PLoad);
 
             onDelayTimerOperator.Id = NextId(false, false);
             Trace($"ONDELAY, ID:{onDelayTimerOperator.Id}");
-            _programCode.Add((byte)BCiInstruction.ON_DELAY);
+            _programCode.Add((byte)Command.OnDelayTimer);
             _programCode.Add(onDelayTimerOperator.Id);
 
             EmulateEcuStack(Command.OnDelayTimer);
 
             Trace($"PSTORE {indexOfRegister}");
-            _programCode.Add((byte)BCiInstruction.PSTORE);
+            _programCode.Add((byte)Command.PStore);
             _programCode.Add((byte)indexOfRegister);
             EmulateEcuStack(Command.PStore);
         }
@@ -794,19 +794,19 @@ namespace Obvavia.Ecus
             _persistentRegisters.AllocateRegister(offDelayTimerOperator, out var indexOfRegister);
 
             Trace($"PLOAD {indexOfRegister}");
-            _programCode.Add((byte)BCiInstruction.PLOAD);
+            _programCode.Add((byte)Command.PLoad);
             _programCode.Add((byte)indexOfRegister);
             EmulateEcuStack(Command.PLoad);
 
             offDelayTimerOperator.Id = NextId(false, false);
             Trace($"OFFDELAY, ID:{offDelayTimerOperator.Id}");
-            _programCode.Add((byte)BCiInstruction.OFF_DELAY);
+            _programCode.Add((byte)Command.OffDelayTimer);
             _programCode.Add(offDelayTimerOperator.Id);
 
             EmulateEcuStack(Command.OffDelayTimer);
 
             Trace($"PSTORE {indexOfRegister}");
-            _programCode.Add((byte)BCiInstruction.PSTORE);
+            _programCode.Add((byte)Command.PStore);
             _programCode.Add((byte)indexOfRegister);
             EmulateEcuStack(Command.PStore);
         }
@@ -814,42 +814,42 @@ namespace Obvavia.Ecus
         private void InsertGreaterThanOperator()
         {
             Trace("GREATER_THAN");
-            _programCode.Add((byte) BCiInstruction.GREATER_THAN);
+            _programCode.Add((byte) Command.GreaterThan);
             EmulateEcuStack(Command.GreaterThan);
         }
 
         private void InsertGreaterThanOrEqualToOperator()
         {
             Trace("GREATER_THAN_OR_EQUAL");
-            _programCode.Add((byte) BCiInstruction.GREATER_THAN_OR_EQUAL);
+            _programCode.Add((byte) Command.GreaterThanOrEqualTo);
             EmulateEcuStack(Command.GreaterThanOrEqualTo);
         }
 
         private void InsertLessThanOperator()
         {
             Trace("LESS_THAN");
-            _programCode.Add((byte) BCiInstruction.LESS_THAN);
+            _programCode.Add((byte) Command.LessThan);
             EmulateEcuStack(Command.LessThan);
         }
 
         private void InsertLessThanOrEqualToOperator()
         {
             Trace("LESS_THAN_OR_EQUAL");
-            _programCode.Add((byte) BCiInstruction.LESS_THAN_OR_EQUAL);
+            _programCode.Add((byte) Command.LessThanOrEqualTo);
             EmulateEcuStack(Command.LessThanOrEqualTo);
         }
 
         private void InsertNotEqualToOperator()
         {
             Trace("NOT_EQUAL");
-            _programCode.Add((byte) BCiInstruction.NOT_EQUAL);
+            _programCode.Add((byte) Command.NotEqualTo);
             EmulateEcuStack(Command.NotEqualTo);
         }
 
         private void InsertEqualToOperator()
         {
             Trace("EQUAL");
-            _programCode.Add((byte) BCiInstruction.EQUAL);
+            _programCode.Add((byte) Command.EqualTo);
             EmulateEcuStack(Command.EqualTo);
         }
 
@@ -879,7 +879,7 @@ namespace Obvavia.Ecus
 
             var stringValue = (value & 0x80) == 0 ? value.ToString() : (Convert.ToInt32(value) - 256).ToString();
             Trace($"Inserting unit scaling command {Enum.GetName(typeof(Command), unitScalingCommand)}, power {stringValue}");
-            _programCode.Add((byte)BCiInstruction.SCALE_MULT_POW_TEN);
+            _programCode.Add((byte)Command.ScaleMultPowTen);
             _programCode.Add(value);
             EmulateEcuStack(Command.ScaleMultPowTen);
         }
@@ -888,7 +888,7 @@ namespace Obvavia.Ecus
         {
             Trace($"ADD {numberOfInputs}");
 
-            _programCode.Add((byte) BCiInstruction.ADD);
+            _programCode.Add((byte) Command.Add);
             _programCode.Add((byte)numberOfInputs);
             EmulateEcuStack(Command.Add, numberOfInputs);
         }
@@ -897,7 +897,7 @@ namespace Obvavia.Ecus
         {
             Trace("SUB");
 
-            _programCode.Add((byte) BCiInstruction.SUB);
+            _programCode.Add((byte) Command.Subtract);
             EmulateEcuStack(Command.Subtract, 2);
         }
 
@@ -905,7 +905,7 @@ namespace Obvavia.Ecus
         {
             Trace($"MUL {numberOfInputs}");
 
-            _programCode.Add((byte) BCiInstruction.MUL);
+            _programCode.Add((byte) Command.Multiply);
             _programCode.Add((byte)numberOfInputs);
             EmulateEcuStack(Command.Multiply, numberOfInputs);
         }
@@ -914,7 +914,7 @@ namespace Obvavia.Ecus
         {
             Trace("DIV");
 
-            _programCode.Add((byte) BCiInstruction.DIV);
+            _programCode.Add((byte) Command.Divide);
             EmulateEcuStack(Command.Divide, 2);
         }
 
@@ -924,7 +924,7 @@ namespace Obvavia.Ecus
 
             Trace($"STEPWISE_LINEAR_CONVERSION, {nPoints} POINTS");
 
-            _programCode.Add((byte) BCiInstruction.STEPWISE_LINEAR_CONVERSION);
+            _programCode.Add((byte) Command.StepwiseLinearConversion);
             _programCode.Add((byte)nPoints);
 
             foreach (var (x, y) in slcOp.GetUnitScaledDataPoints())
@@ -948,9 +948,9 @@ namespace Obvavia.Ecus
 
             Trace($"PLOAD {indexOfPositiveEdgeStoreClone}");
             Trace($"PLOAD {indexOfNegativeEdgeClone}");
-            _programCode.Add((byte)BCiInstruction.PLOAD);
+            _programCode.Add((byte)Command.PLoad);
             _programCode.Add((byte)indexOfNegativeEdgeClone);
-            _programCode.Add((byte)BCiInstruction.PLOAD);
+            _programCode.Add((byte)Command.PLoad);
             _programCode.Add((byte)indexOfPositiveEdgeStoreClone);
             EmulateEcuStack(Command.PLoad);
             EmulateEcuStack(Command.PLoad);
@@ -958,23 +958,23 @@ namespace Obvavia.Ecus
             if (pushButtonWithPersistentOperator.IsPersistent == false)
             {
                 Trace($"PUSH-BUTTON, ID:{pushButtonWithPersistentOperator.Id}");
-                _programCode.Add((byte)BCiInstruction.PUSH_BUTTON);
+                _programCode.Add((byte)Command.PushButtton);
                 _programCode.Add(pushButtonWithPersistentOperator.Id);
                 EmulateEcuStack(Command.PushButtton);
             }
             else
             {
                 Trace($"PERSISTENT PUSH-BUTTON, ID:{pushButtonWithPersistentOperator.Id}");
-                _programCode.Add((byte)BCiInstruction.PERSISTENT_PUSH_BUTTON);
+                _programCode.Add((byte)Command.PersistentPushButton);
                 _programCode.Add(pushButtonWithPersistentOperator.Id);
                 EmulateEcuStack(Command.PersistentPushButton);
             }
 
             Trace($"PSTORE {indexOfPositiveEdgeStoreClone}");
-            _programCode.Add((byte)BCiInstruction.PSTORE);
+            _programCode.Add((byte)Command.PStore);
             _programCode.Add((byte)indexOfPositiveEdgeStoreClone);
             Trace($"PSTORE {indexOfNegativeEdgeClone}");
-            _programCode.Add((byte)BCiInstruction.PSTORE);
+            _programCode.Add((byte)Command.PStore);
             _programCode.Add((byte)indexOfNegativeEdgeClone);
             EmulateEcuStack(Command.PStore);
             EmulateEcuStack(Command.PStore);
@@ -996,27 +996,27 @@ namespace Obvavia.Ecus
             _persistentRegisters.AllocateRegister(sampleAndHoldWithPersistentOperator, out var indexOfRegister);
 
             Trace($"PLOAD {indexOfRegister}");
-            _programCode.Add((byte)BCiInstruction.PLOAD);
+            _programCode.Add((byte)Command.PLoad);
             _programCode.Add((byte)indexOfRegister);
             EmulateEcuStack(Command.PLoad);
 
             if (sampleAndHoldWithPersistentOperator.IsPersistent == false)
             {
                 Trace($"SAMPLE-AND-HOLD, ID:{sampleAndHoldWithPersistentOperator.Id}");
-                _programCode.Add((byte)BCiInstruction.SAMPLE_AND_HOLD);
+                _programCode.Add((byte)Command.SampleAndHold);
                 _programCode.Add(sampleAndHoldWithPersistentOperator.Id);
                 EmulateEcuStack(Command.SampleAndHold);
             }
             else
             {
                 Trace($"PERSISTENT SAMPLE-AND-HOLD, ID:{sampleAndHoldWithPersistentOperator.Id}");
-                _programCode.Add((byte)BCiInstruction.PERSISTENT_SAMPLE_AND_HOLD);
+                _programCode.Add((byte)Command.PersistentSampleAndHold);
                 _programCode.Add(sampleAndHoldWithPersistentOperator.Id);
                 EmulateEcuStack(Command.PersistentSampleAndHold);
             }
 
             Trace($"PSTORE {indexOfRegister}");
-            _programCode.Add((byte)BCiInstruction.PSTORE);
+            _programCode.Add((byte)Command.PStore);
             _programCode.Add((byte)indexOfRegister);
             EmulateEcuStack(Command.PStore);
         }
@@ -1027,7 +1027,7 @@ namespace Obvavia.Ecus
 
             Trace($"ANALOGUE SWITCH {numberOfInputConnectors}");
 
-            _programCode.Add((byte) BCiInstruction.ANALOGUE_SWITCH);
+            _programCode.Add((byte) Command.AnalogueSwitch);
             _programCode.Add((byte)numberOfInputConnectors);
 
             foreach (var point in dataPoints)
@@ -1042,7 +1042,7 @@ namespace Obvavia.Ecus
         {
             Trace("BOOLEAN_SWITCH");
 
-            _programCode.Add((byte) BCiInstruction.BOOLEAN_SWITCH);
+            _programCode.Add((byte) Command.BooleanSwitch);
             EmulateEcuStack(Command.BooleanSwitch);
         }
 
@@ -1050,19 +1050,19 @@ namespace Obvavia.Ecus
         {
             pulseGeneratorOperator.Id = NextId(false, false);
             Trace($"PULSE_GENERATOR, ID:{pulseGeneratorOperator.Id}");
-            _programCode.Add((byte)BCiInstruction.PULSE_GENERATOR);
+            _programCode.Add((byte)Command.PulseGenerator);
             _programCode.Add(pulseGeneratorOperator.Id);
             EmulateEcuStack(Command.PulseGenerator);
         }
 
         private void InsertMetaDeclareMetaVersion()
         {
-            _programCode.Add((byte)BCiInstruction.META);
+            _programCode.Add((byte)Command.MetaData);
             _programCode.Add(2);
-            _programCode.Add((byte)MetaCmd.DeclareMetaVersion);
+            _programCode.Add((byte)MetaCommand.DeclareMetaVersion);
             _programCode.Add(0);
             Trace("META");
-            Trace($"MetaCmd: {nameof(MetaCmd.DeclareMetaVersion)} 0x{(byte)MetaCmd.DeclareMetaVersion:X2}");
+            Trace($"MetaCmd: {nameof(MetaCommand.DeclareMetaVersion)} 0x{(byte)MetaCommand.DeclareMetaVersion:X2}");
         }
 
         private void EnsureMetaVersionHasBeenDeclared()
@@ -1097,11 +1097,11 @@ namespace Obvavia.Ecus
             {
                 throw new InternalErrorException("Found scope with more than 255 subscopes");
             }
-            tempProgramCode.Insert(0, (byte)MetaCmd.DeclareSchemaScopes);
-            Trace($"MetaCmd: { nameof(MetaCmd.DeclareSchemaScopes) } MetaTags:{ nSchemaScopes }");
+            tempProgramCode.Insert(0, (byte)MetaCommand.DeclareSchemaScopes);
+            Trace($"MetaCmd: { nameof(MetaCommand.DeclareSchemaScopes) } MetaTags:{ nSchemaScopes }");
             do
             {
-                var programTable = new List<byte>{(byte)BCiInstruction.META};
+                var programTable = new List<byte>{(byte)Command.MetaData};
                 if (tempProgramCode.Count > 0xFF)
                 {
                     programTable.Add((byte)0xFF);
@@ -1121,7 +1121,7 @@ namespace Obvavia.Ecus
 
         private void InsertMetaDeclareSchemaSubScopes(SchemaScope scope, List<byte> tempProgramCode)
         {
-            tempProgramCode.Add((byte)MetaCmd.DeclareSchemaSubScopes);
+            tempProgramCode.Add((byte)MetaCommand.DeclareSchemaSubScopes);
             try
             {
                 tempProgramCode.Add(Convert.ToByte(scope.SubScopes.Count));
@@ -1130,7 +1130,7 @@ namespace Obvavia.Ecus
             {
                 throw new InternalErrorException("Found scope with more than 255 subscopes");
             }
-            Trace($"MetaCmd: {nameof(MetaCmd.DeclareSchemaSubScopes)} Scopes:{scope.SubScopes.Count}");
+            Trace($"MetaCmd: {nameof(MetaCommand.DeclareSchemaSubScopes)} Scopes:{scope.SubScopes.Count}");
             foreach (var subscope in scope.SubScopes)
             {
                 InsertMetaDeclareScope(subscope, tempProgramCode);
@@ -1139,12 +1139,12 @@ namespace Obvavia.Ecus
 
         private void InsertMetaDeclareScope(SchemaScope scope, List<byte> tempProgramCode)
         {
-            tempProgramCode.Add((byte)MetaCmd.DeclareScope);
+            tempProgramCode.Add((byte)MetaCommand.DeclareScope);
             tempProgramCode.Add((byte)scope.FunctionObject.Type);
             byte[] idbyteArray = BitConverter.GetBytes(scope.FunctionObject.Identifier);
             tempProgramCode.Add(idbyteArray[1]);
             tempProgramCode.Add(idbyteArray[0]);
-            Trace($"MetaCmd: {nameof(MetaCmd.DeclareScope)} EnumNo:{scope.EnumNumber} Type:{scope.FunctionObject.Type.ToString()} Id:{scope.FunctionObject.Identifier}");
+            Trace($"MetaCmd: {nameof(MetaCommand.DeclareScope)} EnumNo:{scope.EnumNumber} Type:{scope.FunctionObject.Type.ToString()} Id:{scope.FunctionObject.Identifier}");
 
             if (scope.SubScopes.Count > 0)
             {
@@ -1160,34 +1160,34 @@ namespace Obvavia.Ecus
             }
             if (_schemaScopeHandler.SetCurrentSchemaScope(schema))
             {
-                _programCode.Add((byte)BCiInstruction.META);
+                _programCode.Add((byte)Command.MetaData);
                 _programCode.Add(2);
-                _programCode.Add((byte)MetaCmd.SetSchemaScope);
+                _programCode.Add((byte)MetaCommand.SetSchemaScope);
                 _programCode.Add(_schemaScopeHandler.CurrentScope.EnumNumber);
                 Trace("META");
-                Trace($"MetaCmd: {nameof(MetaCmd.SetSchemaScope)} {_schemaScopeHandler.CurrentScope.EnumNumber}");
+                Trace($"MetaCmd: {nameof(MetaCommand.SetSchemaScope)} {_schemaScopeHandler.CurrentScope.EnumNumber}");
             }
         }
 
         private void InsertMetaEnterSchemaScope(LanguageModel.Schema schema)
         {
             _schemaScopeHandler.EnterSchemaScope(schema);
-            _programCode.Add((byte)BCiInstruction.META);
+            _programCode.Add((byte)Command.MetaData);
             _programCode.Add(2);
-            _programCode.Add((byte)MetaCmd.EnterSchemaScope);
+            _programCode.Add((byte)MetaCommand.EnterSchemaScope);
             _programCode.Add(_schemaScopeHandler.CurrentScope.EnumNumber);
             Trace("META");
-            Trace($"MetaCmd: {nameof(MetaCmd.EnterSchemaScope)} {_schemaScopeHandler.CurrentScope.EnumNumber}");
+            Trace($"MetaCmd: {nameof(MetaCommand.EnterSchemaScope)} {_schemaScopeHandler.CurrentScope.EnumNumber}");
         }
 
         private void InsertMetaExitSchemaScope()
         {
             _schemaScopeHandler.ExitSchemaScope();
-            _programCode.Add((byte)BCiInstruction.META);
+            _programCode.Add((byte)Command.MetaData);
             _programCode.Add(1);
-            _programCode.Add((byte)MetaCmd.ExitSchemaScope);
+            _programCode.Add((byte)MetaCommand.ExitSchemaScope);
             Trace("META");
-            Trace($"MetaCmd: {nameof(MetaCmd.ExitSchemaScope)}");
+            Trace($"MetaCmd: {nameof(MetaCommand.ExitSchemaScope)}");
         }
 
         private void InsertMetaUnit(Ixrano.Units.Unit unit)
@@ -1203,9 +1203,9 @@ namespace Obvavia.Ecus
             }
 
             EnsureMetaVersionHasBeenDeclared();
-            _programCode.Add((byte)BCiInstruction.META);
+            _programCode.Add((byte)Command.MetaData);
             _programCode.Add(5);
-            _programCode.Add((byte)MetaCmd.Unit);
+            _programCode.Add((byte)MetaCommand.Unit);
             _programCode.Add(unitBytes[0]);
             _programCode.Add(unitBytes[1]);
             _programCode.Add(unitBytes[2]);
@@ -1243,10 +1243,10 @@ namespace Obvavia.Ecus
             switch (io)
             {
                 case LanguageModel.Outputs.MessageDefinedOutput _:
-                    _programCode.Add(io.IsDigital ? (byte) InputDrivers.GenericDigitalSignal : (byte) OutputDrivers.GenericAnalogueSignal);
+                    _programCode.Add(io.IsDigital ? (byte) InputDrivers.GenericInternalSignal : (byte) OutputDrivers.GenericAnalogueSignal);
                     break;
                 case LanguageModel.Inputs.MessageDefinedInput _:
-                    _programCode.Add(io.IsDigital ? (byte) InputDrivers.GenericDigitalSignal : (byte) InputDrivers.GenericMessageInput);
+                    _programCode.Add(io.IsDigital ? (byte) InputDrivers.GenericInternalSignal : (byte) OutputDrivers.GenericAnalogueSignal);
                     break;
                 default:
                     throw new InternalErrorException("Found no handling for the type of IMessageDefinedInputOutput " + io.GetType().Name);
@@ -1260,10 +1260,10 @@ namespace Obvavia.Ecus
             switch (io)
             {
                 case LanguageModel.Outputs.InternalVariableSetSignal _:
-                    _programCode.Add((byte) InputDrivers.InternalOutput);
+                    _programCode.Add((byte) OutputDrivers.InternalSetSignal);
                     break;
                 case LanguageModel.Inputs.InternalVariableGetSignal _:
-                    _programCode.Add((byte) InputDrivers.GenericDigitalSignal);
+                    _programCode.Add((byte) InputDrivers.GenericInternalSignal);
                     break;
                 default:
                     throw new InternalErrorException("Found no handling for the type of IMessageDefinedInputOutput " + io.GetType().Name);
@@ -1299,20 +1299,20 @@ namespace Obvavia.Ecus
             if (signalType == SignalType.Digital)
             {
                 Trace("-- -- -- Assigning Generic Driver for External Digital Signals");
-                _programCode.Add((byte) InputDrivers.GenericExternalSignal);
+                _programCode.Add((byte) InputDrivers.GenericExternalDigitalSignal);
             }
             else if (signalType == SignalType.Analogue)
             {
                 Trace("-- -- -- Assigning Analogue driver");
                 if (input is ResistanceInputPin resistanceInputPin)
                 {
-                    if (resistanceInputPin.ResistanceRange == SignalRepresentationType.AnalogueLowRange)
+                    if (resistanceInputPin.ResistanceRange == ResistanceRange.Low)
                     {
-                        _programCode.Add((byte) InputDrivers.AnalogueLowRange);
+                        _programCode.Add((byte) InputDrivers.AnalogueResistanceLowRange);
                     }
                     else
                     {
-                        _programCode.Add((byte) InputDrivers.AnalogueHighRange);
+                        _programCode.Add((byte) InputDrivers.AnalogueResistanceHighRange);
                     }
                 }
                 else
@@ -1360,7 +1360,7 @@ namespace Obvavia.Ecus
             if (signalType == SignalType.Digital)
             {
                 Trace("-- -- -- Assigning Generic Digital Driver for Internal Signals");
-                _programCode.Add((byte) OutputDrivers.GenericInternalSignalDigital);
+                _programCode.Add((byte) OutputDrivers.GenericInternalDigitalSignal);
             }
             else if (signalType == SignalType.Potentiometer)
             {
@@ -1368,7 +1368,7 @@ namespace Obvavia.Ecus
                 switch (output.Name)
                 {
                     case "BWE-EngineSpeedAnalogueControl1":
-                        _programCode.Add((byte) OutputDrivers.PotiFixedEngineSpeed);
+                        _programCode.Add((byte) OutputDrivers.EngineSpeedInternalAnalogueSignal);
                         break;
                     default:
                         throw new InternalErrorException("Found Output " + output.Name +
@@ -1378,7 +1378,7 @@ namespace Obvavia.Ecus
             else if (signalType == SignalType.Analogue)
             {
                 Trace("-- -- -- Assigning Generic Analogue Driver for Internal Signals");
-                _programCode.Add((byte) OutputDrivers.GenericInternalSignalAnalogue);
+                _programCode.Add((byte) OutputDrivers.GenericAnalogueSignal);
             } else
             {
                 // There is no driver for Instrument control signals
@@ -1402,8 +1402,8 @@ namespace Obvavia.Ecus
                 case SignalType.Digital:
                     AssignOutputPinDriver(output.ElectricalCharacteristic, new Dictionary<ElectricalCharacteristic, OutputDrivers>
                     {
-                        {ElectricalCharacteristic.HighSide, OutputDrivers.GenericDigitalHighSide},
-                        { ElectricalCharacteristic.LowSide, OutputDrivers.GenericDigitalLowSide },
+                        {ElectricalCharacteristic.HighSide, OutputDrivers.GenericDigitalSignalHighSide},
+                        { ElectricalCharacteristic.LowSide, OutputDrivers.GenericDigitalSignalLowSide },
                     });
                     InsertOutputPinIdentifier(output, signalRepresentations, signalType, SignalRepresentationType.Digital);
                     break;
@@ -1419,11 +1419,11 @@ namespace Obvavia.Ecus
                         case "BWE-EngineOilPressure":
                             if (output.ElectricalCharacteristic == ElectricalCharacteristic.HighSide)
                             {
-                                _programCode.Add((byte)OutputDrivers.InstrEngineOilPressureHighSide);
+                                _programCode.Add((byte)OutputDrivers.EngineOilPressureHighSide);
                             }
                             else if (output.ElectricalCharacteristic == ElectricalCharacteristic.LowSide)
                             {
-                                _programCode.Add((byte)OutputDrivers.InstrEngineOilPressureLowSide);
+                                _programCode.Add((byte)OutputDrivers.EngineOilPressureLowSide);
                             }
                             else
                             {
@@ -1433,11 +1433,11 @@ namespace Obvavia.Ecus
                         case "BWE-EngineCoolantTemperature":
                             if (output.ElectricalCharacteristic == ElectricalCharacteristic.HighSide)
                             {
-                                _programCode.Add((byte)OutputDrivers.InstrEngineCoolantTemperatureHighSide);
+                                _programCode.Add((byte)OutputDrivers.EngineCoolantTempPressureHighSide);
                             }
                             else if (output.ElectricalCharacteristic == ElectricalCharacteristic.LowSide)
                             {
-                                _programCode.Add((byte)OutputDrivers.InstrEngineCoolantTemperatureLowSide);
+                                _programCode.Add((byte)OutputDrivers.EngineCoolantTempPressureLowSide);
                             }
                             else
                             {
@@ -1447,11 +1447,11 @@ namespace Obvavia.Ecus
                         case "BWE-FuelLevel":
                             if (output.ElectricalCharacteristic == ElectricalCharacteristic.HighSide)
                             {
-                                _programCode.Add((byte)OutputDrivers.InstrFuelLevelHighSide);
+                                _programCode.Add((byte)OutputDrivers.FuelLevelHighSide);
                             }
                             else if (output.ElectricalCharacteristic == ElectricalCharacteristic.LowSide)
                             {
-                                _programCode.Add((byte)OutputDrivers.InstrFuelLevelLowSide);
+                                _programCode.Add((byte)OutputDrivers.FuelLevelLowSide);
                             }
                             else
                             {
@@ -1461,11 +1461,11 @@ namespace Obvavia.Ecus
                         case "BWE-EngineLoad":
                             if (output.ElectricalCharacteristic == ElectricalCharacteristic.HighSide)
                             {
-                                _programCode.Add((byte)OutputDrivers.InstrEngineLoadHighSide);
+                                _programCode.Add((byte)OutputDrivers.EngineLoadPercentHighSide);
                             }
                             else if (output.ElectricalCharacteristic == ElectricalCharacteristic.LowSide)
                             {
-                                _programCode.Add((byte)OutputDrivers.InstrEngineLoadLowSide);
+                                _programCode.Add((byte)OutputDrivers.EngineLoadPercentLowSide);
                             }
                             else
                             {
@@ -1475,11 +1475,11 @@ namespace Obvavia.Ecus
                         case "BWE-PressureInServiceBrakeCircuit1":
                             if (output.ElectricalCharacteristic == ElectricalCharacteristic.HighSide)
                             {
-                                _programCode.Add((byte)OutputDrivers.InstrPressureInServiceBrakeCircuit1HighSide);
+                                _programCode.Add((byte)OutputDrivers.ServiceBrakeAirPressure1HighSide);
                             }
                             else if (output.ElectricalCharacteristic == ElectricalCharacteristic.LowSide)
                             {
-                                _programCode.Add((byte)OutputDrivers.InstrPressureInServiceBrakeCircuit1LowSide);
+                                _programCode.Add((byte)OutputDrivers.ServiceBrakeAirPressure1LowSide);
                             }
                             else
                             {
@@ -1489,11 +1489,11 @@ namespace Obvavia.Ecus
                         case "BWE-PressureInServiceBrakeCircuit2":
                             if (output.ElectricalCharacteristic == ElectricalCharacteristic.HighSide)
                             {
-                                _programCode.Add((byte)OutputDrivers.InstrPressureInServiceBrakeCircuit2HighSide);
+                                _programCode.Add((byte)OutputDrivers.ServiceBrakeAirPressure2HighSide);
                             }
                             else if (output.ElectricalCharacteristic == ElectricalCharacteristic.LowSide)
                             {
-                                _programCode.Add((byte)OutputDrivers.InstrPressureInServiceBrakeCircuit2LowSide);
+                                _programCode.Add((byte)OutputDrivers.ServiceBrakeAirPressure2LowSide);
                             }
                             else
                             {
@@ -1503,11 +1503,11 @@ namespace Obvavia.Ecus
                         case "BWE-TransmissionOilTemperature":
                             if (output.ElectricalCharacteristic == ElectricalCharacteristic.HighSide)
                             {
-                                _programCode.Add((byte)OutputDrivers.InstrTransmissionOilTemperatureHighSide);
+                                _programCode.Add((byte)OutputDrivers.TransmissionOilTempHighSide);
                             }
                             else if (output.ElectricalCharacteristic == ElectricalCharacteristic.LowSide)
                             {
-                                _programCode.Add((byte)OutputDrivers.InstrTransmissionOilTemperatureLowSide);
+                                _programCode.Add((byte)OutputDrivers.TransmissionOilTempLowSide);
                             }
                             else
                             {
@@ -1517,11 +1517,11 @@ namespace Obvavia.Ecus
                         case "BWE-RetarderOilTemperature":
                             if (output.ElectricalCharacteristic == ElectricalCharacteristic.HighSide)
                             {
-                                _programCode.Add((byte)OutputDrivers.InstrRetarderOilTemperatureHighSide);
+                                _programCode.Add((byte)OutputDrivers.RetarderOilTempHighSide);
                             }
                             else if (output.ElectricalCharacteristic == ElectricalCharacteristic.LowSide)
                             {
-                                _programCode.Add((byte)OutputDrivers.InstrRetarderOilTemperatureLowSide);
+                                _programCode.Add((byte)OutputDrivers.RetarderOilTempLowSide);
                             }
                             else
                             {
@@ -1531,11 +1531,11 @@ namespace Obvavia.Ecus
                         case "BWE-TrailerWeight":
                             if (output.ElectricalCharacteristic == ElectricalCharacteristic.HighSide)
                             {
-                                _programCode.Add((byte)OutputDrivers.InstrTrailerWeightHighSide);
+                                _programCode.Add((byte)OutputDrivers.TrailerWeightHighSide);
                             }
                             else if (output.ElectricalCharacteristic == ElectricalCharacteristic.LowSide)
                             {
-                                _programCode.Add((byte)OutputDrivers.InstrTrailerWeightLowSide);
+                                _programCode.Add((byte)OutputDrivers.TrailerWeightLowSide);
                             }
                             else
                             {
@@ -1545,7 +1545,7 @@ namespace Obvavia.Ecus
                         case "BWE-EngineSpeed":
                             if (output.ElectricalCharacteristic == ElectricalCharacteristic.HighSide)
                             {
-                                _programCode.Add((byte)OutputDrivers.InstrEngineSpeedHighSide);
+                                _programCode.Add((byte)OutputDrivers.EngineSpeedHighSide);
                             }
                             else
                             {
@@ -1555,7 +1555,7 @@ namespace Obvavia.Ecus
                         case "BWE-DistanceCounter":
                             if (output.ElectricalCharacteristic == ElectricalCharacteristic.PushPull)
                             {
-                                _programCode.Add((byte)OutputDrivers.InstrDistanceCounterPushPull);
+                                _programCode.Add((byte)OutputDrivers.VehicleDistancePushPull);
                             }
                             else
                             {
@@ -1565,7 +1565,7 @@ namespace Obvavia.Ecus
                         case "BWE-VehicleSpeed":
                             if (output.ElectricalCharacteristic == ElectricalCharacteristic.PushPull)
                             {
-                                _programCode.Add((byte)OutputDrivers.InstrVehicleSpeedPushPull);
+                                _programCode.Add((byte)OutputDrivers.VehicleSpeedPushPull);
                             }
                             else
                             {
@@ -1588,8 +1588,8 @@ namespace Obvavia.Ecus
                     {
                         var analogueOutputPinDriverLookup = new Dictionary<ElectricalCharacteristic, OutputDrivers>()
                         {
-                            { ElectricalCharacteristic.HighSide, OutputDrivers.GenericExternalSignalAnalogueHighSide },
-                            { ElectricalCharacteristic.LowSide, OutputDrivers.GenericExternalSignalAnalogueLowSide },
+                            { ElectricalCharacteristic.HighSide, OutputDrivers.AnaloguePwmHighSide },
+                            { ElectricalCharacteristic.LowSide, OutputDrivers.AnaloguePwmLowSide },
                         };
 
                         foreach (var connectorUsage in _analoguePwmConnectorOrder)

@@ -214,22 +214,22 @@ namespace Obvavia.Ecus
 					case (byte)Command.EndSchema:
 						ProcessEndSchema();
 						break;
-					case (byte)Command.InputLoad:
+					case (byte)Command.Iload:
 						ProcessILoad();
 						break;
-					case (byte)Command.OutputStore:
+					case (byte)Command.OStore:
 						ProcessOStore();
 						break;
-					case (byte)Command.RamRegisterLoad:
+					case (byte)Command.RLoad:
 						ProcessRLoad();
 						break;
-					case (byte)Command.RamRegisterStore:
+					case (byte)Command.RStore:
 						ProcessRStore();
 						break;
-					case (byte)Command.PermanentRegisterLoad:
+					case (byte)Command.PLoad:
 						ProcessPLoad();
 						break;
-					case (byte)Command.PermanentRegisterStore:
+					case (byte)Command.PStore:
 						ProcessPStore();
 						break;
 					case (byte)Command.And:
@@ -259,39 +259,39 @@ namespace Obvavia.Ecus
 					case (byte)Command.OffDelayTimer:
 						ProcessOffDelayTimer();
 						break;
-					case (byte)Command.IsGreaterThan:
+					case (byte)Command.GreaterThan:
 						ProcessGreaterThan();
 						break;
-					case (byte)Command.IsGreaterThanOrEqualTo:
+					case (byte)Command.GreaterThanOrEqualTo:
 						ProcessGreaterThanOrEqualTo();
 						break;
-					case (byte)Command.IsLessThan:
+					case (byte)Command.LessThan:
 						ProcessLessThan();
 						break;
-					case (byte)Command.IsLessThanOrEqualTo:
+					case (byte)Command.LessThanOrEqualTo:
 						ProcessLessThanOrEqualTo();
 						break;
-					case (byte)Command.IsNotEqualTo:
+					case (byte)Command.NotEqualTo:
 						ProcessNotEqualTo();
 						break;
-					case (byte)Command.IsEqualTo:
+					case (byte)Command.EqualTo:
 						ProcessEqualTo();
 						break;
 					case (byte)Command.Add:
 						ProcessAdd();
 						break;
-					case (byte)Command.Sub:
+					case (byte)Command.Subtract:
 						ProcessSubtract();
 						break;
-					case (byte)Command.Mul:
+					case (byte)Command.Multiply:
 						ProcessMultiply();
 						break;
-					case (byte)Command.Div:
+					case (byte)Command.Divide:
 						ProcessDivide();
 						break;
-					case (byte)Command.EngineeringUnitsAreSFormat:
-					case (byte)Command.ScaleAddition:
-					case (byte)Command.ScaleMultiplication:
+					case (byte)Command.ScaleDiv:
+					case (byte)Command.ScaleOffset:
+					case (byte)Command.ScaleMult:
 					case (byte)Command.ScaleMultPowTen:
 						ProcessUnitScaling(currentByte);
 						break;
@@ -301,7 +301,7 @@ namespace Obvavia.Ecus
 					case (byte)Command.AnalogueSwitch:
 						ProcessAnalogueSwitch();
 						break;
-					case (byte)Command.PulseGeneratorOutput:
+					case (byte)Command.PulseGenerator:
 						ProcessPulseGenerator();
 						break;
 					case (byte)Command.StepwiseLinearConversion:
@@ -326,13 +326,13 @@ namespace Obvavia.Ecus
 					case (byte)Command.BooleanSwitch:
 						ProcessBooleanSwitch();
 						break;
-					case (byte)Command.Pushbutton:
+					case (byte)Command.PushButtton:
 						ProcessPushButton();
 						break;
-					case (byte)Command.PersistentPushbutton:
+					case (byte)Command.PersistentPushButton:
 						ProcessPersistentPushButton();
 						break;
-					case (byte)Command.Signal:
+					case (byte)Command.SignalConfiguration:
 						ProcessSignalConfiguration(database.SignalConfigurationDatabase);
 						break;
 					default:
@@ -974,14 +974,14 @@ namespace Obvavia.Ecus
 
 				switch ((Command)nextCommand)
 				{
-					case Command.EngineeringUnitsAreSFormat:
-						SkipUnitScalingCommand(Command.EngineeringUnitsAreSFormat, ref currentCommandIsFirstCommand);
+					case Command.ScaleDiv:
+						SkipUnitScalingCommand(Command.ScaleDiv, ref currentCommandIsFirstCommand);
 						break;
-					case Command.ScaleAddition:
-						SkipUnitScalingCommand(Command.ScaleAddition, ref currentCommandIsFirstCommand);
+					case Command.ScaleOffset:
+						SkipUnitScalingCommand(Command.ScaleOffset, ref currentCommandIsFirstCommand);
 						break;
-					case Command.ScaleMultiplication:
-						SkipUnitScalingCommand(Command.ScaleMultiplication, ref currentCommandIsFirstCommand);
+					case Command.ScaleMult:
+						SkipUnitScalingCommand(Command.ScaleMult, ref currentCommandIsFirstCommand);
 						break;
 					case Command.ScaleMultPowTen:
 						SkipUnitScalingCommand(Command.ScaleMultPowTen, ref currentCommandIsFirstCommand);
@@ -1321,7 +1321,7 @@ namespace Obvavia.Ecus
 
 		private void ProcessMetaDeclareSchemaSubScopes(Queue<byte> metaData, bool topLevelScope)
 		{
-			if (TryDequeueNextMetaDataByte(metaData, "DeclareSchemaSubScopes") != (byte)MetaCommand.DeclareSubSchemaScopes)
+			if (TryDequeueNextMetaDataByte(metaData, "DeclareSchemaSubScopes") != (byte)MetaCommand.DeclareSchemaSubScopes)
 			{
 				throw new DecompilationException("MetaCmd: Error in format for Meta command DeclareSchemaSubScopes. Wrong MetaCommand found where MetaCommand DeclareSubSchemaScopes was expected.", BicProgram.CurrentIndexInProgram);
 			}
@@ -1360,7 +1360,7 @@ namespace Obvavia.Ecus
 				return;
 			}
 
-			if (metaData.Peek() == (byte)MetaCommand.DeclareSubSchemaScopes)
+			if (metaData.Peek() == (byte)MetaCommand.DeclareSchemaSubScopes)
 			{
 				var prev = CurrentSchema;
 				CurrentSchema = functionObject.Schema;

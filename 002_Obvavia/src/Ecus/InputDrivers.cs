@@ -6,6 +6,7 @@ namespace Obvavia.Ecus
         GenericExternalDigitalSignal   = 2,
         EngineSpeedSignal              = 3,
         AnalogueResistanceLowRange     = 4,
-        AnalogueResistanceHighRange    = 5
+        AnalogueResistanceHighRange    = 5,
+        AnalogueMidRange               = 6
     }
 }

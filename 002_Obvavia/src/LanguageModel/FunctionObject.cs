@@ -12,8 +12,6 @@ namespace Obvavia.LanguageModel
     using Operations;
 
     using Connector = Graph.Connector;
-    using ISchema = Graph.ISchema;
-    using Schema = Graph.Schema;
 
     internal class FunctionObject : LanguageItem, IFunctionObject
     {

@@ -1,5 +1,4 @@
 using Obvavia.Database;
-using Obvavia.Database.Edges;
 using Obvavia.Errors.Exceptions;
 using Obvavia.Graph;
 using Obvavia.LanguageModel.Operators;

@@ -1,6 +1,7 @@
 using System.Linq;
 using Obvavia.Database;
 using Obvavia.Errors.Exceptions;
+using Obvavia.Errors;
 using Obvavia.Graph;
 using Obvavia.LanguageModel.Operators;
 using Obvavia.Utilities;

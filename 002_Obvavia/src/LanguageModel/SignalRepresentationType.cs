@@ -12,6 +12,10 @@ namespace Obvavia.LanguageModel
         Analogue,
         AnaloguePwmFrequency,
         AnaloguePwmDutyCycle,
-        Potentiometer
+        Potentiometer,
+        DigitalSignal_Represented,
+        Scalar_Represented,
+        Scalar_Represented_ErrorFlag,
+        Vector_Represented
     }
 }

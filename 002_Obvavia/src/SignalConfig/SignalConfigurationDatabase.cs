@@ -54,7 +54,7 @@ namespace Obvavia.SignalConfig
             //since they are generated one at a time.
             foreach (ParameterValue pv in signalConfiguration.MessageDefinition.Parameters.Cast<ParameterValue>())
             {
-                if (pv.Scaling.PhysicalDataType == DataType.Int64)
+                if (pv.Scaling.PhysicalDataType == DataType.Boolean)
                 {
                     cidList.Add(_cidFactory.AllocateDigitalIdentifier());
                 }

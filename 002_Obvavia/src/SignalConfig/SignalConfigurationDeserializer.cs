@@ -237,7 +237,7 @@ namespace Obvavia.SignalConfig
             ComputationalMethod valCompMeth = DeserializeComputationalMethod(data);
             ComputationalMethod qualCompMeth = DeserializeComputationalMethod(data);
 
-            const Encoding Encoding = Encoding.Scalar;
+            const Encoding Encoding = Encoding.Default;
             const ByteOrder ByteOrder = ByteOrder.BigEndian;
 
             Unit unit = DeserializeUnit(data);
@@ -250,13 +250,13 @@ namespace Obvavia.SignalConfig
             switch (b)
             {
                 case 0b_0000:
-                    return DataType.INT;
+                    return DataType.Boolean;
 
                 case 0b_0001:
-                    return DataType.FLOAT;
+                    return DataType.Int32;
 
                 case 0b_0010:
-                    return DataType.BOOLEAN;
+                    return DataType.ByteField;
 
                 default:
                     throw new ArgumentException("Cannot decode DataType from byte.");
@@ -295,7 +295,7 @@ namespace Obvavia.SignalConfig
 
                         bool intervalValue = Convert.ToBoolean(data.Dequeue());
 
-                        Range range = new Range(new Limit(lowerInclusive, TypedValue.CreateInt32(lowerLimit)), new Limit(upperInclusive, TypedValue.CreateInt32(upperLimit)));
+                        Ixrano.Message.Range range = new Ixrano.Message.Range(new Limit(lowerInclusive, TypedValue.CreateInt32(lowerLimit)), new Limit(upperInclusive, TypedValue.CreateInt32(upperLimit)));
 
                         intervals.Add(new BooleanInterval(intervalValue, range));
                     }

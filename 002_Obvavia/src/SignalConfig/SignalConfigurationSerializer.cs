@@ -111,12 +111,12 @@ namespace Obvavia.SignalConfig
         private void SerializeCanSignalConfiguration(CanSignalConfiguration signalConfiguration, List<byte> data)
         {
             data.Add(Convert.ToByte(signalConfiguration.Name.Length));
-            data.AddRange(Encoding.ASCII.GetBytes(signalConfiguration.Name));
+            data.AddRange(System.Text.Encoding.ASCII.GetBytes(signalConfiguration.Name));
             data.AddRange(BitConverter.GetBytes(signalConfiguration.Pgn).Take(3).Reverse());
 
             byte options = 0;
             var firstParameter = signalConfiguration.MessageDefinition.Parameters.FirstOrDefault() as ParameterValue;
-            if (firstParameter != null && firstParameter.Scaling.ByteOrder == ByteOrder.LSB_First)
+            if (firstParameter != null && firstParameter.Scaling.ByteOrder == ByteOrder.LittleEndian)
             {
                 options |= 1;
             }
@@ -129,7 +129,7 @@ namespace Obvavia.SignalConfig
         {
             data.AddRange(signalConfiguration.Id.ToByteArray());
             data.Add(Convert.ToByte(signalConfiguration.Name.Length));
-            data.AddRange(Encoding.ASCII.GetBytes(signalConfiguration.Name));
+            data.AddRange(System.Text.Encoding.ASCII.GetBytes(signalConfiguration.Name));
         }
 
         /// <summary>
@@ -167,7 +167,7 @@ namespace Obvavia.SignalConfig
         {
             data.AddRange(BitConverter.GetBytes(cid).Reverse());
             data.Add(Convert.ToByte(parameter.Name.Length));
-            data.AddRange(Encoding.ASCII.GetBytes(parameter.Name));
+            data.AddRange(System.Text.Encoding.ASCII.GetBytes(parameter.Name));
 
             byte hasInternalConstraints = (parameter.Scaling.InternalConstraints != null) ? (byte) 1 : (byte) 0;
             data.Add(hasInternalConstraints);
@@ -193,9 +193,9 @@ namespace Obvavia.SignalConfig
         {
             switch (dataType)
             {
-                case Ixrano.Message.DataType.Bool: return 0;
+                case Ixrano.Message.DataType.Boolean: return 0;
                 case Ixrano.Message.DataType.Int32: return 1;
-                case Ixrano.Message.DataType.Bytefield: return 2;
+                case Ixrano.Message.DataType.ByteField: return 2;
 
                 default:
                     throw new ArgumentException("DataType of parameter is illegal. Only Bool, Int32 and Bytefield are valid.");

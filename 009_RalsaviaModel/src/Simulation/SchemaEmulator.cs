@@ -97,7 +97,7 @@ namespace Ralsavia.Model.Simulation
             var schema = _schemas[input];
             if (GetScenarios(out var scenarios))
             {
-                return scenarios[schema.UniqueId].Signals[id];
+                return scenarios[schema.UniqueId].Signals[input.OutputConnectors[0].Connection.UniqueId];
             }
 
             return null;

@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Obvavia.Database;
-using Obvavia.Ecus.Bci2.Inputs;
-using Obvavia.Ecus.Bci2.Outputs;
+using Obvavia.Ecus.Bci3.Inputs;
+using Obvavia.Ecus.Bci3.Outputs;
 using Obvavia.Errors.Exceptions;
 using Obvavia.Graph;
 using Obvavia.LanguageModel;
@@ -18,7 +18,6 @@ namespace Obvavia.Ecus.Bci3
     /// </summary>
     internal partial class Bci3Database : EcuDatabase
     {
-        private BicLanguageVersion _bicLanguageVersion;
 
         /// <summary>
         /// Add a group id between the pin or signals in the IO array

@@ -42,5 +42,11 @@ namespace Obvavia.LanguageModel.ConnectorUpdateStrategies
         {
             UnitAggregateStrategy = new TUnitAggregateStrategy();
         }
+
+        public void Update(IEnumerable<Connector> outputConnectors, IEnumerable<Connector> inputConnectors)
+        {
+            AggregateInputPropertiesToOutput<TUnitAggregateStrategy>.UpdateOutputs(
+                outputConnectors, inputConnectors.Where(i => i.ConnectorUsage != ConnectorUsage.Select), UnitAggregateStrategy);
+        }
     }
 }

@@ -49,6 +49,7 @@ namespace Obvavia.LanguageModel.Inputs
         {
             PresentationName = inputToReplicate.PresentationName;
             SignalIdentifier = inputToReplicate.SignalIdentifier;
+            InternalVariable = inputToReplicate.InternalVariable;
         }
 
         /// <inheritdoc cref="Item.ReplicateForSchema(Schema)"/>

@@ -104,7 +104,7 @@ namespace Obvavia.LanguageModel.Inputs
         /// <param name="parameter">The <see cref="ParameterValue"/> describing this signal</param>
         private void CreateOutputConnectorFromParameter(ParameterValue parameter)
         {
-            if (parameter.Scaling.PhysicalDataType == DataType.Digital)
+            if (parameter.Scaling.PhysicalDataType == DataType.Boolean)
             {
                 AddOutputConnectorInternal(PossibleSignalType.Digital, ConnectorUsage.Implied);
                 IsDigital = true;

@@ -11,11 +11,6 @@ using System.Linq;
 
 namespace Obvavia.LanguageModel.Operators
 {
-    interface IAnalogueSwitchOperator : IOperator
-    {
-        IEnumerable<int> DataPoints { get; set; }
-    }
-
     /// <summary>
     /// Analogue switch operator
     /// It has the select connector as its first input connector, then a default connector
@@ -94,7 +89,7 @@ namespace Obvavia.LanguageModel.Operators
             }
 
             //only allow to remove input connectors 
-            if (connectorToRemove.Direction != Direction.Input)
+            if (connectorToRemove.Direction != ConnectorDirection.Input)
             {
                 return false;
             }

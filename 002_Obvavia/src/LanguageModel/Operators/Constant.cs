@@ -9,11 +9,6 @@ using ur=Ixrano.Units.Repository;
 
 namespace Obvavia.LanguageModel.Operators
 {
-    interface IConstant : IOperator
-    {
-        void SetUnitForOutputConnector(s.Interface.IUnit unit);
-    }
-
     /// <summary>
     /// Constant operator
     /// Output is a analogue value that is specified in the text file

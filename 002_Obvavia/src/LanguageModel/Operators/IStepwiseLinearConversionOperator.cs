@@ -5,7 +5,7 @@ namespace Obvavia.LanguageModel.Operators
 {
     public interface IStepwiseLinearConversionOperator : IOperator
     {
-        IEnumerable<(int, int)> DataPoints { get; set; }
+        IEnumerable<(int x, int y)> DataPoints { get; set; }
         void SetInputConnectorUnit(IUnit unit);
         void SetOutputConnectorUnit(IUnit unit);
     }

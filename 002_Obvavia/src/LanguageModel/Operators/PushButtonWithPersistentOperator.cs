@@ -4,11 +4,6 @@ using Obvavia.Graph;
 
 namespace Obvavia.LanguageModel.Operators
 {
-    interface IPersistentOperator : IOperator
-    {
-        bool IsPersistent { get; set; }
-    }
-
     /// <summary>
     /// Generic push state operator
     /// </summary>

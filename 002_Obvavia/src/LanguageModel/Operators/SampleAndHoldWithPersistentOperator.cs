@@ -23,8 +23,8 @@ namespace Obvavia.LanguageModel.Operators
         /// Initialize a new instance of the SampleAndHoldWithPersistent operator with default values.
         /// </summary>
         public SampleAndHoldWithPersistentOperator()
-            : base("PersistentSampleAndHold", OperatorType.SampleAndHoldWithPersistent, inputConnectorUpdate: new SampleAndHoldInputStrategy(), 
-                outputConnectorUpdate: new SampleAndHoldOutputStrategy<SingleUnit>())
+            : base("PersistentSampleAndHold", OperatorType.SampleAndHoldWithPersistent, inputConnectorsUpdateStrategy: new SampleAndHoldInputStrategy(), 
+                outputConnectorsUpdateStrategy: new SampleAndHoldOutputStrategy<SingleUnit>())
         {
             AddInputConnectorInternal(PossibleSignalType.Analogue, ConnectorUsage.Implied);
             AddInputConnectorInternal(PossibleSignalType.Digital, ConnectorUsage.Sample);

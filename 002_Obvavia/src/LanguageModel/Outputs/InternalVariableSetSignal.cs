@@ -33,7 +33,7 @@ namespace Obvavia.LanguageModel.Outputs
             InputConnectorsUpdateStrategy = new NoUpdateStrategy();
         }
 
-        public InternalVariableSetSignal(Obvavia.Graph.Schema parentSchema, InternalVariableSetSignal outputToReplicate)
+        public InternalVariableSetSignal(Obvavia.LanguageModel.Schema parentSchema, InternalVariableSetSignal outputToReplicate)
             : base(parentSchema, outputToReplicate)
         {
             PresentationName = outputToReplicate.PresentationName;
@@ -41,7 +41,7 @@ namespace Obvavia.LanguageModel.Outputs
             InternalVariable = outputToReplicate.InternalVariable;
         }
 
-        public override Item ReplicateForSchema(Obvavia.Graph.Schema parentSchema)
+        public override Item ReplicateForSchema(Obvavia.LanguageModel.Schema parentSchema)
         {
             return new InternalVariableSetSignal(
                 parentSchema,

@@ -65,7 +65,7 @@ namespace Obvavia.LanguageModel.Outputs
         }
 
         public MessageDefinedOutput(
-            Obvavia.Graph.Schema parentSchema,
+            Obvavia.LanguageModel.Schema parentSchema,
             MessageDefinedOutput outputToReplicate) : base(parentSchema, outputToReplicate)
         {
             this.PresentationName = outputToReplicate.PresentationName;
@@ -76,7 +76,7 @@ namespace Obvavia.LanguageModel.Outputs
             this.J1939ErrorHandlingEnabled = outputToReplicate.J1939ErrorHandlingEnabled;
         }
 
-        public override Item ReplicateForSchema(Obvavia.Graph.Schema parentSchema)
+        public override Item ReplicateForSchema(Obvavia.LanguageModel.Schema parentSchema)
         {
             return new MessageDefinedOutput(
                 parentSchema,
@@ -85,7 +85,7 @@ namespace Obvavia.LanguageModel.Outputs
 
         private void CreateInputConnectorFromParameter(ParameterValue parameter)
         {
-            if (parameter.Scaling.PhysicalDataType == DataType.Discrete)
+            if (parameter.Scaling.PhysicalDataType == DataType.Boolean)
             {
                 AddInputConnectorInternal(PossibleSignalType.Digital, ConnectorUsage.Implied);
                 IsDigital = true;

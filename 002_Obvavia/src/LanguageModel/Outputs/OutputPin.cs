@@ -86,7 +86,7 @@ namespace Obvavia.LanguageModel.Outputs
         }
 
         protected OutputPin(
-            Obvavia.Graph.Schema parentSchema,
+            Obvavia.LanguageModel.Schema parentSchema,
             OutputPin itemToReplicate) : base(parentSchema, itemToReplicate)
         {
             ElectricalCharacteristic = itemToReplicate.ElectricalCharacteristic;
@@ -94,7 +94,7 @@ namespace Obvavia.LanguageModel.Outputs
             MultiplePinsAllowed = true;
         }
 
-        public override Item ReplicateForSchema(Obvavia.Graph.Schema parentSchema)
+        public override Item ReplicateForSchema(Obvavia.LanguageModel.Schema parentSchema)
         {
             return new OutputPin(parentSchema, this);
         }

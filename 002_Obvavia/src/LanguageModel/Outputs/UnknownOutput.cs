@@ -24,12 +24,12 @@ namespace Obvavia.LanguageModel.Outputs
         {
         }
 
-        protected UnknownOutput(Graph.Schema parentSchema, Output itemToReplicate)
+        protected UnknownOutput(LanguageModel.Schema parentSchema, Output itemToReplicate)
             : base(parentSchema, itemToReplicate)
         {
         }
 
-        public override Item ReplicateForSchema(Graph.Schema parentSchema)
+        public override Item ReplicateForSchema(LanguageModel.Schema parentSchema)
         {
             // The copy is again an UnknownOutput, so the error reappears when the replicated
             // schema is checked.

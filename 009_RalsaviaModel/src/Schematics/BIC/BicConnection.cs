@@ -4,7 +4,7 @@ using Obvavia.Graph;
 #nullable enable
 namespace Ralsavia.Model.Schematics.BIC
 {
-    public class BicConnection : BicSchematic, Model.IConnection
+    public class BicConnection : BicSchematic, Schematics.IConnection
     {
         internal BicConnection(Obvavia.Graph.IConnection connection, Workspace ws) : base(ws)
         {

@@ -4,7 +4,7 @@ using Obvavia.Graph;
 #nullable enable
 namespace Ralsavia.Model.Schematics.BIC
 {
-    public class BicConnector : BicSchematic, Model.IConnector
+    public class BicConnector : BicSchematic, Schematics.IConnector
     {
         internal BicConnector(Obvavia.Graph.IConnector connector, Workspace ws) : base(ws)
         {

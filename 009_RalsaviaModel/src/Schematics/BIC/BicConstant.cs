@@ -4,7 +4,7 @@ using Ixrano.Units;
 #nullable enable
 namespace Ralsavia.Model.Schematics.BIC
 {
-    public class BicConstant : BicNode, Model.IConstant
+    public class BicConstant : BicNode, Schematics.IConstant
     {
         public BicConstant(Obvavia.LanguageModel.Operators.IConstant constant, Ralsavia.Model.Design.BicWorkspace ws) : base(constant, ws)
         {

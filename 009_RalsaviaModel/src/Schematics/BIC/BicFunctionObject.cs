@@ -3,7 +3,7 @@ using Obvavia.LanguageModel;
 #nullable enable
 namespace Ralsavia.Model.Schematics.BIC
 {
-    public class BicFunctionObject : BicNode, Model.IFunctionObject
+    public class BicFunctionObject : BicNode, Schematics.IFunctionObject
     {
         public BicFunctionObject(Obvavia.LanguageModel.IFunctionObject function, Ralsavia.Model.Design.BicWorkspace ws) : base(function, ws)
         {
@@ -12,7 +12,7 @@ namespace Ralsavia.Model.Schematics.BIC
 
         internal Obvavia.LanguageModel.IFunctionObject BicInterface { get; }
 
-        public Model.ISchema? Schema => this.Workspace.GetSchematic<ISchema>(this.BicInterface.Schema?.UniqueId);
+        public Schematics.ISchema? Schema => this.Workspace.GetSchematic<ISchema>(this.BicInterface.Schema?.UniqueId);
 
         public ushort Identifier => this.BicInterface.Identifier;
     }

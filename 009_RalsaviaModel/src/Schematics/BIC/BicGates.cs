@@ -8,7 +8,7 @@ using Ixrano.Units.Interface;
 #nullable enable
 namespace Ralsavia.Model.Schematics.BIC
 {
-    public class StepwiseLinearConversion : BicGate, Model.IAnalogToAnalogConversion
+    public class StepwiseLinearConversion : BicGate, Schematics.IAnalogToAnalogConversion
     {
         internal StepwiseLinearConversion(IOperator op, Workspace ws) : base(op, ws)
         {
@@ -61,7 +61,7 @@ namespace Ralsavia.Model.Schematics.BIC
         }
     }
 
-    public class BicGate : BicNode, Model.IGate
+    public class BicGate : BicNode, Schematics.IGate
     {
         internal BicGate(IOperator op, Workspace ws) : base(op, ws)
         {
@@ -76,7 +76,7 @@ namespace Ralsavia.Model.Schematics.BIC
         public override string ToString() => this.Name;
     }
 
-    public class BicStatefulGate : BicGate, Model.IStatefulGate
+    public class BicStatefulGate : BicGate, Schematics.IStatefulGate
     {
         internal BicStatefulGate(IOperatorWithState op, Workspace ws) : base(op, ws)
         {

@@ -3,7 +3,7 @@ using Obvavia.LanguageModel;
 #nullable enable
 namespace Ralsavia.Model.Schematics.BIC
 {
-    public class BicInput : BicNode, Model.IInput
+    public class BicInput : BicNode, Schematics.IInput
     {
         internal BicInput(Obvavia.LanguageModel.IInput input, Workspace ws) : base(input, ws)
         {
@@ -18,7 +18,7 @@ namespace Ralsavia.Model.Schematics.BIC
         public override string ToString() => this.Name;
     }
 
-    public class BicInternalVariableGetSet : BicNode, Model.IInternalVariableGetSet
+    public class BicInternalVariableGetSet : BicNode, Schematics.IInternalVariableGetSet
     {
         internal BicInternalVariableGetSet(Obvavia.LanguageModel.IInternalVariableGetSet internalVariableGetSet, Workspace ws) : base(internalVariableGetSet, ws)
         {

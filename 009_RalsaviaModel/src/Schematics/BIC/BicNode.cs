@@ -5,7 +5,7 @@ using System.Linq;
 #nullable enable
 namespace Ralsavia.Model.Schematics.BIC
 {
-    public abstract class BicNode : BicSchematic, Model.INode
+    public abstract class BicNode : BicSchematic, Schematics.INode
     {
         internal BicNode(IItem item, Workspace ws) : base(ws)
         {

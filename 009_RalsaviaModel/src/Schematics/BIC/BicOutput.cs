@@ -3,7 +3,7 @@ using Obvavia.LanguageModel;
 #nullable enable
 namespace Ralsavia.Model.Schematics.BIC
 {
-    public class BicOutput : BicNode, Model.IOutput
+    public class BicOutput : BicNode, Schematics.IOutput
     {
         internal BicOutput(Obvavia.LanguageModel.IOutput output, Workspace ws) : base(output, ws)
         {

@@ -129,34 +129,34 @@ namespace Ralsavia.Model.Schematics.Design
             {
                 switch (x.OperatorType)
                 {
-                    case OperatorType.AND:
-                    case OperatorType.OR:
+                    case OperatorType.And:
+                    case OperatorType.Or:
                         yield return new ConnectorGroup.Definition(ConnectorUsage.Implied, SignalDirection.Input, PossibleSignalType.Digital, 2, 255);
                         yield return new ConnectorGroup.Definition(ConnectorUsage.Implied, SignalDirection.Output, PossibleSignalType.Digital, 1, 1);
                         break;
-                    case OperatorType.NOT:
-                    case OperatorType.Latch:
+                    case OperatorType.Not:
+                    case OperatorType.Toggle:
                         yield return new ConnectorGroup.Definition(ConnectorUsage.Implied, SignalDirection.Input, PossibleSignalType.Digital, 1, 1);
                         yield return new ConnectorGroup.Definition(ConnectorUsage.Implied, SignalDirection.Output, PossibleSignalType.Digital, 1, 1);
                         break;
-                    case OperatorType.XOR:
+                    case OperatorType.Branch:
                         yield return new ConnectorGroup.Definition(ConnectorUsage.Implied, SignalDirection.Input, PossibleSignalType.Any, 1, 1);
                         yield return new ConnectorGroup.Definition(ConnectorUsage.Implied, SignalDirection.Output, PossibleSignalType.Any, 1, 255);
                         break;
                     case OperatorType.Multiply:
-                    case OperatorType.Division:
-                    case OperatorType.Plus:
-                    case OperatorType.Minus:
+                    case OperatorType.Divide:
+                    case OperatorType.Add:
+                    case OperatorType.Subtract:
                         yield return new ConnectorGroup.Definition(ConnectorUsage.Left, SignalDirection.Input, PossibleSignalType.Analogue, 1, 1);
                         yield return new ConnectorGroup.Definition(ConnectorUsage.Right, SignalDirection.Input, PossibleSignalType.Analogue, 1, 1);
                         yield return new ConnectorGroup.Definition(ConnectorUsage.Implied, SignalDirection.Output, PossibleSignalType.Analogue, 1, 1);
                         break;
-                    case OperatorType.Equal:
-                    case OperatorType.Differ:
+                    case OperatorType.EqualTo:
+                    case OperatorType.NotEqualTo:
                     case OperatorType.LessThan:
-                    case OperatorType.LessOrEqual:
+                    case OperatorType.LessThanOrEqualTo:
                     case OperatorType.GreaterThan:
-                    case OperatorType.GreaterOrEqual:
+                    case OperatorType.GreaterThanOrEqualTo:
                         yield return new ConnectorGroup.Definition(ConnectorUsage.Left, SignalDirection.Input, PossibleSignalType.Analogue, 1, 1);
                         yield return new ConnectorGroup.Definition(ConnectorUsage.Right, SignalDirection.Input, PossibleSignalType.Analogue, 1, 1);
                         yield return new ConnectorGroup.Definition(ConnectorUsage.Implied, SignalDirection.Output, PossibleSignalType.Digital, 1, 1);
@@ -168,13 +168,13 @@ namespace Ralsavia.Model.Schematics.Design
                     case OperatorType.Constant:
                         yield return new ConnectorGroup.Definition(ConnectorUsage.Implied, SignalDirection.Output, PossibleSignalType.Analogue, 1, 1);
                         break;
-                    case OperatorType.SRLatch:
+                    case OperatorType.SetReset:
                         yield return new ConnectorGroup.Definition(ConnectorUsage.Set, SignalDirection.Input, PossibleSignalType.Digital, 1, 1);
                         yield return new ConnectorGroup.Definition(ConnectorUsage.Reset, SignalDirection.Input, PossibleSignalType.Digital, 1, 1);
                         yield return new ConnectorGroup.Definition(ConnectorUsage.Implied, SignalDirection.Output, PossibleSignalType.Digital, 1, 1);
                         break;
                     case OperatorType.Timer:
-                    case OperatorType.Delay:
+                    case OperatorType.OnDelayTimer: case OperatorType.OffDelayTimer:
                     case OperatorType.SampleAndHoldWithPersistent:
                         yield return new ConnectorGroup.Definition(ConnectorUsage.Implied, SignalDirection.Input, PossibleSignalType.Digital, 1, 1);
                         yield return new ConnectorGroup.Definition(ConnectorUsage.Time, SignalDirection.Input, PossibleSignalType.Digital, 1, 1);
@@ -234,7 +234,7 @@ namespace Ralsavia.Model.Schematics.Design
     }
 
 
-    public class Constant : Gate, Model.IConstant
+    public class Constant : Gate, Schematics.IConstant
     {
         public Constant(Obvavia.LanguageModel.Operators.IConstant constant, DesignWorkspace ws, Definition template) : base(constant, ws, template)
         {
@@ -254,7 +254,7 @@ namespace Ralsavia.Model.Schematics.Design
         }
     }
 
-    public class StatefulGate : Gate, Model.IStatefulGate
+    public class StatefulGate : Gate, Schematics.IStatefulGate
     {
         internal StatefulGate(Obvavia.LanguageModel.Operators.IOperatorWithState op, Ixrano.Units.Unit unit, DesignWorkspace ws, Definition template) : base(op, ws, template)
         {

@@ -11,7 +11,7 @@ namespace Ralsavia.Model.Schematics.Design
 {
     public class Schema : BicSchema
     {
-        internal Schema(ISchema schema, DesignWorkspace ws, Definition template) :
+        internal Schema(Obvavia.LanguageModel.ISchema schema, DesignWorkspace ws, Definition template) :
             base(schema, ws)
         {
             Template = template;

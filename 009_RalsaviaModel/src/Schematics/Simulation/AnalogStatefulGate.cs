@@ -23,7 +23,7 @@ namespace Ralsavia.Model.Schematics.Simulation
         public Measure this[SchemaState state]
         {
             get => state.GetState(this);
-            set => state.SetState(this, value, throwIfReadBefore: false);
+            set => state.SetState(this, value, polled: false);
         }
 
         /// <summary>Implementation for internal state.</summary>

@@ -23,7 +23,7 @@ namespace Ralsavia.Model.Schematics.Simulation
         public bool this[SchemaState state]
         {
             get => state.GetState(this);
-            set => state.SetState(this, value, throwIfReadBefore: false);
+            set => state.SetState(this, value, polled: false);
         }
 
         /// <summary>Implementation for internal state.</summary>
@@ -33,7 +33,7 @@ namespace Ralsavia.Model.Schematics.Simulation
 
         internal override void UpdateSignals(SchemaState state, VisitOrder order)
         {
-            state.SetState(this, UpdateState(state.GetState(this), state), throwIfReadBefore: false);
+            state.SetState(this, UpdateState(state.GetState(this), state), polled: false);
         }
 
         #endregion

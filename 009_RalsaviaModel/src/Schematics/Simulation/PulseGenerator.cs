@@ -63,7 +63,7 @@ namespace Ralsavia.Model.Schematics.Simulation
             {
                 state.SetSignal(Output, true);
                 state.SetSignal(Output, false);
-                state.SetState(this, pulseDuration, throwIfReadBefore: false);
+                state.SetState(this, pulseDuration, polled: false);
                 return;
             }
 
@@ -77,12 +77,12 @@ namespace Ralsavia.Model.Schematics.Simulation
                 }
 
                 nextState += pulseDuration;
-                state.SetState(this, nextState, throwIfReadBefore: false);
+                state.SetState(this, nextState, polled: false);
             }
             else
             {
                 state.SetSignal(Output, false);
-                state.SetState(this, nextState, throwIfReadBefore: false);
+                state.SetState(this, nextState, polled: false);
             }
         }
 
@@ -104,7 +104,7 @@ namespace Ralsavia.Model.Schematics.Simulation
                 ? new Measure(Unit, ShortestPulseIntervalInMs)
                 : (Measure) input;
             
-            state.SetState(this, pulseDuration, throwIfReadBefore: false);
+            state.SetState(this, pulseDuration, polled: false);
             state.SetSignal(Output, false);
         }
 

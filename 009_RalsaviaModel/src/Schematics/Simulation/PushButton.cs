@@ -13,7 +13,7 @@ namespace Ralsavia.Model.Schematics.Simulation
             Input = (DigitalConnector) InputConnectors[1];
             Output = (DigitalConnector)OutputConnectors[0];
 
-            GateType = canBePersistent ? GateType.PushButtonPersistent : GateType.PushButton;
+            GateType = canBePersistent ? GateType.PushButtonWithPersistent : GateType.PushButton;
         }
 
         #region Overrides of DigitalStatefulGate

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Ralsavia.Model.Implementation.Schematics;
 using Ralsavia.Model.Simulation;
 using Ralsavia.Model.Workspaces.Simulation;
 

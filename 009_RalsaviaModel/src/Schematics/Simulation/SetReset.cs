@@ -13,7 +13,7 @@ namespace Ralsavia.Model.Schematics.Simulation
             Set = GetInputConnectors(ConnectorUsage.Set).Cast<DigitalConnector>().SingleOrDefault();
             Reset = GetInputConnectors(ConnectorUsage.Reset).Cast<DigitalConnector>().SingleOrDefault();
             Output = (DigitalConnector)OutputConnectors[0];
-            GateType = canBePersistent ? GateType.SetResetPersistent : GateType.SetReset;
+            GateType = canBePersistent ? GateType.SetResetWithPersistent : GateType.SetReset;
         }
 
         // Added here because GateType virtual on node.

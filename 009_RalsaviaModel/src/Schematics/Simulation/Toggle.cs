@@ -12,7 +12,7 @@ namespace Ralsavia.Model.Schematics.Simulation
         {
             Input = (DigitalConnector)InputConnectors[0];
             Output = (DigitalConnector)OutputConnectors[0];
-            GateType = canBePersistent ? GateType.TogglePersistent : GateType.Toggle;
+            GateType = canBePersistent ? GateType.ToggleWithPersistent : GateType.Toggle;
         }
 
         // Added here because GateType virtual on node.

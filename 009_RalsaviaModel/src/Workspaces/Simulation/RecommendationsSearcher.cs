@@ -3,13 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Ralsavia.Model.Design;
-using Ralsavia.Model.Design.Implementation;
 using Ralsavia.Model.Schematics;
-using Ralsavia.Model.Schematics.Library.MemoryObject.Model;
 using Ralsavia.Model.Schematics.Simulation;
 using Ralsavia.Model.Simulation;
 using Ralsavia.Model.Simulation.Algorithms;
-using Ralsavia.v1;
 
 using Obvavia;
 

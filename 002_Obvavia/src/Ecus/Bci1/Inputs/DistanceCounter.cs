@@ -10,11 +10,11 @@ namespace Obvavia.Ecus.Bci1.Inputs
         {
         }
 
-        protected DistanceCounter(Obvavia.Graph.Schema parentSchema, Obvavia.LanguageModel.Inputs.InformationSignal itemToReplicate) : base(parentSchema, itemToReplicate)
+        protected DistanceCounter(Obvavia.LanguageModel.Schema parentSchema, Obvavia.LanguageModel.Inputs.InformationSignal itemToReplicate) : base(parentSchema, itemToReplicate)
         {
         }
 
-        public override Obvavia.Graph.Item ReplicateForSchema(Obvavia.Graph.Schema parentSchema)
+        public override Obvavia.Graph.Item ReplicateForSchema(Obvavia.LanguageModel.Schema parentSchema)
         {
             return new DistanceCounter(parentSchema, this);
         }

@@ -11,11 +11,11 @@ namespace Obvavia.Ecus.Bci1.Inputs
         {
         }
 
-        protected EngineSpeed(Obvavia.Graph.Schema parentSchema, Obvavia.LanguageModel.Inputs.InformationSignal itemToReplicate) : base(parentSchema, itemToReplicate)
+        protected EngineSpeed(Obvavia.LanguageModel.Schema parentSchema, Obvavia.LanguageModel.Inputs.InformationSignal itemToReplicate) : base(parentSchema, itemToReplicate)
         {
         }
 
-        public override Obvavia.Graph.Item ReplicateForSchema(Obvavia.Graph.Schema parentSchema)
+        public override Obvavia.Graph.Item ReplicateForSchema(Obvavia.LanguageModel.Schema parentSchema)
         {
             return new EngineSpeed(parentSchema, this);
         }

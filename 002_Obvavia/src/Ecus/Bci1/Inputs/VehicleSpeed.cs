@@ -11,11 +11,11 @@ namespace Obvavia.Ecus.Bci1.Inputs
         {
         }
 
-        protected VehicleSpeed(Obvavia.Graph.Schema parentSchema, Obvavia.LanguageModel.Inputs.InformationSignal itemToReplicate) : base(parentSchema, itemToReplicate)
+        protected VehicleSpeed(Obvavia.LanguageModel.Schema parentSchema, Obvavia.LanguageModel.Inputs.InformationSignal itemToReplicate) : base(parentSchema, itemToReplicate)
         {
         }
 
-        public override Obvavia.Graph.Item ReplicateForSchema(Obvavia.Graph.Schema parentSchema)
+        public override Obvavia.Graph.Item ReplicateForSchema(Obvavia.LanguageModel.Schema parentSchema)
         {
             return new VehicleSpeed(parentSchema, this);
         }

@@ -10,7 +10,7 @@ namespace Obvavia.Ecus.Bci1.Outputs
         {
         }
 
-        protected AnyOutputPin6(Obvavia.Graph.Schema parentSchema, Obvavia.LanguageModel.Outputs.OutputPin itemToReplicate) : base(parentSchema, itemToReplicate)
+        protected AnyOutputPin6(Obvavia.LanguageModel.Schema parentSchema, Obvavia.LanguageModel.Outputs.OutputPin itemToReplicate) : base(parentSchema, itemToReplicate)
         {
         }
 
@@ -18,7 +18,7 @@ namespace Obvavia.Ecus.Bci1.Outputs
         /// Each copy keeps this concrete type, so type tests such as the engine-speed check still
         /// recognise pin 6 after replication.
         /// </summary>
-        public override Obvavia.Graph.Item ReplicateForSchema(Obvavia.Graph.Schema parentSchema)
+        public override Obvavia.Graph.Item ReplicateForSchema(Obvavia.LanguageModel.Schema parentSchema)
         {
             return new AnyOutputPin6(parentSchema, this);
         }

@@ -14,11 +14,11 @@ namespace Obvavia.Ecus.Bci1.Outputs
         {
         }
 
-        protected AnyOutputPin7(Obvavia.Graph.Schema parentSchema, Obvavia.LanguageModel.Outputs.OutputPin itemToReplicate) : base(parentSchema, itemToReplicate)
+        protected AnyOutputPin7(Obvavia.LanguageModel.Schema parentSchema, Obvavia.LanguageModel.Outputs.OutputPin itemToReplicate) : base(parentSchema, itemToReplicate)
         {
         }
 
-        public override Obvavia.Graph.Item ReplicateForSchema(Obvavia.Graph.Schema parentSchema)
+        public override Obvavia.Graph.Item ReplicateForSchema(Obvavia.LanguageModel.Schema parentSchema)
         {
             return new AnyOutputPin7(parentSchema, this);
         }

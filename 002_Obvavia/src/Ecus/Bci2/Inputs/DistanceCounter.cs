@@ -26,11 +26,11 @@ namespace Obvavia.Ecus.Bci2.Inputs
         {
         }
 
-        protected DistanceCounter(Schema parentSchema, InformationSignal itemToReplicate) : base(parentSchema, itemToReplicate)
+        protected DistanceCounter(LanguageModel.Schema parentSchema, InformationSignal itemToReplicate) : base(parentSchema, itemToReplicate)
         {
         }
 
-        public override Item ReplicateForSchema(Schema parentSchema)
+        public override Item ReplicateForSchema(LanguageModel.Schema parentSchema)
         {
             return new DistanceCounter(parentSchema, this);
         }

@@ -28,11 +28,11 @@ namespace Obvavia.Ecus.Bci2.Inputs
         {
         }
 
-        protected EngineSpeed(Schema parentSchema, InformationSignal itemToReplicate) : base(parentSchema, itemToReplicate)
+        protected EngineSpeed(LanguageModel.Schema parentSchema, InformationSignal itemToReplicate) : base(parentSchema, itemToReplicate)
         {
         }
 
-        public override Item ReplicateForSchema(Schema parentSchema)
+        public override Item ReplicateForSchema(LanguageModel.Schema parentSchema)
         {
             return new EngineSpeed(parentSchema, this);
         }

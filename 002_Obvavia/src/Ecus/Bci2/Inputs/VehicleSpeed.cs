@@ -27,11 +27,11 @@ namespace Obvavia.Ecus.Bci2.Inputs
         {
         }
 
-        protected VehicleSpeed(Schema parentSchema, InformationSignal itemToReplicate) : base(parentSchema, itemToReplicate)
+        protected VehicleSpeed(LanguageModel.Schema parentSchema, InformationSignal itemToReplicate) : base(parentSchema, itemToReplicate)
         {
         }
 
-        public override Item ReplicateForSchema(Schema parentSchema)
+        public override Item ReplicateForSchema(LanguageModel.Schema parentSchema)
         {
             return new VehicleSpeed(parentSchema, this);
         }

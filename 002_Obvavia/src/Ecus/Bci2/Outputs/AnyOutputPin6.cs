@@ -28,11 +28,11 @@ namespace Obvavia.Ecus.Bci2.Outputs
             
         }
 
-        protected AnyOutputPin6(Schema parentSchema, OutputPin itemToReplicate) : base(parentSchema, itemToReplicate)
+        protected AnyOutputPin6(LanguageModel.Schema parentSchema, OutputPin itemToReplicate) : base(parentSchema, itemToReplicate)
         {
         }
 
-        public override Item ReplicateForSchema(Schema parentSchema)
+        public override Item ReplicateForSchema(LanguageModel.Schema parentSchema)
         {
             // Building through the protected constructor keeps the copy an AnyOutputPin6 rather
             // than a plain OutputPin.

@@ -26,11 +26,11 @@ namespace Obvavia.Ecus.Bci2.Outputs
         {
         }
 
-        protected AnyOutputPin7(Schema parentSchema, OutputPin itemToReplicate) : base(parentSchema, itemToReplicate)
+        protected AnyOutputPin7(LanguageModel.Schema parentSchema, OutputPin itemToReplicate) : base(parentSchema, itemToReplicate)
         {
         }
 
-        public override Item ReplicateForSchema(Schema parentSchema)
+        public override Item ReplicateForSchema(LanguageModel.Schema parentSchema)
         {
             return new AnyOutputPin7(parentSchema, this);
         }

@@ -19,12 +19,12 @@ namespace Obvavia.Ecus.Bci3.Inputs
         {
         }
 
-        protected DistanceCounter(Graph.Schema parentSchema, LanguageModel.Inputs.InformationSignal itemToReplicate) : base(parentSchema, itemToReplicate) { }
+        protected DistanceCounter(LanguageModel.Schema parentSchema, LanguageModel.Inputs.InformationSignal itemToReplicate) : base(parentSchema, itemToReplicate) { }
 
         /// <summary>
         /// The replica stays a DistanceCounter so AnyOutputPin7's type test still accepts it.
         /// </summary>
-        public override Graph.Item ReplicateForSchema(Graph.Schema parentSchema)
+        public override Graph.Item ReplicateForSchema(LanguageModel.Schema parentSchema)
         {
             DistanceCounter returnItem = new DistanceCounter(parentSchema, this);
             return returnItem;

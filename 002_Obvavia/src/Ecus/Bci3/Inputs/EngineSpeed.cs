@@ -18,12 +18,12 @@ namespace Obvavia.Ecus.Bci3.Inputs
         {
         }
 
-        protected EngineSpeed(Graph.Schema parentSchema, LanguageModel.Inputs.InformationSignal itemToReplicate) : base(parentSchema, itemToReplicate) { }
+        protected EngineSpeed(LanguageModel.Schema parentSchema, LanguageModel.Inputs.InformationSignal itemToReplicate) : base(parentSchema, itemToReplicate) { }
 
         /// <summary>
         /// The replica keeps the EngineSpeed type and its connection rule.
         /// </summary>
-        public override Graph.Item ReplicateForSchema(Graph.Schema parentSchema)
+        public override Graph.Item ReplicateForSchema(LanguageModel.Schema parentSchema)
         {
             EngineSpeed returnItem = new EngineSpeed(parentSchema, this);
             return returnItem;

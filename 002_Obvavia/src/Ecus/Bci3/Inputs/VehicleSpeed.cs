@@ -32,7 +32,7 @@ namespace Obvavia.Ecus.Bci3.Inputs
         /// Called by ReplicateForSchema to build the copy for parentSchema from an existing signal.
         /// </summary>
         protected VehicleSpeed(
-            Schema parentSchema,
+            LanguageModel.Schema parentSchema,
             InformationSignal itemToReplicate
             )
             : base(
@@ -43,7 +43,7 @@ namespace Obvavia.Ecus.Bci3.Inputs
         #endregion
         #region Public methods -----------------------------------------------------------------
 
-        public override Item ReplicateForSchema(Schema parentSchema)
+        public override Item ReplicateForSchema(LanguageModel.Schema parentSchema)
         {
             // Creating a VehicleSpeed rather than a base item keeps the pin 7 check on the copy.
             return new

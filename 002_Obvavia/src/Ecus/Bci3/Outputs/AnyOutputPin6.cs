@@ -14,17 +14,17 @@ namespace Obvavia.Ecus.Bci3.Outputs
         /// <summary>
         /// The switch list is fixed here, whatever characteristic the caller starts with.
         /// </summary>
-        public AnyOutputPin6(string itemName, Graph.PossibleSignalType possibleSignalType, List<SignalRepresentation> signalRepresentations, LanguageModel.Outputs.ElectricalCharacteristic electricalCharacteristic) : base(itemName, possibleSignalType, signalRepresentations, electricalCharacteristic, possibleElectricalCharacteristicSwitches: new List<LanguageModel.Outputs.ElectricalCharacteristic> { LanguageModel.Outputs.ElectricalCharacteristic.HighSide })
+        public AnyOutputPin6(string itemName, Graph.PossibleSignalType possibleSignalType, List<SignalRepresentation> signalRepresentations, LanguageModel.Outputs.ElectricalCharacteristic electricalCharacteristic) : base(itemName, possibleSignalType, signalRepresentations, electricalCharacteristic, supportedElectricalCharacteristics: new List<LanguageModel.Outputs.ElectricalCharacteristic> { LanguageModel.Outputs.ElectricalCharacteristic.HighSide })
         {
         }
 
-        protected AnyOutputPin6(Graph.Schema parentSchema, LanguageModel.Outputs.OutputPin itemToReplicate) : base(parentSchema, itemToReplicate) { }
+        protected AnyOutputPin6(LanguageModel.Schema parentSchema, LanguageModel.Outputs.OutputPin itemToReplicate) : base(parentSchema, itemToReplicate) { }
 
         /// <summary>
         /// Replicates through the protected constructor so the copy stays an AnyOutputPin6 and
         /// still matches EngineSpeed's type test.
         /// </summary>
-        public override Graph.Item ReplicateForSchema(Graph.Schema parentSchema)
+        public override Graph.Item ReplicateForSchema(LanguageModel.Schema parentSchema)
         {
             AnyOutputPin6 returnItem = new AnyOutputPin6(parentSchema, this);
             return returnItem;

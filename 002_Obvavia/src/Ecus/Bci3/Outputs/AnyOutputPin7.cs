@@ -15,17 +15,17 @@ namespace Obvavia.Ecus.Bci3.Outputs
     internal class AnyOutputPin7 : OutputPin
     {
 
-        public AnyOutputPin7(string itemName, Graph.PossibleSignalType possibleSignalType, List<SignalRepresentation> signalRepresentations, LanguageModel.Outputs.ElectricalCharacteristic electricalCharacteristic) : base(itemName, possibleSignalType, signalRepresentations, electricalCharacteristic, possibleElectricalCharacteristicSwitches: new List<LanguageModel.Outputs.ElectricalCharacteristic> { LanguageModel.Outputs.ElectricalCharacteristic.PushPull })
+        public AnyOutputPin7(string itemName, Graph.PossibleSignalType possibleSignalType, List<SignalRepresentation> signalRepresentations, LanguageModel.Outputs.ElectricalCharacteristic electricalCharacteristic) : base(itemName, possibleSignalType, signalRepresentations, electricalCharacteristic, supportedElectricalCharacteristics: new List<LanguageModel.Outputs.ElectricalCharacteristic> { LanguageModel.Outputs.ElectricalCharacteristic.PushPull })
         {
         }
 
-        protected AnyOutputPin7(Graph.Schema parentSchema, LanguageModel.Outputs.OutputPin itemToReplicate) : base(parentSchema, itemToReplicate) { }
+        protected AnyOutputPin7(LanguageModel.Schema parentSchema, LanguageModel.Outputs.OutputPin itemToReplicate) : base(parentSchema, itemToReplicate) { }
 
         /// <summary>
         /// Keeps the concrete type in the replica so DistanceCounter's type test still recognises
         /// it.
         /// </summary>
-        public override Graph.Item ReplicateForSchema(Graph.Schema parentSchema)
+        public override Graph.Item ReplicateForSchema(LanguageModel.Schema parentSchema)
         {
             AnyOutputPin7 returnItem = new AnyOutputPin7(parentSchema, this);
             return returnItem;
