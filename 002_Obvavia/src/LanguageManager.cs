@@ -100,13 +100,7 @@ namespace Obvavia
         public bool VerifyBic()
         {
             _bic.ClearErrors();
-            _bic.Verify(_database, OfflineUsage);
-            return !_bic.HasErrors && !_bic.Schemas.Any(HasErrors);
-        }
-
-        private static bool HasErrors(LanguageModel.Schema schema)
-        {
-            return schema.HasErrors || schema.FunctionObjects.Any(functionObject => functionObject.HasErrors || HasErrors(functionObject.Schema));
+            return _bic.Verify(_database, OfflineUsage);
         }
 
         public IEnumerable<byte> SerializeSignalConfigurations(IReadOnlySignalConfigurationDatabase signalConfigurationDatabase = null)

@@ -48,11 +48,6 @@ namespace Obvavia.Graph
         /// </summary>
         public abstract Item ReplicateForSchema(LanguageModel.Schema parentSchema);
 
-        internal void Detach()
-        {
-            Parent = null;
-        }
-
         protected Connector AddInputConnectorInternal(PossibleSignalType possibleSignalType, ConnectorUsage connectorUsage, Unit unit = null)
         {
             return AddConnector(ConnectorDirection.Input, possibleSignalType, connectorUsage, unit);

@@ -37,7 +37,7 @@ namespace Obvavia.LanguageModel
         private readonly List<BicLanguageError> _errors = new List<BicLanguageError>();
         private readonly List<Schema> _schemas = new List<Schema>();
 
-        public bool HasErrors => _errors.Count > 0;
+        public bool HasErrors => _errors.Count > 0 || _schemas.Any(schema => schema.HasErrors);
         IBicLanguageError[] IErrorInformation.Errors => Errors.Cast<IBicLanguageError>().ToArray();
 
         public bool DecompilationMode { get; set; }

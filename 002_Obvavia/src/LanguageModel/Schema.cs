@@ -101,6 +101,9 @@ namespace Obvavia.LanguageModel
 
         public Constant[] Constants => _items.OfType<Constant>().ToArray();
 
+        public override BicLanguageError[] LanguageErrors =>
+            base.LanguageErrors.Concat(FunctionObjects.SelectMany(functionObject => functionObject.Schema.LanguageErrors)).ToArray();
+
         public Input[] UniqueInputs => Inputs.GroupBy(input => input.Name)
             .Select(inputGroup => inputGroup.First()).ToArray();
 

@@ -12,10 +12,6 @@ namespace Obvavia.LanguageModel
         Analogue,
         AnaloguePwmFrequency,
         AnaloguePwmDutyCycle,
-        Potentiometer,
-        DigitalSignal_Represented,
-        Scalar_Represented,
-        Scalar_Represented_ErrorFlag,
-        Vector_Represented
+        Potentiometer
     }
 }
