@@ -67,5 +67,11 @@ namespace Ixrano.RALSAVIA.Infrastructure
         INTERNAL_SET_SIGNAL,
         PUSHBUTTON,
         PUSHBUTTONWITHPERSISTENT,
+        Rollcage,
+        RollcagePan,
+        UngradedInput,
+        Fos,
+        FosPan,
+        UngradedOutput,
     }
 }

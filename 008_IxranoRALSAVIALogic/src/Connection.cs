@@ -22,7 +22,6 @@ namespace Ixrano.RALSAVIA.Logic
     using Obvavia;
     using Obvavia.Errors;
     using Obvavia.Graph;
-    using Configuration.DotNet;
     using HelpClasses;
     using Infrastructure;
     using Interface;
@@ -137,7 +136,7 @@ namespace Ixrano.RALSAVIA.Logic
             "SignalType", 
             typeof(SignalType), 
             typeof(Connection), 
-            new UIPropertyMetadata(SignalType.Undefined));
+            new UIPropertyMetadata(SignalType.Unknown));
 
         /// <summary>
         /// Both brushes use absolute mapping with repeat spread, so their gradient follows the
@@ -540,8 +539,8 @@ namespace Ixrano.RALSAVIA.Logic
                 {
                     FunctionObjectConnector connector = Source as FunctionObjectConnector;
                     FunctionObjectConnector connectorTarget = Target as FunctionObjectConnector;
-                    if ((connector != null && connector.Location == Location.Entry) ||
-                        (connectorTarget != null && connectorTarget.Location == Location.Entry))
+                    if ((connector != null && connector.Location == FunctionConnectorLocation.Inside) ||
+                        (connectorTarget != null && connectorTarget.Location == FunctionConnectorLocation.Inside))
                     {
                         goingInside = true;
                     }
@@ -609,7 +608,7 @@ namespace Ixrano.RALSAVIA.Logic
                 {
                     // Target above the source: general-function items drop to their height minus
                     // 40, all other items to their height minus 20.
-                    if (uiItem.Type != Infrastructure.ItemType.GeneralFunction)
+                    if (uiItem.Type != Infrastructure.ItemType.FUNCTION_OBJECT_IXRANO_DEFINED)
                     {
                         Point2 = new Point(8, 0 + uiItem.ActualHeight - 20);
                         Point3 = new Point(x2 - 8, 0 + uiItem.ActualHeight - 20);
@@ -670,12 +669,12 @@ namespace Ixrano.RALSAVIA.Logic
             // light sky blue.
             if (Source != null && Target != null)
             {
-                if (Source.InterfaceConnector.SignalType == SignalType.UAnalog ||
-                    Source.InterfaceConnector.SignalType == SignalType.UAnalogUnipole ||
-                    Source.InterfaceConnector.SignalType == SignalType.UMixedLogical ||
-                    Target.InterfaceConnector.SignalType == SignalType.UAnalog ||
-                    Target.InterfaceConnector.SignalType == SignalType.UAnalogUnipole ||
-                    Target.InterfaceConnector.SignalType == SignalType.UMixedLogical)
+                if (Source.InterfaceConnector.SignalType == SignalType.Analogue ||
+                    Source.InterfaceConnector.SignalType == SignalType.Potentiometer ||
+                    Source.InterfaceConnector.SignalType == SignalType.Instrument ||
+                    Target.InterfaceConnector.SignalType == SignalType.Analogue ||
+                    Target.InterfaceConnector.SignalType == SignalType.Potentiometer ||
+                    Target.InterfaceConnector.SignalType == SignalType.Instrument)
                 {
                     Stroke = new LinearGradientBrush(Colors.LightGoldenrodYellow, Colors.LightGoldenrodYellow, 0)
                     {
@@ -707,13 +706,13 @@ namespace Ixrano.RALSAVIA.Logic
 
             // Only the source interface's signal kind is checked here, and the source must have a
             // parent item; in either mode an analog-type source gets the moving stroke.
-            if ((SimulationMode && Source?.ParentUiItem != null && (Source.InterfaceConnector.SignalType == SignalType.UAnalog 
-                || Source.InterfaceConnector.SignalType == SignalType.UAnalogUnipole 
-                || Source.InterfaceConnector.SignalType == SignalType.UMixedLogical))
+            if ((SimulationMode && Source?.ParentUiItem != null && (Source.InterfaceConnector.SignalType == SignalType.Analogue 
+                || Source.InterfaceConnector.SignalType == SignalType.Potentiometer 
+                || Source.InterfaceConnector.SignalType == SignalType.Instrument))
                 ||
-                (FaultSearchMode && Source?.ParentUiItem != null && (Source.InterfaceConnector.SignalType == SignalType.UAnalog
-                || Source.InterfaceConnector.SignalType == SignalType.UAnalogUnipole 
-                || Source.InterfaceConnector.SignalType == SignalType.UMixedLogical)))
+                (FaultSearchMode && Source?.ParentUiItem != null && (Source.InterfaceConnector.SignalType == SignalType.Analogue
+                || Source.InterfaceConnector.SignalType == SignalType.Potentiometer 
+                || Source.InterfaceConnector.SignalType == SignalType.Instrument)))
             {
                 UpdateFlowTransformPath(0, x2, 0, y2);
             }

@@ -57,14 +57,14 @@ namespace Ixrano.RALSAVIA.Logic
             // model's own opposite connector. The initializer's Id assignment runs the Id setter
             // on the inner connector, which writes the same id straight back into this one's
             // field. A direction other than Input or Output leaves OppositeConnector null.
-            if (this.Direction == IoDirection.Input)
+            if (this.Direction == IoDirection.In)
             {
-                this.OppositeConnector = new FunctionObjectConnector(functionObjectConnector.OppositeConnector, IoDirection.Output, name, parent, this) { Id = this.Id };
+                this.OppositeConnector = new FunctionObjectConnector(functionObjectConnector.OppositeConnector, IoDirection.Out, name, parent, this) { Id = this.Id };
             }
 
-            if (this.Direction == IoDirection.Output)
+            if (this.Direction == IoDirection.Out)
             {
-                this.OppositeConnector = new FunctionObjectConnector(functionObjectConnector.OppositeConnector, IoDirection.Input, name, parent, this) { Id = this.Id };
+                this.OppositeConnector = new FunctionObjectConnector(functionObjectConnector.OppositeConnector, IoDirection.In, name, parent, this) { Id = this.Id };
             }
         }
 

@@ -18,10 +18,10 @@ using Obvavia.Graph;
 using Ixrano.RALSAVIA.Infrastructure;
 using Ixrano.RALSAVIA.Infrastructure.Serialize.Project.Model.Interface;
 using Ixrano.RALSAVIA.Logic.Interface;
-using Ixrano.RALSAVIA.Logic.Language;
-using Ixrano.RALSAVIA.Logic.HelpClasses;
 using Ixrano.RALSAVIA.Logic.UIItems;
+using Ixrano.RALSAVIA.Logic.HelpClasses;
 using Ixrano.Units;
+using Ixrano.Units.Interface;
 using System.ComponentModel;
 
 namespace Ixrano.RALSAVIA.Logic
@@ -30,10 +30,10 @@ namespace Ixrano.RALSAVIA.Logic
     [TemplatePart(Name = "PART_ChangeNameMenuItem", Type = typeof(MenuItem))]
     public class Connector : System.Windows.Controls.Control, INotifyPropertyChanged
     {
-        public static readonly DependencyProperty DirectionProperty = DependencyProperty.Register("Direction", typeof(IoDirection), typeof(Connector), new PropertyMetadata(IoDirection.Output));
+        public static readonly DependencyProperty DirectionProperty = DependencyProperty.Register("Direction", typeof(IoDirection), typeof(Connector), new PropertyMetadata(IoDirection.Out));
         public static readonly DependencyProperty VisualizeProperty = DependencyProperty.Register("Visualize", typeof(bool), typeof(Connector), new PropertyMetadata(false));
         public static readonly DependencyProperty ShowNamePresentationProperty = DependencyProperty.Register("ShowNamePresentation", typeof(bool), typeof(Connector), new PropertyMetadata(true));
-        public static readonly DependencyProperty SignalTypeProperty = DependencyProperty.Register("SignalType", typeof(SignalType), typeof(Connector), new UIPropertyMetadata(SignalType.Analog));
+        public static readonly DependencyProperty SignalTypeProperty = DependencyProperty.Register("SignalType", typeof(SignalType), typeof(Connector), new UIPropertyMetadata(SignalType.Analogue));
         public static readonly DependencyProperty InputTypeProperty = DependencyProperty.Register("InputType", typeof(ConnectorUsage), typeof(Connector));
         public static readonly DependencyProperty UnitPresentationProperty = DependencyProperty.Register("UnitPresentation", typeof(string), typeof(Connector), new PropertyMetadata(string.Empty));
         public static readonly DependencyProperty OutputValueProperty = DependencyProperty.Register("OutputValue", typeof(string), typeof(Connector), new PropertyMetadata(string.Empty));
@@ -125,7 +125,7 @@ namespace Ixrano.RALSAVIA.Logic
                 // get center position of this Connector relative to the DesignerCanvas
                 var p = TransformToAncestor(canvas).Transform(new Point(0d, 0d));
                 p.Y += ActualHeight / 2;
-                if (Direction == IoDirection.Output)
+                if (Direction == IoDirection.Out)
                 {
                     p.X += ActualWidth;
                 }
@@ -200,7 +200,7 @@ namespace Ixrano.RALSAVIA.Logic
                 var constant = ParentUiItem as UIConstant;
                 if (constant != null)
                 {
-                    if (UnitPresentation == "" && constant.InternalState.State == State.NotInitialized && constant.ShowConstantImage)
+                    if (UnitPresentation == "" && constant.InternalState.State == 0 && constant.ShowConstantImage)
                     {
                         constant.ValuePresentation = "C";
                     }
@@ -543,7 +543,7 @@ namespace Ixrano.RALSAVIA.Logic
                 connectorInfo.DesignerItemTop = Canvas.GetTop(ParentUiItem);
                 connectorInfo.DesignerItemSize = new Size(ParentUiItem.ActualWidth + 28, ParentUiItem.ActualHeight);
             }
-            else if (ParentUiItem.Type.Equals(ItemType.UiMultiplexAndOperator) || ParentUiItem.Type.Equals(ItemType.UiMultiplexOrOperator))
+            else if (ParentUiItem.Type.Equals(ItemType.AND) || ParentUiItem.Type.Equals(ItemType.OR))
             {
                 connectorInfo.DesignerItemLeft = Canvas.GetLeft(ParentUiItem);
                 connectorInfo.DesignerItemTop = Canvas.GetTop(ParentUiItem);

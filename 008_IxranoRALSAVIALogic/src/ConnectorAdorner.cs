@@ -14,15 +14,13 @@ using System.Windows.Media;
 using Ixrano.RALSAVIA.Logic.UIItems;
 using Ixrano.RALSAVIA.Logic.UndoRedo;
 using Ixrano.Units;
+using Ixrano.Units.Interface;
 using System;
 using Ixrano.RALSAVIA.Logic.Interface;
-using Ixrano.RALSAVIA.Logic.Exceptions;
-using Ixrano.RALSAVIA.Logic.Language;
 using Ixrano.RALSAVIA.Infrastructure;
 using Obvavia.Graph;
 using Obvavia;
 using Ixrano.RALSAVIA.Logic.HelpClasses;
-using Ixrano.RALSAVIA.Model;
 
 namespace Ixrano.RALSAVIA.Logic
 {
@@ -118,7 +116,7 @@ namespace Ixrano.RALSAVIA.Logic
                 {
                     // A new wire always runs from the output side to the input side: from the
                     // mouse to an input pin, or from an output pin to the mouse.
-                    if (_sourceConnector.Direction == IoDirection.Input)
+                    if (_sourceConnector.Direction == IoDirection.In)
                     {
                         _connection.StartPoint = e.GetPosition(_designerCanvas);
                         _connection.EndPoint = _sourceConnector.Position;
@@ -205,7 +203,7 @@ namespace Ixrano.RALSAVIA.Logic
 
                 // Puts the output side first as the schema expects. Dragging from B.in onto A.out
                 // gives connector1 = B.in, which is swapped to Connect(A.out, B.in).
-                if (connector1.Direction == IoDirection.Input)
+                if (connector1.Direction == IoDirection.In)
                 {                 
                     Connector helper = connector1;
                     connector1 = connector2;
@@ -362,11 +360,11 @@ namespace Ixrano.RALSAVIA.Logic
                     {
                         switch (_sourceConnector.Direction)
                         {
-                            case IoDirection.Input:
-                                matchingIoDirection = IoDirection.Output;
+                            case IoDirection.In:
+                                matchingIoDirection = IoDirection.Out;
                                 break;
-                            case IoDirection.Output:
-                                matchingIoDirection = IoDirection.Input;
+                            case IoDirection.Out:
+                                matchingIoDirection = IoDirection.In;
                                 break;
                         }
                     }

@@ -206,7 +206,7 @@ public partial class ConstantSettings
             _toggleButton.IsChecked = false;
         }
 
-        if (Item.Type == ItemType.Constant)
+        if (Item.Type == ItemType.CONSTANT)
         {
             var text = ConstantValueTextBox.Text.Trim();
 

@@ -215,7 +215,7 @@ namespace Ixrano.RALSAVIA.Logic
             // Serial only takes the first connection, but every input connector must be updated.
             var f = item.InputConnectors
                 .Select((x, n) => (unit: GetInputUnit(item, n), usage: x.InterfaceConnector.ConnectorUsage, index: n))
-                .Where(x => x.usage != Obvavia.Graph.ConnectorUsage.Internal && x.usage != Obvavia.Graph.ConnectorUsage.ParameterInput)
+                .Where(x => x.usage != Obvavia.Graph.ConnectorUsage.Select && x.usage != Obvavia.Graph.ConnectorUsage.Time)
                 .Where(x => x.unit != null)
                 .OrderBy(x => x.unit.Factor)
                 .ThenBy(x => x.index)
@@ -404,7 +404,7 @@ namespace Ixrano.RALSAVIA.Logic
             connector.PresentationUnit = _displayUnits[connector.InterfaceConnector.UniqueId] = unit;
             switch (connector.InterfaceConnector.Direction)
             {
-                case Obvavia.Graph.ConnectorDirection.Out:
+                case Obvavia.Graph.ConnectorDirection.Output:
                     UpdateItem(Canvas.GetItem<UIItem>(connector.InterfaceConnector.Parent.UniqueId));
                     break;
                 default:

@@ -17,6 +17,7 @@ using Ixrano.RALSAVIA.Infrastructure.Resource.FunctionObject;
 using Ixrano.RALSAVIA.Infrastructure.Resource.IO;
 using Ixrano.RALSAVIA.Infrastructure.Serialize.Project.Model.Interface;
 using Ixrano.RALSAVIA.Logic.UIItems;
+using IConnection = Obvavia.Graph.IConnection;
 
 namespace Ixrano.RALSAVIA.Logic
 {

@@ -2,8 +2,6 @@ using System.Windows;
 using Ixrano.RALSAVIA.Infrastructure;
 using Ixrano.RALSAVIA.Infrastructure.Resource;
 using Ixrano.Message;
-using Ixrano.RALSAVIA.Logic.ExpressionElements;
-using Ixrano.RALSAVIA.Logic.Enums;
 
 
 namespace Ixrano.RALSAVIA.Logic

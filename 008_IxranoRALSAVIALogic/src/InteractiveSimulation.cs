@@ -172,7 +172,7 @@ namespace Ixrano.RALSAVIA.Logic
             // If no gate is found for this id, nothing changes in State or _timeStates.
             if(timeBasedGate != null)
             {
-                var inputValue = State.GetSignal((DigitalConnector)timeBasedGate.OutputConnectors[0]).Value;
+                var inputValue = ((DigitalSignal)State.GetSignal((DigitalConnector)timeBasedGate.OutputConnectors[0])).Value;
                 // The value toggles on the gate's current output: false picks the high value and
                 // true picks the low value. Example: a Timer whose output is false gets One of its
                 // unit; on the next edit, with the output now true, it gets Zero.
@@ -187,10 +187,10 @@ namespace Ixrano.RALSAVIA.Logic
             switch(timeBasedGate.GateType)
             {
                 case GateType.Timer:
-                case GateType.StickWarnLamp:
+                case GateType.OnDelayTimer:
                     return timeBasedGate.Unit.One;
-                case GateType.TimerWithDisappear:                
-                case GateType.Counter:
+                case GateType.OffDelayTimer:                
+                case GateType.PulseGenerator:
                     // This is minus one in the gate's unit, computed as Zero minus One.
                     return timeBasedGate.Unit.Zero - timeBasedGate.Unit.One;
                 default:
@@ -205,13 +205,13 @@ namespace Ixrano.RALSAVIA.Logic
             switch (timeBasedGate.GateType)
             {
                 case GateType.Timer:
-                case GateType.StickWarnLamp:
+                case GateType.OnDelayTimer:
                     return timeBasedGate.Unit.Zero;
-                case GateType.Counter:
+                case GateType.PulseGenerator:
                     // A counter also has its output signal forced false directly in State.
                     State.SetSignal((DigitalConnector)timeBasedGate.OutputConnectors[0], false);
                     return timeBasedGate.Unit.Zero;
-                case GateType.TimerWithDisappear:                
+                case GateType.OffDelayTimer:                
                     return timeBasedGate.Unit.Zero;
                 default:
                     throw new Exception("The gate is missing support to determine low output");

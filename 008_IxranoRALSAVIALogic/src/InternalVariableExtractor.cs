@@ -56,7 +56,7 @@ namespace Ixrano.RALSAVIA.Logic
             // pair with a source in another diagram.
             foreach (var currentDiagram in deserializedLogicDiagrams.ToList())
             {
-                foreach (var currentItem in currentDiagram.Items.Where(var => var.Type == ItemType.InternalVariableSource).ToList())
+                foreach (var currentItem in currentDiagram.Items.Where(var => var.Type == ItemType.INTERNAL_GET_SIGNAL).ToList())
                 {
                     ISItem item;
                     // Only the first source seen for an ID is kept; later duplicates are ignored.
@@ -71,7 +71,7 @@ namespace Ixrano.RALSAVIA.Logic
             {
                 foreach (var diagram in deserializedLogicDiagrams.ToList())
                 {
-                    foreach (var item in diagram.Items.Where(var => var.Type == ItemType.InternalVariableDestination).ToList())
+                    foreach (var item in diagram.Items.Where(var => var.Type == ItemType.INTERNAL_SET_SIGNAL).ToList())
                     {
                         ISItem inputElement;
                         string varName = null;

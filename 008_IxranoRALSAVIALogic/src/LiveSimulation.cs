@@ -22,7 +22,7 @@ using Ixrano.RALSAVIA.Logic.UIItems;
 using Ixrano.Taldanex.LogFramework;
 using Ixrano.Units;
 using Ixrano.Units.Interface;
-using Project = Ralsavia.Model.Project;
+using Project = Ixrano.RALSAVIA.Logic.Project;
 
 namespace Ixrano.RALSAVIA.Logic
 {
@@ -414,11 +414,11 @@ namespace Ixrano.RALSAVIA.Logic
         private Measure ParseAnalog(Unit unit, IIOData data)
         {
             if (data == null || data.Status !=
-                DataStatus.S_OK)
+                DataStatus.Ok)
             {
                 // Missing data is reported as E_IO_SIGNAL_NOT_AVAILABLE; otherwise the read's own
                 // status is carried.
-                throw new SignalError(data?.Status ?? DataStatus.E_IO_SIGNAL_NOT_AVAILABLE);
+                throw new SignalError(data?.Status ?? DataStatus.UnableToReadStatus);
             }
 
             // A connector without a unit is treated as dimensionless.
@@ -443,9 +443,9 @@ namespace Ixrano.RALSAVIA.Logic
         private bool ParseDigital(IIOData data)
         {
             if (data == null || data.Status !=
-                DataStatus.S_OK)
+                DataStatus.Ok)
             {
-                throw new SignalError(data?.Status ?? DataStatus.E_IO_SIGNAL_NOT_AVAILABLE);
+                throw new SignalError(data?.Status ?? DataStatus.UnableToReadStatus);
             }
 
             switch (data)
@@ -455,10 +455,10 @@ namespace Ixrano.RALSAVIA.Logic
                     // that is not IIxranoStateIOData, falls through to false.
                     switch (ixranoStatus.IxranoState)
                     {
-                        case IxranoState.Miss:
-                        case IxranoState.Pass:
+                        case IxranoState.Active1:
+                        case IxranoState.Active2:
                             return true;
-                        case IxranoState.Err:
+                        case IxranoState.NotActive:
                             return false;
                     }
                     break;

@@ -106,7 +106,7 @@ namespace Ixrano.RALSAVIA.Logic
             Schema.GetDeepSchematics<Connection<DigitalSignal>>().Where(
                 connection => (connection.SourceNode is IInput input) &&
                               !_presetSignals.ContainsKey(connection.UniqueId) &&
-                              input.InputType != InputType.Preset).Distinct(new ConnectionComparer());
+                              input.InputType != InputType.InternalVariableGetSignal).Distinct(new ConnectionComparer());
 
         /// <summary>
         /// Unlike UniqueVariableInputs, this keeps Preset-type inputs and does not reduce
@@ -147,7 +147,7 @@ namespace Ixrano.RALSAVIA.Logic
         /// </summary>
         public bool IsExecutable =>
             Schema.GetDeepSchematics<Connection<AnalogSignal>>().Where(
-                x => x.SourceNode is IInput && x.SourceNode.OutputConnectors.First().SignalType == SignalType.Analog).All(
+                x => x.SourceNode is IInput && x.SourceNode.OutputConnectors.First().SignalType == SignalType.Analogue).All(
                 x => _presetSignals.ContainsKey(x.UniqueId));
 
         /// <summary>

@@ -14,23 +14,14 @@ using System.Windows.Media;
 using Ralsavia.Model;
 using Ralsavia.Model.Design;
 using Ralsavia.Model.Simulation.Algorithms;
-using Ixrano.RALSAVIA.Infrastructure.Logging;
-using Ixrano.RALSAVIA.Infrastructure.Undo;
 using Ixrano.RALSAVIA.Infrastructure;
 using Ixrano.RALSAVIA.Logic.UIItems;
 using Ixrano.Units;
 using Ixrano.Units.Interface;
 using System;
 using System.Globalization;
-using Ralsavia.Model.Design.Data;
 using Ralsavia.Model.Schematics.Design;
-using Ixrano.RALSAVIA.Infrastructure.Signal;
-using Ixrano.RALSAVIA.Infrastructure.Code;
-using Ixrano.RALSAVIA.PresentationFramework.Converters;
 using Ixrano.RALSAVIA.Serialize;
-using Ixrano.RALSAVIA.Logic.Designer;
-using Ixrano.Units.Metric;
-using Ixrano.RALSAVIA.Tools.Categorizers;
 using Ixrano.RALSAVIA.Infrastructure.Resource.PhysicalQuantity;
 
 namespace Ixrano.RALSAVIA.Logic;
@@ -113,7 +104,7 @@ public partial class SignalSettings
     public void UpdateSignalValue(object sender, KeyEventArgs e)
     {
         // Only input item kinds accept typed values; key releases on other item types are ignored.
-        if (Item.Type is ItemType.StaticInput or ItemType.Input or ItemType.DynamicInput)
+        if (Item.Type is ItemType.DIGITAL_INPUT or ItemType.ANALOG_INPUT or ItemType.VALUE_INPUT)
         {
             // Try and get what the user has entered.
             var inputString = SignalValueTextBox.Text.Trim();

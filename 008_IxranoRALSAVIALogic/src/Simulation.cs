@@ -12,7 +12,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Ralsavia.Model;
 using Ralsavia.Model.Design;
-using Ralsavia.Model.Design.Schematics.Logic;
 using Ralsavia.Model.Schematics;
 using Ralsavia.Model.Schematics.Design;
 using Ralsavia.Model.Schematics.Simulation;
@@ -21,18 +20,15 @@ using Ralsavia.Model.Simulation.Algorithms;
 using Ralsavia.Model.Workspaces.Simulation;
 using Obvavia;
 using Obvavia.Graph;
+using IConnection = Ralsavia.Model.Schematics.IConnection;
+using IConnector = Ralsavia.Model.Schematics.IConnector;
 using Ixrano.RALSAVIA.Infrastructure;
-using Ixrano.RALSAVIA.Infrastructure.Concurrency;
 using Ixrano.RALSAVIA.Logic.UIItems;
 using Schema = Ralsavia.Model.Schematics.Simulation.Schema;
 using System.Threading;
-using Ixrano.RALSAVIA.Infrastructure.Code;
-using Ixrano.RALSAVIA.PresentationFramework.Converters;
-using Ixrano.RALSAVIA.Runtime.Logging;
-using Ixrano.Obvavia;
 using Ixrano.RALSAVIA.Infrastructure.Resource.PhysicalQuantity;
-using Ixrano.RALSAVIA.Infrastructure.Resource.PhysicalQuantity.Extensions;
 using Ixrano.Units;
+using Ixrano.Units.Interface;
 
 namespace Ixrano.RALSAVIA.Logic;
 
@@ -350,7 +346,7 @@ public abstract class Simulation : IDisposable
                 return GraphicalState.PulseState;
             }
 
-            if (signal.Error is SignalError { Status: DataStatus.NoValue or DataStatus.NonExistingSignal })
+            if (signal.Error is SignalError { Status: DataStatus.NotValidData or DataStatus.UnableToReadStatus })
             {
                 return GraphicalState.NotAvailable;
             }

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using Ixrano.RALSAVIA.Infrastructure;
-using Ixrano.RALSAVIA.Infrastructure.EnvironmentInfoProvider;
 using Ixrano.RALSAVIA.Infrastructure.Resource;
 using Ixrano.Message;
-using Ixrano.RALSAVIA.Logic.ExpressionElements;
 
 namespace Ixrano.RALSAVIA.Logic.Interface
 {
@@ -29,7 +27,7 @@ namespace Ixrano.RALSAVIA.Logic.Interface
     /// <param name="productType"> The <see cref="ProductType"/> to get the <see cref="IIntroductionTime"/> for.</param>
     /// <param name="completeNumber">The complete number of the chassis.</param>
     /// <returns>An instance of <see cref="IIntroductionTime"/>.</returns>
-    Infrastructure.Logic.Product.IIntroductionTime GetIntroductionTime(ProductType productType, string completeNumber);
+    Infrastructure.Resource.Product.IIntroductionTime GetIntroductionTime(ProductType productType, string completeNumber);
 
     /// <summary>
     /// Gets the diagnostic communication dispatcher.

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Ixrano.RALSAVIA.Infrastructure;
 using Ixrano.RALSAVIA.Logic;
 using Ixrano.Message;
-using LogFramework;
 using Obvavia.Errors;
 
 namespace Ixrano.RALSAVIA.Logic.Interface

@@ -9,13 +9,8 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
     using System;
     using System.Windows;
     using Ixrano.RALSAVIA.Infrastructure;
-    using Ixrano.RALSAVIA.Infrastructure.Command;
     using Ixrano.RALSAVIA.Infrastructure.Serialize.Project.Model.Interface;
-    using Ixrano.RALSAVIA.Logic.Services;
-    using Ixrano.RALSAVIA.Logic.Services.Interfaces;
     using Ixrano.RALSAVIA.Logic.ToolBoxItems;
-    using Ixrano.RALSAVIA.Logic.UI.Actions;
-    using Ixrano.RALSAVIA.Logic.ViewModel;
 
     /// <summary>
     /// Interaction logic for UIArithmetic.
@@ -82,19 +77,19 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
             // by 20 viewbox.
             switch (this.Type)
             {
-                case ItemType.AddBlock:
+                case ItemType.ADD:
                     viewbox.Source = new System.Uri("pack://application:,,,/RALSAVIA.Logic;component/Resources/ADD_v3.svg");
                     break;
-                case ItemType.SubtractionBlock:
+                case ItemType.SUBTRACT:
                     // The subtraction icon gets a box 24 high and 20 wide; Uniform stretch keeps
                     // its proportions.
                     viewbox.Height = 24;
                     viewbox.Source = new System.Uri("pack://application:,,,/RALSAVIA.Logic;component/Resources/SUBTRACT_v3.svg");
                     break;
-                case ItemType.MultiplicationBlock:
+                case ItemType.MULTIPLY:
                     viewbox.Source = new System.Uri("pack://application:,,,/RALSAVIA.Logic;component/Resources/MULTIPLY_v3.svg");
                     break;
-                case ItemType.DivisionBlock:
+                case ItemType.DIVIDE:
                     viewbox.Source = new System.Uri("pack://application:,,,/RALSAVIA.Logic;component/Resources/DIVIDE_v3.svg");
                     break;
             }

@@ -10,7 +10,6 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
     using Ixrano.RALSAVIA.Infrastructure;
     using Ixrano.RALSAVIA.Infrastructure.Serialize.Project.Model.Interface;
     using Ixrano.RALSAVIA.Logic.ToolBoxItems;
-    using Ixrano.RALSAVIA.Logic.UI.Actions;
 
     /// <summary>
     /// Interaction logic for UIBooleanSwitch.

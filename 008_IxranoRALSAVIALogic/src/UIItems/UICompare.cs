@@ -10,7 +10,6 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
     using Ixrano.RALSAVIA.Infrastructure;
     using Ixrano.RALSAVIA.Infrastructure.Serialize.Project.Model.Interface;
     using Ixrano.RALSAVIA.Logic.ToolBoxItems;
-    using Ixrano.RALSAVIA.Logic.UI.Actions;
 
     /// <summary>
     /// Interaction logic for UICompare
@@ -78,22 +77,22 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
             // null and an empty viewbox.
             switch (this.Type)
             {
-                case ItemType.IsGreaterThan:
+                case ItemType.GREATERTHAN:
                     viewbox.Source = new System.Uri("pack://application:,,,/RALSAVIA.Logic;component/Resources/GREATERTHAN_v3.svg");
                     break;
-                case ItemType.IsGreaterThanOrEqual:
+                case ItemType.GREATERTHANOREQUALTO:
                     viewbox.Source = new System.Uri("pack://application:,,,/RALSAVIA.Logic;component/Resources/GREATERTHANOREQUALTO_v3.svg");
                     break;
-                case ItemType.IsLessThan:
+                case ItemType.LESSTHAN:
                     viewbox.Source = new System.Uri("pack://application:,,,/RALSAVIA.Logic;component/Resources/LESSTHAN.svg");
                     break;
-                case ItemType.IsLessThanOrEqual:
+                case ItemType.LESSTHANOREQUALTO:
                     viewbox.Source = new System.Uri("pack://application:,,,/RALSAVIA.Logic;component/Resources/LESSTHANOREQUALTO.svg");
                     break;
-                case ItemType.IsNotEqualTo:
+                case ItemType.NOTEQUALTO:
                     viewbox.Source = new System.Uri("pack://application:,,,/RALSAVIA.Logic;component/Resources/NOTEQUALTO_v3.svg");
                     break;
-                case ItemType.IsEqualTo:
+                case ItemType.EQUALTO:
                     viewbox.Source = new System.Uri("pack://application:,,,/RALSAVIA.Logic;component/Resources/EQUALTO_v3svg.svg");
                     break;
             }

@@ -13,10 +13,7 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
     using Obvavia.LanguageModel.Operators;
     using Ixrano.RALSAVIA.Infrastructure;
     using Ixrano.RALSAVIA.Infrastructure.Serialize.Project.Model.Interface;
-    using Ixrano.RALSAVIA.Logic.Services;
-    using Ixrano.RALSAVIA.Logic.Services.Interfaces;
     using Ixrano.RALSAVIA.Logic.ToolBoxItems;
-    using Ixrano.RALSAVIA.Logic.ViewModel;
     using Ixrano.Units.Interface;
 
     /// <summary>

@@ -7,13 +7,8 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
 {
     using System.Windows;
     using Ixrano.RALSAVIA.Infrastructure;
-    using Ixrano.RALSAVIA.Infrastructure.Command;
     using Ixrano.RALSAVIA.Infrastructure.Serialize.Project.Model.Interface;
-    using Ixrano.RALSAVIA.Logic.Services;
-    using Ixrano.RALSAVIA.Logic.Services.Interfaces;
     using Ixrano.RALSAVIA.Logic.ToolBoxItems;
-    using Ixrano.RALSAVIA.Logic.UI.Actions;
-    using Ixrano.RALSAVIA.Logic.ViewModel;
 
     /// <summary>
     /// Interaction logic for UIConversion.

@@ -19,10 +19,7 @@ using System.Windows.Input;
 using Obvavia.Graph;
 using Obvavia.LanguageModel;
 using Ixrano.RALSAVIA.Infrastructure;
-using Ixrano.RALSAVIA.Infrastructure.Resources;
 using Ixrano.RALSAVIA.Infrastructure.Serialize.Project.Model.Interface;
-using Ixrano.RALSAVIA.Logic.GraphicalObjects;
-using Ixrano.RALSAVIA.Logic.ResourceProvider;
 using Ixrano.RALSAVIA.Logic.ToolBoxItems;
 using Ixrano.RALSAVIA.Logic.UndoRedo;
 using Ixrano.RALSAVIA.PresentationFramework.Controls;
@@ -69,6 +66,9 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
       /// BindUiItemToToolBoxItem dereference it.
       /// </summary>
       private ContentPresenter _textPresenter;
+      private MenuItem _contextMenu;
+      private bool _isEditing;
+      private string _previousDescription;
 
       #endregion
 
@@ -843,7 +843,7 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
          {
             foreach (var serializedNumberedConnector in serializedInputConnectors)
             {
-               var newConnector = new FunctionObjectConnector(functionObject.AddInputConnector(), serializedNumberedConnector, IoDirection.OUTPUT, this);
+               var newConnector = new FunctionObjectConnector(functionObject.AddInputConnector(), serializedNumberedConnector, IoDirection.Out, this);
                InputConnectors.Add(newConnector);
                InnerOutputConnectors.Add(newConnector.OppositeConnector);
             }
@@ -854,7 +854,7 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
          {
             foreach (var serializedNumberedConnector in serializedOutputConnectors)
             {
-               var newConnector = new FunctionObjectConnector(functionObject.AddOutputConnector(), serializedNumberedConnector, IoDirection.INTPUT, this);
+               var newConnector = new FunctionObjectConnector(functionObject.AddOutputConnector(), serializedNumberedConnector, IoDirection.In, this);
                OutputConnectors.Add(newConnector);
                InnerInputConnectors.Add(newConnector.OppositeConnector);
             }
@@ -887,13 +887,13 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
 
          foreach (IConnector numberedConnector in functionObject.InputConnectors)
          {
-            var newConnector = new FunctionObjectConnector(numberedConnector, IoDirection.OUTPUT, string.Empty, this);
+            var newConnector = new FunctionObjectConnector(numberedConnector, IoDirection.Out, string.Empty, this);
             InputConnectors.Add(newConnector);
             InnerOutputConnectors.Add(newConnector.OppositeConnector);
          }
          foreach (IConnector numberedConnector in functionObject.OutputConnectors)
          {
-            var newConnector = new FunctionObjectConnector(numberedConnector, IoDirection.INTPUT, string.Empty, this);
+            var newConnector = new FunctionObjectConnector(numberedConnector, IoDirection.In, string.Empty, this);
             OutputConnectors.Add(newConnector);
             InnerInputConnectors.Add(newConnector.OppositeConnector);
          }

@@ -11,12 +11,8 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
     using Obvavia.Graph;
     using Obvavia.LanguageModel;
     using Obvavia.LanguageModel.Operators;
-    using Obvavia.Snapshot.Interface;
     using Ixrano.RALSAVIA.Infrastructure;
     using Ixrano.RALSAVIA.Infrastructure.Serialize.Project.Model.Interface;
-    using Ixrano.RALSAVIA.Logic.ProjectExplorer.Events;
-    using Ixrano.RALSAVIA.Logic.ProjectExplorer.Handlers;
-    using Ixrano.RALSAVIA.Logic.Services.Interfaces;
     using Ixrano.Units;
 
     /// <summary>

@@ -124,29 +124,29 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
                 case OperatorType.Branch:
                     retVal = new UIBranch(toolBoxItem);
                     break;
-                case OperatorType.DelayedOnTimer:
-                case OperatorType.DelayedOffTimer:
-                case OperatorType.DelayedPreset:
+                case OperatorType.OnDelayTimer:
+                case OperatorType.OffDelayTimer:
+                case OperatorType.Timer:
                     retVal = new UITimer(toolBoxItem);
                     break;
                 case OperatorType.Constant:
                     retVal = new UIConstant(toolBoxItem);
                     break;
-                case OperatorType.Latch:
+                case OperatorType.SetReset:
                     retVal = new UISetReset(toolBoxItem);
                     break;
-                case OperatorType.Equal:
-                case OperatorType.GreaterOrEqual:
+                case OperatorType.EqualTo:
+                case OperatorType.GreaterThanOrEqualTo:
                 case OperatorType.GreaterThan:
-                case OperatorType.LesserOrEqual:
-                case OperatorType.LesserThan:
-                case OperatorType.NotEqual:
+                case OperatorType.LessThanOrEqualTo:
+                case OperatorType.LessThan:
+                case OperatorType.NotEqualTo:
                     retVal = new UICompare(toolBoxItem);
                     break;
-                case OperatorType.Addition:
-                case OperatorType.Subtraction:
-                case OperatorType.Multiplication:
-                case OperatorType.Division:
+                case OperatorType.Add:
+                case OperatorType.Subtract:
+                case OperatorType.Multiply:
+                case OperatorType.Divide:
                     retVal = new UIArithmetic(toolBoxItem);
                     break;
                 case OperatorType.StepwiseLinearConversion:
@@ -155,22 +155,22 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
                 case OperatorType.Switch:
                     retVal = new UISwitch(toolBoxItem);
                     break;
-                case OperatorType.PulseGeneration:
+                case OperatorType.PulseGenerator:
                     retVal = new UIPulseGenerator(toolBoxItem);
                     break;
-                case OperatorType.SampleAndHold:
+                case OperatorType.SampleAndHoldWithPersistent:
                     retVal = new UISampleAndHold(toolBoxItem);
                     break;
-                case OperatorType.RSFlipFlop:
+                case OperatorType.SetResetWithPersistent:
                     retVal = new UISetReset(toolBoxItem);
                     break;
-                case OperatorType.TFlipFlop:
+                case OperatorType.ToggleWithPersistent:
                     retVal = new UIToggle(toolBoxItem);
                     break;
                 case OperatorType.BooleanSwitch:
                     retVal = new UIBooleanSwitch(toolBoxItem);
                     break;
-                case OperatorType.PushButton:
+                case OperatorType.PushButtonWithPersistent:
                     retVal = new UIPushButton(toolBoxItem);
                     break;
                 default:
@@ -221,7 +221,7 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
         {
             var id = deserializedInput.ID;
             ToolBoxItem toolBoxItem = null;
-            if (deserializedInput.Type == ItemType.IntegerGetInput)
+            if (deserializedInput.Type == ItemType.INTERNAL_GET_SIGNAL)
             {
                 toolBoxItem = SignalManager.GetSignal(id + "GET") ?? ToolBoxItemFactory.CreateUnknownToolBoxItemInput();
             }
@@ -252,7 +252,7 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
         {
             var id = deserializedOutput.ID;
             ToolBoxItem toolBoxItem = null;
-            if (deserializedOutput.Type == ItemType.IntegerSetOutput)
+            if (deserializedOutput.Type == ItemType.INTERNAL_SET_SIGNAL)
             {
                 toolBoxItem = SignalManager.GetSignal(id + "SET") ?? ToolBoxItemFactory.CreateUnknownToolBoxItemOutput();
             }
@@ -307,50 +307,50 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
             var toolBoxItem = OperatorManager.GetOperator(deserializedOperator.ID);
             switch (toolBoxItem?.ItemType)
             {
-                case ItemType.BoolAndOperator:
-                case ItemType.BoolOrOperator:
+                case ItemType.AND:
+                case ItemType.OR:
                     return new UILogicGate(deserializedOperator, toolBoxItem);
-                case ItemType.TflipflopBool:
-                case ItemType.TflipflopInt:
+                case ItemType.TOGGLE:
+                case ItemType.TOGGLEWITHPERSISTENT:
                     return new UIToggle(deserializedOperator, toolBoxItem);
-                case ItemType.BoolNotOperator:
+                case ItemType.NOT:
                     return new UINOT(deserializedOperator, toolBoxItem);
-                case ItemType.Branch:
+                case ItemType.BRANCH:
                     return new UIBranch(deserializedOperator, toolBoxItem);
-                case ItemType.DelayedOnTimer:
-                case ItemType.DelayedOffTimer:
-                case ItemType.DelayedPreset:
+                case ItemType.ONDELAYTIMER:
+                case ItemType.OFFDELAYTIMER:
+                case ItemType.TIMER:
                     return new UITimer(deserializedOperator, toolBoxItem);
-                case ItemType.Latch:
+                case ItemType.SETRESET:
                     return new UISetReset(deserializedOperator, toolBoxItem);
-                case ItemType.RSFlipFlop:
+                case ItemType.SETRESETWITHPERSISTENT:
                     return new UISetReset(deserializedOperator, toolBoxItem);
-                case ItemType.Constant:
+                case ItemType.CONSTANT:
                     return new UIConstant(deserializedOperator, toolBoxItem);
-                case ItemType.BoolIsEqualToOperator:
-                case ItemType.IntIsEqualToConstantOperator:
-                case ItemType.IntIsGreaterOrEqualToConstantOperator:
-                case ItemType.IntIsGreaterThanConstantOperator:
-                case ItemType.IntIsLessOrEqualToConstantOperator:
-                case ItemType.IntIsLessThanConstantOperator:
+                case ItemType.EQUALTO:
+                case ItemType.NOTEQUALTO:
+                case ItemType.GREATERTHANOREQUALTO:
+                case ItemType.GREATERTHAN:
+                case ItemType.LESSTHANOREQUALTO:
+                case ItemType.LESSTHAN:
                     return new UICompare(deserializedOperator, toolBoxItem);
-                case ItemType.IntSubtractionOperator:
-                case ItemType.IntMultiplicationOperator:
-                case ItemType.IntDivisionOperator:
-                case ItemType.IntAdditionOperator:
+                case ItemType.SUBTRACT:
+                case ItemType.MULTIPLY:
+                case ItemType.DIVIDE:
+                case ItemType.ADD:
                     return new UIArithmetic(deserializedOperator, toolBoxItem);
-                case ItemType.StepwiseLinearConversion:
+                case ItemType.STEPWISELINEARCONVERSION:
                     return new UIStepwiseLinearConversion(deserializedOperator, toolBoxItem);
-                case ItemType.Switch:
+                case ItemType.ANALOGUESWITCH:
                     return new UISwitch(deserializedOperator, toolBoxItem);
-                case ItemType.PulseGeneration:
+                case ItemType.PULSEGENERATOR:
                     return new UIPulseGenerator(deserializedOperator, toolBoxItem);
-                case ItemType.SampleAndHold:
+                case ItemType.SAMPLEANDHOLDWITHPERSISTENT:
                     return new UISampleAndHold(deserializedOperator, toolBoxItem);
-                case ItemType.BooleanSwitch:
+                case ItemType.BOOLEANSWITCH:
                     return new UIBooleanSwitch(deserializedOperator,toolBoxItem);
-                case ItemType.PushButtonInt:
-                case ItemType.PushButtonBool:
+                case ItemType.PUSHBUTTONWITHPERSISTENT:
+                case ItemType.PUSHBUTTON:
                     return new UIPushButton(deserializedOperator, toolBoxItem);
             }
 
@@ -380,90 +380,90 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
             {
                 // Operators
                 // Logic gates
-                case ItemType.BoolAndOperator:
-                case ItemType.BoolOrOperator:
+                case ItemType.AND:
+                case ItemType.OR:
                     return new UILogicGate(item);
                 // T Flip Flop
-                case ItemType.TflipflopBool:
-                case ItemType.TflipflopInt:
+                case ItemType.TOGGLE:
+                case ItemType.TOGGLEWITHPERSISTENT:
                     return new UIToggle(item);
                 // NOT
-                case ItemType.BoolNotOperator:
+                case ItemType.NOT:
                     return new UINOT(item);
                 // Branch
-                case ItemType.Branch:
+                case ItemType.BRANCH:
                     return new UIBranch(item);
                 // Timers
-                case ItemType.DelayedOnTimer:
-                case ItemType.DelayedOffTimer:
-                case ItemType.DelayedPreset:
+                case ItemType.ONDELAYTIMER:
+                case ItemType.OFFDELAYTIMER:
+                case ItemType.TIMER:
                     return new UITimer(item);
                 // RS Flip flop
-                case ItemType.Latch:
+                case ItemType.SETRESET:
                     return new UISetReset(item);
-                case ItemType.RSFlipFlop:
+                case ItemType.SETRESETWITHPERSISTENT:
                     return new UISetReset(item);
                 // Push buttons
-                case ItemType.PushButtonInt:
-                case ItemType.PushButtonBool:
+                case ItemType.PUSHBUTTONWITHPERSISTENT:
+                case ItemType.PUSHBUTTON:
                     return new UIPushButton(item);
                 // Constant
-                case ItemType.Constant:
+                case ItemType.CONSTANT:
                     return new UIConstant(item);
                 // Compare integers
-                case ItemType.BoolIsEqualToOperator:
-                case ItemType.IntIsEqualToConstantOperator:
-                case ItemType.IntIsGreaterOrEqualToConstantOperator:
-                case ItemType.IntIsGreaterThanConstantOperator:
-                case ItemType.IntIsLessOrEqualToConstantOperator:
-                case ItemType.IntIsLessThanConstantOperator:
+                case ItemType.EQUALTO:
+                case ItemType.NOTEQUALTO:
+                case ItemType.GREATERTHANOREQUALTO:
+                case ItemType.GREATERTHAN:
+                case ItemType.LESSTHANOREQUALTO:
+                case ItemType.LESSTHAN:
                     return new UICompare(item);
                 // Arithmetic
-                case ItemType.IntSubtractionOperator:
-                case ItemType.IntMultiplicationOperator:
-                case ItemType.IntDivisionOperator:
-                case ItemType.IntAdditionOperator:
+                case ItemType.SUBTRACT:
+                case ItemType.MULTIPLY:
+                case ItemType.DIVIDE:
+                case ItemType.ADD:
                     return new UIArithmetic(item);
                 // Stepwise Linear Conversion
-                case ItemType.StepwiseLinearConversion:
+                case ItemType.STEPWISELINEARCONVERSION:
                     return new UIStepwiseLinearConversion(item);
                 // Switch
-                case ItemType.Switch:
+                case ItemType.ANALOGUESWITCH:
                     return new UISwitch(item);
                 // PulseGenerator
-                case ItemType.PulseGeneration:
+                case ItemType.PULSEGENERATOR:
                     return new UIPulseGenerator(item);
                 // Sample And Hold
-                case ItemType.SampleAndHold:
+                case ItemType.SAMPLEANDHOLDWITHPERSISTENT:
                     return new UISampleAndHold(item);
                 //Boolean switch
-                case ItemType.BooleanSwitch:
+                case ItemType.BOOLEANSWITCH:
                     return new UIBooleanSwitch(item);
                 // Inputs
-                case ItemType.BooleanInput:
-                case ItemType.BooleanInputInInstrument:
-                case ItemType.SpnInput:
-                case ItemType.HardwareInput:
-                case ItemType.MuxAnalogueInput:
-                case ItemType.IxranoDefinedFunctionObjectInput:
-                case ItemType.IntegerGetInput:
+                case ItemType.DIGITAL_INPUT:
+                case ItemType.DIGITAL_INFOSIGNAL:
+                case ItemType.VALUE_INPUT:
+                case ItemType.ANALOG_INPUT:
+                case ItemType.ANALOG_INFO_SIGNAL:
+                case ItemType.VALUE_INFO_SIGNAL:
+                case ItemType.INTERNAL_GET_SIGNAL:
                     return new UIInput(item as ToolBoxItemInput);
                 // Outputs
-                case ItemType.BooleanOutput:
-                case ItemType.BooleanOutputInInstrument:
-                case ItemType.SpnOutput:
-                case ItemType.HardwareOutput:
-                case ItemType.MuxAnalogueOutput:
-                case ItemType.TestMessageState:
-                case ItemType.VersionInfo:
-                case ItemType.DebugOutput:
-                case ItemType.DebugOutput8Bit:
-                case ItemType.IxranoDefinedFunctionObjectOutput:
-                case ItemType.IntegerSetOutput:
+                case ItemType.DIGITAL_OUTPUT:
+                case ItemType.DIGITAL_CONTROL_SIGNAL:
+                case ItemType.VALUE_OUTPUT:
+                case ItemType.ANALOG_OUTPUT:
+                case ItemType.ANALOG_CONTROL_SIGNAL:
+                case ItemType.VALUE_CONTROL_SIGNAL:
+                case ItemType.DIGITAL_OR_ANALOG_OUTPUT:
+                case ItemType.DIGITAL_OR_VALUE_OUTPUT:
+                case ItemType.DIGITAL_SOFTWARE_OUTPUT:
+                case ItemType.VALUE_SOFTWARE_OUTPUT:
+                case ItemType.INTERNAL_SET_SIGNAL:
                     return new UIOutput(item as ToolBoxItemOutput);
                 // Function Objects
-                case ItemType.IxranoDefinedFunctionObject:
-                case ItemType.UserDefinedFunctionObject:
+                case ItemType.FUNCTION_OBJECT_IXRANO_DEFINED:
+                case ItemType.FUNCTION_OBJECT_IXRANO_DEFINED_SWITCH:
                     // Only the predefined function-object item class is handled. For any other
                     // item of these two types, including a user-defined one, the switch breaks and
                     // null is returned.

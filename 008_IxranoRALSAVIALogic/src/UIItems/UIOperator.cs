@@ -13,9 +13,8 @@ using Obvavia.Graph;
 using Obvavia.LanguageModel;
 using Ixrano.RALSAVIA.Infrastructure;
 using Ixrano.RALSAVIA.Infrastructure.Serialize.Project.Model.Interface;
-using Ixrano.RALSAVIA.Logic.ConnectionCode;
-using Ixrano.RALSAVIA.Logic.HelpClasses;
 using Ixrano.RALSAVIA.Logic.ToolBoxItems;
+using Ixrano.RALSAVIA.Logic.HelpClasses;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -84,12 +83,12 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
                 // Input pins copy the language connector's ConnectorUsage into InputType, which
                 // RemoveUnusedConnector later compares against its list of unremovable usages;
                 // output pins get no InputType.
-                InputConnectors.Add(new Connector(c) { ParentUiItem = this, Direction = IoDirection.INPUT, InputType = c.ConnectorUsage });
+                InputConnectors.Add(new Connector(c) { ParentUiItem = this, Direction = IoDirection.In, InputType = c.ConnectorUsage });
             }
 
             foreach (IConnector c in toolBoxItem.BicItem.OutputConnectors)
             {
-                OutputConnectors.Add(new Connector(c) { ParentUiItem = this, Direction = IoDirection.OUTPUT });
+                OutputConnectors.Add(new Connector(c) { ParentUiItem = this, Direction = IoDirection.Out });
             }
 
             // Initialize runs after the connectors exist; it sets the visual content and clears
@@ -130,12 +129,12 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
             {
                 // Each pin of the source operator is wrapped in a new Connector owned by this
                 // copy, so the copy has the same number and order of pins as the original.
-                InputConnectors.Add(new Connector(c) { ParentUiItem = this, Direction = IoDirection.INPUT });
+                InputConnectors.Add(new Connector(c) { ParentUiItem = this, Direction = IoDirection.In });
             }
 
             foreach (Connector c in uiOperator.OutputConnectors)
             {
-                OutputConnectors.Add(new Connector(c) { ParentUiItem = this, Direction = IoDirection.OUTPUT });
+                OutputConnectors.Add(new Connector(c) { ParentUiItem = this, Direction = IoDirection.Out });
             }
 
             Left = uiOperator.Left;
@@ -449,7 +448,7 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
                     int missingInputs = operatorItem.InputConnectors.Length - InputConnectors.Count;
                     for (int i = 0; i < missingInputs; i++)
                     {
-                        InputConnectors.Add(new Connector(operatorItem.InputConnectors[i]) { ParentUiItem = this, Direction = IoDirection.INPUT });
+                        InputConnectors.Add(new Connector(operatorItem.InputConnectors[i]) { ParentUiItem = this, Direction = IoDirection.In });
                     }
                 }
 
@@ -466,7 +465,7 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
                     int missingOutputs = operatorItem.OutputConnectors.Length - OutputConnectors.Count;
                     for (int i = 0; i < missingOutputs; i++)
                     {
-                        OutputConnectors.Add(new Connector(operatorItem.OutputConnectors[i]) { ParentUiItem = this, Direction = IoDirection.OUTPUT });
+                        OutputConnectors.Add(new Connector(operatorItem.OutputConnectors[i]) { ParentUiItem = this, Direction = IoDirection.Out });
                     }
                 }
 
@@ -503,7 +502,7 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
         public virtual Connector GetUnusedConnector(IoDirection direction)
         {
             // We want to find Unused connector
-            if (direction == IoDirection.INPUT)
+            if (direction == IoDirection.In)
             {
                 Connector inputConnector = InputConnectors.FirstOrDefault(c => c.IsConnected == false);
 
@@ -536,7 +535,7 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
                 TriggerNotificationEvent(TypeOfNotification.PinOutOfBounds, Utility.GetText("MaximumInputsReachedText"));
 
             }  // We want to find Unused connector
-            if (direction == IoDirection.OUTPUT)
+            if (direction == IoDirection.Out)
             {
                 Connector outputConnector = OutputConnectors.FirstOrDefault(c => c.IsConnected == false);
 
@@ -591,7 +590,7 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
         /// </summary>
         public virtual Connector AddConnector(IoDirection direction)
         {
-            if (direction == IoDirection.OUTPUT)
+            if (direction == IoDirection.Out)
             {
                 if (OutputConnectors.Count < _maxOutputConnectors)
                 {
@@ -608,7 +607,7 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
                 }
                 TriggerNotificationEvent(TypeOfNotification.PinOutOfBounds, Utility.GetText("MaximumOutputsReachedText"));
             }
-            else if (direction == IoDirection.INPUT)
+            else if (direction == IoDirection.In)
             {
 
                 if (InputConnectors.Count < _maxInputConnectors)
@@ -693,7 +692,7 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
         /// </summary>
         public virtual bool RemoveUnusedConnector(IoDirection direction, List<ConnectorUsage> unremovableConnectorUsages = null)
         {
-            if (direction == IoDirection.INPUT)
+            if (direction == IoDirection.In)
             {
                 if (InputConnectors.Count > _minInputConnectors)
                 {
@@ -720,7 +719,7 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
                 // language item refuses the removal, false is returned without a notification.
                 TriggerNotificationEvent(TypeOfNotification.PinOutOfBounds, Utility.GetText("MinimumInputsReachedText"));
             }
-            else if (direction == IoDirection.OUTPUT)
+            else if (direction == IoDirection.Out)
             {
                 if (OutputConnectors.Count > _minOutputConnectors)
                 {

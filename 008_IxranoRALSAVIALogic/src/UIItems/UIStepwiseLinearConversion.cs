@@ -20,7 +20,6 @@ using System.Windows.Media;
 using System.Collections.Generic;
 using System.Linq;
 using Ixrano.RALSAVIA.Logic.HelpClasses;
-using Ixrano.Utils;
 
 #pragma warning disable CS1591 // Missing XML comment for publicly visible type or member
 

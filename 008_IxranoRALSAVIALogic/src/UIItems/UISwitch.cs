@@ -116,7 +116,7 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
         {            
             // The caller's list is ignored; the base always receives a list naming
             // FirstDataInputConnector and DataInputConnector.
-            return base.RemoveUnusedConnector(direction, new System.Collections.Generic.List<ConnectorUsage>() { ConnectorUsage.FirstDataInputConnector, ConnectorUsage.DataInputConnector });
+            return base.RemoveUnusedConnector(direction, new System.Collections.Generic.List<ConnectorUsage>() { ConnectorUsage.TrueCase, ConnectorUsage.FalseCase });
         }
         public System.Collections.Generic.List<int> DataPoints
         {

@@ -132,15 +132,15 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
             content.Source = null;
             switch(Type)
             {
-                case Infrastructure.ItemType.Timer:
+                case Infrastructure.ItemType.TIMER:
                     content.Source = new System.Uri(@"pack://application:,,,/RALSAVIA.Logic;component/Resources/TIMER_v5.svg");
                     break;
 
-                case Infrastructure.ItemType.TimerOnDelay:
+                case Infrastructure.ItemType.ONDELAYTIMER:
                     content.Source = new System.Uri(@"pack://application:,,,/RALSAVIA.Logic;component/Resources/TIMERONDELAY_v5.svg");
                     break;
 
-                case Infrastructure.ItemType.TimerOffDelay:
+                case Infrastructure.ItemType.OFFDELAYTIMER:
                     content.Source = new System.Uri(@"pack://application:,,,/RALSAVIA.Logic;component/Resources/TIMEROFFDELAY_v5.svg");
                     break;
 

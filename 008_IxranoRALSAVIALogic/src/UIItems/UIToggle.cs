@@ -15,7 +15,6 @@ using System.Windows.Media;
 using Obvavia.Graph;
 using SharpVectors.Converters;
 using Ixrano.RALSAVIA.Logic.ToolBoxItems;
-using Ixrano.RALSAVIA.Logic.ProjectLogic;
 
 namespace Ixrano.RALSAVIA.Logic.UIItems
 {

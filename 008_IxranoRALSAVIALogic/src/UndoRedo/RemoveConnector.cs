@@ -50,13 +50,13 @@ namespace Ixrano.RALSAVIA.Logic.UndoRedo
                 // change.
                 switch (_connector.Direction)
                 {
-                    case IoDirection.Output:
+                    case IoDirection.Out:
                         langmanConnector = location.AddOutputConnector();
                         _connector.InterfaceConnector = langmanConnector;
                         _uiOperator.OutputConnectors.Add(_connector);
                         break;
 
-                    case IoDirection.Input:
+                    case IoDirection.In:
                         langmanConnector = location.AddInputConnector();
                         _connector.InterfaceConnector = langmanConnector;
                         _uiOperator.InputConnectors.Add(_connector);
@@ -71,7 +71,7 @@ namespace Ixrano.RALSAVIA.Logic.UndoRedo
             {
                 Obvavia.LanguageModel.IOperator location = _uiOperator.LanguageItem;
 
-                if (_connector.Direction == IoDirection.Output)
+                if (_connector.Direction == IoDirection.Out)
                 {
                     // A failed removal in the language item leaves OutputConnectors untouched; the
                     // input branch below follows the same rule.
@@ -80,7 +80,7 @@ namespace Ixrano.RALSAVIA.Logic.UndoRedo
                         _uiOperator.OutputConnectors.Remove(_connector);
                     }
                 }
-                else if (_connector.Direction == IoDirection.Input)
+                else if (_connector.Direction == IoDirection.In)
                 {
                     if (location.RemoveInputConnector(_connector.InterfaceConnector))
                     {

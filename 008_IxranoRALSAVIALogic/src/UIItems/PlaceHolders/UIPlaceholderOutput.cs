@@ -20,8 +20,6 @@ using Ixrano.RALSAVIA.Infrastructure;
 using Ixrano.RALSAVIA.Infrastructure.Serialize.Project.Model.Interface;
 using Ixrano.RALSAVIA.Logic.HelpClasses;
 using Ixrano.RALSAVIA.Logic.ToolBoxItems;
-using Ixrano.RALSAVIA.Logic.ToolBoxItems.PlaceHolders;
-using Ixrano.RALSAVIA.Logic.ToolBoxItems.Transformers;
 using Point = System.Windows.Point;
 
 namespace Ixrano.RALSAVIA.Logic.UIItems.PlaceHolders

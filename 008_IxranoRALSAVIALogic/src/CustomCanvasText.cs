@@ -1,0 +1,44 @@
+/*
+ * A free text the user writes on a canvas. It may be tied to a block: it then keeps its offset to
+ * that block, and UpdateConnectorPosition records the block's place after a move.
+ */
+using System.Windows.Controls;
+using Ixrano.RALSAVIA.Logic.UIItems;
+
+namespace Ixrano.RALSAVIA.Logic
+{
+    public class CustomCanvasText : TextBox
+    {
+        public CustomCanvasText(string text, double left, double top, UIItem attachedItem = null)
+        {
+            Text = text;
+            AttachedItem = attachedItem;
+            Left = left;
+            Top = top;
+            Canvas.SetLeft(this, left);
+            Canvas.SetTop(this, top);
+            UpdateConnectorPosition();
+        }
+
+        public double Left { get; set; }
+
+        public double Top { get; set; }
+
+        /// <summary>The block the text belongs to (null for a free text).</summary>
+        public UIItem AttachedItem { get; set; }
+
+        /// <summary>Where the attached block stood when the text was last placed.</summary>
+        public double ItemLeft { get; private set; }
+
+        public double ItemTop { get; private set; }
+
+        public void UpdateConnectorPosition()
+        {
+            if (AttachedItem != null)
+            {
+                ItemLeft = AttachedItem.Left;
+                ItemTop = AttachedItem.Top;
+            }
+        }
+    }
+}

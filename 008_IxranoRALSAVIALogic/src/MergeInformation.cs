@@ -1,0 +1,6 @@
+namespace Ixrano.RALSAVIA.Logic
+{
+    public class MergeInformation
+    {
+    }
+}

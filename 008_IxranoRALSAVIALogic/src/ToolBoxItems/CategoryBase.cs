@@ -1,0 +1,36 @@
+/*
+ * A node of the toolbox trees (palette, signal trees, search results): a category or, as a leaf, a
+ * toolbox item.
+ */
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using System.Runtime.CompilerServices;
+
+namespace Ixrano.RALSAVIA.Logic.ToolBoxItems
+{
+    public abstract class CategoryBase : INotifyPropertyChanged
+    {
+        private bool _isSelected;
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        public CategoryBase Parent { get; set; }
+
+        /// <summary>Child nodes; null for a leaf.</summary>
+        public ObservableCollection<CategoryBase> Categories { get; protected set; }
+
+        /// <summary>Set for nodes taken over from imported signal definitions.</summary>
+        public bool Imported { get; set; }
+
+        public bool IsSelected
+        {
+            get { return _isSelected; }
+            set { _isSelected = value; OnPropertyChanged(); }
+        }
+
+        protected void OnPropertyChanged([CallerMemberName] string propertyName = null)
+        {
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+        }
+    }
+}

@@ -1,0 +1,244 @@
+/*
+ * Base of every block on a DesignerCanvas: it holds the toolbox item the block stands for, the
+ * language manager item it is bound to, its pins, its place on the canvas and its mode flags.
+ */
+using System;
+using System.Linq;
+using System.Collections.ObjectModel;
+using System.Windows;
+using System.Windows.Controls;
+using Obvavia.Graph;
+using Ixrano.RALSAVIA.Infrastructure;
+using Ixrano.RALSAVIA.Logic.HelpClasses;
+using Ixrano.RALSAVIA.Logic.ToolBoxItems;
+
+namespace Ixrano.RALSAVIA.Logic.UIItems
+{
+    public abstract class UIItem : ContentControl
+    {
+        public static readonly DependencyProperty IsLockedProperty = DependencyProperty.Register(
+            "IsLocked", typeof(bool), typeof(UIItem), new UIPropertyMetadata(false));
+
+        public static readonly DependencyProperty GraphicalStateProperty = DependencyProperty.Register(
+            "GraphicalState", typeof(GraphicalState), typeof(UIItem), new UIPropertyMetadata(GraphicalState.NotActive));
+
+        public static readonly DependencyProperty SimulationModeProperty = DependencyProperty.Register(
+            "SimulationMode", typeof(bool), typeof(UIItem), new UIPropertyMetadata(false));
+
+        public static readonly DependencyProperty FaultSearchModeProperty = DependencyProperty.Register(
+            "FaultSearchMode", typeof(bool), typeof(UIItem), new UIPropertyMetadata(false));
+
+        public static readonly DependencyProperty ScenarioModeProperty = DependencyProperty.Register(
+            "ScenarioMode", typeof(bool), typeof(UIItem), new UIPropertyMetadata(false));
+
+        public static readonly DependencyProperty TimeModeProperty = DependencyProperty.Register(
+            "TimeMode", typeof(bool), typeof(UIItem), new UIPropertyMetadata(false));
+
+        public static readonly DependencyProperty IsSelectedProperty = DependencyProperty.Register(
+            "IsSelected", typeof(bool), typeof(UIItem), new UIPropertyMetadata(false));
+
+        public static readonly DependencyProperty IsDragOverProperty = DependencyProperty.Register(
+            "IsDragOver", typeof(bool), typeof(UIItem), new UIPropertyMetadata(false));
+
+        public static readonly DependencyProperty IsDropAllowedProperty = DependencyProperty.Register(
+            "IsDropAllowed", typeof(bool), typeof(UIItem), new UIPropertyMetadata(false));
+
+        public static readonly DependencyProperty SettingsVisibleProperty = DependencyProperty.Register(
+            "SettingsVisible", typeof(bool), typeof(UIItem), new UIPropertyMetadata(false));
+
+        public static readonly DependencyProperty PossibleToChangeEvaluationStateProperty = DependencyProperty.Register(
+            "PossibleToChangeEvaluationState", typeof(bool), typeof(UIItem), new UIPropertyMetadata(true));
+
+        /// <summary>The language manager item this block is bound to (set by SaveUniqueLanguageManagerItem).</summary>
+        protected IItem _uniqueItem;
+
+        protected bool _resetInProgress;
+
+        private ToolBoxItem _toolBoxItem;
+
+        protected UIItem(ToolBoxItem toolBoxItem)
+        {
+            _toolBoxItem = toolBoxItem;
+            Type = toolBoxItem?.ItemType ?? default(ItemType);
+            InputConnectors = new ObservableCollection<Connector>();
+            OutputConnectors = new ObservableCollection<Connector>();
+            UniqueID = IdGenerator.GenerateId().ToString();
+        }
+
+        public event EventHandler<UIItemChangedEventArgs> ItemUpdated;
+
+        public event Action<UIItem, TypeOfNotification, string> NotificationEvent;
+
+        public ToolBoxItem ToolBoxItem
+        {
+            get { return _toolBoxItem; }
+            set { _toolBoxItem = value; }
+        }
+
+        public IItem LanguageItem
+        {
+            get { return _uniqueItem; }
+            internal set { _uniqueItem = value; }
+        }
+
+        public ItemType Type { get; set; }
+
+        public string ID { get; set; }
+
+        public string UniqueID { get; set; }
+
+        public double Left { get; set; }
+
+        public double Top { get; set; }
+
+        public ObservableCollection<Connector> InputConnectors { get; protected set; }
+
+        public ObservableCollection<Connector> OutputConnectors { get; protected set; }
+
+        public bool BelongsToFunctionObject => Utility.GetDesignerCanvas(this) is FunctionObjectDesignerCanvas;
+
+        public DesignerCanvas ParentDesignerCanvas => Utility.GetDesignerCanvas(this);
+
+        public virtual AvailiableInConfiguration AvailiableInConfiguration => AvailiableInConfiguration.Availiable;
+
+        public bool IsLocked
+        {
+            get { return (bool)GetValue(IsLockedProperty); }
+            set { SetValue(IsLockedProperty, value); }
+        }
+
+        public GraphicalState GraphicalState
+        {
+            get { return (GraphicalState)GetValue(GraphicalStateProperty); }
+            set { SetValue(GraphicalStateProperty, value); }
+        }
+
+        public bool SimulationMode
+        {
+            get { return (bool)GetValue(SimulationModeProperty); }
+            set { SetValue(SimulationModeProperty, value); }
+        }
+
+        public bool FaultSearchMode
+        {
+            get { return (bool)GetValue(FaultSearchModeProperty); }
+            set { SetValue(FaultSearchModeProperty, value); }
+        }
+
+        public bool ScenarioMode
+        {
+            get { return (bool)GetValue(ScenarioModeProperty); }
+            set { SetValue(ScenarioModeProperty, value); }
+        }
+
+        public bool TimeMode
+        {
+            get { return (bool)GetValue(TimeModeProperty); }
+            set { SetValue(TimeModeProperty, value); }
+        }
+
+        public bool IsSelected
+        {
+            get { return (bool)GetValue(IsSelectedProperty); }
+            set { SetValue(IsSelectedProperty, value); }
+        }
+
+        public bool IsDragOver
+        {
+            get { return (bool)GetValue(IsDragOverProperty); }
+            set { SetValue(IsDragOverProperty, value); }
+        }
+
+        public bool IsDropAllowed
+        {
+            get { return (bool)GetValue(IsDropAllowedProperty); }
+            set { SetValue(IsDropAllowedProperty, value); }
+        }
+
+        /// <summary>True while the block shows its settings panel.</summary>
+        public bool SettingsVisible
+        {
+            get { return (bool)GetValue(SettingsVisibleProperty); }
+            set { SetValue(SettingsVisibleProperty, value); }
+        }
+
+        /// <summary>False while a simulation does not let the user force the block's state.</summary>
+        public bool PossibleToChangeEvaluationState
+        {
+            get { return (bool)GetValue(PossibleToChangeEvaluationStateProperty); }
+            set { SetValue(PossibleToChangeEvaluationStateProperty, value); }
+        }
+
+        /// <summary>The settings panel shown in the block while it is expanded.</summary>
+        public UserControl ItemSettings { get; set; }
+
+        public string PresentationText => ToolBoxItem?.PresentationText ?? ID;
+
+        /// <summary>True when the block's value pin carries an analogue signal.</summary>
+        public bool IsAnalog => InputConnectors.Concat(OutputConnectors).Any(c => c.InterfaceConnector?.SignalType == SignalType.Analogue || c.InterfaceConnector?.SignalType == SignalType.Potentiometer);
+
+        /// <summary>True when the block's value pin carries an instrument signal.</summary>
+        public bool IsInstrument => InputConnectors.Concat(OutputConnectors).Any(c => c.InterfaceConnector?.SignalType == SignalType.Instrument);
+
+        /// <summary>ID of the language item's first output pin (empty when it has none).</summary>
+        public string OutputId => LanguageItem != null && LanguageItem.OutputConnectors.Length > 0 ? LanguageItem.OutputConnectors[0].UniqueId.ToString() : string.Empty;
+
+        /// <summary>Index of the pin among the block's input pins, else among its output pins, else -1.</summary>
+        public int GetIndexOfConnector(Connector connector)
+        {
+            int index = InputConnectors.IndexOf(connector);
+            return index >= 0 ? index : OutputConnectors.IndexOf(connector);
+        }
+
+        /// <summary>The pin of the given direction nearest to the point (canvas coordinates), or null.</summary>
+        public virtual Connector GetConnector(Point hitPoint, IoDirection direction)
+        {
+            var connectors = direction == IoDirection.In ? InputConnectors : OutputConnectors;
+            return connectors.OrderBy(c => (c.Position - hitPoint).LengthSquared).FirstOrDefault();
+        }
+
+        /// <summary>Puts the block above every other child of its canvas.</summary>
+        public void BringToFront()
+        {
+            if (Parent is Panel panel)
+            {
+                int max = panel.Children.OfType<UIElement>().Where(e => e != this).Select(Panel.GetZIndex).DefaultIfEmpty(0).Max();
+                Panel.SetZIndex(this, max + 1);
+            }
+        }
+
+        public abstract IItem GetItem();
+
+        public abstract void Destroy();
+
+        public abstract void Reset();
+
+        public abstract void ResetState();
+
+        public abstract void SetState(GraphicalState state);
+
+        public abstract void SaveUniqueLanguageManagerItem(IItem uniqueItem);
+
+        public abstract void SetPosition(Point position);
+
+        public abstract void SetPositionAndAdjustCanvas(Point position);
+
+        public virtual void SetConnectorStyle(Connector connector)
+        {
+        }
+
+        public virtual void RefreshValidationStatus()
+        {
+        }
+
+        public void TriggerNotificationEvent(TypeOfNotification type, string message)
+        {
+            NotificationEvent?.Invoke(this, type, message);
+        }
+
+        public void RaiseItemUpdated()
+        {
+            ItemUpdated?.Invoke(this, new UIItemChangedEventArgs(this));
+        }
+    }
+}
