@@ -132,13 +132,13 @@ namespace Ixrano.RALSAVIA.Application
 
             string localConfigPath = Path.Combine(currentDirectory, "RalsaViaApplication.config");
             string globalConfigPath = Path.Combine(globalCconfigFolder, "RalsaviaApplicationGlobal.config");
-            Infrastructure.Configuration.ConfigurationReaderWriter localConfigReaderWriter = new ConfigurationProperties.ConfigurationReaderWriter(localConfigPath);
+            ConfigurationProperties.IConfigurationReaderWriter localConfigReaderWriter = new ConfigurationProperties.ConfigurationReaderWriter(localConfigPath);
             // The local and global configurations must be in place before InitializeLogging and
             // CleanUpInLogFilesDirectory, because both read the log folder and file names from
             // Configuration.
             Infrastructure.Configuration.ConfigurationManager.Configuration = new Ixrano.RALSAVIA.Application.ConfigurationProperties.Configuration(localConfigReaderWriter);
 
-            Infrastructure.Configuration.ConfigurationReaderWriter globalConfigReaderWriter = new ConfigurationProperties.ConfigurationReaderWriter(globalConfigPath);
+            ConfigurationProperties.IConfigurationReaderWriter globalConfigReaderWriter = new ConfigurationProperties.ConfigurationReaderWriter(globalConfigPath);
             Infrastructure.Configuration.ConfigurationManager.GlobalConfiguration = new ConfigurationProperties.GlobalConfiguration(globalConfigReaderWriter);
 
             InitializeLogging();
@@ -232,7 +232,7 @@ namespace Ixrano.RALSAVIA.Application
                         title = _resourceDictionary["Ralsavia"].ToString();
                     }
                     
-                    PresentationFramework.ExtendedMessageBox.SafeShow(appIsRunningMessage, title, ExtendedMessageBoxButton.Ok, ExtendedMessageBoxImage.Warning);
+                    PresentationFramework.ExtendedMessageBox.SafeShow(appIsRunningMessage, title, ExtendedMessageBoxButton.OK, ExtendedMessageBoxImage.Warning);
                     ModeHandler.Instance.TaskExecutionResult = TaskExecutionResult.GeneralRalsaviaError;
 
                     Current.Shutdown();

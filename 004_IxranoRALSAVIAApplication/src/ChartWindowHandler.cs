@@ -212,7 +212,7 @@ namespace Ixrano.RALSAVIA.Application
 					var value = this.GetValueFromPinInPercent(uiInputOutput);
 
 					// Update the serie independent of the ixrano state, to be able to add or remove series.
-					if (uiInputOutput.IxranoState == IxranoState.Pass || uiInputOutput.IxranoState == IxranoState.Fail)
+					if (uiInputOutput.IxranoState == IxranoState.Active2 || uiInputOutput.IxranoState == IxranoState.NotActive)
 					{
 						this._chartViewerWindow.UpdateSerie(uiInputOutput, value);
 					}
@@ -231,7 +231,7 @@ namespace Ixrano.RALSAVIA.Application
 
 			// Single-pin windows skip the sample entirely outside Pass or Fail, unlike the
 			// combined window, which plots a placeholder.
-			if (uiInputOutput.IxranoState == IxranoState.Pass || uiInputOutput.IxranoState == IxranoState.Fail)
+			if (uiInputOutput.IxranoState == IxranoState.Active2 || uiInputOutput.IxranoState == IxranoState.NotActive)
 			{
 				chartWindow.UpdateSerie(uiInputOutput, val);
 			}
@@ -285,10 +285,10 @@ namespace Ixrano.RALSAVIA.Application
 					switch (uiInputOutput)
 					{
 						case UIInput _:
-							value = ((UIInput) uiInputOutput).OutputConnectors[0].AnalogState;
+							value = (double)((UIInput) uiInputOutput).OutputConnectors[0].AnalogState;
 							break;
 						case UIOutput _:
-							value = ((UIOutput) uiInputOutput).InputConnectors[0].AnalogState;
+							value = (double)((UIOutput) uiInputOutput).InputConnectors[0].AnalogState;
 							break;
 					}
 				}
@@ -297,10 +297,10 @@ namespace Ixrano.RALSAVIA.Application
 					switch (uiInputOutput)
 					{
 						case UIInput _:
-							value = ((UIInput) uiInputOutput).OutputConnectors[0].GraphicalState == GraphicalState.HIGH ? 1 : 0;
+							value = ((UIInput) uiInputOutput).OutputConnectors[0].GraphicalState == GraphicalState.Active ? 1 : 0;
 							break;
 						case UIOutput _:
-							value = ((UIOutput) uiInputOutput).InputConnectors[0].GraphicalState == GraphicalState.HIGH ? 1 : 0;
+							value = ((UIOutput) uiInputOutput).InputConnectors[0].GraphicalState == GraphicalState.Active ? 1 : 0;
 							break;
 					}
 				}
@@ -337,14 +337,14 @@ namespace Ixrano.RALSAVIA.Application
 			{
 				switch (uiInputOutput.Type)
 				{
-					case ItemType.UIAnalog:
-					case ItemType.UITristate:
-					case ItemType.UICluster:
+					case ItemType.ANALOG_INPUT:
+					case ItemType.VALUE_INPUT:
+					case ItemType.ANALOG_INFO_SIGNAL:
 						presentationUnit = this.GetPresentationUnit((uiInputOutput as UIInput)?.OutputConnectors[0]);
 						break;
-					case ItemType.UIAnalogOut:
-					case ItemType.UITristateOut:
-					case ItemType.UIClusterOut:
+					case ItemType.ANALOG_OUTPUT:
+					case ItemType.VALUE_OUTPUT:
+					case ItemType.ANALOG_CONTROL_SIGNAL:
 						presentationUnit = this.GetPresentationUnit((uiInputOutput as UIOutput)?.InputConnectors[0]);
 						break;
 				}
@@ -366,7 +366,7 @@ namespace Ixrano.RALSAVIA.Application
 					YGridSize = 5,
 					YAxisTitleText = presentationUnit,
 					ChartData = new ChartData(),
-					Type = ChartViewer.ChartType.Line,
+					Type = ChartViewer.ChartType.Lines,
 					ShowAllGraphs = true
 				};
 
@@ -396,7 +396,7 @@ namespace Ixrano.RALSAVIA.Application
 					YGridSize = 5,
 					YAxisTitleText = "%",
 					UniqueDataColorForSeries = true,
-					Type = ChartViewer.ChartType.Line
+					Type = ChartViewer.ChartType.Lines
 				},
 				Charts = chartsData
 			};
@@ -426,9 +426,9 @@ namespace Ixrano.RALSAVIA.Application
 			// returns an empty unit.
 			switch (connector?.SignalType)
 			{
-				case SignalType.Analog:
-				case SignalType.Tristate:
-				case SignalType.Cluster:
+				case SignalType.Analogue:
+				case SignalType.Instrument:
+				case SignalType.Potentiometer:
 					return connector.PresentationUnit.Name;
 				default:
 					return "";
@@ -494,7 +494,7 @@ namespace Ixrano.RALSAVIA.Application
 						YGridSize = 5,
 						YAxisTitleText = measureUnitTuple,
 						UniqueDataColorForSeries = true,
-						Type = ChartViewer.ChartType.Line
+						Type = ChartViewer.ChartType.Lines
 					}
 				};
 

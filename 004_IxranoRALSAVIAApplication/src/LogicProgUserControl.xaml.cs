@@ -22,12 +22,9 @@ using System.Windows.Threading;
 using Obvavia;
 using Obvavia.Database;
 using Obvavia.InternalVariables;
-using Obvavia.Translations.LanguageLines;
 using Ixrano.RALSAVIA.Application.Commands;
 using Ixrano.RALSAVIA.Application.FaultSearch;
-using Ixrano.RALSAVIA.Application.Model.Model.UpdateModels.Label;
 using Ixrano.RALSAVIA.Application.Properties;
-using Ixrano.RALSAVIA.Application.Services.Interfaces;
 using Ixrano.RALSAVIA.Application.View;
 using Ixrano.RALSAVIA.Application.ViewModels;
 using Ixrano.RALSAVIA.Application.ViewModels.DialogServices;
@@ -49,7 +46,6 @@ using Ixrano.RALSAVIA.Logic.UIItems;
 using Ixrano.RALSAVIA.PresentationFramework;
 using Ixrano.Taldanex.ApplicationFramework;
 using Ixrano.Taldanex.LogFramework;
-using Ixrano.Taldanex.MVVMFramework.Extensions;
 namespace Ixrano.RALSAVIA.Application
 {
     /// <summary>
@@ -763,7 +759,7 @@ namespace Ixrano.RALSAVIA.Application
             string message = UIResources.Get<string>(ApplicationName, "MaxNumberOfVariablesText");
             string messageBoxHeaderText = UIResources.Get<string>(ApplicationName, "MaxNumberOfVariablesLabel");
 
-            ExtendedMessageBox.SafeShow(message, messageBoxHeaderText, ExtendedMessageBoxButton.Ok,
+            ExtendedMessageBox.SafeShow(message, messageBoxHeaderText, ExtendedMessageBoxButton.OK,
                 ExtendedMessageBoxImage.Information);
         }
 
@@ -933,9 +929,9 @@ namespace Ixrano.RALSAVIA.Application
                 return;
 
             // While any settings widget on the canvas is visible, the canvas size is left alone.
-            foreach (var settings in CurrentProject.CurrentCanvas.Children.OfType<SettingsWidget>())
+            foreach (var settings in CurrentProject.CurrentCanvas.Children.OfType<UIItem>())
             {
-                if (settings.Visibility == Visibility.Visible)
+                if (settings.SettingsVisible)
                     return;
             }
 
@@ -1211,7 +1207,7 @@ namespace Ixrano.RALSAVIA.Application
             }
 
             OperatorViewModel = null;
-            ProductType = ProductType.Undefined;
+            ProductType = ProductType.None;
 
             this.Focus();
         }
@@ -1222,7 +1218,7 @@ namespace Ixrano.RALSAVIA.Application
         /// </summary>
         private void OnItemSelected(ToolBoxItem item)
         {
-            if (item.ItemType == ItemType.DynamicExternCan || item.ItemType == ItemType.DynamicExternCanRestricted)
+            if (item.ItemType == ItemType.DIGITAL_SOFTWARE_INPUT || item.ItemType == ItemType.DIGITAL_SOFTWARE_OUTPUT)
                 ToolBoxItemInformationViewModel.ShowDescription(item, false);
             else
                 ToolBoxItemInformationViewModel.ShowDescription(item, true);
@@ -1287,7 +1283,18 @@ namespace Ixrano.RALSAVIA.Application
 
         private void TruthTableMenuItemClick()
         {
+            // The scenario simulation runs the schema once per true/false combination of its free
+            // digital variables; its runs become the rows of the table shown in the grid.
+            System.Data.DataTable truthTable;
+            using (var scenarioSimulation = _project.CreateSimulator().RunScenarios(Canvas))
+            {
+                truthTable = TruthTable.Create(scenarioSimulation);
+            }
+            Canvas!.ScenarioMode = false;
 
+            // The simulation window shows the grid on its truth table tab.
+            var truthTableDataGrid = new DataGrid { ItemsSource = truthTable.DefaultView, IsReadOnly = true, AutoGenerateColumns = true };
+            PerformSimulation(truthTableDataGrid);
         }
 
         /// <summary>
@@ -1306,11 +1313,11 @@ namespace Ixrano.RALSAVIA.Application
         /// connection lines are repositioned, and the simulation, scenario and time modes are
         /// switched off.
         /// </summary>
-        private void PerformSimulation()
+        private void PerformSimulation(DataGrid truthTableDataGrid = null)
         {
             if (_project.CurrentSchema!.HasErrors)
             {
-                ExtendedMessageBox.SafeShow(Utils.GetText("LogicDiagramNotCompleteText"), Utils.GetText("LogicDiagramHeader"), ExtendedMessageBoxButton.Ok,
+                ExtendedMessageBox.SafeShow(Utils.GetText("LogicDiagramNotCompleteText"), Utils.GetText("LogicDiagramHeader"), ExtendedMessageBoxButton.OK,
                     ExtendedMessageBoxImage.Information);
                 return;
             }
@@ -1319,7 +1326,7 @@ namespace Ixrano.RALSAVIA.Application
             // The canvas leaves the presenter before it is handed to the simulation window and is
             // put back only after the modal window has closed.
             _canvasPresenter.Content = null;
-            var simulateWindow = new SimulateWindow(Canvas) { Owner = System.Windows.Application.Current.MainWindow };
+            var simulateWindow = new SimulateWindow(Canvas) { Owner = System.Windows.Application.Current.MainWindow, TruthTableDataGrid = truthTableDataGrid };
             simulateWindow.ShowDialog();
             _canvasPresenter.Content = Canvas;
             // Finds the index of the entry whose scheme name matches the canvas; when none
@@ -1328,7 +1335,7 @@ namespace Ixrano.RALSAVIA.Application
                 FirstOrDefault(x=>x.x.SchemeName == Canvas.SchemaName).n;
             // Text connection lines are recalculated after the canvas is back in this view, so
             // they match its layout here.
-            var textConnectionLines = Canvas!.Children.OfType<TextConnectionLine>().ToList();
+            var textConnectionLines = Canvas!.Children.OfType<Connection>().ToList();
             foreach (var line in textConnectionLines)
             {
                 line.RecalculatePosition();
@@ -1428,7 +1435,7 @@ namespace Ixrano.RALSAVIA.Application
                     var result = ExtendedMessageBox.SafeShow(Utils.GetText("UnlockLogicDiagramText"),
                         Utils.GetText("UnlockLogicDiagramHeader"), ExtendedMessageBoxButton.OkCancel,
                         ExtendedMessageBoxImage.Question);
-                    CurrentProject.CurrentCanvas.IsLocked = result != ExtendedMessageBoxResult.Ok;
+                    CurrentProject.CurrentCanvas.IsLocked = result != ExtendedMessageBoxResult.OK;
                 }
             }
         }
@@ -1501,7 +1508,7 @@ namespace Ixrano.RALSAVIA.Application
             }
             if (_project.DoesSchemeNameAliasAlreadyExist(changeSchemeNameDialog.SchemeNameAlias))
             {
-                ExtendedMessageBox.SafeShow(Utils.GetText("LogicDiagramNameInUseText"), Utils.GetText("LogicDiagramHeader"), ExtendedMessageBoxButton.Ok, ExtendedMessageBoxImage.Information);
+                ExtendedMessageBox.SafeShow(Utils.GetText("LogicDiagramNameInUseText"), Utils.GetText("LogicDiagramHeader"), ExtendedMessageBoxButton.OK, ExtendedMessageBoxImage.Information);
                 return;
             }
             // SchemeNameChangeAllowed is raised only while the alias is updated and is lowered
@@ -1787,11 +1794,11 @@ namespace Ixrano.RALSAVIA.Application
         /// </summary>
         private void MainWindowClosing(object sender, CancelEventArgs e)
         {
-            if (ModeHandler.Instance.Mode == Logic.Mode.ModeFixAndWrite &&
+            if (ModeHandler.Instance.Mode == Mode.ModeFixAndWrite &&
                 ModeHandler.Instance.TaskExecutionResult == TaskExecutionResult.NoSpaDone &&
                 new ExtendedMessageBox().Show(Utils.GetText("YouHaveNotWrittenTheProjecToTheEcuText"),
                     Utils.GetText("AreYouSureText"),
-                    ExtendedMessageBoxButton.OkCancel, ExtendedMessageBoxImage.Warning) == ExtendedMessageBoxResult.Ok)
+                    ExtendedMessageBoxButton.OkCancel, ExtendedMessageBoxImage.Warning) == ExtendedMessageBoxResult.OK)
             {
                 // Null arguments are accepted because the write handler uses neither.
                 FlashCommandBindingExecuted(null, null);
@@ -1814,7 +1821,7 @@ namespace Ixrano.RALSAVIA.Application
                     e.Cancel = true;
                     return;
                 }
-                if (result == ExtendedMessageBoxResult.Ok)
+                if (result == ExtendedMessageBoxResult.OK)
                 {
                     // Save project
                     if (_project.IsEmpty)
@@ -1924,14 +1931,14 @@ namespace Ixrano.RALSAVIA.Application
         {
             switch (ModeHandler.Instance.Mode)
             {
-                case Logic.Mode.EditBicProgram:
-                case Logic.Mode.ModeFixAndWrite:
+                case Mode.EditBicProgram:
+                case Mode.ModeFixAndWrite:
                     LoadFromVehicle();
                     break;
-                case Logic.Mode.NewBicProject:
+                case Mode.NewBicProject:
                     CreateNewProject();
                     break;
-                case Logic.Mode.OpenBicProject:
+                case Mode.OpenBicProject:
                     OpenProject();
                     break;
             }
@@ -2372,7 +2379,7 @@ namespace Ixrano.RALSAVIA.Application
             if (!Project.Instance.LanguageManager.VerifyBic())
             {
                 new ExtendedMessageBox().Show(Utils.GetText("SaveZbicInvalidLogicDiagramMessage"),
-                    Utils.GetText("SaveZbicTitle"), ExtendedMessageBoxButton.Ok, ExtendedMessageBoxImage.Error);
+                    Utils.GetText("SaveZbicTitle"), ExtendedMessageBoxButton.OK, ExtendedMessageBoxImage.Error);
                 return;
             }
 
@@ -2394,7 +2401,7 @@ namespace Ixrano.RALSAVIA.Application
                 LogHandlerFactory.CommonLogHandler.WriteSeriousLogEvent("Could not save zbic file to " + zbicPath +
                     ". Error message: " + Utils.GetCompleteExceptionInfo(exception));
                 new ExtendedMessageBox().Show(Utils.GetText("SaveZbicErrorMessage"),
-                    Utils.GetText("SaveZbicTitle"), ExtendedMessageBoxButton.Ok, ExtendedMessageBoxImage.Error);
+                    Utils.GetText("SaveZbicTitle"), ExtendedMessageBoxButton.OK, ExtendedMessageBoxImage.Error);
             }
         }
 
@@ -2595,7 +2602,7 @@ namespace Ixrano.RALSAVIA.Application
             }
 
             e.CanExecute = !_project.CurrentSchema.HasErrors && RalsaviaManager.IsStartedOnline &&
-                           _project.IsInSyncWithVehicle == IsInSyncWithVehicle.InSync;
+                           _project.IsInSyncWithVehicle == IsInSyncWithVehicle.Yes;
         }
 
         private void DiagnoseCommandBindingExecuted(object sender, ExecutedRoutedEventArgs e)

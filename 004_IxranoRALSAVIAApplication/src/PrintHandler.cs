@@ -8,6 +8,7 @@ using System.Windows.Media;
 using Ixrano.RALSAVIA.Infrastructure.Resource;
 using Ixrano.RALSAVIA.Logic;
 using Obvavia.LanguageModel.Inputs;
+using SwitchActivation = Obvavia.LanguageModel.Inputs.SwitchActivation;
 using Obvavia.LanguageModel.Outputs;
 using Ixrano.RALSAVIA.Infrastructure;
 using Ixrano.RALSAVIA.Logic.ToolBoxItems;
@@ -118,37 +119,37 @@ namespace Ixrano.RALSAVIA.Application
     private void PrintIconAndIoName(TableRow row, ToolBoxItem tbItem)
     {
       System.Windows.Controls.Image image = (System.Windows.Controls.Image) null;
-      if (tbItem.ItemType == ItemType.DigitalInput)
+      if (tbItem.ItemType == ItemType.DIGITAL_INPUT)
       {
         if (tbItem.BicItem is IDigitalInputPin bicItem)
         {
-          if (bicItem.SwitchActivation == SwitchActivation.High)
+          if (bicItem.SwitchActivation == SwitchActivation.ActiveHigh)
           {
             image = Utils.CreateImage("pack://application:,,,/RALSAVIA.Logic;component/Resources/ActiveHigh.png");
             image.Width = image.Height = 20.0;
           }
-          else if (bicItem.SwitchActivation == SwitchActivation.Low)
+          else if (bicItem.SwitchActivation == SwitchActivation.ActiveLow)
           {
             image = Utils.CreateImage("pack://application:,,,/RALSAVIA.Logic;component/Resources/ActiveLow.png");
             image.Width = image.Height = 20.0;
           }
         }
       }
-      else if (tbItem.ItemType == ItemType.AnalogInput || tbItem.ItemType == ItemType.AnalogOutput)
+      else if (tbItem.ItemType == ItemType.ANALOG_INPUT || tbItem.ItemType == ItemType.ANALOG_OUTPUT)
       {
         image = Utils.CreateImage("pack://application:,,,/RALSAVIA.Logic;component/Resources/Analog.png");
         image.Width = image.Height = 20.0;
       }
-      else if (tbItem.ItemType == ItemType.DigitalOutput || tbItem.ItemType == ItemType.AnalogOrDigitalOutput)
+      else if (tbItem.ItemType == ItemType.DIGITAL_OUTPUT || tbItem.ItemType == ItemType.DIGITAL_OR_ANALOG_OUTPUT)
       {
         if (!(tbItem.BicItem is IOutputPin bicItem))
           return;
-        if (bicItem.ElectricalCharacteristic == ElectricalCharacteristic.Source)
+        if (bicItem.ElectricalCharacteristic == ElectricalCharacteristic.HighSide)
         {
           image = Utils.CreateImage("pack://application:,,,/RALSAVIA.Logic;component/Resources/Source.png");
           image.Width = image.Height = 20.0;
         }
-        else if (bicItem.ElectricalCharacteristic == ElectricalCharacteristic.Sink)
+        else if (bicItem.ElectricalCharacteristic == ElectricalCharacteristic.LowSide)
         {
           image = Utils.CreateImage("pack://application:,,,/RALSAVIA.Logic;component/Resources/Sink.png");
           image.Width = image.Height = 20.0;
@@ -165,15 +166,15 @@ namespace Ixrano.RALSAVIA.Application
     {
       switch (itemType)
       {
-        case ItemType.DigitalInput:
+        case ItemType.DIGITAL_INPUT:
           return Utils.GetText("DigitalInputText");
-        case ItemType.AnalogInput:
+        case ItemType.ANALOG_INPUT:
           return Utils.GetText("AnalogInputText");
-        case ItemType.DigitalOutput:
+        case ItemType.DIGITAL_OUTPUT:
           return Utils.GetText("DigitalOutputText");
-        case ItemType.AnalogOutput:
+        case ItemType.ANALOG_OUTPUT:
           return Utils.GetText("AnalogOutputText");
-        case ItemType.AnalogOrDigitalOutput:
+        case ItemType.DIGITAL_OR_ANALOG_OUTPUT:
           return Utils.GetText("AnalogOrDigitalSignalText");
         default:
           return string.Empty;

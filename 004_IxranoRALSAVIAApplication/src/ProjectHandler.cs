@@ -4,7 +4,7 @@ using Ixrano.RALSAVIA.Application.View;
 using Ixrano.RALSAVIA.Application.ViewModels;
 using Ixrano.RALSAVIA.Application.ViewModels.ExpansionUnit;
 using Ixrano.RALSAVIA.Application.ViewModels.SelectVehicle;
-using Ixrano.RALSAVIA.Communication.CommunicationFactory;
+using static Ixrano.RALSAVIA.Communication.CommunicationFactory;
 using Ixrano.RALSAVIA.DiagnosticInterface;
 using Ixrano.RALSAVIA.FileHandler;
 using Ixrano.RALSAVIA.Infrastructure;
@@ -17,9 +17,11 @@ using Ixrano.RALSAVIA.Logic.Configuration;
 using Ixrano.RALSAVIA.Logic.ExpansionUnits;
 using Ixrano.RALSAVIA.Logic.Product;
 using Ixrano.RALSAVIA.Logic.ToolBoxItems;
+using ToolBoxItems = Ixrano.RALSAVIA.Logic.ToolBoxItems;
 using Ixrano.RALSAVIA.Logic.UIItems;
 using Ixrano.RALSAVIA.PresentationFramework;
-using Ixrano.Taldanex.ApplicationFramework.Interfaces;
+using Ixrano.RALSAVIA.Serialize;
+using Ixrano.Taldanex.MVVMFramework.Command;
 using Ixrano.Taldanex.MVVMFramework.ViewModel;
 using SopsLib;
 using System;
@@ -34,6 +36,7 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
 using System.Xml.Linq;
+using DownloadBicProjectResult = Ixrano.RALSAVIA.Infrastructure.Communication.Diagnostic.DownloadBicProjectResult;
 
 namespace Ixrano.RALSAVIA.Application
 {
@@ -993,7 +996,7 @@ namespace Ixrano.RALSAVIA.Application
                     {
                         // Fills the project XML and the program identifier through the ref
                         // arguments.
-                        ZbicFileHandler.OpenZbic(filePath, ref project, ref programIdentifier);
+                        ZbicFileHandler.OpenZbic(filePath, out project, out programIdentifier);
                     }
                     catch (FileHandlerException fileHandlerEx)
                     {
@@ -1006,10 +1009,10 @@ namespace Ixrano.RALSAVIA.Application
                         // no biggie, we can just read the project like normal
                     }
 
-                    var serializationManager = new SerializationManager();
+                    var serializationManager = SerializationFactory.CreateProjectParser();
                     // Turns the XML from the .zbic into the same model type that ReadProjectFile
                     // returns for a .bic file.
-                    deserializedProject = serializationManager.DeSerializeProject(project);
+                    deserializedProject = serializationManager.DeserializeProject(project);
                 }
                 else if (deserializedProject == null)
                 {
@@ -1039,7 +1042,7 @@ namespace Ixrano.RALSAVIA.Application
                 this.Project.LoadProject(deserializedProject, filePath);
 
                 // Partial support only informs the user; the load still succeeds.
-                if (projectConfiguration.EcuLanguageVersionSupport == EcuLanguageVersionSupport.PartialySupported)
+                if (projectConfiguration.EcuLanguageVersionSupport == EcuLanguageVersionSupport.UnsupportedFeatures)
                 {
                     CommonInformationDialogs.ShowUnsupportedFeaturesInBciMessage();
                 }
@@ -1279,7 +1282,7 @@ namespace Ixrano.RALSAVIA.Application
                     bool success;
                     // The project file is first requested through the external reader's download;
                     // only a result other than Ok falls back to a copy on local disk.
-                    if (externalInformationReader.ReadProjectFileFromIxrano(bicProgram, out bicProjectFileBuffer) == DownloadBicProjectResult.Ok)
+                    if (externalInformationReader.ReadProjectFileFromIxrano(bicProgram, out bicProjectFileBuffer) == DownloadBicProjectResult.Success)
                     {
                         success = true;
                     }
@@ -1405,7 +1408,7 @@ namespace Ixrano.RALSAVIA.Application
                 // The partial-support notice is suppressed in fault-search,
                 // upload-and-save-as-file and write-to-ECU modes; elsewhere it only informs the
                 // user.
-                if (projectConfiguration.EcuLanguageVersionSupport == EcuLanguageVersionSupport.PartialySupported &&
+                if (projectConfiguration.EcuLanguageVersionSupport == EcuLanguageVersionSupport.UnsupportedFeatures &&
                     !ModeHandler.Instance.IsInFaultSearchMode() &&
                     !ModeHandler.Instance.IsInUploadBicProgramAndSaveAsFileMode() &&
                     !ModeHandler.Instance.IsInWriteProgramToEcuMode())
@@ -1677,7 +1680,7 @@ namespace Ixrano.RALSAVIA.Application
                 }
 
                 // Partial support is only announced, and creation continues.
-                if (projectConfiguration.EcuLanguageVersionSupport == EcuLanguageVersionSupport.PartialySupported)
+                if (projectConfiguration.EcuLanguageVersionSupport == EcuLanguageVersionSupport.UnsupportedFeatures)
                 {
                     CommonInformationDialogs.ShowUnsupportedFeaturesInBciMessage();
                 }
@@ -2002,7 +2005,7 @@ namespace Ixrano.RALSAVIA.Application
                     {
                         var fid = new FidsItem
                         {
-                            Fid = tbi.FunctionInterface.BicFid,
+                            Fid = tbi.FunctionInterface.Fid,
                             ImageRef = tbi.FunctionInterface.ImageId,
                             LowerFid = tbi.FunctionInterface.LowerFid,
                             FunctionInterfaceId = tbi.FunctionInterface.FunctionInterfaceId
@@ -2048,7 +2051,7 @@ namespace Ixrano.RALSAVIA.Application
                     {
                         var fid = new FidsItem
                         {
-                            Fid = tbi.FunctionInterface.BicFid,
+                            Fid = tbi.FunctionInterface.Fid,
                             ImageRef = tbi.FunctionInterface.ImageId,
                             LowerFid = tbi.FunctionInterface.LowerFid,
                             FunctionInterfaceId = tbi.FunctionInterface.FunctionInterfaceId
@@ -2119,8 +2122,8 @@ namespace Ixrano.RALSAVIA.Application
         {
             var project = XElement.Load(filePath);
 
-            var logicDiagram = new SerializationManager()
-                .DeSerializeLogicDiagramEnvelope(project);
+            var logicDiagram = SerializationFactory.CreateLogicDiagramEnvelopeParser()
+                .DeserializeLogicDiagramEnvelope(project);
 
             string projectDescription = logicDiagram.LogicDiagram.Description;
             if (!string.IsNullOrEmpty(projectDescription))

@@ -17,13 +17,12 @@ namespace Ixrano.RALSAVIA.Application
     using System.Linq;
     using System.Windows;
     using Ixrano.RALSAVIA.Application.FaultSearch;
-    using Ixrano.RALSAVIA.Communication.CommunicationFactory;
+    using static Ixrano.RALSAVIA.Communication.CommunicationFactory;
     using Ixrano.RALSAVIA.Infrastructure;
     using Ixrano.RALSAVIA.Infrastructure.Communication.Diagnostic;
     using Ixrano.RALSAVIA.Infrastructure.Configuration;
     using Ixrano.RALSAVIA.Logic;
     using Ixrano.RALSAVIA.Logic.HelpClasses;
-    using Ixrano.RALSAVIA.Logic.StatusItems;
     using Ixrano.RALSAVIA.Logic.UIItems;
     using Ixrano.RALSAVIA.PresentationFramework;
     using Ixrano.Taldanex.LogFramework;

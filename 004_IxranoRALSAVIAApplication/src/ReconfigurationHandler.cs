@@ -73,7 +73,7 @@ namespace Ixrano.RALSAVIA.Application
                     Utils.GetText("ErrorText"), ExtendedMessageBoxButton.OK, ExtendedMessageBoxImage.Error);
             }
 
-            return _progressResult == ProgressResult.Done;
+            return _progressResult == ProgressResult.Succedded;
         }
 
         #endregion
@@ -106,7 +106,7 @@ namespace Ixrano.RALSAVIA.Application
 
                 _progressResult = progress.ProgressResult;
 
-                if (progress.ProgressResult == ProgressResult.Error)
+                if (progress.ProgressResult == ProgressResult.Failed)
                 {
                     LogHandlerFactory.CommonLogHandler.WriteSeriousLogEvent($"Reconfiguration. Error code: {progress.ServerErrorInfo.ErrorCode}");
                     LogHandlerFactory.CommonLogHandler.WriteSeriousLogEvent($"Reconfiguration. Error message: {progress.ServerErrorInfo.Message}");
@@ -127,7 +127,7 @@ namespace Ixrano.RALSAVIA.Application
                     );
                 }
                 // If the progress is done, close the progress dialog
-                else if (progress.ProgressResult == ProgressResult.Done)
+                else if (progress.ProgressResult == ProgressResult.Succedded)
                 {
                     _progressBar.Dispatcher.BeginInvoke(DispatcherPriority.Normal,
                         (Action)(() =>

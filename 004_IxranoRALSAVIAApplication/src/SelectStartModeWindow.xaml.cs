@@ -20,6 +20,9 @@ namespace Ixrano.RALSAVIA.Application
         void SelectStartModeWindow_Loaded(object sender, RoutedEventArgs e)
         {
             ModeListViewModel = new ModeListViewModel();
+            // The window raises no change notification, so the binding is refreshed to show the list.
+            DataContext = null;
+            DataContext = this;
         }
 
         private bool _doNotShowStartUpDialog;

@@ -20,20 +20,15 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
 using Ixrano.RALSAVIA.Application.ViewModels;
-using Ixrano.RALSAVIA.Components;
 using Ixrano.RALSAVIA.Infrastructure;
 using Ixrano.RALSAVIA.Logic;
 using Ixrano.RALSAVIA.Logic.Snapshot;
 using Ixrano.RALSAVIA.Logic.ToolBoxItems;
 using Ixrano.RALSAVIA.Logic.UIItems;
-using Ixrano.RALSAVIA.Logic.UIItems.FunctionElements;
-using Ixrano.RALSAVIA.Logic.UIItems.FunctionObjects;
 using Ixrano.RALSAVIA.PresentationFramework;
 using Ixrano.RALSAVIA.Logic.ItemPlacementAlgorithms;
 using Ixrano.RALSAVIA.Logic.Interface;
 using System.Linq;
-using Ixrano.Repository;
-using RALSAVIA.PresentationFramework;
 using Ralsavia.Model;
 using Ralsavia.Model.Simulation;
 
@@ -111,6 +106,13 @@ namespace Ixrano.RALSAVIA.Application
 
         public static readonly DependencyProperty TruthTableDataGridProperty = DependencyProperty.Register("TruthTableDataGrid", typeof(DataGrid), typeof(SimulateWindow), new PropertyMetadata());
 
+        /// <summary>The truth table of the schema, shown on the truth table tab when set.</summary>
+        public DataGrid TruthTableDataGrid
+        {
+            get { return (DataGrid)GetValue(TruthTableDataGridProperty); }
+            set { SetValue(TruthTableDataGridProperty, value); }
+        }
+
         /// <summary>
         /// Passed to RunTimeSimulation as its tick and sub-tick arguments; the simulator decides
         /// what unit they are in.
@@ -126,7 +128,7 @@ namespace Ixrano.RALSAVIA.Application
         {
             get
             {
-                return Ixrano.Repository.RalsaviaManager.Instance.Configuration.RDMode;
+                return RalsaviaManager.Instance.Configuration.RDMode;
             }
         }
 
@@ -605,8 +607,8 @@ namespace Ixrano.RALSAVIA.Application
             foreach (UIItem uiItem in DesignerCanvas.GetAllUIItems())
             {
                 uiItem.SimulationMode = true;
-                uiItem.EvaluationState = EvaluationState.Initialized;
-                uiItem.GraphicalState = GraphicalState.Undefined;
+                uiItem.EvaluationState = EvaluationState.SetState;
+                uiItem.GraphicalState = GraphicalState.NotAvailable;
             }
 
             foreach (Connection connection in DesignerCanvas.GetAllConnections())
@@ -637,25 +639,25 @@ namespace Ixrano.RALSAVIA.Application
 
                 // Items of these types hold internal state (latches, counters, timers), so they
                 // are forced to Undefined before simulation starts.
-                if (uiItem.Type == ItemType.FlipFlop
-                    || uiItem.Type == ItemType.SRLatch
-                    || uiItem.Type == ItemType.DFlipFlop
-                    || uiItem.Type == ItemType.Counter
-                    || uiItem.Type == ItemType.TON
-                    || uiItem.Type == ItemType.TOFF
-                    || uiItem.Type == ItemType.TONOFF
-                    || uiItem.Type == ItemType.TOF)
+                if (uiItem.Type == ItemType.SETRESET
+                    || uiItem.Type == ItemType.SETRESETWITHPERSISTENT
+                    || uiItem.Type == ItemType.TOGGLE
+                    || uiItem.Type == ItemType.TOGGLEWITHPERSISTENT
+                    || uiItem.Type == ItemType.ONDELAYTIMER
+                    || uiItem.Type == ItemType.OFFDELAYTIMER
+                    || uiItem.Type == ItemType.TIMER
+                    || uiItem.Type == ItemType.PULSEGENERATOR)
                 {
-                    uiItem.SetState(GraphicalState.Undefined);
+                    uiItem.SetState(GraphicalState.NotAvailable);
                 }
 
             }
 
             // Items are laid out again for simulation; the text connection lines are recalculated
             // afterwards because their positions depend on the items they label.
-            DesignerCanvas.PlaceItems(new SimulationPlacementAlgorithm());
+            DesignerCanvas.PlaceItems(new ExpandFunctionObjectPlacementAlgorithm());
 
-            foreach (TextConnectionLine textConnectionLine in this.DesignerCanvas.Children.OfType<TextConnectionLine>())
+            foreach (Connection textConnectionLine in this.DesignerCanvas.Children.OfType<Connection>())
             {
                 textConnectionLine.RecalculatePosition();
             }
@@ -754,7 +756,7 @@ namespace Ixrano.RALSAVIA.Application
                         // calculation exists; UpdateUIState enables them later.
                         this.NextTimeScenarioButton.IsEnabled = false;
                         this.PreviousTimeScenarioButton.IsEnabled = false;
-                        this.SimulationStatus = SimulationState.Initialized;
+                        this.SimulationStatus = SimulationState.NotRunning;
                         this.DesignerCanvas.SimulationMode = false;
                         this.DesignerCanvas.ScenarioMode = false;
                         this.DesignerCanvas.TimeMode = true;
@@ -845,7 +847,7 @@ namespace Ixrano.RALSAVIA.Application
                 if (p.X <= _scrollViewer.ViewportWidth && p.Y <= _scrollViewer.ViewportHeight)
                 {
                     Cursor moveCursor =
-                        new Cursor(Application.GetResourceStream(
+                        new Cursor(System.Windows.Application.GetResourceStream(
                             new Uri("pack://application:,,,/RALSAVIA;component/Resources/hand_grab.cur", UriKind.RelativeOrAbsolute)).Stream);
                     _scrollViewer.Cursor = moveCursor;
                     _lastDragPoint = p;
@@ -879,7 +881,7 @@ namespace Ixrano.RALSAVIA.Application
             }
             else
             {
-                Cursor moveCursor = new Cursor(Application.GetResourceStream(new Uri("pack://application:,,,/RALSAVIA;component/Resources/hand_normal.cur", UriKind.RelativeOrAbsolute)).Stream);
+                Cursor moveCursor = new Cursor(System.Windows.Application.GetResourceStream(new Uri("pack://application:,,,/RALSAVIA;component/Resources/hand_normal.cur", UriKind.RelativeOrAbsolute)).Stream);
                 _scrollViewer.Cursor = moveCursor;
                 _scrollViewer.ReleaseMouseCapture();
                 _lastDragPoint = null;
@@ -955,6 +957,11 @@ namespace Ixrano.RALSAVIA.Application
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
             LoadSimulation();
+            if (TruthTableDataGrid != null)
+            {
+                this._truthTableTabItem.Visibility = Visibility.Visible;
+                this._simulateTabControl.SelectedItem = this._truthTableTabItem;
+            }
         }
 
         /// <summary>
@@ -1205,7 +1212,7 @@ namespace Ixrano.RALSAVIA.Application
         /// Updated on the canvas dispatcher from the simulation's state-changed event; Start/Stop
         /// and UpdateUIState branch on it.
         /// </summary>
-        public static readonly DependencyProperty SimulationStatusProperty = DependencyProperty.Register("SimulationStatus", typeof(SimulationState), typeof(SimulateWindow), new PropertyMetadata(SimulationState.Initialized));
+        public static readonly DependencyProperty SimulationStatusProperty = DependencyProperty.Register("SimulationStatus", typeof(SimulationState), typeof(SimulateWindow), new PropertyMetadata(SimulationState.NotRunning));
 
         public SimulationState SimulationStatus
         {
@@ -1300,7 +1307,7 @@ namespace Ixrano.RALSAVIA.Application
             {
                 switch (SimulationStatus)
                 {
-                    case SimulationState.Finished:
+                    case SimulationState.Completed:
                         timeSimulation.Tick = 0;
                         timeSimulation.StartSimulation();
                         break;
@@ -1308,7 +1315,7 @@ namespace Ixrano.RALSAVIA.Application
                         timeSimulation.StopSimulation();
                         break;
                     case SimulationState.Paused:
-                    case SimulationState.Initialized:
+                    case SimulationState.NotRunning:
                         timeSimulation.StartSimulation();
                         break;
                 }
@@ -1433,8 +1440,8 @@ namespace Ixrano.RALSAVIA.Application
         {
             if (CurrentSimulation is TimeSimulation simulation)
             {
-                bool paused = SimulationStatus == SimulationState.Paused || SimulationStatus == SimulationState.Finished;
-                bool inited = SimulationStatus != SimulationState.Initialized;
+                bool paused = SimulationStatus == SimulationState.Paused || SimulationStatus == SimulationState.Completed;
+                bool inited = SimulationStatus != SimulationState.NotRunning;
                 var timeScenario = simulation.CurrentScenario;
                 NextTimeScenarioButton.IsEnabled = inited && (paused && timeScenario.Tick < Scenarios.Count - 1);
                 PreviousTimeScenarioButton.IsEnabled = inited && (paused && timeScenario.Tick > 0);
@@ -1564,7 +1571,7 @@ namespace Ixrano.RALSAVIA.Application
         private void EnablePanningButton_OnChecked(object sender, RoutedEventArgs e)
         {
             Cursor moveCursor =
-                new Cursor(Application.GetResourceStream(
+                new Cursor(System.Windows.Application.GetResourceStream(
                     new Uri("pack://application:,,,/RALSAVIA;component/Resources/hand_normal.cur", UriKind.RelativeOrAbsolute)).Stream);
             _scrollViewer.Cursor = moveCursor;
             this._isSimulationPanningEnabled = true;

@@ -82,7 +82,7 @@ namespace Ixrano.RALSAVIA.Application
                     Utils.GetText("ErrorText"), ExtendedMessageBoxButton.OK, ExtendedMessageBoxImage.Error);
             }
 
-            return _progressResult == ProgressResult.Done;
+            return _progressResult == ProgressResult.Succedded;
         }
 
         #endregion
@@ -115,7 +115,7 @@ namespace Ixrano.RALSAVIA.Application
 
                 _progressResult = progress.ProgressResult;
 
-                if (progress.ProgressResult == ProgressResult.Error)
+                if (progress.ProgressResult == ProgressResult.Failed)
                 {
                     LogHandlerFactory.CommonLogHandler.WriteSeriousLogEvent($"Spare part adapting. Error code: {progress.ServerErrorInfo.ErrorCode}");
                     LogHandlerFactory.CommonLogHandler.WriteSeriousLogEvent($"Spare part adapting. Error message: {progress.ServerErrorInfo.Message}");
@@ -136,7 +136,7 @@ namespace Ixrano.RALSAVIA.Application
                     );
                 }
                 // If the progress is done, close the progress dialog
-                else if (progress.ProgressResult == ProgressResult.Done)
+                else if (progress.ProgressResult == ProgressResult.Succedded)
                 {
                     _progressBar.Dispatcher.BeginInvoke(DispatcherPriority.Normal,
                         (Action)(() =>

@@ -7,6 +7,7 @@ using System.Windows;
 using System.Windows.Controls;
 
 using Obvavia.LanguageModel.Inputs;
+using ResistanceRange = Obvavia.LanguageModel.Inputs.ResistanceRange;
 using Ixrano.RALSAVIA.Application.DragDrop;
 using Ixrano.RALSAVIA.Infrastructure;
 using Ixrano.RALSAVIA.Logic;
@@ -39,31 +40,31 @@ namespace Ixrano.RALSAVIA.Application
         {
             ToolBoxItem = DataContext as ToolBoxItem;
 
-            if (ToolBoxItem.ItemType == ItemType.VariableGet || ToolBoxItem.ItemType == ItemType.VariableSet)
+            if (ToolBoxItem.ItemType == ItemType.INTERNAL_GET_SIGNAL || ToolBoxItem.ItemType == ItemType.INTERNAL_SET_SIGNAL)
             {
                 ContextMenuResetStateNameOption.Visibility = Visibility.Collapsed;
             }
 
-            if (ToolBoxItem.ItemType == ItemType.InputCanSignal ||
-                ToolBoxItem.ItemType == ItemType.OutputCanSignal ||
-                ToolBoxItem.ItemType == ItemType.InputConnectedSignal ||
-                ToolBoxItem.ItemType == ItemType.OutputConnectedSignal)
+            if (ToolBoxItem.ItemType == ItemType.DIGITAL_SOFTWARE_INPUT ||
+                ToolBoxItem.ItemType == ItemType.DIGITAL_SOFTWARE_OUTPUT ||
+                ToolBoxItem.ItemType == ItemType.VALUE_SOFTWARE_INPUT ||
+                ToolBoxItem.ItemType == ItemType.VALUE_SOFTWARE_OUTPUT)
             {
                 var sc = Project.Instance.SignalConfigurationManager.GetSignalConfigurationFromToolboxItem(ToolBoxItem);
 
-                if (sc is Obvavia.SignalConfig.InputCanSignalConfiguration)
+                if (sc is Ixrano.SignalConfiguration.InputCanSignalConfiguration)
                 {
                     ToolBoxItemImage.ToolTip = UIResources.Get<string>("RALSAVIA", "ExternalSignalConfigurationInputToolTip");
                 }
-                else if (sc is Obvavia.SignalConfig.OutputCanSignalConfiguration)
+                else if (sc is Ixrano.SignalConfiguration.OutputCanSignalConfiguration)
                 {
                     ToolBoxItemImage.ToolTip = UIResources.Get<string>("RALSAVIA", "ExternalSignalConfigurationOutputToolTip");
                 }
-                else if (sc is Obvavia.SignalConfig.InputConnectedSignalConfiguration)
+                else if (sc is Ixrano.SignalConfiguration.InputConnectedSignalConfiguration)
                 {
                     ToolBoxItemImage.ToolTip = UIResources.Get<string>("RALSAVIA", "ConnectedSignalConfigurationInputToolTip");
                 }
-                else if (sc is Obvavia.SignalConfig.OutputConnectedSignalConfiguration)
+                else if (sc is Ixrano.SignalConfiguration.OutputConnectedSignalConfiguration)
                 {
                     ToolBoxItemImage.ToolTip = UIResources.Get<string>("RALSAVIA", "ConnectedSignalConfigurationOutputToolTip");
                 }
@@ -153,7 +154,7 @@ namespace Ixrano.RALSAVIA.Application
             foreach (Logic.SchemeAndStatus sas in Project.Instance.SchemesAndStatuses)
             {
                 allInternalVariableUIItems.AddRange(from item in sas.DesignerCanvas.Children.OfType<UIItem>()
-                                                    where item.Type.Equals(ItemType.VariableGet) || item.Type.Equals(ItemType.VariableSet)
+                                                    where item.Type.Equals(ItemType.INTERNAL_GET_SIGNAL) || item.Type.Equals(ItemType.INTERNAL_SET_SIGNAL)
                                                     select item);
             }
 
@@ -292,7 +293,7 @@ namespace Ixrano.RALSAVIA.Application
                 var toolboxItem = _previousIoPresentationTextBlock.Tag as ToolBoxItem;
                 if (toolboxItem != null)
                 {
-                    if (toolboxItem.ItemType == ItemType.VariableGet || toolboxItem.ItemType == ItemType.VariableSet)
+                    if (toolboxItem.ItemType == ItemType.INTERNAL_GET_SIGNAL || toolboxItem.ItemType == ItemType.INTERNAL_SET_SIGNAL)
                     {
                         var internalVariable = ((Obvavia.LanguageModel.IInternalVariableGetSet)toolboxItem.BicItem).InternalVariable;
 

@@ -17,6 +17,8 @@ using Ixrano.RALSAVIA.DiagnosticInterface;
 using Ixrano.Taldanex.Infrastructure;
 using Ixrano.Taldanex.LogFramework;
 using Ixrano.RALSAVIA.Communication.Exceptions;
+using UploadBicProjectResult = Ixrano.RALSAVIA.Infrastructure.Communication.Diagnostic.UploadBicProjectResult;
+using ProgressResult = Ixrano.RALSAVIA.Infrastructure.Communication.Diagnostic.ProgressResult;
 
 namespace Ixrano.RALSAVIA.Application
 {
@@ -109,7 +111,7 @@ namespace Ixrano.RALSAVIA.Application
 
                     ExtendedMessageBox.SafeShow(Utils.GetText("LogicDiagramNotCompleteErrorText"),
                         Utils.GetText("ErrorText"),
-                        ExtendedMessageBoxButton.Ok, ExtendedMessageBoxImage.Question);
+                        ExtendedMessageBoxButton.OK, ExtendedMessageBoxImage.Question);
 
                     return;
                 }
@@ -129,7 +131,7 @@ namespace Ixrano.RALSAVIA.Application
 
                     ExtendedMessageBox.SafeShow(Utils.GetText("ProgramTooLargeErrorText"),
                         Utils.GetText("ErrorText"),
-                        ExtendedMessageBoxButton.Ok, ExtendedMessageBoxImage.Question);
+                        ExtendedMessageBoxButton.OK, ExtendedMessageBoxImage.Question);
 
                     return;
                 }
@@ -140,7 +142,7 @@ namespace Ixrano.RALSAVIA.Application
 
                     ExtendedMessageBox.SafeShow(Utils.GetText("SignalConfigurationsTooLargeErrorText"),
                         Utils.GetText("ErrorText"),
-                        ExtendedMessageBoxButton.Ok, ExtendedMessageBoxImage.Question);
+                        ExtendedMessageBoxButton.OK, ExtendedMessageBoxImage.Question);
 
                     return;
                 }
@@ -156,7 +158,7 @@ namespace Ixrano.RALSAVIA.Application
                     return;
                 }
 
-                if (ExtendedMessageBox.SafeShow(Utils.GetText("BackupConfiguration"), Utils.GetText("SaveHeader"), ExtendedMessageBoxButton.YesNo, ExtendedMessageBoxImage.Asterisk) == ExtendedMessageBoxResult.Yes)
+                if (ExtendedMessageBox.SafeShow(Utils.GetText("BackupConfiguration"), Utils.GetText("SaveHeader"), ExtendedMessageBoxButton.YesNo, ExtendedMessageBoxImage.Information) == ExtendedMessageBoxResult.Yes)
                 {
                     if (SaveBackupOfBicProgramInEcu() == false) return;
                 }
@@ -178,7 +180,7 @@ namespace Ixrano.RALSAVIA.Application
                         {
                             FidsItem item = new FidsItem
                             {
-                                Fid = toolBoxItemIxranoDefinedSwitchFunctionObject.FunctionInterface.BicFid,
+                                Fid = toolBoxItemIxranoDefinedSwitchFunctionObject.FunctionInterface.Fid,
                                 ImageRef = toolBoxItemIxranoDefinedSwitchFunctionObject.FunctionInterface.ImageId,
                                 LowerFid = toolBoxItemIxranoDefinedSwitchFunctionObject.FunctionInterface.LowerFid,
                                 FunctionInterfaceId = toolBoxItemIxranoDefinedSwitchFunctionObject.FunctionInterface.FunctionInterfaceId
@@ -200,7 +202,7 @@ namespace Ixrano.RALSAVIA.Application
 
                 if (_writeToEcuSucceeded)
                 {
-                    Project.IsInSyncWithVehicle = IsInSyncWithVehicle.IsInSync;
+                    Project.IsInSyncWithVehicle = IsInSyncWithVehicle.Yes;
 
                     // Save Schemes and statuses after having written the configuration successfully
                     for (int i = 0; i < Project.SchemesAndStatuses.Count; i++)
@@ -245,7 +247,7 @@ namespace Ixrano.RALSAVIA.Application
                 // Error should be warning in this scenario
                 ExtendedMessageBox.SafeShow(Utils.GetText("InternalFlashFailedErrorText"),
                     Utils.GetText("Ralsavia"),
-                    ExtendedMessageBoxButton.Ok,
+                    ExtendedMessageBoxButton.OK,
                     ExtendedMessageBoxImage.Warning);                                                
             }
             catch (Exception exception)
@@ -384,7 +386,7 @@ namespace Ixrano.RALSAVIA.Application
 
                 System.Threading.Tasks.Task.Factory.StartNew(() =>
                 {
-                    UploadBicProjectResult result = UploadBicProjectResult.UnknownFailure;
+                    UploadBicProjectResult result = UploadBicProjectResult.InternalError;
                     try
                     {
                         //write project serialized to buffer 
@@ -403,7 +405,7 @@ namespace Ixrano.RALSAVIA.Application
 
                     App.Current.Dispatcher.BeginInvoke(new Action(() =>
                       {
-                          if (result == UploadBicProjectResult.Failed && CheckInternet != null && CheckInternet.HasInternetConnection == false)
+                          if (result == UploadBicProjectResult.ServerSideError && CheckInternet != null && CheckInternet.HasInternetConnection == false)
                           {
                               LogHandlerFactory.CommonLogHandler.WriteWarningLogEvent(
                                   "Upload of chassi specific project file to Ixrano failed due to no Internet connection. The file will be buffered and sent later.");
@@ -416,12 +418,12 @@ namespace Ixrano.RALSAVIA.Application
                           {
                               switch (result)
                               {
-                                  case UploadBicProjectResult.OK:
+                                  case UploadBicProjectResult.Success:
                                       LogHandlerFactory.CommonLogHandler.WriteInfoLogEvent("Upload of chassi specific project file to Ixrano succeeded.");
                                       progressBar.IsCloseable = true;
                                       progressBar.Close();
                                       break;
-                                  case UploadBicProjectResult.Failed:
+                                  case UploadBicProjectResult.ServerSideError:
                                       LogHandlerFactory.CommonLogHandler.WriteWarningLogEvent("Upload of chassi specific project file to Ixrano failed. The file will be buffered and sent later.");
                                       progressBar.SetProgressLabel(Utils.GetText("UploadOfProjectFailedItWillBeBufferedLabel"), 100);
                                       progressBar.OkButtonVisibility = System.Windows.Visibility.Visible;
@@ -454,6 +456,10 @@ namespace Ixrano.RALSAVIA.Application
             uint licenseSerialNumber;
             DiagnosticCommunicationDispatcher.GetLicenseSerialNumber(out licenseSerialNumber);
             IBicProgram bicProgram = Project.LanguageManager.CompileBic(false, licenseSerialNumber);
+            if (bicProgram.NumberOfProgramBytes > bicProgram.MaximumNumberOfBytesInProgram)
+                throw new ProgramTooLargeException($"The program needs {bicProgram.NumberOfProgramBytes} bytes, the ECU has {bicProgram.MaximumNumberOfBytesInProgram}.");
+            if (bicProgram.NumberOfSignalConfigurationBytes > bicProgram.MaximumNumberOfSignalConfigurationBytes)
+                throw new SignalConfigurationsTooLargeException($"The signal configurations need {bicProgram.NumberOfSignalConfigurationBytes} bytes, the ECU has {bicProgram.MaximumNumberOfSignalConfigurationBytes}.");
 
             Project.UniqueIdentifierForCompiledProject = bicProgram.ProgramIdentifier.ToString();
 
@@ -466,7 +472,7 @@ namespace Ixrano.RALSAVIA.Application
         {
             ExtendedMessageBox.SafeShow(Utils.GetText("SaveBackupFailedText"),
                 Utils.GetText("SaveBackupFailedHeader"),
-                ExtendedMessageBoxButton.Ok,
+                ExtendedMessageBoxButton.OK,
                 ExtendedMessageBoxImage.Warning);
         }
 
@@ -528,7 +534,7 @@ namespace Ixrano.RALSAVIA.Application
 
                     _writeToEcuSucceeded = false;
                 }
-                else if (progress.ProgressResult == ProgressResult.Succeeded)
+                else if (progress.ProgressResult == ProgressResult.Succedded)
                 {
                     _progressBar.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(delegate
                     {

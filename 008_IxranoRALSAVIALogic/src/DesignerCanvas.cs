@@ -29,7 +29,7 @@ using IConnection = Obvavia.Graph.IConnection;
 
 namespace Ixrano.RALSAVIA.Logic
 {
-    public class DesignerCanvas : Canvas
+    public partial class DesignerCanvas : Canvas
     {
         /// <summary>The canvas never shrinks below this size.</summary>
         public const double MinCanvasWidth = 1200;
@@ -477,7 +477,7 @@ namespace Ixrano.RALSAVIA.Logic
 
         public bool IsPastePossible()
         {
-            return !IsLocked && Clipboard.ContainsData(typeof(UIItem).FullName);
+            return !IsLocked && Clipboard.InternalClipboard.Instance.HasItem;
         }
 
         #endregion
@@ -618,6 +618,20 @@ namespace Ixrano.RALSAVIA.Logic
         /// Removes the selected blocks, texts and group borders (or all of them), with their wires,
         /// as one undoable step.
         /// </summary>
+        /// <summary>Removes every item, connection and text from the canvas and its schema (used before the scheme is deleted).</summary>
+        public void ClearCanvas()
+        {
+            foreach (var item in GetUIItemsShallow().ToList())
+            {
+                item.Destroy();
+            }
+
+            Children.Clear();
+            SelectedItems.Clear();
+            SelectedTexts.Clear();
+            SelectedItemGroupBorders.Clear();
+        }
+
         public void DeleteSelectedItems(bool all)
         {
             if (IsLocked)
@@ -776,6 +790,12 @@ namespace Ixrano.RALSAVIA.Logic
         public void PlaceItems(IItemPlacementAlgorithm algorithm)
         {
             algorithm?.PlaceItems(this);
+        }
+
+        /// <summary>Puts the items of this canvas back where the snapshot recorded them.</summary>
+        public void RestoreToSnapshot(CanvasSnapshot snapshot)
+        {
+            snapshot?.RestoreToSnapshot(this);
         }
 
         public CanvasSnapshot TakeSnapshot()

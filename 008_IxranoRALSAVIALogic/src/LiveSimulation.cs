@@ -33,6 +33,7 @@ namespace Ixrano.RALSAVIA.Logic
         private readonly CancellationTokenSource _tokenSource;
         private readonly Dictionary<string, Unit> _scommUnits;
         private readonly Dictionary<Guid, bool> _isPersistent;
+        private readonly Dictionary<Guid, UIInput> _uiInputs;
 
         public Task<Exception> SimulationResult { get; private set; }
 
@@ -47,6 +48,9 @@ namespace Ixrano.RALSAVIA.Logic
             // Maps each input's id to its ScommId. SetupIo and PollInputs index this by the
             // UniqueId of every IInput in the schema, so each such input needs an entry.
             _scommMap = Canvas.GetAllUIItems().OfType<UIInput>().ToDictionary(x => x.LanguageItem.UniqueId, x => x.ToolBoxItemInput.ScommId);
+            // The input blocks by the same ids, so the polling thread can store each Ixrano status
+            // without touching the canvas.
+            _uiInputs = Canvas.GetAllUIItems().OfType<UIInput>().ToDictionary(x => x.LanguageItem.UniqueId);
             // ScommName to Unit across all unit systems, skipping units without a ScommName.
             // ToDictionary throws if two systems share a ScommName.
             _scommUnits = unitSystems.SelectMany(x => x.Value.Units.Where(y => !string.IsNullOrEmpty(y.Value.ScommName)).Select(y => (y.Value.ScommName, UnitManager.GetUnit(y.Value)))).ToDictionary(x => x.ScommName, x => x.Item2);
@@ -271,6 +275,10 @@ namespace Ixrano.RALSAVIA.Logic
                 // This call is outside the try, so an exception here ends the whole polling loop
                 // rather than marking just this input.
                 _diagnosticCommunicationDispatcher.PollIo(_scommMap[input.UniqueId], out var data);
+                if (data is IIxranoStateIOData ixranoData && _uiInputs.TryGetValue(input.UniqueId, out var uiInput))
+                {
+                    uiInput.IxranoState = ixranoData.IxranoState;
+                }
 
                 try
                 {

@@ -73,6 +73,7 @@ namespace Ixrano.RALSAVIA.Logic
         public void SetProjectConfiguration(ProjectConfiguration projectConfiguration)
         {
             ProjectConfiguration = projectConfiguration;
+            InternalVariableManager.Refresh();
         }
 
         #endregion
@@ -254,7 +255,7 @@ namespace Ixrano.RALSAVIA.Logic
         /// Lets the language manager verify the whole BIC, then refreshes the error marks of every
         /// block and wire and the error flags of the scheme list.
         /// </summary>
-        public void ValidateProject()
+        public bool ValidateProject()
         {
             LanguageManager?.VerifyBic();
 
@@ -273,6 +274,8 @@ namespace Ixrano.RALSAVIA.Logic
 
                 schemeAndStatus.HasErrors = canvas.HasErrors;
             }
+
+            return !(LanguageManager?.Bic?.HasErrors ?? false) && SchemesAndStatuses.All(s => !s.HasErrors);
         }
 
         /// <summary>The error code of the configuration (specific list first, then the general one) for a language error, or null.</summary>

@@ -35,7 +35,7 @@ namespace Ixrano.RALSAVIA.Application.ConfigurationProperties
 
         /// <summary>
         /// A type other than Release adds a space and the type name, and a non-empty ReleaseName
-        /// adds the name in square brackets. For example, type NotSet with name X gives " NotSet
+        /// adds the name in square brackets. For example, type Unknown with name X gives " Unknown
         /// [X]".
         /// </summary>
         internal string GetVersionExtension()
@@ -81,13 +81,13 @@ namespace Ixrano.RALSAVIA.Application.ConfigurationProperties
                 try
                 {
                     // Empty or non-numeric text makes int.Parse throw, and a number outside the
-                    // enum fails IsDefined; both cases give NotSet.
+                    // enum fails IsDefined; both cases give Unknown.
                     var releaseType = int.Parse(GetValueOfKey("ReleaseType"));
-                    return !Enum.IsDefined(typeof(ReleaseType), releaseType) ? ReleaseType.NotSet : (ReleaseType)releaseType;
+                    return !Enum.IsDefined(typeof(ReleaseType), releaseType) ? ReleaseType.Unknown : (ReleaseType)releaseType;
                 }
                 catch (Exception)
                 {
-                    return ReleaseType.NotSet;
+                    return ReleaseType.Unknown;
                 }
             }
         }

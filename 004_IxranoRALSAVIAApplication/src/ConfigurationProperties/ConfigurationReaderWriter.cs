@@ -14,7 +14,7 @@ namespace Ixrano.RALSAVIA.Application.ConfigurationProperties
 
     internal class ConfigurationReaderWriter : IConfigurationReaderWriter
     {
-        private readonly Configuration _configuration;
+        private readonly System.Configuration.Configuration _configuration;
 
         public ConfigurationReaderWriter(string filePath)
         {

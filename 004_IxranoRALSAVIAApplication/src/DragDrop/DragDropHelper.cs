@@ -19,7 +19,6 @@ using System.Windows.Media;
 using Ixrano.RALSAVIA.Application.ViewModels.Operator;
 using Ixrano.RALSAVIA.Infrastructure;
 using Ixrano.RALSAVIA.Logic;
-using Ixrano.RALSAVIA.Logic.CustomValueType;
 using Ixrano.RALSAVIA.Logic.ToolBoxItems;
 using Ixrano.RALSAVIA.Logic.UIItems;
 
@@ -179,7 +178,7 @@ namespace Ixrano.RALSAVIA.Application.DragDrop
                     // for every related output that the signal configuration manager returns. The
                     // dragged item is skipped so it is not created twice, and only its result
                     // becomes the shadow.
-                    if (toolBoxItem.ItemType == ItemType.SignalConfigOutputSquare || toolBoxItem.ItemType == ItemType.SignalConfigOutputRound)
+                    if (toolBoxItem.ItemType == ItemType.DIGITAL_SOFTWARE_OUTPUT || toolBoxItem.ItemType == ItemType.VALUE_SOFTWARE_OUTPUT)
                     {
                         IReadOnlyCollection<ToolBoxItem> getSignalConfigOutputs = Project.Instance.SignalConfigurationManager.GetAllSignalConfigOutputs(toolBoxItem);
                         createdItem = uiItemFactory.CreateUIItem(toolBoxItem, _canvas);
@@ -301,14 +300,14 @@ namespace Ixrano.RALSAVIA.Application.DragDrop
                 switch (_item.Type)
                 {
                     #region Area 1 only
-                    case ItemType.SignalConfig:
-                    case ItemType.SignalConfigInput:
-                    case ItemType.DataItem:
-                    case ItemType.MaskOperator:
-                    case ItemType.EdgeDetector:
-                    case ItemType.PreStore:
-                    case ItemType.SignalConfigProtected:
-                    case ItemType.SignalConfigInputProtected:
+                    case ItemType.DIGITAL_INPUT:
+                    case ItemType.ANALOG_INPUT:
+                    case ItemType.VALUE_INPUT:
+                    case ItemType.DIGITAL_INFOSIGNAL:
+                    case ItemType.ANALOG_INFO_SIGNAL:
+                    case ItemType.VALUE_INFO_SIGNAL:
+                    case ItemType.DIGITAL_SOFTWARE_INPUT:
+                    case ItemType.VALUE_SOFTWARE_INPUT:
                         // Area2 and Area3 are still shown, in red, so the refused zones are
                         // visible as well.
                         _canvas.Area1.Visibility = Visibility.Visible;
@@ -322,36 +321,37 @@ namespace Ixrano.RALSAVIA.Application.DragDrop
 
 
                     #region All areas as it is possible to drop in any area
-                    case ItemType.Value:
-                    case ItemType.BinNot:
-                    case ItemType.AndBop:
-                    case ItemType.DisableOnSignals:
-                    case ItemType.ResetOperator:
-                    case ItemType.Timer:
-                    case ItemType.FlipFlop:
-                    case ItemType.Edu:
-                    case ItemType.SignalCounter:
-                    case ItemType.FunctionEvent:
-                    case ItemType.Delay:
-                    case ItemType.Scaling:
-                    case ItemType.BinYesNo:
-                    case ItemType.BinSelect:
-                    case ItemType.SampPro:
-                    case ItemType.SplitMerge:
-                    case ItemType.MulDiv:
-                    case ItemType.DateTime:
-                    case ItemType.Latcher:
-                    case ItemType.AddMinus:
-                    case ItemType.AddMultipleMinus:
-                    case ItemType.NumberOfBitsOn:
-                    case ItemType.IndirectRead:
-                    case ItemType.IndirectWrite:
-                    case ItemType.Comment:
-                    case ItemType.TimeDurationCounter:
-                    case ItemType.Event:
-                    case ItemType.Compare:
-                    case ItemType.CumulativeCountdown:
-                    case ItemType.PaintingArea:
+                    case ItemType.AND:
+                    case ItemType.OR:
+                    case ItemType.NOT:
+                    case ItemType.BRANCH:
+                    case ItemType.TOGGLE:
+                    case ItemType.CONSTANT:
+                    case ItemType.TIMER:
+                    case ItemType.SETRESET:
+                    case ItemType.ANALOGUESWITCH:
+                    case ItemType.COMPARE:
+                    case ItemType.ADD:
+                    case ItemType.MULTIPLY:
+                    case ItemType.DIVIDE:
+                    case ItemType.SUBTRACT:
+                    case ItemType.CONVERSION:
+                    case ItemType.GREATERTHAN:
+                    case ItemType.GREATERTHANOREQUALTO:
+                    case ItemType.LESSTHAN:
+                    case ItemType.LESSTHANOREQUALTO:
+                    case ItemType.NOTEQUALTO:
+                    case ItemType.EQUALTO:
+                    case ItemType.UNITSCALING:
+                    case ItemType.STEPWISELINEARCONVERSION:
+                    case ItemType.ONDELAYTIMER:
+                    case ItemType.OFFDELAYTIMER:
+                    case ItemType.DIGITALSWITCH:
+                    case ItemType.PULSEGENERATOR:
+                    case ItemType.SAMPLEANDHOLDWITHPERSISTENT:
+                    case ItemType.SETRESETWITHPERSISTENT:
+                    case ItemType.TOGGLEWITHPERSISTENT:
+                    case ItemType.BOOLEANSWITCH:
                         _canvas.Area1.Visibility = Visibility.Visible;
                         _canvas.Area2.Visibility = Visibility.Visible;
                         _canvas.Area3.Visibility = Visibility.Visible;
@@ -363,16 +363,16 @@ namespace Ixrano.RALSAVIA.Application.DragDrop
 
 
                     #region Area 3 only
-                    case ItemType.SignalConfigOutputSquare:
-                    case ItemType.SignalConfigOutputRound:
-                    case ItemType.SignalConfigOutputSquareProtected:
-                    case ItemType.SignalConfigOutputRoundProtected:
-                    case ItemType.SignalConfigOutput:
-                    case ItemType.SignalConfigOutputProtected:
-                    case ItemType.OrBop:
-                    case ItemType.XorBop:
-                    case ItemType.Nor:
-                    case ItemType.Nand:
+                    case ItemType.DIGITAL_OUTPUT:
+                    case ItemType.ANALOG_OUTPUT:
+                    case ItemType.VALUE_OUTPUT:
+                    case ItemType.DIGITAL_OR_ANALOG_OUTPUT:
+                    case ItemType.DIGITAL_OR_VALUE_OUTPUT:
+                    case ItemType.DIGITAL_CONTROL_SIGNAL:
+                    case ItemType.ANALOG_CONTROL_SIGNAL:
+                    case ItemType.VALUE_CONTROL_SIGNAL:
+                    case ItemType.DIGITAL_SOFTWARE_OUTPUT:
+                    case ItemType.VALUE_SOFTWARE_OUTPUT:
                         _canvas.Area1.Visibility = Visibility.Visible;
                         _canvas.Area2.Visibility = Visibility.Visible;
                         _canvas.Area3.Visibility = Visibility.Visible;
@@ -395,8 +395,8 @@ namespace Ixrano.RALSAVIA.Application.DragDrop
 
 
                     #region All areas unless the item is already used in the schemes
-                    case ItemType.Diagram:
-                    case ItemType.AnalogInput:
+                    case ItemType.FUNCTION_OBJECT_IXRANO_DEFINED:
+                    case ItemType.FUNCTION_OBJECT_IXRANO_DEFINED_SWITCH:
                         _canvas.Area1.Visibility = Visibility.Visible;
                         _canvas.Area2.Visibility = Visibility.Visible;
                         _canvas.Area3.Visibility = Visibility.Visible;

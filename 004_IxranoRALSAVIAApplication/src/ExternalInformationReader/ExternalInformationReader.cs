@@ -2,18 +2,20 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Obvavia;
+using Obvavia.Errors.Exceptions;
 using Ralsavia.Model;
 using Ixrano.RALSAVIA.Application.FaultSearch;
 using Ixrano.RALSAVIA.Communication.Exceptions;
 using Ixrano.RALSAVIA.DiagnosticInterface;
+using ProductType = Ixrano.RALSAVIA.Infrastructure.ProductType;
 using Ixrano.RALSAVIA.Infrastructure;
 using Ixrano.RALSAVIA.Infrastructure.Communication.Diagnostic;
 using Ixrano.RALSAVIA.Infrastructure.Resource.DTC;
-using Ixrano.RALSAVIA.Infrastructure.Resource.Unit;
 using Ixrano.RALSAVIA.Logic.Configuration;
 using Ixrano.RALSAVIA.Resource;
 using Ixrano.Taldanex.Infrastructure;
 using Ixrano.Taldanex.LogFramework;
+using DownloadBicProjectResult = Ixrano.RALSAVIA.Infrastructure.Communication.Diagnostic.DownloadBicProjectResult;
 
 namespace Ixrano.RALSAVIA.Application.ExternalInformationReader
 {
@@ -36,7 +38,7 @@ namespace Ixrano.RALSAVIA.Application.ExternalInformationReader
             if (CheckInternet != null && !CheckInternet.HasInternetConnection)
             {
                 bicFileBuffer = null;
-                return DownloadBicProjectResult.NoConnetionToIxranoServer;
+                return DownloadBicProjectResult.CommunicationError;
             }
 
             try
@@ -49,7 +51,7 @@ namespace Ixrano.RALSAVIA.Application.ExternalInformationReader
             catch (CommunicationException)
             {
                 bicFileBuffer = null;
-                return DownloadBicProjectResult.NoConnetionToIxranoServer;
+                return DownloadBicProjectResult.CommunicationError;
             }
         }
 
@@ -60,7 +62,7 @@ namespace Ixrano.RALSAVIA.Application.ExternalInformationReader
             string idRow = null;
             string options = null;
             string masterSoftwareVersion = null;
-            ProductType productType = ProductType.Generic;
+            ProductType productType = ProductType.None;
             string serialNumber = null;
             IServerErrorInfo serverErrorInfo;
             bool checkTheReadResult = false;

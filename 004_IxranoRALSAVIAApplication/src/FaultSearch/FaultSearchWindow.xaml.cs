@@ -17,18 +17,14 @@ using System.Linq;
 using System.Text;
 using System.Windows;
 using System.Windows.Input;
-using Ixrano.RALSAVIA.Application.Markups;
-using Ixrano.RALSAVIA.Application.TranslateMarkup;
-using Ixrano.RALSAVIA.Application.VariantConfigurationsHandleVC;
 using Ixrano.RALSAVIA.Application.ViewModels;
 using Ixrano.RALSAVIA.Logic;
-using Ixrano.RALSAVIA.Logic.Simulation;
 using Ixrano.RALSAVIA.Logic.ToolBoxItems;
 using Ixrano.RALSAVIA.Logic.UIItems;
 using Ixrano.RALSAVIA.PresentationFramework;
 using Ixrano.RALSAVIA.Resource;
-using Ixrano.RALSAVIA.VariantConfigurationsHandle;
 using Ixrano.Taldanex.LogFramework;
+using Ixrano.Taldanex.MVVMFramework.Command;
 using Ixrano.Taldanex.MVVMFramework.ViewModel;
 using Ralsavia.Model.Workspaces.Simulation;
 using Ralsavia.Model.Schematics.Simulation;
@@ -470,7 +466,7 @@ namespace Ixrano.RALSAVIA.Application.FaultSearch
 
         /// <summary>
         /// Handles the project's scheme-change event: it looks up the canvas by name and selects
-        /// the entry whose Index equals the canvas's BicSchemaMappingBciIndex. No matching entry
+        /// the entry whose Index equals the canvas's BicSchemaStatusMappingIndex. No matching entry
         /// selects null; two matches make SingleOrDefault throw InvalidOperationException.
         /// </summary>
         private void LoadCanvasBySchemeName(string schemeName)
@@ -486,7 +482,7 @@ namespace Ixrano.RALSAVIA.Application.FaultSearch
                 return;
             }
 
-            var lastSelected = FaultSearchInDatas.SingleOrDefault(x => x.Index == canvas.BicSchemaMappingBciIndex);
+            var lastSelected = FaultSearchInDatas.SingleOrDefault(x => x.Index == canvas.BicSchemaStatusMappingIndex);
             SelectedFaultSearchInData = lastSelected;
             
         }

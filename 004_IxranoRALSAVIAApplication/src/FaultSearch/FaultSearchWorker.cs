@@ -40,7 +40,7 @@ namespace Ixrano.RALSAVIA.Application.FaultSearch
 
             _outputToTriggerOn = outputToTriggerOn;
 
-            if (!FileHandler.RalsaviaManager.Instance.ReadOnlineStatus())
+            if (!RalsaviaManager.Instance.ReadOnlineStatus())
             {
                 CommonInformationDialogs.ShowConnectToVehicleFirstMessage();
                 return;

@@ -5,13 +5,11 @@ using System.Threading;
 using System.Threading.Tasks;
 using Obvavia;
 using Obvavia.Errors.Exceptions;
-using Ixrano.RALSAVIA.CoreLibrary;
 using Ixrano.RALSAVIA.DiagnosticInterface;
 using Ixrano.RALSAVIA.Infrastructure;
 using Ixrano.RALSAVIA.Infrastructure.Communication.Diagnostic;
 using Ixrano.Taldanex.LogFramework;
 using Ralsavia.Model;
-using Ixrano.RALSAVIA.Common;
 using Ixrano.RALSAVIA.Logic;
 
 namespace Ixrano.RALSAVIA.Application.FaultSearch

@@ -29,31 +29,31 @@ namespace Ixrano.RALSAVIA.Application.ValueConverters
             {
                 switch (itemType)
                 {
-                    case ItemType.DigitalInput:
-                    case ItemType.DigitalOutput:
-                    case ItemType.DigitalInfoSignal:
-                    case ItemType.DigitalFunctionSignal:
+                    case ItemType.DIGITAL_INPUT:
+                    case ItemType.DIGITAL_OUTPUT:
+                    case ItemType.DIGITAL_INFOSIGNAL:
+                    case ItemType.DIGITAL_CONTROL_SIGNAL:
                         image.UriSource = new Uri(imageFolderPath + "NEW_digital_signal_black_v2.png", UriKind.Relative);
                         break;
-                    case ItemType.AnalogInput:
-                    case ItemType.AnalogOutput:
-                    case ItemType.AnalogInfoSignal:
-                    case ItemType.AnalogFunctionSignal:
+                    case ItemType.ANALOG_INPUT:
+                    case ItemType.ANALOG_OUTPUT:
+                    case ItemType.ANALOG_INFO_SIGNAL:
+                    case ItemType.ANALOG_CONTROL_SIGNAL:
                         image.UriSource = new Uri(imageFolderPath + "NEW_analog_signal_black_v2.png", UriKind.Relative);
                         break;
-                    case ItemType.AnalogDigitalOutput:
-                    case ItemType.Output:
+                    case ItemType.DIGITAL_OR_ANALOG_OUTPUT:
+                    case ItemType.DIGITAL_OR_VALUE_OUTPUT:
                         if (item is ToolBoxItemOutput { HasPWMSupport: true })
                             image.UriSource = new Uri(imageFolderPath + "analog_digital_pwm_black_v5.png", UriKind.Relative);
                         else
                             image.UriSource = new Uri(imageFolderPath + "NEW_analogdigital_signal_black_v2.png", UriKind.Relative);
                         break;
-                    case ItemType.PwmOutput:
+                    case ItemType.VALUE_OUTPUT:
                         image.UriSource = new Uri(imageFolderPath + "pwm_signal_black_v3.png", UriKind.Relative);
                         break;
-                    case ItemType.ResistanceInput:
-                    case ItemType.ResistanceInfoSignal:
-                    case ItemType.ResistanceFunctionSignal:
+                    case ItemType.VALUE_INPUT:
+                    case ItemType.VALUE_INFO_SIGNAL:
+                    case ItemType.VALUE_CONTROL_SIGNAL:
                         if (item.BicItem is Obvavia.LanguageModel.Inputs.IResistanceInputPin)
                         {
                             image.UriSource = new Uri(imageFolderPath + "analog_resistance_v4_black.png", UriKind.Relative);
@@ -69,31 +69,31 @@ namespace Ixrano.RALSAVIA.Application.ValueConverters
             {
                 switch (itemType)
                 {
-                    case ItemType.DigitalInput:
-                    case ItemType.DigitalOutput:
-                    case ItemType.DigitalInfoSignal:
-                    case ItemType.DigitalFunctionSignal:
+                    case ItemType.DIGITAL_INPUT:
+                    case ItemType.DIGITAL_OUTPUT:
+                    case ItemType.DIGITAL_INFOSIGNAL:
+                    case ItemType.DIGITAL_CONTROL_SIGNAL:
                         image.UriSource = new Uri(imageFolderPath + "NEW_digital_signal_v2.png", UriKind.Relative);
                         break;
-                    case ItemType.AnalogInput:
-                    case ItemType.AnalogOutput:
-                    case ItemType.AnalogInfoSignal:
-                    case ItemType.AnalogFunctionSignal:
+                    case ItemType.ANALOG_INPUT:
+                    case ItemType.ANALOG_OUTPUT:
+                    case ItemType.ANALOG_INFO_SIGNAL:
+                    case ItemType.ANALOG_CONTROL_SIGNAL:
                         image.UriSource = new Uri(imageFolderPath + "NEW_analog_signal_v2.png", UriKind.Relative);
                         break;
-                    case ItemType.AnalogDigitalOutput:
-                    case ItemType.Output:
+                    case ItemType.DIGITAL_OR_ANALOG_OUTPUT:
+                    case ItemType.DIGITAL_OR_VALUE_OUTPUT:
                         if (item is ToolBoxItemOutput { HasPWMSupport: true })
                             image.UriSource = new Uri(imageFolderPath + "analog_digital_pwm_v5.png", UriKind.Relative);
                         else
                             image.UriSource = new Uri(imageFolderPath + "NEW_analogdigital_signal_v2.png", UriKind.Relative);
                         break;
-                    case ItemType.PwmOutput:
+                    case ItemType.VALUE_OUTPUT:
                         image.UriSource = new Uri(imageFolderPath + "pwm_signal_v3.png", UriKind.Relative);
                         break;
-                    case ItemType.ResistanceInput:
-                    case ItemType.ResistanceInfoSignal:
-                    case ItemType.ResistanceFunctionSignal:
+                    case ItemType.VALUE_INPUT:
+                    case ItemType.VALUE_INFO_SIGNAL:
+                    case ItemType.VALUE_CONTROL_SIGNAL:
                         if (item.BicItem is Obvavia.LanguageModel.Inputs.IResistanceInputPin)
                         {
                             image.UriSource = new Uri(imageFolderPath + "analog_resistance_v4.png", UriKind.Relative);

@@ -22,62 +22,62 @@ namespace Ixrano.RALSAVIA.Application.ValueConverters
             {
                 switch (item.ItemType)
                 {
-                    case ItemType.DigitalInput:
-                    case ItemType.AnalogInput:
-                    case ItemType.ResistanceInput:
+                    case ItemType.DIGITAL_INPUT:
+                    case ItemType.ANALOG_INPUT:
+                    case ItemType.VALUE_INPUT:
                         image.UriSource = new Uri("./Resources/physical_in.png", UriKind.Relative);
                         break;
-                    case ItemType.AnalogOutput:
-                    case ItemType.PwmOutput:
-                    case ItemType.DigitalOutput:
-                    case ItemType.AnalogDigitalOutput:
-                    case ItemType.Output:
+                    case ItemType.ANALOG_OUTPUT:
+                    case ItemType.VALUE_OUTPUT:
+                    case ItemType.DIGITAL_OUTPUT:
+                    case ItemType.DIGITAL_OR_ANALOG_OUTPUT:
+                    case ItemType.DIGITAL_OR_VALUE_OUTPUT:
                         image.UriSource = new Uri("./Resources/physical_out.png", UriKind.Relative);
                         break;
-                    case ItemType.DigitalInfoSignal:
-                    case ItemType.AnalogInfoSignal:
-                    case ItemType.ResistanceInfoSignal:
+                    case ItemType.DIGITAL_INFOSIGNAL:
+                    case ItemType.ANALOG_INFO_SIGNAL:
+                    case ItemType.VALUE_INFO_SIGNAL:
                         image.UriSource = new Uri("./Resources/info_signal.png", UriKind.Relative);
                         break;
-                    case ItemType.DigitalFunctionSignal:
-                    case ItemType.AnalogFunctionSignal:
-                    case ItemType.ResistanceFunctionSignal:
+                    case ItemType.DIGITAL_CONTROL_SIGNAL:
+                    case ItemType.ANALOG_CONTROL_SIGNAL:
+                    case ItemType.VALUE_CONTROL_SIGNAL:
                         image.UriSource = new Uri("./Resources/function_signal.png", UriKind.Relative);
                         break;
-                    case ItemType.FunctionObject:
+                    case ItemType.FUNCTION_OBJECT_IXRANO_DEFINED:
                         image.UriSource = new Uri("./Resources/function_object_icon.png", UriKind.Relative);
                         break;
-                    case ItemType.FunctionObjectSwitch:
+                    case ItemType.FUNCTION_OBJECT_IXRANO_DEFINED_SWITCH:
                         image.UriSource = new Uri("./Resources/function_object_switch_icon.png", UriKind.Relative);
                         break;
-                    case ItemType.CanSignalIn:
-                    case ItemType.CanSignalOut:
-                    case ItemType.ExternalConnectedSignalIn:
-                    case ItemType.ExternalConnectedSignalOut:
+                    case ItemType.DIGITAL_SOFTWARE_INPUT:
+                    case ItemType.DIGITAL_SOFTWARE_OUTPUT:
+                    case ItemType.VALUE_SOFTWARE_INPUT:
+                    case ItemType.VALUE_SOFTWARE_OUTPUT:
                         {
                             var signalConfiguration =Project.Instance.SignalConfigurationManager.GetSignalConfigurationFromToolboxItem(item);
 
                         switch (signalConfiguration)
                         {
-                            case Obvavia.SignalConfig.InputCanSignalConfiguration _:
+                            case Ixrano.SignalConfiguration.InputCanSignalConfiguration _:
                                 image.UriSource = new Uri("./Resources/ExternalInformationSignal_v2_18x18.png", UriKind.Relative);
                                 break;
-                            case Obvavia.SignalConfig.OutputCanSignalConfiguration _:
+                            case Ixrano.SignalConfiguration.OutputCanSignalConfiguration _:
                                 image.UriSource = new Uri("./Resources/ExternalFunctionRequest_v2_18x18.png", UriKind.Relative);
                                 break;
-                            case Obvavia.SignalConfig.InputConnectedSignalConfiguration _:
+                            case Ixrano.SignalConfiguration.InputConnectedSignalConfiguration _:
                                 image.UriSource = new Uri("./Resources/InformationSignalFromCloudService_v1_18x18.png", UriKind.Relative);
                                 break;
-                            case Obvavia.SignalConfig.OutputConnectedSignalConfiguration _:
+                            case Ixrano.SignalConfiguration.OutputConnectedSignalConfiguration _:
                                 image.UriSource = new Uri("./Resources/FunctionRequestToCloudService_v1_18x18.png", UriKind.Relative);
                                 break;
                         }
                         }
                         break;
-                    case ItemType.InfoSignalMask:
+                    case ItemType.INTERNAL_GET_SIGNAL:
                         image.UriSource = new Uri("./Resources/info_signal.png", UriKind.Relative);
                         break;
-                    case ItemType.FunctionSignalMask:
+                    case ItemType.INTERNAL_SET_SIGNAL:
                         image.UriSource = new Uri("./Resources/function_signal.png", UriKind.Relative);
                         break;
                 }

@@ -17,36 +17,36 @@ namespace Ixrano.RALSAVIA.Application.ValueConverters
             {
                 switch (item.ItemType)
                 {
-                    case ItemType.DigitalInput:
-                    case ItemType.AnalogInput:
-                    case ItemType.AnalogOutput:
-                    case ItemType.ResistanceInput:
-                    case ItemType.PwmOutput:
-                    case ItemType.DigitalOutput:
-                    case ItemType.AnalogDigitalOutput:
-                    case ItemType.Output:
-                    case ItemType.DigitalInfoSignal:
-                    case ItemType.DigitalFunctionSignal:
-                    case ItemType.AnalogInfoSignal:
-                    case ItemType.ResistanceInfoSignal:
-                    case ItemType.AnalogFunctionSignal:
-                    case ItemType.ResistanceFunctionSignal:
-                    case ItemType.FunctionObject:
-                    case ItemType.FunctionObjectSwitch:
+                    case ItemType.DIGITAL_INPUT:
+                    case ItemType.ANALOG_INPUT:
+                    case ItemType.ANALOG_OUTPUT:
+                    case ItemType.VALUE_INPUT:
+                    case ItemType.VALUE_OUTPUT:
+                    case ItemType.DIGITAL_OUTPUT:
+                    case ItemType.DIGITAL_OR_ANALOG_OUTPUT:
+                    case ItemType.DIGITAL_OR_VALUE_OUTPUT:
+                    case ItemType.DIGITAL_INFOSIGNAL:
+                    case ItemType.DIGITAL_CONTROL_SIGNAL:
+                    case ItemType.ANALOG_INFO_SIGNAL:
+                    case ItemType.VALUE_INFO_SIGNAL:
+                    case ItemType.ANALOG_CONTROL_SIGNAL:
+                    case ItemType.VALUE_CONTROL_SIGNAL:
+                    case ItemType.FUNCTION_OBJECT_IXRANO_DEFINED:
+                    case ItemType.FUNCTION_OBJECT_IXRANO_DEFINED_SWITCH:
                         size = 16;
                         break;
-                    case ItemType.CanSignalIn:
-                    case ItemType.CanSignalOut:
-                    case ItemType.ExternalConnectedSignalIn:
-                    case ItemType.ExternalConnectedSignalOut:
+                    case ItemType.DIGITAL_SOFTWARE_INPUT:
+                    case ItemType.DIGITAL_SOFTWARE_OUTPUT:
+                    case ItemType.VALUE_SOFTWARE_INPUT:
+                    case ItemType.VALUE_SOFTWARE_OUTPUT:
                         Ixrano.SignalConfiguration.SignalConfiguration sopsComponent = Logic.Project.Instance.SignalConfigurationManager.GetSignalConfigurationFromToolboxItem(item);
 
                         switch (sopsComponent)
                         {
-                            case Obvavia.SignalConfig.InputCanSignalConfiguration _:
-                            case Obvavia.SignalConfig.OutputCanSignalConfiguration _:
-                            case Obvavia.SignalConfig.InputConnectedSignalConfiguration _:
-                            case Obvavia.SignalConfig.OutputConnectedSignalConfiguration _:
+                            case Ixrano.SignalConfiguration.InputCanSignalConfiguration _:
+                            case Ixrano.SignalConfiguration.OutputCanSignalConfiguration _:
+                            case Ixrano.SignalConfiguration.InputConnectedSignalConfiguration _:
+                            case Ixrano.SignalConfiguration.OutputConnectedSignalConfiguration _:
                                 size = 18;
                                 break;
                         }

@@ -14,7 +14,6 @@ namespace Ixrano.RALSAVIA.Application.View
     using Ixrano.RALSAVIA.Application.ViewModels;
     using Ixrano.RALSAVIA.Infrastructure;
     using Ixrano.RALSAVIA.Logic;
-    using Ixrano.RALSAVIA.Logic.AppSettings;
     using Ixrano.RALSAVIA.PresentationFramework;
     using Ixrano.Taldanex.LogFramework;
 
@@ -45,7 +44,7 @@ namespace Ixrano.RALSAVIA.Application.View
         private void RemoveSignalConfigExecuted(object sender, ExecutedRoutedEventArgs e)
         {
             var signalConfigCategory = e.Parameter as HierArchicalCategory;
-            var result = ExtendedMessageBox.SafeShow(Utils.GetText("AskForRemovingOfSignalConfigurationText") + " " + signalConfigCategory?.CategoryText + " " + Utils.GetText("ContinuationOfQuestionToRemoveSignalConfigurationText"), Utils.GetText("AreYouSureText"), ExtendedMessageBoxButton.OKCancel, ExtendedMessageBoxImage.Question);
+            var result = ExtendedMessageBox.SafeShow(Utils.GetText("AskForRemovingOfSignalConfigurationText") + " " + signalConfigCategory?.CategoryText + " " + Utils.GetText("ContinuationOfQuestionToRemoveSignalConfigurationText"), Utils.GetText("AreYouSureText"), ExtendedMessageBoxButton.OkCancel, ExtendedMessageBoxImage.Question);
             if (result == ExtendedMessageBoxResult.OK)
             {
                 ViewModel.DeleteSignalConfigCategory(signalConfigCategory);

@@ -14,12 +14,8 @@ namespace Ixrano.RALSAVIA.Application.ViewModels
 
     using Ixrano.RALSAVIA.Logic.ToolBoxItems;
     using Ixrano.Taldanex.LogFramework;
-    using Ixrano.RALSAVIA.Logic.AppSettings;
     using Ixrano.RALSAVIA.PresentationFramework;
-    using Ixrano.RALSAVIA.PresentationFramework.Shared;
-    using Ixrano.RALSAVIA.Model;
 
-    using global::RALSAVIA.Infrastructure.Infrastructure;
 
     public class InternalVariableViewModel : ViewModelBase
 	{

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Obvavia.SignalConfig;
+using Ixrano.SignalConfiguration;
 using Ixrano.RALSAVIA.Application.Properties;
 using Ixrano.RALSAVIA.Infrastructure.Configuration;
 using Ixrano.RALSAVIA.Logic;

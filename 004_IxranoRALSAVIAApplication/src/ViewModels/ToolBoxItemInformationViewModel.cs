@@ -4,6 +4,7 @@ using System.Windows.Input;
 using Ixrano.RALSAVIA.Application.Properties;
 using Ixrano.RALSAVIA.Logic;
 using Ixrano.RALSAVIA.Logic.ToolBoxItems;
+using Ixrano.Taldanex.MVVMFramework.Command;
 using Ixrano.Taldanex.MVVMFramework.ViewModel;
 
 namespace Ixrano.RALSAVIA.Application.ViewModels

@@ -17,7 +17,7 @@ namespace Ixrano.RALSAVIA.Logic.Configuration
             LanguageManager = languageManager;
             ProductBase = productBase;
             ItemManager = itemManager;
-            SignalConfigurationManager = new SignalConfigurationManager(languageManager);
+            SignalConfigurationManager = new SignalConfigurationManager(languageManager, itemManager);
         }
 
         public ILanguageManager LanguageManager { get; }

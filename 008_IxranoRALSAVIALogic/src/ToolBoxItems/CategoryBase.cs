@@ -11,6 +11,7 @@ namespace Ixrano.RALSAVIA.Logic.ToolBoxItems
     public abstract class CategoryBase : INotifyPropertyChanged
     {
         private bool _isSelected;
+        private bool _isExpanded;
 
         public event PropertyChangedEventHandler PropertyChanged;
 
@@ -26,6 +27,12 @@ namespace Ixrano.RALSAVIA.Logic.ToolBoxItems
         {
             get { return _isSelected; }
             set { _isSelected = value; OnPropertyChanged(); }
+        }
+
+        public bool IsExpanded
+        {
+            get { return _isExpanded; }
+            set { _isExpanded = value; OnPropertyChanged(); }
         }
 
         protected void OnPropertyChanged([CallerMemberName] string propertyName = null)

@@ -7,8 +7,6 @@ namespace Ixrano.RALSAVIA.Logic.ToolBoxItems
 {
     public class HierArchicalCategory : CategoryBase
     {
-        private bool _isExpanded;
-
         public HierArchicalCategory(string name)
         {
             Name = name;
@@ -17,11 +15,8 @@ namespace Ixrano.RALSAVIA.Logic.ToolBoxItems
 
         public string Name { get; set; }
 
-        public bool IsExpanded
-        {
-            get { return _isExpanded; }
-            set { _isExpanded = value; OnPropertyChanged(); }
-        }
+        /// <summary>The text shown for the category.</summary>
+        public string CategoryText => Name;
 
         /// <summary>Adds a child node and makes this category its parent.</summary>
         public void Add(CategoryBase category)

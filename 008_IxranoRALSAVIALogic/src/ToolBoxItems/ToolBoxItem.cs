@@ -70,7 +70,11 @@ namespace Ixrano.RALSAVIA.Logic.ToolBoxItems
         }
 
         /// <summary>The user-defined name when one is given, else the original text.</summary>
-        public string PresentationText => string.IsNullOrEmpty(UserDefinedName) ? OriginalPresentationText : UserDefinedName;
+        public string PresentationText
+        {
+            get { return string.IsNullOrEmpty(UserDefinedName) ? OriginalPresentationText : UserDefinedName; }
+            set { UserDefinedName = value; }
+        }
 
         public string ToolTip => string.IsNullOrEmpty(Description) ? PresentationText : Description;
 
@@ -98,6 +102,12 @@ namespace Ixrano.RALSAVIA.Logic.ToolBoxItems
         private bool _showAlias = true;
 
         /// <summary>Tells the bindings that the item's usage (and so its used/unused look) changed.</summary>
+        /// <summary>Drops the user-defined name, so the original presentation text is shown again.</summary>
+        public void Reset()
+        {
+            UserDefinedName = string.Empty;
+        }
+
         public void RefreshUsage()
         {
             OnPropertyChanged(nameof(UsedInSchemes));

@@ -10,5 +10,28 @@ namespace Ixrano.RALSAVIA.Logic.ToolBoxItems
             : base(name, itemType, bicItem, ralsaviaIo)
         {
         }
+
+        /// <summary>How a digital input pin is activated; NotApplicable for other inputs.</summary>
+        public SwitchActivation SwitchActivation
+        {
+            get
+            {
+                switch ((BicItem as Obvavia.LanguageModel.Inputs.IDigitalInputPin)?.SwitchActivation)
+                {
+                    case Obvavia.LanguageModel.Inputs.SwitchActivation.ActiveHigh:
+                        return SwitchActivation.ActiveHigh;
+                    case Obvavia.LanguageModel.Inputs.SwitchActivation.ActiveLow:
+                        return SwitchActivation.ActiveLow;
+                    default:
+                        return SwitchActivation.NotApplicable;
+                }
+            }
+        }
+
+        /// <summary>Clears the activation-forbidden flag that the live simulation set from the control unit.</summary>
+        public void ResetIo()
+        {
+            IsIOActivationForbidden = false;
+        }
     }
 }

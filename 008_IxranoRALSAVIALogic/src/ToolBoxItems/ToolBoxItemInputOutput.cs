@@ -26,6 +26,9 @@ namespace Ixrano.RALSAVIA.Logic.ToolBoxItems
         /// <summary>The resource description of the signal (null for signals the resources lack).</summary>
         public IRalsaviaIo RalsaviaIo { get; }
 
+        /// <summary>The connector pin of the IO on the control unit, as the resource data names it.</summary>
+        public string PhysicalPin => RalsaviaIo?.PhysicalPin ?? string.Empty;
+
         public string ScommId => RalsaviaIo?.Io?.ScommId ?? Name;
 
         public IReadOnlyList<IRalsaviaUnit> DisplayUnits => RalsaviaIo?.DisplayUnits ?? new List<IRalsaviaUnit>();

@@ -10,5 +10,11 @@ namespace Ixrano.RALSAVIA.Logic.ToolBoxItems
             : base(name, itemType, bicItem, ralsaviaIo)
         {
         }
+
+        /// <summary>True when the output may be placed in more than one scheme.</summary>
+        public bool IsMultipleUsesAllowed => (BicItem as IOutput)?.MultipleUseAllowed ?? false;
+
+        /// <summary>True when the output can also be driven as an analogue PWM signal (frequency and duty cycle).</summary>
+        public bool HasPWMSupport => (BicItem as IOutput)?.HasAnaloguePwmSupport() ?? false;
     }
 }

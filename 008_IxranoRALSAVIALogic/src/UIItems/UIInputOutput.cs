@@ -83,7 +83,11 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
         }
 
         /// <summary>How a simulation presets (input) or expects (output) the signal.</summary>
-        public EvaluationState EvaluationState { get; set; } = EvaluationState.SetState;
+        /// <summary>Shows the chart window of a pin; the sender is the UIInputOutput to chart.</summary>
+        public static event ShowGraphEventHandler ShowGraph;
+
+        /// <summary>The last Ixrano status the live simulation read for the pin.</summary>
+        public IxranoState IxranoState { get; set; } = IxranoState.NotAvailable;
 
         private void SetLeftTop(double left, double top)
         {

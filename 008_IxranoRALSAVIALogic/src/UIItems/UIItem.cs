@@ -46,6 +46,12 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
         public static readonly DependencyProperty SettingsVisibleProperty = DependencyProperty.Register(
             "SettingsVisible", typeof(bool), typeof(UIItem), new UIPropertyMetadata(false));
 
+        public static readonly DependencyProperty ConnectedFaultSearchModeProperty = DependencyProperty.Register(
+            "ConnectedFaultSearchMode", typeof(bool), typeof(UIItem), new UIPropertyMetadata(false));
+
+        public static readonly DependencyProperty RecommendedProperty = DependencyProperty.Register(
+            "Recommended", typeof(bool), typeof(UIItem), new UIPropertyMetadata(false));
+
         public static readonly DependencyProperty PossibleToChangeEvaluationStateProperty = DependencyProperty.Register(
             "PossibleToChangeEvaluationState", typeof(bool), typeof(UIItem), new UIPropertyMetadata(true));
 
@@ -55,6 +61,8 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
         protected bool _resetInProgress;
 
         private ToolBoxItem _toolBoxItem;
+
+        private EvaluationState _evaluationState = EvaluationState.SetState;
 
         protected UIItem(ToolBoxItem toolBoxItem)
         {
@@ -68,6 +76,9 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
         public event EventHandler<UIItemChangedEventArgs> ItemUpdated;
 
         public event Action<UIItem, TypeOfNotification, string> NotificationEvent;
+
+        /// <summary>Raised when the user changes the evaluation state the simulations read for this item.</summary>
+        public event EventHandler ToolBoxItemChanged;
 
         public ToolBoxItem ToolBoxItem
         {
@@ -170,6 +181,37 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
         }
 
         /// <summary>The settings panel shown in the block while it is expanded.</summary>
+        /// <summary>True while the item is the shadow that follows the mouse during a drag from the toolbox.</summary>
+        public bool IsUsedAsDragAndDropShadow { get; set; }
+
+        /// <summary>Marks items that the fault search reaches through a connection to the searched pin.</summary>
+        public bool ConnectedFaultSearchMode
+        {
+            get { return (bool)GetValue(ConnectedFaultSearchModeProperty); }
+            set { SetValue(ConnectedFaultSearchModeProperty, value); }
+        }
+
+        /// <summary>Marks the item the fault search recommends to check next.</summary>
+        public bool Recommended
+        {
+            get { return (bool)GetValue(RecommendedProperty); }
+            set { SetValue(RecommendedProperty, value); }
+        }
+
+        /// <summary>The value the scenario and time simulations give the item (1, 0 or free).</summary>
+        public EvaluationState EvaluationState
+        {
+            get { return _evaluationState; }
+            set
+            {
+                _evaluationState = value;
+                RaiseToolBoxItemChanged();
+            }
+        }
+
+        /// <summary>The choices (1, 0, free) offered for the evaluation state while simulating.</summary>
+        public System.Collections.Generic.List<Label> ComboBoxItems { get; set; }
+
         public UserControl ItemSettings { get; set; }
 
         public string PresentationText => ToolBoxItem?.PresentationText ?? ID;
@@ -234,6 +276,17 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
         public void TriggerNotificationEvent(TypeOfNotification type, string message)
         {
             NotificationEvent?.Invoke(this, type, message);
+        }
+
+        /// <summary>Asks the view to show this item, for example from the list of affected items.</summary>
+        public void TriggerNotificationOnAffectedItem()
+        {
+            TriggerNotificationEvent(TypeOfNotification.VisualizeElement, PresentationText);
+        }
+
+        protected void RaiseToolBoxItemChanged()
+        {
+            ToolBoxItemChanged?.Invoke(this, EventArgs.Empty);
         }
 
         public void RaiseItemUpdated()

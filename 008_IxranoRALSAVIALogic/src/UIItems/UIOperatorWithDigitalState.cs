@@ -30,7 +30,17 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
         public InternalDigitalState InternalState { get; }
 
         /// <summary>How a simulation presets the state: forced active, forced inactive or left to the program.</summary>
-        public EvaluationState EvaluationStateForOperator { get; set; } = EvaluationState.SetState;
+        private EvaluationState _evaluationStateForOperator = EvaluationState.SetState;
+
+        public EvaluationState EvaluationStateForOperator
+        {
+            get { return _evaluationStateForOperator; }
+            set
+            {
+                _evaluationStateForOperator = value;
+                RaiseToolBoxItemChanged();
+            }
+        }
 
         protected virtual void Initialize()
         {

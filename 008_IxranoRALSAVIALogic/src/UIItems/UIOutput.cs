@@ -23,6 +23,9 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
 
         public ToolBoxItemOutput ToolBoxItemOutput => ToolBoxItem as ToolBoxItemOutput;
 
+        /// <summary>Set for outputs the fault search activates on the vehicle.</summary>
+        public bool ActivateOutput { get; set; }
+
         /// <summary>Takes over the signal type the language item's pins now carry (it follows what feeds the output).</summary>
         public void RefreshSignalType()
         {

@@ -10,6 +10,7 @@ using Ixrano.RALSAVIA.Application.Interfaces;
 using Ixrano.RALSAVIA.Application.ViewModels.DialogServices;
 using Ixrano.RALSAVIA.Application.Properties;
 using Ixrano.Taldanex.LogFramework;
+using Ixrano.Taldanex.MVVMFramework.Command;
 using Ixrano.Taldanex.MVVMFramework.ViewModel;
 
 namespace Ixrano.RALSAVIA.Application.ViewModels.Library

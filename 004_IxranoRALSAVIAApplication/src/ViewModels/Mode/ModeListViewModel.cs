@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Input;
 using Ixrano.RALSAVIA.Application.Properties;
+using Ixrano.Taldanex.MVVMFramework.Command;
 using Ixrano.Taldanex.MVVMFramework.ViewModel;
 
 

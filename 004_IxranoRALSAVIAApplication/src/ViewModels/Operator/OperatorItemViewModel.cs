@@ -3,6 +3,7 @@ using System.Windows.Input;
 using Ixrano.RALSAVIA.Infrastructure;
 using Ixrano.RALSAVIA.Logic;
 using Ixrano.RALSAVIA.Logic.ToolBoxItems;
+using Ixrano.Taldanex.MVVMFramework.Command;
 using Ixrano.Taldanex.MVVMFramework.ViewModel;
 
 namespace Ixrano.RALSAVIA.Application.ViewModels.Operator

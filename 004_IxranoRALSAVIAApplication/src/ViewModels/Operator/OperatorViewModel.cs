@@ -1,7 +1,6 @@
 using System.Collections.ObjectModel;
 using Ixrano.RALSAVIA.Infrastructure;
 using Ixrano.RALSAVIA.Logic;
-using Ixrano.RALSAVIA.Logic.Operators;
 using Ixrano.Taldanex.MVVMFramework.ViewModel;
 
 namespace Ixrano.RALSAVIA.Application.ViewModels.Operator
@@ -43,42 +42,45 @@ namespace Ixrano.RALSAVIA.Application.ViewModels.Operator
 
                 switch (toolBoxItem.ItemType)
                 {
-                    case ItemType.Or:
-                    case ItemType.Inversion:
-                    case ItemType.Edge:
-                    case ItemType.StartAndHold:
-                    case ItemType.Timer:
-                    case ItemType.Delay:
-                    case ItemType.TimeEdge:
-                    case ItemType.SignalLatch:
-                    case ItemType.EdgeCount:
-                    case ItemType.Persistence:
-                    case ItemType.TimeOut:
-                    case ItemType.Interruption:
-                    case ItemType.ValidSignal:
-                    case ItemType.EcuReset:
+                    case ItemType.AND:
+                    case ItemType.OR:
+                    case ItemType.NOT:
+                    case ItemType.TOGGLE:
+                    case ItemType.SETRESET:
+                    case ItemType.TIMER:
+                    case ItemType.ONDELAYTIMER:
+                    case ItemType.OFFDELAYTIMER:
+                    case ItemType.PULSEGENERATOR:
+                    case ItemType.SETRESETWITHPERSISTENT:
+                    case ItemType.TOGGLEWITHPERSISTENT:
+                    case ItemType.BOOLEANSWITCH:
+                    case ItemType.DIGITALSWITCH:
+                    case ItemType.PUSHBUTTON:
+                    case ItemType.PUSHBUTTONWITHPERSISTENT:
                         DigitalOperatorItems.Add(op);
                         break;
-                    case ItemType.Signal:
-                    case ItemType.Parameter:
+                    case ItemType.CONSTANT:
+                    case ItemType.BRANCH:
                         DigitalOperatorItems.Add(op);
                         AnalogOperatorItems.Add(op);
                         ValueItems.Add(op);
                         break;
-                    case ItemType.RangeCompare:
-                    case ItemType.PartialRangeCompare:
-                    case ItemType.EqualCompare:
-                    case ItemType.VectorEqualCompare:
-                    case ItemType.Addition:
-                    case ItemType.Multiplication:
-                    case ItemType.Subtraction:
-                    case ItemType.Division:
-                    case ItemType.Greater:
-                    case ItemType.GreaterOrEqual:
-                    case ItemType.Smaller:
-                    case ItemType.SmallerOrEqual:
-                    case ItemType.Limit:
-                    case ItemType.LookUpTable:
+                    case ItemType.COMPARE:
+                    case ItemType.EQUALTO:
+                    case ItemType.NOTEQUALTO:
+                    case ItemType.ADD:
+                    case ItemType.MULTIPLY:
+                    case ItemType.SUBTRACT:
+                    case ItemType.DIVIDE:
+                    case ItemType.GREATERTHAN:
+                    case ItemType.GREATERTHANOREQUALTO:
+                    case ItemType.LESSTHAN:
+                    case ItemType.LESSTHANOREQUALTO:
+                    case ItemType.ANALOGUESWITCH:
+                    case ItemType.STEPWISELINEARCONVERSION:
+                    case ItemType.UNITSCALING:
+                    case ItemType.CONVERSION:
+                    case ItemType.SAMPLEANDHOLDWITHPERSISTENT:
                         AnalogOperatorItems.Add(op);
                         break;
                 }

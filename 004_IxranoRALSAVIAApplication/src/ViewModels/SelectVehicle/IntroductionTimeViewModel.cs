@@ -1,4 +1,5 @@
 using Ixrano.RALSAVIA.Infrastructure.Logic.Product;
+using Ixrano.RALSAVIA.Infrastructure.Resource.Product;
 
 namespace Ixrano.RALSAVIA.Application.ViewModels.SelectVehicle
 {

@@ -3,6 +3,7 @@ using System.Windows.Input;
 using Ixrano.RALSAVIA.Infrastructure;
 using Ixrano.RALSAVIA.Infrastructure.Logic.Product;
 using Ixrano.RALSAVIA.Logic.Product;
+using Ixrano.Taldanex.MVVMFramework.Command;
 using Ixrano.Taldanex.MVVMFramework.ViewModel;
 
 namespace Ixrano.RALSAVIA.Application.ViewModels.SelectVehicle
@@ -82,13 +83,13 @@ namespace Ixrano.RALSAVIA.Application.ViewModels.SelectVehicle
         public ProductType GetProductType()
         {
             if (this.SelectedVehicleGeneration == null)
-                return ProductType.Unknown;
+                return ProductType.None;
 
             if (this.SelectedVehicleGeneration.VehicleGeneration == null)
-                return ProductType.Unknown;
+                return ProductType.None;
 
             if (this.SelectedVehicleGeneration.VehicleGeneration.Product == null)
-                return ProductType.Unknown;
+                return ProductType.None;
 
             return new FpcKnower().GetProductTypeForExecution(this.SelectedVehicleGeneration.VehicleGeneration.Product.FpcExecution);
 

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Ixrano.RALSAVIA.Infrastructure.Logic.Product;
+using IIntroductionTime = Ixrano.RALSAVIA.Infrastructure.Resource.Product.IIntroductionTime;
 
 namespace Ixrano.RALSAVIA.Application.ViewModels.SelectVehicle
 {

@@ -1,0 +1,44 @@
+using System.Collections.Generic;
+using System.Linq;
+using Obvavia;
+using Ixrano.RALSAVIA.Logic.Configuration;
+using Ixrano.RALSAVIA.Logic.ToolBoxItems;
+using Ixrano.RALSAVIA.Resource;
+using Ixrano.Taldanex.ResourceFramework;
+using Xunit;
+
+namespace RALSAVIA.Logic.Tests
+{
+    // The toolbox of a new project as ProjectConfigurationCreator builds it: the control unit's
+    // resource data (ConfigurationPackage), the toolbox items (ItemManager) and the toolbox trees.
+    // The configuration object itself also names its signal-configuration trees with texts of the
+    // WPF resource dictionaries, so it is not built here.
+    public class ToolBoxTests
+    {
+        [Fact]
+        public void NewProjectToolboxHoldsTheControlUnitsSignalsOperatorsAndFunctionObjects()
+        {
+            Factory.Properties = new DataSourceProperties();
+            var resources = ResourceFactory.ResourceManager;
+            var package = new ConfigurationPackage(resources, "2500001");
+            var languageManager = new LanguageManagerFactory().CreateOfflineInstance(package.EcuProtocol.SystemExecution, package.EcuProtocol.LanguageVersion);
+            var items = new ItemManager(languageManager, package, resources.GetFunctionObjects());
+
+            var database = languageManager.Database;
+            Assert.Equal(database.GetAllInputs().Count() + database.GetAllOutputs().Count(), items.SignalManager.Signals.Count());
+            var in1 = items.SignalManager.GetSignal("BWE-MasterDigitalInput1High");
+            Assert.Equal("MasterIn1", in1.RalsaviaIo.Name);
+            Assert.IsType<ToolBoxItemOutput>(items.SignalManager.GetSignal("BWE-MasterOut1"));
+            Assert.NotNull(items.OperatorManager.GetOperator("And"));
+            Assert.Equal(new[] { "WorkLight", "Beacon" }, items.FunctionObjects.Select(f => f.FunctionObject.Name));
+
+            // The master tree: a group with the two function objects, then master input 1.
+            var master = ProjectConfigurationCreator.BuildTree(package.MasterTreeSpecification, items);
+            Assert.Equal("Master", master.Name);
+            var functions = (HierArchicalCategory)master.Categories[0];
+            Assert.Equal(new[] { "WorkLight", "Beacon" }, functions.Categories.Cast<ToolBoxItemIxranoDefinedFunctionObject>().Select(f => f.FunctionObject.Name));
+            Assert.Same(in1, master.Categories[1]);
+            Assert.Null(ProjectConfigurationCreator.BuildTree(null, items));
+        }
+    }
+}
