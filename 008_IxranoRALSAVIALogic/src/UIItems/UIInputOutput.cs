@@ -82,9 +82,18 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
             set { SetValue(ValueProperty, value); }
         }
 
-        /// <summary>How a simulation presets (input) or expects (output) the signal.</summary>
         /// <summary>Shows the chart window of a pin; the sender is the UIInputOutput to chart.</summary>
         public static event ShowGraphEventHandler ShowGraph;
+
+        /// <summary>In fault search a double click on a pin shows its chart.</summary>
+        protected override void OnMouseDoubleClick(System.Windows.Input.MouseButtonEventArgs e)
+        {
+            base.OnMouseDoubleClick(e);
+            if (FaultSearchMode || ConnectedFaultSearchMode)
+            {
+                ShowGraph?.Invoke(this, EventArgs.Empty);
+            }
+        }
 
         /// <summary>The last Ixrano status the live simulation read for the pin.</summary>
         public IxranoState IxranoState { get; set; } = IxranoState.NotAvailable;
