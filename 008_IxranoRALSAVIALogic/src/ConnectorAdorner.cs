@@ -78,7 +78,7 @@ namespace Ixrano.RALSAVIA.Logic
             if (_designerCanvas.IsSelecting ||
                 _sourceConnector.ParentUiItem.SimulationMode ||
                 _sourceConnector.ParentUiItem.ScenarioMode ||
-                _sourceConnector.ParentUiItem.SimulationMode ||
+                _sourceConnector.ParentUiItem.TimeMode ||
                 _designerCanvas.IsLocked)
             {   
                 RemoveAdornerLayer(_designerCanvas);

@@ -3,6 +3,7 @@
  * that block, and UpdateConnectorPosition records the block's place after a move.
  */
 using System.Windows.Controls;
+using System.Windows.Input;
 using Ixrano.RALSAVIA.Logic.UIItems;
 
 namespace Ixrano.RALSAVIA.Logic
@@ -31,6 +32,26 @@ namespace Ixrano.RALSAVIA.Logic
         public double ItemLeft { get; private set; }
 
         public double ItemTop { get; private set; }
+
+        /// <summary>A text being edited is the selected text of its canvas (for delete, cut and copy).</summary>
+        protected override void OnGotKeyboardFocus(KeyboardFocusChangedEventArgs e)
+        {
+            base.OnGotKeyboardFocus(e);
+            if (Parent is DesignerCanvas canvas && !canvas.SelectedTexts.Contains(this))
+            {
+                canvas.SelectedTexts.Add(this);
+            }
+        }
+
+        /// <summary>An edit of a text on a canvas is an unsaved change of the project.</summary>
+        protected override void OnTextChanged(TextChangedEventArgs e)
+        {
+            base.OnTextChanged(e);
+            if (Parent is DesignerCanvas)
+            {
+                Project.Instance.HasUnsavedChanges = true;
+            }
+        }
 
         public void UpdateConnectorPosition()
         {

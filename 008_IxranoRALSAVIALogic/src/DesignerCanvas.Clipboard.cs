@@ -86,7 +86,7 @@ namespace Ixrano.RALSAVIA.Logic
                     uiItem = factory.CreateUIItem(serializedItem);
                     if (uiItem is UIConstant uiConstant)
                     {
-                        uiConstant.SaveUniqueLanguageManagerItem(Schema.CreateAndAddConstant(uiConstant.InternalState.State));
+                        CreateAndAddConstant(uiConstant, serializedItem);
                     }
                     else if (uiItem != null)
                     {
@@ -100,7 +100,7 @@ namespace Ixrano.RALSAVIA.Logic
                 }
 
                 Children.Add(uiItem);
-                uiItem.SetPosition(new Point(uiItem.Left + offset, uiItem.Top + offset));
+                uiItem.SetPositionAndAdjustCanvas(new Point(uiItem.Left + offset, uiItem.Top + offset));
                 uiItem.ToolBoxItem?.AddUsedInScheme(SchemaName, SchemaNameAlias);
                 connectors.AddRange(uiItem.InputConnectors);
                 connectors.AddRange(uiItem.OutputConnectors);
@@ -108,7 +108,12 @@ namespace Ixrano.RALSAVIA.Logic
                 UndoRedoHandler.AddUndoableItem(new AddUIItem(uiItem, this));
             }
 
+            var wiresBefore = ConnectionManager.Connections.ToList();
             CreateAndAddConnections(content, connectors);
+            foreach (var connection in ConnectionManager.Connections.Except(wiresBefore).ToList())
+            {
+                UndoRedoHandler.AddUndoableItem(new AddConnection(connection, this));
+            }
 
             // The copies must not share ids with the originals, or a saved scheme could not be read back.
             foreach (var uiItem in pastedItems)

@@ -7,6 +7,7 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -25,6 +26,7 @@ using Ixrano.RALSAVIA.Logic.Snapshot;
 using Ixrano.RALSAVIA.Logic.ToolBoxItems;
 using Ixrano.RALSAVIA.Logic.UIItems;
 using Ixrano.RALSAVIA.Logic.UndoRedo;
+using Ixrano.Units.Interface;
 using IConnection = Obvavia.Graph.IConnection;
 
 namespace Ixrano.RALSAVIA.Logic
@@ -59,6 +61,9 @@ namespace Ixrano.RALSAVIA.Logic
         private Point _lastContextMenuPosition = new Point(CanvasMargin, CanvasMargin);
         private readonly Dictionary<ItemGroupBorder, Point> _groupMoveOrigins = new Dictionary<ItemGroupBorder, Point>();
         private bool _groupMoveBlockStarted;
+        private readonly Dictionary<UIItem, Point> _itemMoveOrigins = new Dictionary<UIItem, Point>();
+        private readonly Dictionary<CustomCanvasText, Point> _textMoveOrigins = new Dictionary<CustomCanvasText, Point>();
+        private bool _itemMoveBlockStarted;
 
         public DesignerCanvas()
         {
@@ -79,6 +84,26 @@ namespace Ixrano.RALSAVIA.Logic
             Height = MinCanvasHeight;
             Background = Brushes.Transparent;
             UnitHandler = new DefaultUnitHandler(this);
+        }
+
+        /// <summary>The notifications of the blocks on the canvas are passed on as the canvas's own.</summary>
+        protected override void OnVisualChildrenChanged(DependencyObject visualAdded, DependencyObject visualRemoved)
+        {
+            base.OnVisualChildrenChanged(visualAdded, visualRemoved);
+            if (visualAdded is UIItem added)
+            {
+                added.NotificationEvent += OnItemNotification;
+            }
+
+            if (visualRemoved is UIItem removed)
+            {
+                removed.NotificationEvent -= OnItemNotification;
+            }
+        }
+
+        private void OnItemNotification(UIItem item, TypeOfNotification type, string message)
+        {
+            NotificationEvent?.Invoke(type, message);
         }
 
         #region Scheme
@@ -465,6 +490,16 @@ namespace Ixrano.RALSAVIA.Logic
             }
         }
 
+        /// <summary>A click on the empty canvas clears the selection.</summary>
+        protected override void OnMouseLeftButtonDown(MouseButtonEventArgs e)
+        {
+            base.OnMouseLeftButtonDown(e);
+            if (e.Source == this)
+            {
+                DeselectAllSelectedItems();
+            }
+        }
+
         public bool IsCopyPossible()
         {
             return SelectedItems.Count > 0;
@@ -530,7 +565,7 @@ namespace Ixrano.RALSAVIA.Logic
 
             double top = GetUIItemsShallow().Where(i => Math.Abs(i.Left - left) < 1).Select(i => i.Top + RowSpacing).DefaultIfEmpty(20).Max();
             Children.Add(uiItem);
-            uiItem.SetPosition(new Point(left, top));
+            uiItem.SetPositionAndAdjustCanvas(new Point(left, top));
             uiItem.IsLocked = IsLocked;
             uiItem.ToolBoxItem?.AddUsedInScheme(SchemaName, SchemaNameAlias);
             return uiItem;
@@ -538,9 +573,9 @@ namespace Ixrano.RALSAVIA.Logic
 
         /// <summary>
         /// Adds a new block for a toolbox item (double click in the toolbox) in the area of its kind,
-        /// as one undoable step.
+        /// or at the given point (drop), as one undoable step.
         /// </summary>
-        public UIItem AddItem(ToolBoxItem toolBoxItem)
+        public UIItem AddItem(ToolBoxItem toolBoxItem, Point? position = null)
         {
             if (toolBoxItem == null || Schema == null)
             {
@@ -566,6 +601,10 @@ namespace Ixrano.RALSAVIA.Logic
 
             double left = uiItem is UIInput ? StartPositionForArea1 + 20 : uiItem is UIOutput ? StartPositionForArea3 + 20 : StartPositionForArea2 + 20;
             AddCreatedItem(uiItem, left);
+            if (position.HasValue)
+            {
+                uiItem.SetPositionAndAdjustCanvas(position.Value);
+            }
 
             UndoRedoHandler.AddUndoableItem(new AddUIItem(uiItem, this));
             Project.Instance.ValidateProject();
@@ -577,6 +616,77 @@ namespace Ixrano.RALSAVIA.Logic
 
             AutoResizeCanvas();
             return uiItem;
+        }
+
+        /// <summary>
+        /// A toolbox item dropped on the canvas (004's DragDropHelper keys the data by the item's
+        /// runtime type) is added at the drop point; a signal configuration output comes with the
+        /// other outputs of its configuration in a group frame.
+        /// </summary>
+        protected override void OnDrop(DragEventArgs e)
+        {
+            base.OnDrop(e);
+            if (e.Handled)
+            {
+                return;
+            }
+
+            var toolBoxItem = e.Data.GetFormats().Select(f => e.Data.GetData(f)).OfType<ToolBoxItem>().FirstOrDefault();
+            if (toolBoxItem == null)
+            {
+                return;
+            }
+
+            e.Handled = true;
+            Point position = e.GetPosition(this);
+            if ((toolBoxItem.ItemType == ItemType.DIGITAL_SOFTWARE_OUTPUT || toolBoxItem.ItemType == ItemType.VALUE_SOFTWARE_OUTPUT)
+                && AddSignalConfigurationGroup(toolBoxItem, position))
+            {
+                return;
+            }
+
+            AddItem(toolBoxItem, position);
+        }
+
+        /// <summary>
+        /// Adds the outputs of the signal configuration of the given output, in an ItemGroupBorder
+        /// at the given point, as one undoable step. False when the output belongs to no configuration.
+        /// </summary>
+        private bool AddSignalConfigurationGroup(ToolBoxItem toolBoxItem, Point position)
+        {
+            var signalConfigurationManager = Project.Instance.SignalConfigurationManager;
+            var outputs = signalConfigurationManager?.GetAllSignalConfigOutputs(toolBoxItem);
+            if (Schema == null || outputs == null || outputs.Count == 0)
+            {
+                return false;
+            }
+
+            if (IsLocked)
+            {
+                TriggerIsLockedNotificationCenter();
+                return true;
+            }
+
+            var factory = CreateUIItemFactory();
+            var groupItems = new System.Collections.ObjectModel.ObservableCollection<UIItem>();
+            foreach (var output in new[] { toolBoxItem }.Concat(outputs.Where(o => !o.Equals(toolBoxItem))))
+            {
+                var uiItem = factory.CreateUIItem(output, this);
+                if (uiItem != null)
+                {
+                    // AddItemGroupBorder.Redo makes each schema item from the block's item, here the toolbox template.
+                    uiItem.LanguageItem = uiItem.LanguageItem ?? output.BicItem;
+                    groupItems.Add(uiItem);
+                }
+            }
+
+            var border = new ItemGroupBorder(this, groupItems, position, 0, 0, signalConfigurationManager);
+            var addBorder = new AddItemGroupBorder(border, this);
+            addBorder.Redo();
+            UndoRedoHandler.AddUndoableItem(addBorder);
+            Project.Instance.ValidateProject();
+            AutoResizeCanvas();
+            return true;
         }
 
         /// <summary>Creates the language item of a new block in the schema from the toolbox item's template.</summary>
@@ -730,6 +840,76 @@ namespace Ixrano.RALSAVIA.Logic
 
         #endregion
 
+        #region Moving blocks
+
+        /// <summary>
+        /// Starts a drag of the selected blocks (those in a group frame move with their frame),
+        /// with the free texts tied to them.
+        /// </summary>
+        public void MoveSelectedItemsStart()
+        {
+            _itemMoveOrigins.Clear();
+            _textMoveOrigins.Clear();
+            var grouped = Children.OfType<ItemGroupBorder>().SelectMany(b => b.GroupItems).ToList();
+            foreach (var item in SelectedItems.Where(i => i.Parent == this && !grouped.Contains(i)))
+            {
+                _itemMoveOrigins[item] = new Point(item.Left, item.Top);
+            }
+
+            foreach (var text in Children.OfType<CustomCanvasText>().Where(t => t.AttachedItem != null && _itemMoveOrigins.ContainsKey(t.AttachedItem)))
+            {
+                _textMoveOrigins[text] = new Point(text.Left, text.Top);
+            }
+
+            _itemMoveBlockStarted = UndoRedoHandler.StartHijackingUndoHandlerToCreateBlock();
+        }
+
+        /// <summary>Moves the dragged blocks by the mouse step; a tied text keeps its offset to its block.</summary>
+        public void MoveSelectedItems(Vector delta)
+        {
+            foreach (var item in _itemMoveOrigins.Keys)
+            {
+                item.SetPositionAndAdjustCanvas(new Point(item.Left + delta.X, item.Top + delta.Y));
+            }
+
+            foreach (var pair in _textMoveOrigins)
+            {
+                var itemOrigin = _itemMoveOrigins[pair.Key.AttachedItem];
+                pair.Key.Left = pair.Value.X + pair.Key.AttachedItem.Left - itemOrigin.X;
+                pair.Key.Top = pair.Value.Y + pair.Key.AttachedItem.Top - itemOrigin.Y;
+                SetLeft(pair.Key, pair.Key.Left);
+                SetTop(pair.Key, pair.Key.Top);
+            }
+        }
+
+        /// <summary>Ends the drag: each moved block and text gets its MoveItem / MoveCustomCanvasText step, in one undo block.</summary>
+        public void MoveSelectedItemsDone()
+        {
+            foreach (var pair in _itemMoveOrigins)
+            {
+                UndoRedoHandler.AddUndoableItem(new MoveItem(pair.Key, pair.Value, new Point(pair.Key.Left, pair.Key.Top)));
+            }
+
+            foreach (var pair in _textMoveOrigins)
+            {
+                pair.Key.UpdateConnectorPosition();
+                UndoRedoHandler.AddUndoableItem(new MoveCustomCanvasText(pair.Key, pair.Value, new Point(pair.Key.Left, pair.Key.Top)));
+            }
+
+            if (_itemMoveBlockStarted)
+            {
+                UndoRedoHandler.StopHijacking();
+                _itemMoveBlockStarted = false;
+            }
+
+            _itemMoveOrigins.Clear();
+            _textMoveOrigins.Clear();
+            AutoResizeCanvas();
+            Project.Instance.HasUnsavedChanges = true;
+        }
+
+        #endregion
+
         #region Group borders
 
         public void MoveSelectedItemGroupBordersStart(ItemGroupBorder itemGroupBorder)
@@ -870,7 +1050,7 @@ namespace Ixrano.RALSAVIA.Logic
                 rows[pair.Value] = row + 1;
                 double left = StartPositionForArea1 + 20 + (maxDepth - pair.Value) * ColumnSpacing;
                 double top = 20 + row * RowSpacing;
-                pair.Key.SetPosition(new Point(left, top));
+                pair.Key.SetPositionAndAdjustCanvas(new Point(left, top));
             }
 
             AutoResizeCanvas();
@@ -922,7 +1102,7 @@ namespace Ixrano.RALSAVIA.Logic
 
                     if (uiItem is UIConstant uiConstant)
                     {
-                        uiConstant.SaveUniqueLanguageManagerItem(Schema.CreateAndAddConstant(uiConstant.InternalState.State));
+                        CreateAndAddConstant(uiConstant, serializedItem);
                     }
                     else
                     {
@@ -936,7 +1116,7 @@ namespace Ixrano.RALSAVIA.Logic
                 }
 
                 Children.Add(uiItem);
-                uiItem.SetPosition(new Point(uiItem.Left, uiItem.Top));
+                uiItem.SetPositionAndAdjustCanvas(new Point(uiItem.Left, uiItem.Top));
                 uiItem.ToolBoxItem?.AddUsedInScheme(SchemaName, SchemaNameAlias);
                 connectors.AddRange(uiItem.InputConnectors);
                 connectors.AddRange(uiItem.OutputConnectors);
@@ -951,6 +1131,23 @@ namespace Ixrano.RALSAVIA.Logic
             CreateAndAddConnections(logicDiagram, connectors);
             IsLocked = logicDiagram.Locked;
             AutoResizeCanvas();
+        }
+
+        /// <summary>
+        /// Makes the schema constant of a saved or copied constant block, with the value and unit
+        /// the saved operator holds (Data, Unit1).
+        /// </summary>
+        private void CreateAndAddConstant(UIConstant uiConstant, ISItem serializedItem)
+        {
+            if (serializedItem is ISOperator serializedOperator && int.TryParse(serializedOperator.Data, NumberStyles.Integer, CultureInfo.InvariantCulture, out int state))
+            {
+                var unit = string.IsNullOrEmpty(serializedOperator.Unit1) ? null : UnitManager.UnitSystem.Units.FirstOrDefault(u => u.Name == serializedOperator.Unit1);
+                uiConstant.InternalState.Update(state, unit, false);
+            }
+
+            var constant = Schema.CreateAndAddConstant(uiConstant.InternalState.State);
+            constant.SetUnitForOutputConnector(uiConstant.InternalState.Unit);
+            uiConstant.SaveUniqueLanguageManagerItem(constant);
         }
 
         private UIItem CreateFunctionObject(ISFunctionObject serializedFunctionObject, ItemManager itemManager, MergeInformation mergeInformation)
@@ -1149,7 +1346,8 @@ namespace Ixrano.RALSAVIA.Logic
         {
             var inputs = item.InputConnectors.Select(c => SerializeConnector(c, item)).ToList();
             var outputs = item.OutputConnectors.Select(c => SerializeConnector(c, item)).ToList();
-            string id = item.ID ?? item.ToolBoxItem?.Name;
+            // Operators are read back through OperatorManager by their toolbox name, not their display id.
+            string id = item is UIOperator ? item.ToolBoxItem?.Name ?? item.ID : item.ID ?? item.ToolBoxItem?.Name;
             string userDefinedName = item.ToolBoxItem?.UserDefinedName ?? string.Empty;
 
             switch (item)
@@ -1168,7 +1366,8 @@ namespace Ixrano.RALSAVIA.Logic
                 case UIOutput _:
                     return new Model.Output(item.Type, item.Left, item.Top, id, item.UniqueID, null, inputs, outputs, userDefinedName);
                 case UIConstant constant:
-                    return new Model.Operator(item.Type, item.Left, item.Top, id, item.UniqueID, inputs, outputs, constant.InternalState.State.ToString());
+                    return new Model.Operator(item.Type, item.Left, item.Top, id, item.UniqueID, inputs, outputs,
+                        constant.InternalState.State.ToString(CultureInfo.InvariantCulture), constant.InternalState.Unit?.Name ?? string.Empty);
                 default:
                     return new Model.Operator(item.Type, item.Left, item.Top, id, item.UniqueID, inputs, outputs);
             }

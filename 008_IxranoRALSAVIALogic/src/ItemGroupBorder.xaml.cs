@@ -69,6 +69,11 @@ namespace Ixrano.RALSAVIA.Logic
         private SignalConfigurationManager _signalConfigurationManager;
         #endregion
         #region Constructors
+        static ItemGroupBorder()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(ItemGroupBorder), new FrameworkPropertyMetadata(typeof(ItemGroupBorder)));
+        }
+
 
         /// <summary>
         /// Constructor

@@ -86,6 +86,11 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
 
       #region Constructors
 
+      static UIFunctionObject()
+      {
+         DefaultStyleKeyProperty.OverrideMetadata(typeof(UIFunctionObject), new FrameworkPropertyMetadata(typeof(UIFunctionObject)));
+      }
+
       /// <summary>
       /// Builds a new block with no connectors yet; CreateFunctionObjectFromLanguageManagerItem
       /// adds them later. The inner canvas and its ConnectionManager must exist before anything

@@ -22,6 +22,12 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
         /// <summary>Width of the pin drawn beside the block.</summary>
         protected double _connectorWidth = 16;
 
+        /// <summary>Input and output blocks take the template keyed to UIInputOutput (Themes/Generic.xaml).</summary>
+        static UIInputOutput()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(UIInputOutput), new FrameworkPropertyMetadata(typeof(UIInputOutput)));
+        }
+
         protected UIInputOutput(ToolBoxItemInputOutput toolBoxItem) : base(toolBoxItem)
         {
             ID = toolBoxItem.Name;

@@ -7,6 +7,7 @@ using System.Linq;
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 using Obvavia.Graph;
 using Ixrano.RALSAVIA.Infrastructure;
 using Ixrano.RALSAVIA.Logic.HelpClasses;
@@ -44,7 +45,7 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
             "IsDropAllowed", typeof(bool), typeof(UIItem), new UIPropertyMetadata(false));
 
         public static readonly DependencyProperty SettingsVisibleProperty = DependencyProperty.Register(
-            "SettingsVisible", typeof(bool), typeof(UIItem), new UIPropertyMetadata(false));
+            "SettingsVisible", typeof(bool), typeof(UIItem), new UIPropertyMetadata(false, SettingsVisibleChanged));
 
         public static readonly DependencyProperty ConnectedFaultSearchModeProperty = DependencyProperty.Register(
             "ConnectedFaultSearchMode", typeof(bool), typeof(UIItem), new UIPropertyMetadata(false));
@@ -63,6 +64,11 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
         private ToolBoxItem _toolBoxItem;
 
         private EvaluationState _evaluationState = EvaluationState.SetState;
+
+        /// <summary>Canvas point of the mouse at the button press or the last drag step; null when no press is on the block.</summary>
+        private Point? _dragPoint;
+
+        private bool _isMoving;
 
         protected UIItem(ToolBoxItem toolBoxItem)
         {
@@ -249,6 +255,42 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
             }
         }
 
+        /// <summary>
+        /// Each time the settings are shown, a fresh settings panel for the block's current state is
+        /// made and put into the template's PART_SignalSettings.
+        /// </summary>
+        private static void SettingsVisibleChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            var item = (UIItem)d;
+            if ((bool)e.NewValue && item.Template?.FindName("PART_SignalSettings", item) is ContentControl host)
+            {
+                item.ItemSettings = item.CreateItemSettings();
+                host.Content = item.ItemSettings;
+            }
+        }
+
+        /// <summary>
+        /// The settings panel of the block: constant, resistance range (a resistance input outside
+        /// the simulations), simulated signal value, or persistent settings; null for none.
+        /// </summary>
+        protected virtual UserControl CreateItemSettings()
+        {
+            var canvas = ParentDesignerCanvas;
+            switch (this)
+            {
+                case UIConstant constant:
+                    return new ConstantSettings(Project.Instance, canvas, constant);
+                case UIInput input when !input.SimulationMode && input.LanguageItem is Obvavia.LanguageModel.Inputs.IResistanceInputPin:
+                    return new ResistanceInputSettings(input, canvas);
+                case UIInput input:
+                    return new SignalSettings(Project.Instance, canvas, input);
+                case UIOperator persistentOperator when this is IPersistent:
+                    return new PersistentSettings(Project.Instance, canvas, persistentOperator);
+                default:
+                    return null;
+            }
+        }
+
         public abstract IItem GetItem();
 
         public abstract void Destroy();
@@ -271,6 +313,94 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
 
         public virtual void RefreshValidationStatus()
         {
+        }
+
+        /// <summary>
+        /// A click selects the block (Ctrl adds it to the selection or takes it out); clicks that a
+        /// pin, button or text box of the block handled are left alone.
+        /// </summary>
+        protected override void OnMouseLeftButtonDown(MouseButtonEventArgs e)
+        {
+            base.OnMouseLeftButtonDown(e);
+            var canvas = Parent as DesignerCanvas;
+            if (canvas == null || e.Handled)
+            {
+                return;
+            }
+
+            bool control = (Keyboard.Modifiers & ModifierKeys.Control) != 0;
+            if (IsSelected && control)
+            {
+                IsSelected = false;
+                canvas.SelectedItems.Remove(this);
+            }
+            else if (!IsSelected)
+            {
+                if (!control)
+                {
+                    canvas.DeselectAllSelectedItems();
+                }
+
+                IsSelected = true;
+                canvas.SelectedItems.Add(this);
+                _dragPoint = e.GetPosition(canvas);
+            }
+            else
+            {
+                _dragPoint = e.GetPosition(canvas);
+            }
+
+            e.Handled = true;
+        }
+
+        /// <summary>Moving with the button held drags the selected blocks of the canvas (not on a locked scheme).</summary>
+        protected override void OnMouseMove(MouseEventArgs e)
+        {
+            base.OnMouseMove(e);
+            var canvas = Parent as DesignerCanvas;
+            if (canvas == null || _dragPoint == null || e.Handled || e.LeftButton != MouseButtonState.Pressed)
+            {
+                return;
+            }
+
+            Point point = e.GetPosition(canvas);
+            Vector delta = point - _dragPoint.Value;
+            if (!_isMoving)
+            {
+                if (Math.Abs(delta.X) < SystemParameters.MinimumHorizontalDragDistance && Math.Abs(delta.Y) < SystemParameters.MinimumVerticalDragDistance)
+                {
+                    return;
+                }
+
+                if (canvas.IsLocked)
+                {
+                    _dragPoint = null;
+                    canvas.TriggerIsLockedNotificationCenter();
+                    return;
+                }
+
+                _isMoving = true;
+                CaptureMouse();
+                canvas.MoveSelectedItemsStart();
+            }
+
+            canvas.MoveSelectedItems(delta);
+            _dragPoint = point;
+            e.Handled = true;
+        }
+
+        /// <summary>Ends a drag: the moves go to the undo history as one step.</summary>
+        protected override void OnMouseLeftButtonUp(MouseButtonEventArgs e)
+        {
+            base.OnMouseLeftButtonUp(e);
+            _dragPoint = null;
+            if (_isMoving)
+            {
+                _isMoving = false;
+                ReleaseMouseCapture();
+                (Parent as DesignerCanvas)?.MoveSelectedItemsDone();
+                e.Handled = true;
+            }
         }
 
         public void TriggerNotificationEvent(TypeOfNotification type, string message)
