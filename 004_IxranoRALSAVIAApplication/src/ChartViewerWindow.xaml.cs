@@ -28,6 +28,8 @@ namespace Ixrano.RALSAVIA.Application
             this.DataContext = this;
             this.ChartViewer = new ChartViewer() { ChartData = new Ixrano.RALSAVIA.PresentationFramework.ChartData() };
             this.Charts = new ObservableCollection<ChartsData>();
+            // ChartViewer and Charts (the caller sets Charts) change after the DataContext: bind them again when shown.
+            this.Loaded += (sender, e) => { this.DataContext = null; this.DataContext = this; };
             this.WindowStartupLocation = System.Windows.WindowStartupLocation.CenterOwner;
 
 
@@ -59,7 +61,13 @@ namespace Ixrano.RALSAVIA.Application
 
         public ObservableCollection<ChartsData> Charts { get; set; }
 
-        public bool ShowAllSignals { get; set; }
+        public static readonly DependencyProperty ShowAllSignalsProperty = DependencyProperty.Register("ShowAllSignals", typeof(bool), typeof(ChartViewerWindow), new PropertyMetadata(false));
+
+        public bool ShowAllSignals
+        {
+            get => (bool)GetValue(ShowAllSignalsProperty);
+            set => SetValue(ShowAllSignalsProperty, value);
+        }
 
         /// <summary>
         /// Each serie starts with no values and takes its ID and legend from the input/output.

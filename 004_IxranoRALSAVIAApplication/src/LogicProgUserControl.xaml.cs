@@ -1285,16 +1285,45 @@ namespace Ixrano.RALSAVIA.Application
         {
             // The scenario simulation runs the schema once per true/false combination of its free
             // digital variables; its runs become the rows of the table shown in the grid.
-            System.Data.DataTable truthTable;
+            System.Data.DataTable truthTable = null;
             using (var scenarioSimulation = _project.CreateSimulator().RunScenarios(Canvas))
             {
-                truthTable = TruthTable.Create(scenarioSimulation);
+                // The same refusals as the simulation window's scenario calculation.
+                if (!scenarioSimulation.IsExecutable)
+                {
+                    SimulateWindow.ShowMessage("UndefinedAnalogSignalsText");
+                }
+                else if (scenarioSimulation.VariableCount > 10)
+                {
+                    SimulateWindow.ShowMessage("TooManyFreeSignalsText");
+                }
+                else
+                {
+                    truthTable = TruthTable.Create(scenarioSimulation);
+                }
             }
             Canvas!.ScenarioMode = false;
+            if (truthTable == null)
+            {
+                return;
+            }
 
             // The simulation window shows the grid on its truth table tab.
             var truthTableDataGrid = new DataGrid { ItemsSource = truthTable.DefaultView, IsReadOnly = true, AutoGenerateColumns = true };
             PerformSimulation(truthTableDataGrid);
+        }
+
+        /// <summary>
+        /// Shows the canvas's notifications (locked scheme, pin limits, refused wires). A request
+        /// to visualize an element carries only its name and is not shown as a message.
+        /// </summary>
+        private void CanvasNotification(TypeOfNotification typeOfNotification, string message)
+        {
+            if (typeOfNotification == TypeOfNotification.VisualizeElement)
+            {
+                return;
+            }
+            ExtendedMessageBox.SafeShow(message, Utils.GetText("Ralsavia"), ExtendedMessageBoxButton.OK, ExtendedMessageBoxImage.Warning);
         }
 
         /// <summary>
@@ -1437,6 +1466,7 @@ namespace Ixrano.RALSAVIA.Application
                         ExtendedMessageBoxImage.Question);
                     CurrentProject.CurrentCanvas.IsLocked = result != ExtendedMessageBoxResult.OK;
                 }
+                toggleButton.IsChecked = CurrentProject.CurrentCanvas.IsLocked;
             }
         }
 
@@ -1589,6 +1619,9 @@ namespace Ixrano.RALSAVIA.Application
             }
 
             _canvasPresenter.Content = designerCanvas;
+            _lockUnlockToggleButton.IsChecked = designerCanvas.IsLocked;
+            designerCanvas.NotificationEvent -= CanvasNotification;
+            designerCanvas.NotificationEvent += CanvasNotification;
 
             // Selecting the entry may raise SelectionChanged and load the same canvas again;
             // selecting an item that is already selected raises nothing, so this does not repeat.

@@ -151,9 +151,7 @@ namespace Ixrano.RALSAVIA.Application
 
         private string GetResourceText(string id)
         {
-            if (Resources.Contains(id))
-                return Resources[id] as string;
-            return string.Empty;
+            return Utils.GetText(id);
         }
     }
 }

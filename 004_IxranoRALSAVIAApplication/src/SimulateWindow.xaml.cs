@@ -1185,7 +1185,7 @@ namespace Ixrano.RALSAVIA.Application
         /// The text id is a key in the "RALSAVIA" UI resources; the title comes from the "Ralsavia" text,
         /// and the icon is always Question.
         /// </summary>
-        private void ShowMessage(string textId)
+        internal static void ShowMessage(string textId)
         {
             ExtendedMessageBox.SafeShow(UIResources.Get<string>("RALSAVIA", textId), Utils.GetText("Ralsavia"), ExtendedMessageBoxButton.OK, ExtendedMessageBoxImage.Question);
         }
