@@ -699,6 +699,37 @@ namespace Ixrano.RALSAVIA.Logic
 
             var newItem = Schema.CreateAndAddItem(uiItem.ToolBoxItem.BicItem);
             uiItem.SaveUniqueLanguageManagerItem(newItem);
+            // A block read from a save or the clipboard keeps its saved operator in Tag.
+            if (uiItem.Tag is ISOperator savedOperator)
+            {
+                ApplySavedSettings(uiItem, savedOperator);
+            }
+        }
+
+        /// <summary>
+        /// Puts a saved block's own settings back on its new language item. Data holds invariant
+        /// text: a persistent block's flag ("True"/"False"); a switch's data points ("1;5;9"); a
+        /// stepwise linear conversion's points ("x,y;x,y") with its input and output unit names in
+        /// Unit1 and Unit2.
+        /// </summary>
+        private static void ApplySavedSettings(UIItem uiItem, ISOperator savedOperator)
+        {
+            var parts = (savedOperator.Data ?? string.Empty).Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
+            switch (uiItem)
+            {
+                case UIStepwiseLinearConversion stepwise:
+                    stepwise.InputUnit = UnitManager.UnitSystem.Units.FirstOrDefault(u => u.Name == savedOperator.Unit1) ?? stepwise.InputUnit;
+                    stepwise.OutputUnit = UnitManager.UnitSystem.Units.FirstOrDefault(u => u.Name == savedOperator.Unit2) ?? stepwise.OutputUnit;
+                    stepwise.DataPoints = parts.Select(p => p.Split(','))
+                        .Select(xy => (int.Parse(xy[0], CultureInfo.InvariantCulture), int.Parse(xy[1], CultureInfo.InvariantCulture))).ToList();
+                    break;
+                case UISwitch uiSwitch:
+                    uiSwitch.DataPoints = parts.Select(p => int.Parse(p, CultureInfo.InvariantCulture)).ToList();
+                    break;
+                case IPersistent persistent when bool.TryParse(savedOperator.Data, out bool isPersistent):
+                    persistent.IsPersistent = isPersistent;
+                    break;
+            }
         }
 
         /// <summary>Adds a free text, at the mouse or where the context menu was opened.</summary>
@@ -1368,6 +1399,16 @@ namespace Ixrano.RALSAVIA.Logic
                 case UIConstant constant:
                     return new Model.Operator(item.Type, item.Left, item.Top, id, item.UniqueID, inputs, outputs,
                         constant.InternalState.State.ToString(CultureInfo.InvariantCulture), constant.InternalState.Unit?.Name ?? string.Empty);
+                // Block settings as plain invariant text in Data, read back by ApplySavedSettings.
+                case UIStepwiseLinearConversion stepwise:
+                    return new Model.Operator(item.Type, item.Left, item.Top, id, item.UniqueID, inputs, outputs,
+                        string.Join(";", stepwise.DataPoints.Select(p => p.x.ToString(CultureInfo.InvariantCulture) + "," + p.y.ToString(CultureInfo.InvariantCulture))),
+                        stepwise.InputUnit?.Name ?? string.Empty, stepwise.OutputUnit?.Name ?? string.Empty);
+                case UISwitch uiSwitch:
+                    return new Model.Operator(item.Type, item.Left, item.Top, id, item.UniqueID, inputs, outputs,
+                        string.Join(";", uiSwitch.DataPoints.Select(p => p.ToString(CultureInfo.InvariantCulture))));
+                case IPersistent persistent:
+                    return new Model.Operator(item.Type, item.Left, item.Top, id, item.UniqueID, inputs, outputs, persistent.IsPersistent.ToString());
                 default:
                     return new Model.Operator(item.Type, item.Left, item.Top, id, item.UniqueID, inputs, outputs);
             }

@@ -102,8 +102,8 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
 
         #region PROPERTIES
 
-        /// <summary>Gets the language item.</summary>
-        public new IAnalogueSwitchOperator LanguageItem => base.LanguageItem as IAnalogueSwitchOperator;
+        /// <summary>Gets the language item; before the block is bound, the toolbox template that its language item is replicated from.</summary>
+        public new IAnalogueSwitchOperator LanguageItem => (base.LanguageItem ?? GetItem()) as IAnalogueSwitchOperator;
 
 
         #endregion PROPERTIES
