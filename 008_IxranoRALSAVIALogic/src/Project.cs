@@ -278,7 +278,10 @@ namespace Ixrano.RALSAVIA.Logic
             return !(LanguageManager?.Bic?.HasErrors ?? false) && SchemesAndStatuses.All(s => !s.HasErrors);
         }
 
-        /// <summary>The error code of the configuration (specific list first, then the general one) for a language error, or null.</summary>
+        /// <summary>
+        /// The error code of the configuration for a language error, or null: a common language error
+        /// is looked up in the general list, an ECU-specific one in the specific list.
+        /// </summary>
         public IErrorCode GetErrorCode(IBicLanguageError error)
         {
             if (error == null)
@@ -287,10 +290,11 @@ namespace Ixrano.RALSAVIA.Logic
             }
 
             string identifier = error.ErrorCode.ToString();
+            bool common = error.LanguageErrorType == LanguageErrorType.CommonBicLanguage;
             var package = Product?.ConfigurationPackage;
             IEnumerable<IErrorCode> codes = package != null
-                ? (package.SpecificErrorCodes ?? new List<IErrorCode>()).Concat(package.GeneralErrorCodes ?? new List<IErrorCode>())
-                : ResourceFactory.ResourceManager.GetErrorCodes("GeneralErrorCodes");
+                ? (common ? package.GeneralErrorCodes : package.SpecificErrorCodes) ?? new List<IErrorCode>()
+                : common ? ResourceFactory.ResourceManager.GetErrorCodes("GeneralErrorCodes") : new List<IErrorCode>();
             return codes.FirstOrDefault(c => c.Identifier == identifier);
         }
 

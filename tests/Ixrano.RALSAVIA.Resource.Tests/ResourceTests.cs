@@ -140,7 +140,7 @@ namespace Ixrano.RALSAVIA.Resource.Tests
             Assert.Equal("Functions", tree.Children.Single().Name);
             Assert.Equal(2, tree.Children[0].Contents.Count);
             Assert.Single(tree.Contents);
-            Assert.Equal(new[] { "1", "2" }, manager.GetErrorCodes("GeneralErrorCodes").Select(e => e.Identifier));
+            Assert.Equal(Enumerable.Range(1, 42).Select(i => i.ToString()), manager.GetErrorCodes("GeneralErrorCodes").Select(e => e.Identifier));
             Assert.Equal("ExpansionATree", manager.GetExpansionUnitProtocol("ExpansionUnits").ExpansionUnits[0].Executions[0].TreeNodeSpecificationReference);
 
             var millivolt = manager.GetUnitSystems()["RALSAVIA-SI"].Units["Millivolt"];

@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
 using Obvavia;
+using Obvavia.Errors;
+using Ixrano.RALSAVIA.Logic;
 using Ixrano.RALSAVIA.Logic.Configuration;
 using Ixrano.RALSAVIA.Logic.ToolBoxItems;
 using Ixrano.RALSAVIA.Resource;
@@ -39,6 +41,21 @@ namespace RALSAVIA.Logic.Tests
             Assert.Equal(new[] { "WorkLight", "Beacon" }, functions.Categories.Cast<ToolBoxItemIxranoDefinedFunctionObject>().Select(f => f.FunctionObject.Name));
             Assert.Same(in1, master.Categories[1]);
             Assert.Null(ProjectConfigurationCreator.BuildTree(null, items));
+        }
+
+        // Validation shows each language error with the error code of the resource data (general list).
+        [Fact]
+        public void LanguageErrorsGetTheirErrorCodeOfTheResourceData()
+        {
+            Factory.Properties = new DataSourceProperties();
+            var languageManager = new LanguageManagerFactory().CreateOfflineInstance("BCI3", "1.0.0.0");
+            var schema = languageManager.Bic.CreateAndAddSchema();
+            var and = schema.CreateAndAddItem(languageManager.Database.GetAllOperators().First(o => o.Name == "And"));
+            Assert.False(languageManager.VerifyBic());
+
+            var error = ((IErrorInformation)and).Errors.First(e => e.ErrorCode == (uint)CommonBicLanguageErrorCodes.AllConnectorsAreNotConnected);
+            Assert.Equal("Unconnected item", Project.Instance.GetErrorCode(error).NamePresentation);
+            Assert.Null(Project.Instance.GetErrorCode(null));
         }
     }
 }
