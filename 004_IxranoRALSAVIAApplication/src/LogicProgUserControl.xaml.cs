@@ -1285,6 +1285,13 @@ namespace Ixrano.RALSAVIA.Application
         {
             // The scenario simulation runs the schema once per true/false combination of its free
             // digital variables; its runs become the rows of the table shown in the grid.
+            if (_project.CurrentSchema!.HasErrors)
+            {
+                ExtendedMessageBox.SafeShow(Utils.GetText("LogicDiagramNotCompleteText"), Utils.GetText("LogicDiagramHeader"), ExtendedMessageBoxButton.OK,
+                    ExtendedMessageBoxImage.Information);
+                return;
+            }
+
             System.Data.DataTable truthTable = null;
             using (var scenarioSimulation = _project.CreateSimulator().RunScenarios(Canvas))
             {
@@ -1303,6 +1310,12 @@ namespace Ixrano.RALSAVIA.Application
                 }
             }
             Canvas!.ScenarioMode = false;
+            // The scenario simulation put the wires in fault-search look; the editor shows them plain again.
+            foreach (Connection connection in Canvas.GetAllConnections())
+            {
+                connection.FaultSearchMode = false;
+            }
+
             if (truthTable == null)
             {
                 return;

@@ -1303,6 +1303,11 @@ namespace Ixrano.RALSAVIA.Logic
                     continue;
                 }
 
+                if (copy.LanguageItem == null)
+                {
+                    copy.LanguageItem = item.LanguageItem;
+                }
+
                 Children.Add(copy);
                 SetLeft(copy, item.Left);
                 SetTop(copy, item.Top);

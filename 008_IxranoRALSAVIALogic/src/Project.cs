@@ -156,6 +156,7 @@ namespace Ixrano.RALSAVIA.Logic
                 SchemeNameAlias = canvas.SchemaNameAlias,
                 HasErrors = canvas.HasErrors
             };
+            canvas.BicSchemaStatusMappingIndex = SchemesAndStatuses.Count;
             SchemesAndStatuses.Add(schemeAndStatus);
             HasUnsavedChanges = true;
         }

@@ -95,7 +95,7 @@ namespace Ixrano.RALSAVIA.Logic
         /// </summary>
         public uint ScenarioCount => (uint)Math.Pow(2, (UniqueVariableInputs.Concat(VariableStates)).Count());
 
-        public int VariableCount => (UniqueVariableInputs.Count() + VariableStates.Count());
+        public int VariableCount => (UniqueVariableInputs.Count() + UniqueVariableGets.Count() + VariableStates.Count());
 
         /// <summary>
         /// Digital connections whose source is an input that is neither preset here nor of

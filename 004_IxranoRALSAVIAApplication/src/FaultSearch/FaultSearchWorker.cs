@@ -63,6 +63,16 @@ namespace Ixrano.RALSAVIA.Application.FaultSearch
             _simulation = ProjectHandler.Instance.StartLiveSimulation();
             _simulation.OutputTriggered += SimulationOutputTriggered;
             _simulation.Run();
+
+            // Polling that ends with an exception (io cannot be read, server gone) is shown to the user.
+            _simulation.SimulationResult.ContinueWith(t =>
+            {
+                if (t.Result != null)
+                {
+                    LogHandlerFactory.CommonLogHandler.WriteFatalLogEvent(t.Result.ToString());
+                    _designerCanvas.Dispatcher.BeginInvoke(new Action(ShowDiagnoseErrorMessage));
+                }
+            });
         }
 
         private void SimulationOutputTriggered(Guid id, bool valueOfOutput)

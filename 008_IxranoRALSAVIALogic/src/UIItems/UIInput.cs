@@ -2,6 +2,7 @@
  * An input block: a signal read by the program, placed in the inputs column of the canvas.
  */
 using System.Windows;
+using System.Windows.Input;
 using Ixrano.RALSAVIA.Infrastructure.Serialize.Project.Model.Interface;
 using Ixrano.RALSAVIA.Logic.ToolBoxItems;
 
@@ -31,6 +32,21 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
                 resistanceInput.ResistanceRange = (Obvavia.LanguageModel.Inputs.ResistanceRange)System.Enum.Parse(
                     typeof(Obvavia.LanguageModel.Inputs.ResistanceRange), range.ToString());
             }
+        }
+
+        /// <summary>
+        /// In simulation a click on a digital input flips its drawn state and raises ItemUpdated,
+        /// which the interactive simulation reads back through the first output connector.
+        /// </summary>
+        protected override void OnMouseLeftButtonDown(MouseButtonEventArgs e)
+        {
+            if (SimulationMode && PossibleToChangeEvaluationState && !IsAnalog && !IsInstrument && OutputConnectors.Count > 0)
+            {
+                OutputConnectors[0].GraphicalState = OutputConnectors[0].GraphicalState == GraphicalState.Active ? GraphicalState.NotActive : GraphicalState.Active;
+                RaiseItemUpdated();
+            }
+
+            base.OnMouseLeftButtonDown(e);
         }
 
         protected override void Place(DesignerCanvas parent, Point position)

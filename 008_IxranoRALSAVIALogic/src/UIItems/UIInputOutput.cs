@@ -3,6 +3,7 @@
  * output item) with one pin, built new, from a saved project item or as a copy.
  */
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -11,13 +12,15 @@ using Ixrano.RALSAVIA.Infrastructure;
 using Ixrano.RALSAVIA.Infrastructure.Serialize.Project.Model.Interface;
 using Ixrano.RALSAVIA.Logic.HelpClasses;
 using Ixrano.RALSAVIA.Logic.ToolBoxItems;
+using Ixrano.Units;
+using Ixrano.Units.Interface;
 
 namespace Ixrano.RALSAVIA.Logic.UIItems
 {
     public abstract class UIInputOutput : UIItem
     {
         public static readonly DependencyProperty ValueProperty = DependencyProperty.Register(
-            "Value", typeof(string), typeof(UIInputOutput), new UIPropertyMetadata("0"));
+            "Value", typeof(string), typeof(UIInputOutput), new UIPropertyMetadata("0", OnValueChanged));
 
         /// <summary>Width of the pin drawn beside the block.</summary>
         protected double _connectorWidth = 16;
@@ -86,6 +89,23 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
         {
             get { return (string)GetValue(ValueProperty); }
             set { SetValue(ValueProperty, value); }
+        }
+
+        /// <summary>
+        /// The typed value (in the pin's default unit) becomes the analog state of the value pin,
+        /// which the simulations read; text that is no number ("NaN") leaves no value.
+        /// </summary>
+        private static void OnValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            if (d is not UIInputOutput item || item.OutputConnectors.Count == 0)
+            {
+                return;
+            }
+
+            var unit = item.OutputConnectors[0].Unit ?? UnitManager.UnitSystem.Dimensionless;
+            item.OutputConnectors[0].AnalogState = decimal.TryParse((string)e.NewValue, NumberStyles.Number, CultureInfo.CurrentCulture, out var value)
+                ? new Measure(unit, new Fraction((int)(1000 * value), 1000))
+                : null;
         }
 
         /// <summary>Shows the chart window of a pin; the sender is the UIInputOutput to chart.</summary>

@@ -65,6 +65,8 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
 
         private EvaluationState _evaluationState = EvaluationState.SetState;
 
+        private System.Collections.Generic.List<Label> _comboBoxItems;
+
         /// <summary>Canvas point of the mouse at the button press or the last drag step; null when no press is on the block.</summary>
         private Point? _dragPoint;
 
@@ -211,12 +213,49 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
             set
             {
                 _evaluationState = value;
+                RaiseItemUpdated();
                 RaiseToolBoxItemChanged();
             }
         }
 
-        /// <summary>The choices (1, 0, free) offered for the evaluation state while simulating.</summary>
-        public System.Collections.Generic.List<Label> ComboBoxItems { get; set; }
+        /// <summary>
+        /// The choices (1, 0, free) offered for the evaluation state while simulating; they fill the
+        /// template's PART_EvaluationStateComboBox of digital inputs, outputs and gates with a state.
+        /// </summary>
+        public System.Collections.Generic.List<Label> ComboBoxItems
+        {
+            get { return _comboBoxItems; }
+            set
+            {
+                _comboBoxItems = value;
+                if ((this is UIInputOutput || this is UIOperatorWithDigitalState) && !IsAnalog
+                    && Template?.FindName("PART_EvaluationStateComboBox", this) is ComboBox comboBox)
+                {
+                    comboBox.SelectionChanged -= EvaluationStateComboBoxSelectionChanged;
+                    comboBox.ItemsSource = value;
+                    comboBox.SelectedIndex = (int)(this is UIOperatorWithDigitalState op ? op.EvaluationStateForOperator : EvaluationState);
+                    comboBox.SelectionChanged += EvaluationStateComboBoxSelectionChanged;
+                }
+            }
+        }
+
+        /// <summary>The choice index follows the order of EvaluationState: 0 = 1 (Active), 1 = 0 (NotActive), 2 = free (SetState).</summary>
+        private void EvaluationStateComboBoxSelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            if (sender is not ComboBox { SelectedIndex: >= 0 } comboBox)
+            {
+                return;
+            }
+
+            if (this is UIOperatorWithDigitalState op)
+            {
+                op.EvaluationStateForOperator = (EvaluationState)comboBox.SelectedIndex;
+            }
+            else
+            {
+                EvaluationState = (EvaluationState)comboBox.SelectedIndex;
+            }
+        }
 
         public UserControl ItemSettings { get; set; }
 

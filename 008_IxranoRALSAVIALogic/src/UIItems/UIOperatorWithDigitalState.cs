@@ -38,6 +38,7 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
             set
             {
                 _evaluationStateForOperator = value;
+                RaiseItemUpdated();
                 RaiseToolBoxItemChanged();
             }
         }
