@@ -354,15 +354,12 @@ namespace Ixrano.RALSAVIA.Application
         }
 
         /// <summary>
-        /// Resolves RALSAVIADatabases/media/Common/ under the current directory, which the constructor
-        /// has set to the executable's folder, and returns a full path used as the HTML media root.
+        /// Resolves the common media folder (Utils.MediaPath, beside the executable) and returns a
+        /// full path used as the HTML media root.
         /// </summary>
         private string GetMediaRootPath()
         {
-            string siteMedia = string.Empty;
-            siteMedia = "RALSAVIADatabases/media/Common/";
-
-            return Path.GetFullPath(".//" + siteMedia);
+            return Path.Combine(Utils.MediaPath, "common") + Path.DirectorySeparatorChar;
         }
 
         /// <summary>

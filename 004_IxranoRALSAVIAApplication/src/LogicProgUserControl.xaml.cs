@@ -1468,6 +1468,7 @@ namespace Ixrano.RALSAVIA.Application
         {
             if (sender is ToggleButton toggleButton && toggleButton.IsChecked != null)
             {
+                var wasLocked = CurrentProject.CurrentCanvas.IsLocked;
                 if ((bool)toggleButton.IsChecked)
                 {
                     CurrentProject.CurrentCanvas.IsLocked = true;
@@ -1480,6 +1481,10 @@ namespace Ixrano.RALSAVIA.Application
                     CurrentProject.CurrentCanvas.IsLocked = result != ExtendedMessageBoxResult.OK;
                 }
                 toggleButton.IsChecked = CurrentProject.CurrentCanvas.IsLocked;
+                if (CurrentProject.CurrentCanvas.IsLocked != wasLocked)
+                {
+                    CurrentProject.HasUnsavedChanges = true;
+                }
             }
         }
 

@@ -24,7 +24,6 @@ namespace Ixrano.RALSAVIA.Application
         public SettingsWindow()
         {
             InitializeComponent();
-            DataContext = this;
 
             UnitSettings = new List<UnitSelection>();
 
@@ -66,6 +65,8 @@ namespace Ixrano.RALSAVIA.Application
 
                 UnitSettings.Add(new UnitSelection { QuantityName = UnitManager.GetPresentationName(quantity), SelectedOption = sel, Options = options });
             }
+
+            DataContext = this;
         }
         public class UnitSelection : INotifyPropertyChanged
         {

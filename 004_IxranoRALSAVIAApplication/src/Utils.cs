@@ -135,20 +135,23 @@ namespace Ixrano.RALSAVIA.Application
             if (ChangeSchemeEvent != null) ChangeSchemeEvent(schemeName);
         }
 
+        /// <summary>The media folder beside the program: one folder per language and "common".</summary>
+        public static readonly string MediaPath = Path.Combine(AppContext.BaseDirectory, "RALSAVIADatabases", "RALSAVIA", "media");
+
         public static bool OpenDocument(string fileReference)
         {
             try
             {
                 var language = ConfigurationManager.Configuration.Language;
-                var path = @".\RALSAVIADatabases\RALSAVIA\media\" + language + @"\" + fileReference;
+                var path = Path.Combine(MediaPath, language, fileReference);
 
                 var docFileInfo = new FileInfo(path);
                 if (!docFileInfo.Exists)
                 {
-                    path = @".\RALSAVIADatabases\RALSAVIA\media\common\" + fileReference;
+                    path = Path.Combine(MediaPath, "common", fileReference);
                 }
 
-                Process.Start(path);
+                Process.Start(new ProcessStartInfo(path) { UseShellExecute = true });
                 return true;
             }
             catch (Exception)

@@ -92,7 +92,8 @@ namespace Ixrano.RALSAVIA.Logic
 
             try
             {
-                var merged = MergeSignalConfigurations(File.ReadAllBytes(filePath));
+                var merged = SignalConfigurationJsonParser.ParseJsonFile(filePath, Ixrano.RALSAVIA.Infrastructure.Configuration.ConfigurationManager.Configuration.RDMode);
+                SignalConfigurationManager.MergeWith(merged);
                 ValidateProject();
                 HasUnsavedChanges = true;
                 SignalDefinitionsMerged?.Invoke(merged, EventArgs.Empty);
@@ -116,7 +117,7 @@ namespace Ixrano.RALSAVIA.Logic
 
             try
             {
-                File.WriteAllBytes(filePath, LanguageManager.SerializeSignalConfigurations().ToArray());
+                File.WriteAllText(filePath, new SignalConfigurationJsonSerializer().Serialize(((ISignalConfigurationDatabase)LanguageManager.Database).AsReadonly()));
                 return true;
             }
             catch (Exception e)
@@ -141,7 +142,7 @@ namespace Ixrano.RALSAVIA.Logic
         private IReadOnlySignalConfigurationDatabase MergeSignalConfigurations(byte[] serializedSignalConfigurations)
         {
             var incoming = LanguageManager.DeserializeSignalConfigurations(serializedSignalConfigurations);
-            LanguageManager.Database.MergeWith(incoming);
+            SignalConfigurationManager.MergeWith(incoming);
             return incoming;
         }
 

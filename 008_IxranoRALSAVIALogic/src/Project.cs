@@ -182,6 +182,11 @@ namespace Ixrano.RALSAVIA.Logic
             }
 
             SchemesAndStatuses.Remove(schemeAndStatus);
+            for (int i = 0; i < SchemesAndStatuses.Count; i++)
+            {
+                SchemesAndStatuses[i].DesignerCanvas.BicSchemaStatusMappingIndex = i;
+            }
+
             if (CurrentCanvas == canvas)
             {
                 CurrentCanvas = SchemesAndStatuses.FirstOrDefault()?.DesignerCanvas;

@@ -109,13 +109,24 @@ namespace Ixrano.RALSAVIA.Logic
             return tree;
         }
 
-        /// <summary>Adds a category for every configuration of the database that has none yet.</summary>
-        private void Refresh()
+        /// <summary>Adds a category for every configuration of the database that has none yet and drops those whose configuration left it.</summary>
+        public void Refresh()
         {
             var items = Database?.ItemsPerSignalConfiguration;
             if (items == null)
             {
                 return;
+            }
+
+            foreach (var signalConfiguration in _categories.Keys.Where(k => !items.ContainsKey(k)).ToList())
+            {
+                foreach (var item in GetToolBoxItems(signalConfiguration).OfType<ToolBoxItemInputOutput>())
+                {
+                    _itemManager?.SignalManager.Remove(item);
+                }
+
+                (_categories[signalConfiguration].Parent as HierArchicalCategory)?.Categories.Remove(_categories[signalConfiguration]);
+                _categories.Remove(signalConfiguration);
             }
 
             var factory = new ToolBoxItemFactory(_languageManager);

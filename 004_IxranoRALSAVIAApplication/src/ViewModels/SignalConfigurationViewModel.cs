@@ -77,6 +77,7 @@ namespace Ixrano.RALSAVIA.Application.ViewModels
                 SignalConfigurationJsonParser.ParseJsonFile(filePath, _skipChecksumOfSignalConfiguration);
 
             SignalConfigurationManager.MergeWith(signalConfigurationDatabase);
+            _projectHandler.Project.HasUnsavedChanges = true;
             VisualizeImportedSignals(signalConfigurationDatabase);
         }
 

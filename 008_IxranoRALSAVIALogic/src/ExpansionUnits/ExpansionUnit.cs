@@ -5,12 +5,13 @@
  */
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
 using Ixrano.RALSAVIA.Infrastructure.Resource.ExpansionUnits;
 
 namespace Ixrano.RALSAVIA.Logic.ExpansionUnits
 {
-    public class ExpansionUnit
+    public class ExpansionUnit : INotifyPropertyChanged
     {
         /// <summary>Value of the unit's reconfiguration identifier that means "not fitted".</summary>
         public const string NotFittedReconfigValue = "0";
@@ -36,6 +37,8 @@ namespace Ixrano.RALSAVIA.Logic.ExpansionUnits
         }
 
         public event EventHandler ConfiguredExpansionUnitExecutionChanged;
+
+        public event PropertyChangedEventHandler PropertyChanged;
 
         public string Name { get; }
 
@@ -63,6 +66,7 @@ namespace Ixrano.RALSAVIA.Logic.ExpansionUnits
                     expansionUnitExecution.IsUsed = expansionUnitExecution == execution;
                 }
 
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(ConfiguredExpansionUnitExecution)));
                 ConfiguredExpansionUnitExecutionChanged?.Invoke(this, EventArgs.Empty);
             }
         }

@@ -2,13 +2,14 @@
  * A node of the toolbox trees (palette, signal trees, search results): a category or, as a leaf, a
  * toolbox item.
  */
+using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 
 namespace Ixrano.RALSAVIA.Logic.ToolBoxItems
 {
-    public abstract class CategoryBase : INotifyPropertyChanged
+    public abstract class CategoryBase : INotifyPropertyChanged, IComparable<CategoryBase>, IComparable
     {
         private bool _isSelected;
         private bool _isExpanded;
@@ -33,6 +34,17 @@ namespace Ixrano.RALSAVIA.Logic.ToolBoxItems
         {
             get { return _isExpanded; }
             set { _isExpanded = value; OnPropertyChanged(); }
+        }
+
+        /// <summary>Orders nodes by their text (search results).</summary>
+        public int CompareTo(CategoryBase other)
+        {
+            return string.Compare(ToString(), other?.ToString(), StringComparison.CurrentCultureIgnoreCase);
+        }
+
+        public int CompareTo(object obj)
+        {
+            return CompareTo(obj as CategoryBase);
         }
 
         protected void OnPropertyChanged([CallerMemberName] string propertyName = null)
