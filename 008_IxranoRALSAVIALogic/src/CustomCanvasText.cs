@@ -39,6 +39,7 @@ namespace Ixrano.RALSAVIA.Logic
             base.OnGotKeyboardFocus(e);
             if (Parent is DesignerCanvas canvas && !canvas.SelectedTexts.Contains(this))
             {
+                canvas.SelectedTexts.Clear();
                 canvas.SelectedTexts.Add(this);
             }
         }

@@ -128,7 +128,9 @@ namespace Ixrano.RALSAVIA.Logic
 
             foreach (var serializedText in content.CustomCanvasTexts ?? new List<ISCustomCanvasText>())
             {
-                Children.Add(new CustomCanvasText(serializedText.CustomText, serializedText.Left + offset, serializedText.Top + offset));
+                var text = new CustomCanvasText(serializedText.CustomText, serializedText.Left + offset, serializedText.Top + offset);
+                Children.Add(text);
+                UndoRedoHandler.AddUndoableItem(new AddCustomCanvasText(text, this));
             }
 
             if (blockStarted)

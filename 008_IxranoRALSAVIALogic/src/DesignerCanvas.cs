@@ -502,12 +502,12 @@ namespace Ixrano.RALSAVIA.Logic
 
         public bool IsCopyPossible()
         {
-            return SelectedItems.Count > 0;
+            return HasSelectedItems;
         }
 
         public bool IsCutPossible()
         {
-            return SelectedItems.Count > 0 && !IsLocked;
+            return HasSelectedItems && !IsLocked;
         }
 
         public bool IsPastePossible()

@@ -25,11 +25,12 @@ namespace Ixrano.RALSAVIA.Logic
             _item = item;
             var panel = new StackPanel { Background = System.Windows.Media.Brushes.White, Margin = new Thickness(4) };
             List<int> dataPoints = item.DataPoints ?? new List<int>();
-            for (int i = 0; i < dataPoints.Count; i++)
+            // One box per data input (the inputs after s and d); a newly added input starts empty.
+            for (int i = 0; i < item.InputConnectors.Count - 2; i++)
             {
                 var row = new StackPanel { Orientation = Orientation.Horizontal };
                 row.Children.Add(new TextBlock { Text = (i + 1).ToString(CultureInfo.InvariantCulture) + ":", Width = 24 });
-                var box = new TextBox { Text = dataPoints[i].ToString(CultureInfo.InvariantCulture), MinWidth = 60 };
+                var box = new TextBox { Text = i < dataPoints.Count ? dataPoints[i].ToString(CultureInfo.InvariantCulture) : string.Empty, MinWidth = 60 };
                 box.LostKeyboardFocus += (s, e) => StoreDataPoints();
                 _boxes.Add(box);
                 row.Children.Add(box);
@@ -50,12 +51,26 @@ namespace Ixrano.RALSAVIA.Logic
         private void StoreDataPoints()
         {
             var dataPoints = new List<int>(_item.DataPoints ?? new List<int>());
-            bool changed = false;
-            for (int i = 0; i < _boxes.Count && i < dataPoints.Count; i++)
+            // Points of removed data inputs are dropped; a filled box of an added input appends its point.
+            bool changed = dataPoints.Count > _boxes.Count;
+            if (changed)
             {
-                if (int.TryParse(_boxes[i].Text, NumberStyles.Integer, CultureInfo.InvariantCulture, out int value) && value != dataPoints[i])
+                dataPoints.RemoveRange(_boxes.Count, dataPoints.Count - _boxes.Count);
+            }
+
+            for (int i = 0; i < _boxes.Count && i <= dataPoints.Count; i++)
+            {
+                if (int.TryParse(_boxes[i].Text, NumberStyles.Integer, CultureInfo.InvariantCulture, out int value) && (i == dataPoints.Count || value != dataPoints[i]))
                 {
-                    dataPoints[i] = value;
+                    if (i == dataPoints.Count)
+                    {
+                        dataPoints.Add(value);
+                    }
+                    else
+                    {
+                        dataPoints[i] = value;
+                    }
+
                     changed = true;
                 }
             }
@@ -64,6 +79,7 @@ namespace Ixrano.RALSAVIA.Logic
             {
                 _item.DataPoints = dataPoints;
                 _project.HasUnsavedChanges = true;
+                _project.ValidateProject();
                 _parent?.SchemaChanged(Interface.Operation.Update, _item);
             }
         }

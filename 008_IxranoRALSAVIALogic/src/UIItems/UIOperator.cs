@@ -494,6 +494,36 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
         #region Public methods
 
         /// <summary>
+        /// The template's pin menu items add a pin or remove an unconnected one (a locked scheme refuses).
+        /// </summary>
+        public override void OnApplyTemplate()
+        {
+            base.OnApplyTemplate();
+            foreach (var (name, direction, add) in new[] { ("PART_AddInputMenuItem", IoDirection.In, true), ("PART_RemoveInputMenuItem", IoDirection.In, false),
+                                                           ("PART_AddOutputMenuItem", IoDirection.Out, true), ("PART_RemoveOutputMenuItem", IoDirection.Out, false) })
+            {
+                if (Template.FindName(name, this) is MenuItem menuItem)
+                {
+                    menuItem.Click += (sender, e) =>
+                    {
+                        if (IsLocked)
+                        {
+                            ParentDesignerCanvas?.TriggerIsLockedNotificationCenter();
+                        }
+                        else if (add)
+                        {
+                            AddConnector(direction);
+                        }
+                        else
+                        {
+                            RemoveUnusedConnector(direction);
+                        }
+                    };
+                }
+            }
+        }
+
+        /// <summary>
         /// Returns the first unconnected pin in the given direction, or else creates one if the
         /// count is below the maximum. Both paths push an AddConnector undo entry, including when
         /// an existing pin is reused. When neither works, a PinOutOfBounds notification is raised

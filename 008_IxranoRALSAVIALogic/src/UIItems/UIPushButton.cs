@@ -124,7 +124,7 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
         {
             // The marker is looked up by name in the applied template on every call; when no such
             // element is found, nothing changes.
-            var persTextBlock = this.Template.FindName("PersistantTextBlock", this) as System.Windows.Controls.TextBlock;
+            var persTextBlock = this.Template?.FindName("PersistantTextBlock", this) as System.Windows.Controls.TextBlock;
             if (persTextBlock != null)
             {
                 if (this.IsPersistent)

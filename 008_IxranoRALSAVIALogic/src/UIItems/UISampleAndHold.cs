@@ -122,7 +122,7 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
         {
             // The marker element is found by name in the current template on each call; if it is
             // absent, the call does nothing.
-            var persTextBlock = this.Template.FindName("PersistantTextBlock", this) as System.Windows.Controls.TextBlock;
+            var persTextBlock = this.Template?.FindName("PersistantTextBlock", this) as System.Windows.Controls.TextBlock;
             if (persTextBlock != null)
             {
                 if (this.IsPersistent)

@@ -119,7 +119,7 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
         {
             // The marker is searched by name in the applied template on every call; when it is not
             // found, visibility is left untouched.
-            var persTextBlock = this.Template.FindName("PersistantTextBlock", this) as System.Windows.Controls.TextBlock;
+            var persTextBlock = this.Template?.FindName("PersistantTextBlock", this) as System.Windows.Controls.TextBlock;
             if (persTextBlock != null)
             {
                 if (this.IsPersistent)

@@ -93,7 +93,7 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
         {
             // The lookup is by element name, so nothing changes if the template has no TextBlock
             // named PersistantTextBlock or is not applied yet.
-            TextBlock textBlock = Template.FindName("PersistantTextBlock", this) as TextBlock;
+            TextBlock textBlock = Template?.FindName("PersistantTextBlock", this) as TextBlock;
             if (textBlock != null)
             {
                 if (IsPersistent)
