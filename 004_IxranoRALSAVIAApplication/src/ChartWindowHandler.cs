@@ -340,11 +340,13 @@ namespace Ixrano.RALSAVIA.Application
 					case ItemType.ANALOG_INPUT:
 					case ItemType.VALUE_INPUT:
 					case ItemType.ANALOG_INFO_SIGNAL:
+					case ItemType.VALUE_INFO_SIGNAL:
 						presentationUnit = this.GetPresentationUnit((uiInputOutput as UIInput)?.OutputConnectors[0]);
 						break;
 					case ItemType.ANALOG_OUTPUT:
 					case ItemType.VALUE_OUTPUT:
 					case ItemType.ANALOG_CONTROL_SIGNAL:
+					case ItemType.VALUE_CONTROL_SIGNAL:
 						presentationUnit = this.GetPresentationUnit((uiInputOutput as UIOutput)?.InputConnectors[0]);
 						break;
 				}

@@ -68,6 +68,8 @@ namespace Ixrano.RALSAVIA.Application
         {
             switch (node)
             {
+                case InternalVariableGetSignal get:
+                    return get.PresentationName;
                 case IInput input:
                     return input.Name;
                 case IOutput output:

@@ -405,7 +405,7 @@ namespace Ixrano.RALSAVIA.Application
 
                     App.Current.Dispatcher.BeginInvoke(new Action(() =>
                       {
-                          if (result == UploadBicProjectResult.ServerSideError && CheckInternet != null && CheckInternet.HasInternetConnection == false)
+                          if ((result == UploadBicProjectResult.ServerSideError || result == UploadBicProjectResult.CommunicationError) && CheckInternet != null && CheckInternet.HasInternetConnection == false)
                           {
                               LogHandlerFactory.CommonLogHandler.WriteWarningLogEvent(
                                   "Upload of chassi specific project file to Ixrano failed due to no Internet connection. The file will be buffered and sent later.");
@@ -424,6 +424,7 @@ namespace Ixrano.RALSAVIA.Application
                                       progressBar.Close();
                                       break;
                                   case UploadBicProjectResult.ServerSideError:
+                                  case UploadBicProjectResult.CommunicationError:
                                       LogHandlerFactory.CommonLogHandler.WriteWarningLogEvent("Upload of chassi specific project file to Ixrano failed. The file will be buffered and sent later.");
                                       progressBar.SetProgressLabel(Utils.GetText("UploadOfProjectFailedItWillBeBufferedLabel"), 100);
                                       progressBar.OkButtonVisibility = System.Windows.Visibility.Visible;

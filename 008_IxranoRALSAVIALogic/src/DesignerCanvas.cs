@@ -1384,6 +1384,11 @@ namespace Ixrano.RALSAVIA.Logic
             var outputs = item.OutputConnectors.Select(c => SerializeConnector(c, item)).ToList();
             // Operators are read back through OperatorManager by their toolbox name, not their display id.
             string id = item is UIOperator ? item.ToolBoxItem?.Name ?? item.ID : item.ID ?? item.ToolBoxItem?.Name;
+            // Internal variable get/set blocks are saved under the variable's signal name: the factory adds GET/SET again.
+            if ((item.Type == ItemType.INTERNAL_GET_SIGNAL && id.EndsWith("GET")) || (item.Type == ItemType.INTERNAL_SET_SIGNAL && id.EndsWith("SET")))
+            {
+                id = id.Substring(0, id.Length - 3);
+            }
             string userDefinedName = item.ToolBoxItem?.UserDefinedName ?? string.Empty;
 
             switch (item)

@@ -372,8 +372,9 @@ namespace Ixrano.RALSAVIA.Logic
                 }
 
                 // The far ends of the placeholder's wires, in pin order.
-                var inputEnds = placeholderItem.InputConnectors.Select(c => canvas.ConnectionManager.GetConnection(c)?.Source).ToList();
-                var outputEnds = placeholderItem.OutputConnectors.Select(c => canvas.ConnectionManager.GetConnection(c)?.Target).ToList();
+                var inputEnds = placeholderItem.InputConnectors.Select(c => new List<Connector> { canvas.ConnectionManager.GetConnection(c)?.Source }).ToList();
+                var wires = canvas.ConnectionManager.GetConnections(placeholderItem);
+                var outputEnds = placeholderItem.OutputConnectors.Select(c => wires.Where(w => w.Source == c).Select(w => w.Target).ToList()).ToList();
                 var position = new Point(placeholderItem.Left, placeholderItem.Top);
 
                 var newItem = new UIItemFactory(LanguageManager, ItemManager).CreateUIItem(droppedItem, canvas);
@@ -407,23 +408,25 @@ namespace Ixrano.RALSAVIA.Logic
             HasUnsavedChanges = true;
         }
 
-        private static void Reconnect(DesignerCanvas canvas, List<Connector> farEnds, IList<Connector> newConnectors, bool farEndIsSource)
+        private static void Reconnect(DesignerCanvas canvas, List<List<Connector>> farEnds, IList<Connector> newConnectors, bool farEndIsSource)
         {
             for (int i = 0; i < farEnds.Count && i < newConnectors.Count; i++)
             {
-                var farEnd = farEnds[i];
-                if (farEnd?.InterfaceConnector == null || newConnectors[i].InterfaceConnector == null)
+                foreach (var farEnd in farEnds[i])
                 {
-                    continue;
-                }
+                    if (farEnd?.InterfaceConnector == null || newConnectors[i].InterfaceConnector == null)
+                    {
+                        continue;
+                    }
 
-                var source = farEndIsSource ? farEnd : newConnectors[i];
-                var target = farEndIsSource ? newConnectors[i] : farEnd;
-                if (canvas.Schema.Connect(source.InterfaceConnector, target.InterfaceConnector) != null)
-                {
-                    var connection = new Connection(source, target);
-                    canvas.ConnectionManager.AddConnection(connection);
-                    canvas.Children.Add(connection);
+                    var source = farEndIsSource ? farEnd : newConnectors[i];
+                    var target = farEndIsSource ? newConnectors[i] : farEnd;
+                    if (canvas.Schema.Connect(source.InterfaceConnector, target.InterfaceConnector) != null)
+                    {
+                        var connection = new Connection(source, target);
+                        canvas.ConnectionManager.AddConnection(connection);
+                        canvas.Children.Add(connection);
+                    }
                 }
             }
         }

@@ -93,7 +93,7 @@ namespace Ixrano.RALSAVIA.Logic
         /// Counts 2 to the power of free inputs plus free stateful gates, so 3 inputs and 2 gates
         /// give 32; each property access re-runs both queries.
         /// </summary>
-        public uint ScenarioCount => (uint)Math.Pow(2, (UniqueVariableInputs.Concat(VariableStates)).Count());
+        public uint ScenarioCount => (uint)Math.Pow(2, VariableCount);
 
         public int VariableCount => (UniqueVariableInputs.Count() + UniqueVariableGets.Count() + VariableStates.Count());
 

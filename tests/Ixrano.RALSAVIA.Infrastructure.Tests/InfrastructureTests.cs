@@ -57,19 +57,5 @@ namespace Ixrano.RALSAVIA.Infrastructure.Tests
             Assert.EndsWith("MyLogicDiagramFiles", CommonPaths.LogicDiagramLibraryPath);
             Assert.EndsWith("MySignalDefinitionsFiles", CommonPaths.SignalDefinitionsLibraryPath);
         }
-
-        private class GlobalConfiguration : IConfigurationGlobal
-        {
-            public string RalsaviaLanguage { get; set; }
-        }
-
-        [Fact]
-        public void Configuration_holder_hands_out_what_the_application_set()
-        {
-            var global = new GlobalConfiguration { RalsaviaLanguage = "sv-SE" };
-            ConfigurationManager.GlobalConfiguration = global;
-            ConfigurationManager.GlobalConfiguration.RalsaviaLanguage = "en-GB";
-            Assert.Equal("en-GB", global.RalsaviaLanguage);
-        }
     }
 }

@@ -308,6 +308,7 @@ namespace Ixrano.RALSAVIA.Application.DragDrop
                     case ItemType.VALUE_INFO_SIGNAL:
                     case ItemType.DIGITAL_SOFTWARE_INPUT:
                     case ItemType.VALUE_SOFTWARE_INPUT:
+                    case ItemType.INTERNAL_GET_SIGNAL:
                         // Area2 and Area3 are still shown, in red, so the refused zones are
                         // visible as well.
                         _canvas.Area1.Visibility = Visibility.Visible;
@@ -352,6 +353,8 @@ namespace Ixrano.RALSAVIA.Application.DragDrop
                     case ItemType.SETRESETWITHPERSISTENT:
                     case ItemType.TOGGLEWITHPERSISTENT:
                     case ItemType.BOOLEANSWITCH:
+                    case ItemType.PUSHBUTTON:
+                    case ItemType.PUSHBUTTONWITHPERSISTENT:
                         _canvas.Area1.Visibility = Visibility.Visible;
                         _canvas.Area2.Visibility = Visibility.Visible;
                         _canvas.Area3.Visibility = Visibility.Visible;
@@ -370,6 +373,7 @@ namespace Ixrano.RALSAVIA.Application.DragDrop
                     case ItemType.DIGITAL_OR_VALUE_OUTPUT:
                     case ItemType.DIGITAL_CONTROL_SIGNAL:
                     case ItemType.ANALOG_CONTROL_SIGNAL:
+                    case ItemType.INTERNAL_SET_SIGNAL:
                     case ItemType.VALUE_CONTROL_SIGNAL:
                     case ItemType.DIGITAL_SOFTWARE_OUTPUT:
                     case ItemType.VALUE_SOFTWARE_OUTPUT:
