@@ -39,7 +39,8 @@ namespace MVVMFramework.Tests
             var writer = new StringWriter();
             using (var reader = XmlReader.Create(new StringReader(prepared), new XmlReaderSettings { DtdProcessing = DtdProcessing.Parse, XmlResolver = null }))
                 xslt.Transform(reader, args, XmlWriter.Create(writer, xslt.OutputSettings));
-            var output = XElement.Parse(writer.ToString());
+            // Read back as Html2FlowdocumentConverter.InstantiateDocument reads the XAML: whitespace-only text is dropped.
+            var output = XElement.Load(XmlReader.Create(new StringReader(writer.ToString()), new XmlReaderSettings { IgnoreWhitespace = true }));
 
             var schemas = new XmlSchemaSet();
             schemas.Add(null, Path.Combine(Folder, "FlowDocument.xsd"));
@@ -71,6 +72,16 @@ namespace MVVMFramework.Tests
             var cells = blocks[4].Descendants(P + "TableCell").ToList();
             Assert.Equal(new[] { "H", "C" }, cells.Select(c => c.Value));
             Assert.Equal("Bold", (string)cells[0].Attribute("FontWeight"));
+        }
+
+        [Fact]
+        public void KeepsTheSpaceBetweenInlineElementsButNotAtTheEdgesOfAParagraph()
+        {
+            var blocks = Convert("<b>Fixed:</b> <i>timer</i>\n <u>set</u><p> <b>a</b> </p><pre><b>x</b>\n<b>y</b></pre>", false, false).Descendants(P + "Paragraph").ToList();
+
+            // Text as the FlowDocument shows it: text nodes and the Text of a Run.
+            var shown = blocks.Select(b => string.Concat(b.DescendantNodes().Select(n => n is XText t ? t.Value : (string)(n as XElement)?.Attribute("Text"))));
+            Assert.Equal(new[] { "Fixed: timer set", "a", "x\ny" }, shown);
         }
 
         [Fact]

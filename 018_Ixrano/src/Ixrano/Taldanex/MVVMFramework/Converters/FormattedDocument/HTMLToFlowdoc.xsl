@@ -146,6 +146,13 @@
     <xsl:value-of select="."/>
   </xsl:template>
 
+  <!-- Blank text between two inline elements becomes one space in an attribute, since the loader ignores whitespace-only text. -->
+  <xsl:template match="text()[normalize-space(.) = '' and preceding-sibling::* and not(ancestor::*[local-name() = 'pre'])]" mode="inline">
+    <xsl:if test="following-sibling::*[1][not(contains($blocks, concat('|', local-name(), '|')))]">
+      <Run Text=" "/>
+    </xsl:if>
+  </xsl:template>
+
   <xsl:template match="*" mode="inline">
     <xsl:choose>
       <xsl:when test="contains($skipped, concat('|', local-name(), '|'))"/>
