@@ -118,7 +118,26 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
 
         public DesignerCanvas ParentDesignerCanvas => Utility.GetDesignerCanvas(this);
 
-        public virtual AvailiableInConfiguration AvailiableInConfiguration => AvailiableInConfiguration.Availiable;
+        /// <summary>
+        /// NotAvailiable when the language manager of the project's current configuration does not offer the
+        /// block's signal or operator (for example an IO the control unit lacks). As in its own check of the
+        /// items, offline every signal it knows counts, and a constant is always offered.
+        /// </summary>
+        public virtual AvailiableInConfiguration AvailiableInConfiguration
+        {
+            get
+            {
+                var languageManager = Project.Instance.LanguageManager;
+                bool available = languageManager == null || (ToolBoxItem?.BicItem switch
+                {
+                    Obvavia.LanguageModel.IInput input => languageManager.OfflineUsage ? ToolBoxItem.ItemType != ItemType.UNKNOWN_INPUT : languageManager.Database.GetIfAvailable(input),
+                    Obvavia.LanguageModel.IOutput output => languageManager.OfflineUsage ? ToolBoxItem.ItemType != ItemType.UNKNOWN_OUTPUT : languageManager.Database.GetIfAvailable(output),
+                    Obvavia.LanguageModel.IOperator op => op.OperatorType == Obvavia.LanguageModel.OperatorType.Constant || languageManager.Database.GetIfAvailable(op),
+                    _ => true
+                });
+                return available ? AvailiableInConfiguration.Availiable : AvailiableInConfiguration.NotAvailiable;
+            }
+        }
 
         public bool IsLocked
         {
