@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Xml.Linq;
 using Obvavia.Database;
 using Obvavia.Errors.Exceptions;
 
@@ -20,12 +19,10 @@ namespace Obvavia
             return Create(ecuName, ecuVersion, availableSignals, new string[0], false);
         }
 
-        /// <param name="availableOperators">XML whose elements name the operators the ECU has.</param>
+        /// <param name="availableOperators">Names of the operators the ECU has, comma separated (as the signal identifiers).</param>
         public ILanguageManager CreateInstance(string ecuName, string ecuVersion, string availableSignals, string availableOperators)
         {
-            var operatorNames = string.IsNullOrWhiteSpace(availableOperators)
-                ? new string[0]
-                : XDocument.Parse(availableOperators).Descendants().Where(e => !e.HasElements).Select(e => e.Value.Trim()).ToArray();
+            var operatorNames = (availableOperators ?? string.Empty).Replace(" ", string.Empty).Split(',').Where(name => name != string.Empty).ToArray();
             return Create(ecuName, ecuVersion, availableSignals, operatorNames, false);
         }
 

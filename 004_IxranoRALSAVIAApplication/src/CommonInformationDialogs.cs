@@ -101,13 +101,15 @@ namespace Ixrano.RALSAVIA.Application
             Mouse.OverrideCursor = cursor;
         }
 
-        public static void ShowSparepartAdaptionNeedsToBePerformedMessage()
+        /// <returns>True when the user chose to perform the spare part adaption.</returns>
+        public static bool ShowSparepartAdaptionNeedsToBePerformedMessage()
         {
             var cursor = Mouse.OverrideCursor;
             Mouse.OverrideCursor = null;
-            ExtendedMessageBox.SafeShow(Utils.GetText("SparePartAdaptionNeedsToBePerformedText"), Utils.GetText("SparePartAdaptionNeedsToBePerformedHeader"),
+            var result = ExtendedMessageBox.SafeShow(Utils.GetText("SparePartAdaptionNeedsToBePerformedText"), Utils.GetText("SparePartAdaptionNeedsToBePerformedHeader"),
                 ExtendedMessageBoxButton.YesNo, ExtendedMessageBoxImage.Warning);
             Mouse.OverrideCursor = cursor;
+            return result == ExtendedMessageBoxResult.Yes;
         }
 
         public static void ShowProductTypeDiffersInImportLogicDiagramForBusMessage()

@@ -623,8 +623,9 @@ namespace Ixrano.RALSAVIA.Application
         public bool CheckIfServerIsConsistent()
         {
             bool isConsistent;
-            // Returns false on a communication exception, which is only logged, and on an
-            // inconsistent server, which also shows the spare part adaption message to the user.
+            // Returns false on a communication exception, which is only logged. An inconsistent
+            // server shows the spare part adaption message; Yes performs the adaption, and its
+            // success is returned.
             try
             {
                 IServerErrorInfo serverErrorInfo;
@@ -638,9 +639,9 @@ namespace Ixrano.RALSAVIA.Application
 
             string serverStatus = isConsistent ? "consistent" : "not consistent";
             LogHandlerFactory.CommonLogHandler.WriteInfoLogEvent("Server status is " + serverStatus);
-            if (!isConsistent)
+            if (!isConsistent && CommonInformationDialogs.ShowSparepartAdaptionNeedsToBePerformedMessage())
             {
-                CommonInformationDialogs.ShowSparepartAdaptionNeedsToBePerformedMessage();
+                isConsistent = SparePartAdapter.PerformSparePartAdaption();
             }
 
             return isConsistent;

@@ -66,7 +66,7 @@ namespace Ixrano.RALSAVIA.Communication.Tests
     public class DispatcherWithoutServerTests
     {
         [Fact]
-        public void A_call_without_server_fails_with_a_communication_exception()
+        public void A_call_without_server_fails_with_a_communication_exception() => ServerPort.Exclusive(() =>
         {
             var watch = Stopwatch.StartNew();
             IDiagnosticCommunicationDispatcher dispatcher = CommunicationFactory.CommunicationManager.DiagnosticCommunicationDispatcher;
@@ -76,6 +76,6 @@ namespace Ixrano.RALSAVIA.Communication.Tests
             var e = Assert.Throws<Exceptions.CommunicationException>(() => dispatcher.DownloadBicConfigFile("P1", out _, out _));
             Assert.IsAssignableFrom<System.ServiceModel.CommunicationException>(e.InnerException);
             Assert.True(watch.Elapsed < TimeSpan.FromSeconds(30), watch.Elapsed.ToString());
-        }
+        });
     }
 }

@@ -33,7 +33,7 @@ namespace Obvavia.Tests
         [Fact]
         public void OperatorListOfTheEcuLimitsTheAvailableOperators()
         {
-            var lm = new LanguageManagerFactory().CreateInstance("BCI2", "1.3.0.0", "", "<Operators><Operator>And</Operator><Operator>Not</Operator></Operators>");
+            var lm = new LanguageManagerFactory().CreateInstance("BCI2", "1.3.0.0", "", "And, Not");
             Assert.Equal(new[] { "And", "Not" }, lm.Database.GetAvailableOperators().Select(o => o.Name).OrderBy(n => n));
         }
 

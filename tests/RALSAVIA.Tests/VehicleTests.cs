@@ -19,12 +19,22 @@ namespace RALSAVIA.Tests
         [Fact]
         public void ReadingFromTheProductWithNoServerFails()
         {
-            var reader = new ExternalInformationReader(CommunicationFactory.CommunicationManager.DiagnosticCommunicationDispatcher, new NoInternet());
+            // Taken in turn with the tests that start the diagnostic server's stand-in on the fixed port.
+            using var port = new System.Threading.Mutex(false, @"Global\RALSAVIA.DiagnosticServerPort");
+            port.WaitOne();
+            try
+            {
+                var reader = new ExternalInformationReader(CommunicationFactory.CommunicationManager.DiagnosticCommunicationDispatcher, new NoInternet());
 
-            Assert.False(reader.ReadInformationFromProduct(out InformationFromProduct information));
-            Assert.Null(information);
-            Assert.Equal(DownloadBicProjectResult.CommunicationError, reader.ReadProjectFileFromIxrano(null, out byte[] buffer));
-            Assert.Null(buffer);
+                Assert.False(reader.ReadInformationFromProduct(out InformationFromProduct information));
+                Assert.Null(information);
+                Assert.Equal(DownloadBicProjectResult.CommunicationError, reader.ReadProjectFileFromIxrano(null, out byte[] buffer));
+                Assert.Null(buffer);
+            }
+            finally
+            {
+                port.ReleaseMutex();
+            }
         }
     }
 }

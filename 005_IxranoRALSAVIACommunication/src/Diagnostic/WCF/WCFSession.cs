@@ -64,8 +64,9 @@ namespace Ixrano.RALSAVIA.Communication.Diagnostic.WCF
                 _callBack = new ProgressCallback();
                 // The callback instance is passed to the factory so the service can call back into
                 // it; timeouts are unlimited at the binding level, and message and buffer sizes
-                // are capped at 100000000 bytes.
-                _duplexChannelFactory = new DuplexChannelFactory<IRalsavia>(new InstanceContext(_callBack), new NetTcpBinding()
+                // are capped at 100000000 bytes. No transport security: Windows authentication needs a
+                // domain, and the server is on this machine.
+                _duplexChannelFactory = new DuplexChannelFactory<IRalsavia>(new InstanceContext(_callBack), new NetTcpBinding(SecurityMode.None)
                 {
                     SendTimeout = TimeSpan.MaxValue,
                     ReceiveTimeout = TimeSpan.MaxValue,
