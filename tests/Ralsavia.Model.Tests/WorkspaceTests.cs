@@ -96,7 +96,7 @@ namespace Ralsavia.Model.Tests
         [Fact]
         public void DesignWorkspaceOfAnEcuOffersItsSignalsAndOperators()
         {
-            var ws = DesignWorkspace.Create("BCI2", "1.3.0.0", "0xF4EF, 0xF4C7", "<Operators><Operator>And</Operator><Operator>Not</Operator></Operators>", Bic.Units);
+            var ws = DesignWorkspace.Create("BCI2", "1.3.0.0", "0xF4EF, 0xF4C7", "And, Not", Bic.Units);
             Assert.False(ws.OfflineUsage);
             Assert.Equal(Rig.D1, ws.AvailableInputs.Single().Name);
             Assert.Equal(Rig.DOut, ws.AvailableOutputs.Single().Name);

@@ -33,7 +33,7 @@ namespace Ralsavia.Model.Design
         /// <param name="ecuName">Name of the ECU</param>
         /// <param name="ecuVersion">Version of the ECU</param>
         /// <param name="availableSignals">Serialized XML-string of signals normally fetched from ECU software source</param>
-        /// <param name="availableOperators">Serialized XML-string of operators normally fetched from file</param>
+        /// <param name="availableOperators">Names of the operators the ECU has, comma separated</param>
         /// <param name="unitSystem">System of units that should be used when denoting physical properties on schematics</param>
         /// <returns></returns>
         public static DesignWorkspace Create(string ecuName, string ecuVersion, string availableSignals, string availableOperators, UnitSystem unitSystem)
