@@ -8,14 +8,16 @@ using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using Obvavia.Errors;
 using Obvavia.Graph;
 using Ixrano.RALSAVIA.Infrastructure;
 using Ixrano.RALSAVIA.Logic.HelpClasses;
+using Ixrano.RALSAVIA.Logic.Interface;
 using Ixrano.RALSAVIA.Logic.ToolBoxItems;
 
 namespace Ixrano.RALSAVIA.Logic.UIItems
 {
-    public abstract class UIItem : ContentControl
+    public abstract class UIItem : ContentControl, IErrorData
     {
         public static readonly DependencyProperty IsLockedProperty = DependencyProperty.Register(
             "IsLocked", typeof(bool), typeof(UIItem), new UIPropertyMetadata(false));
@@ -55,6 +57,12 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
 
         public static readonly DependencyProperty PossibleToChangeEvaluationStateProperty = DependencyProperty.Register(
             "PossibleToChangeEvaluationState", typeof(bool), typeof(UIItem), new UIPropertyMetadata(true));
+
+        public static readonly DependencyProperty HasErrorsProperty = DependencyProperty.Register(
+            "HasErrors", typeof(bool), typeof(UIItem), new UIPropertyMetadata(false));
+
+        public static readonly DependencyProperty ErrorTextProperty = DependencyProperty.Register(
+            "ErrorText", typeof(string), typeof(UIItem), new UIPropertyMetadata(string.Empty));
 
         /// <summary>The language manager item this block is bound to (set by SaveUniqueLanguageManagerItem).</summary>
         protected IItem _uniqueItem;
@@ -350,8 +358,32 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
         {
         }
 
+        /// <summary>True while the block's language item has errors (set by RefreshValidationStatus).</summary>
+        public bool HasErrors
+        {
+            get { return (bool)GetValue(HasErrorsProperty); }
+            set { SetValue(HasErrorsProperty, value); }
+        }
+
+        /// <summary>One line per error of the block: each error code's presentation name.</summary>
+        public string ErrorText
+        {
+            get { return (string)GetValue(ErrorTextProperty); }
+            set { SetValue(ErrorTextProperty, value); }
+        }
+
+        /// <summary>The errors of the block's language item; empty when it has no language item.</summary>
+        public System.Collections.Generic.List<IBicLanguageError> GetErrors()
+        {
+            return new System.Collections.Generic.List<IBicLanguageError>(LanguageItem?.Errors ?? new IBicLanguageError[0]);
+        }
+
+        /// <summary>Sets the error mark and text of the block from its language item's errors, as a wire does.</summary>
         public virtual void RefreshValidationStatus()
         {
+            var errors = GetErrors();
+            HasErrors = errors.Count > 0;
+            ErrorText = string.Join(Environment.NewLine, errors.Select(Project.Instance.GetErrorCode).Where(code => code != null).Select(code => code.NamePresentation));
         }
 
         /// <summary>
