@@ -28,7 +28,8 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
 {
    /// <summary>
    /// These parts are looked up by name in OnApplyTemplate, and any that are missing are skipped.
-   /// PART_BorderCompact is looked up as well, but only when a rename starts.
+   /// PART_BorderCompact is looked up as well, but only when a rename starts. PART_ExpandButton is
+   /// not: the template binds it to IsExpanded, which attaches and detaches the inner canvas.
    /// </summary>
    [TemplatePart(Name = "PART_ContextMenu", Type = typeof(MenuItem))]
    [TemplatePart(Name = "PART_ResetNameContextMenu", Type = typeof(MenuItem))]
@@ -359,14 +360,6 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
       #region Dependency Props
 
       /// <summary>
-      /// Sets Content without touching IsExpanded, so no Expanded event comes from this handler.
-      /// </summary>
-      private void ExpandButtonClick(object sender, RoutedEventArgs e)
-      {
-         Content = DesignerCanvas;
-      }
-
-      /// <summary>
       /// Ignores values that are not bool and objects that are not a UIFunctionObject. On true,
       /// Expanded is raised before the canvas is attached, so handlers run while Content is still
       /// the previous value.
@@ -474,11 +467,6 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
          if (resetNameMenuItem != null)
          {
             resetNameMenuItem.Click += ResetNameContextMenuClick;
-         }
-         var expandButton = Template.FindName("PART_ExpandButton", this) as ToggleButton;
-         if (expandButton != null)
-         {
-            expandButton.Click += ExpandButtonClick;
          }
          var openButton = Template.FindName("PART_OpenButton", this) as ToggleButton;
          if (openButton != null)
