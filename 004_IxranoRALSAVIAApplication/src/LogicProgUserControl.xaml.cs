@@ -1328,12 +1328,27 @@ namespace Ixrano.RALSAVIA.Application
 
         /// <summary>
         /// Shows the canvas's notifications (locked scheme, pin limits, refused wires). A request
-        /// to visualize an element carries only its name and is not shown as a message.
+        /// to visualize a block (error list, affected items, function object window) is not shown
+        /// as a message: the block's scheme is loaded, and the block is selected and brought into view.
         /// </summary>
-        private void CanvasNotification(TypeOfNotification typeOfNotification, string message)
+        private void CanvasNotification(UIItem item, TypeOfNotification typeOfNotification, string message)
         {
             if (typeOfNotification == TypeOfNotification.VisualizeElement)
             {
+                var canvas = item?.ParentDesignerCanvas;
+                if (canvas == null)
+                {
+                    return;
+                }
+                if (canvas != _project.CurrentCanvas)
+                {
+                    LoadCanvasBySchemeName(canvas.SchemaName);
+                    Utility.Refresh(canvas);
+                }
+                canvas.DeselectAllSelectedItems();
+                item.IsSelected = true;
+                canvas.SelectedItems.Add(item);
+                item.BringIntoView();
                 return;
             }
             ExtendedMessageBox.SafeShow(message, Utils.GetText("Ralsavia"), ExtendedMessageBoxButton.OK, ExtendedMessageBoxImage.Warning);

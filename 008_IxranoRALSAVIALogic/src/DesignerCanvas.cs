@@ -103,7 +103,7 @@ namespace Ixrano.RALSAVIA.Logic
 
         private void OnItemNotification(UIItem item, TypeOfNotification type, string message)
         {
-            NotificationEvent?.Invoke(type, message);
+            NotificationEvent?.Invoke(item, type, message);
         }
 
         #region Scheme
@@ -138,8 +138,8 @@ namespace Ixrano.RALSAVIA.Logic
         /// <summary>Raised after every change of the scheme (items, wires, names).</summary>
         public event EventHandler OnSchemaChanged;
 
-        /// <summary>Raised when the user tries to edit a locked scheme.</summary>
-        public event Action<TypeOfNotification, string> NotificationEvent;
+        /// <summary>Raised when the user tries to edit a locked scheme (no item), and for the notifications of its blocks.</summary>
+        public event Action<UIItem, TypeOfNotification, string> NotificationEvent;
 
         /// <summary>
         /// Marks the project changed, refreshes the validation marks of the item and of every wire,
@@ -262,7 +262,7 @@ namespace Ixrano.RALSAVIA.Logic
 
         public void TriggerIsLockedNotificationCenter()
         {
-            NotificationEvent?.Invoke(TypeOfNotification.ActionError, HelpClasses.Utility.GetText("SchemeIsLockedText"));
+            NotificationEvent?.Invoke(null, TypeOfNotification.ActionError, HelpClasses.Utility.GetText("SchemeIsLockedText"));
         }
 
         public void HideSettingsWidget()
