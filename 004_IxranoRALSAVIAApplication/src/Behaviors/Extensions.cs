@@ -4,6 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Navigation;
+using Ixrano.Taldanex.MVVMFramework.Converters.System.Windows.Controls;
 
 namespace Ixrano.RALSAVIA.Application.Behaviors
 {
@@ -200,6 +201,33 @@ namespace Ixrano.RALSAVIA.Application.Behaviors
                         }
                     }));
             }
+        }
+
+        /// <summary>
+        /// HTML shown in a FlowDocumentScrollViewer, converted by the HTML-to-FlowDocument
+        /// conversion each time the bound text changes.
+        /// </summary>
+        public static readonly DependencyProperty HtmlProperty =
+            DependencyProperty.RegisterAttached("Html",
+            typeof(string), typeof(Extensions),
+            new PropertyMetadata(HtmlPropertyChanged)
+        );
+
+        public static string GetHtml(DependencyObject obj)
+        {
+            return (string)obj.GetValue(HtmlProperty);
+        }
+
+        public static void SetHtml(DependencyObject obj, string value)
+        {
+            obj.SetValue(HtmlProperty, value);
+        }
+
+        private static void HtmlPropertyChanged(
+            DependencyObject dependencyObject,
+            DependencyPropertyChangedEventArgs dependencyPropertyChangedEventArgs)
+        {
+            (dependencyObject as FlowDocumentScrollViewer)?.TryParseHtml(dependencyPropertyChangedEventArgs.NewValue as string ?? string.Empty);
         }
     }
 }

@@ -96,10 +96,11 @@ namespace Ixrano.RALSAVIA.Application.ViewModels
             Description = description.ToString();
         }
 
+        /// <summary>The description of a saved function is plain text: it is encoded, as the view shows Description as HTML.</summary>
         public void ShowDiagramDescription(string namePresentation, string description)
         {
             InformationHeaderText = namePresentation;
-            Description = description;
+            Description = System.Net.WebUtility.HtmlEncode(description);
         }
 
         public void Clear()
