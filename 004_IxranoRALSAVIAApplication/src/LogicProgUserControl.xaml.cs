@@ -1340,7 +1340,8 @@ namespace Ixrano.RALSAVIA.Application
                 {
                     return;
                 }
-                if (canvas != _project.CurrentCanvas)
+                // A block inside a function block sits on the function's inner canvas, which carries its scheme's name.
+                if (canvas.SchemaName != _project.CurrentCanvas?.SchemaName)
                 {
                     LoadCanvasBySchemeName(canvas.SchemaName);
                     Utility.Refresh(canvas);

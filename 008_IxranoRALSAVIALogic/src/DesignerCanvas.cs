@@ -86,18 +86,26 @@ namespace Ixrano.RALSAVIA.Logic
             UnitHandler = new DefaultUnitHandler(this);
         }
 
-        /// <summary>The notifications of the blocks on the canvas are passed on as the canvas's own.</summary>
+        /// <summary>The notifications of the blocks on the canvas, and of those inside its function blocks, are passed on as the canvas's own.</summary>
         protected override void OnVisualChildrenChanged(DependencyObject visualAdded, DependencyObject visualRemoved)
         {
             base.OnVisualChildrenChanged(visualAdded, visualRemoved);
             if (visualAdded is UIItem added)
             {
                 added.NotificationEvent += OnItemNotification;
+                if (added is UIFunctionObject { DesignerCanvas: not null } addedFunction)
+                {
+                    addedFunction.DesignerCanvas.NotificationEvent += OnItemNotification;
+                }
             }
 
             if (visualRemoved is UIItem removed)
             {
                 removed.NotificationEvent -= OnItemNotification;
+                if (removed is UIFunctionObject { DesignerCanvas: not null } removedFunction)
+                {
+                    removedFunction.DesignerCanvas.NotificationEvent -= OnItemNotification;
+                }
             }
         }
 
