@@ -86,24 +86,32 @@ namespace Ixrano.RALSAVIA.Logic
             UnitHandler = new DefaultUnitHandler(this);
         }
 
-        /// <summary>The notifications of the blocks on the canvas are passed on as the canvas's own.</summary>
+        /// <summary>The notifications of the blocks on the canvas, and of those inside its function blocks, are passed on as the canvas's own.</summary>
         protected override void OnVisualChildrenChanged(DependencyObject visualAdded, DependencyObject visualRemoved)
         {
             base.OnVisualChildrenChanged(visualAdded, visualRemoved);
             if (visualAdded is UIItem added)
             {
                 added.NotificationEvent += OnItemNotification;
+                if (added is UIFunctionObject { DesignerCanvas: not null } addedFunction)
+                {
+                    addedFunction.DesignerCanvas.NotificationEvent += OnItemNotification;
+                }
             }
 
             if (visualRemoved is UIItem removed)
             {
                 removed.NotificationEvent -= OnItemNotification;
+                if (removed is UIFunctionObject { DesignerCanvas: not null } removedFunction)
+                {
+                    removedFunction.DesignerCanvas.NotificationEvent -= OnItemNotification;
+                }
             }
         }
 
         private void OnItemNotification(UIItem item, TypeOfNotification type, string message)
         {
-            NotificationEvent?.Invoke(type, message);
+            NotificationEvent?.Invoke(item, type, message);
         }
 
         #region Scheme
@@ -138,8 +146,8 @@ namespace Ixrano.RALSAVIA.Logic
         /// <summary>Raised after every change of the scheme (items, wires, names).</summary>
         public event EventHandler OnSchemaChanged;
 
-        /// <summary>Raised when the user tries to edit a locked scheme.</summary>
-        public event Action<TypeOfNotification, string> NotificationEvent;
+        /// <summary>Raised when the user tries to edit a locked scheme (no item), and for the notifications of its blocks.</summary>
+        public event Action<UIItem, TypeOfNotification, string> NotificationEvent;
 
         /// <summary>
         /// Marks the project changed, refreshes the validation marks of the item and of every wire,
@@ -262,7 +270,7 @@ namespace Ixrano.RALSAVIA.Logic
 
         public void TriggerIsLockedNotificationCenter()
         {
-            NotificationEvent?.Invoke(TypeOfNotification.ActionError, HelpClasses.Utility.GetText("SchemeIsLockedText"));
+            NotificationEvent?.Invoke(null, TypeOfNotification.ActionError, HelpClasses.Utility.GetText("SchemeIsLockedText"));
         }
 
         public void HideSettingsWidget()
