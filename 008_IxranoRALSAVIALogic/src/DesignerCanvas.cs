@@ -1125,6 +1125,13 @@ namespace Ixrano.RALSAVIA.Logic
                 }
                 else
                 {
+                    // A merged internal variable get/set block is bound to the variable's signal name in this project.
+                    if (serializedItem is Model.Item item && (item.Type == ItemType.INTERNAL_GET_SIGNAL || item.Type == ItemType.INTERNAL_SET_SIGNAL)
+                        && mergeInformation?.InternalVariableSignalNames.TryGetValue(item.ID, out string signalName) == true)
+                    {
+                        item.SetId(signalName);
+                    }
+
                     uiItem = factory.CreateUIItem(serializedItem);
                     if (uiItem == null)
                     {

@@ -99,6 +99,22 @@ namespace Ixrano.RALSAVIA.Logic
             }
         }
 
+        /// <summary>
+        /// Adds the variables of merged diagrams with identifiers (and unique names) of this project; returns, per
+        /// merged signal name, the signal name it got here.
+        /// </summary>
+        public IReadOnlyDictionary<string, string> MergeInternalVariables(IEnumerable<InternalVariable> internalVariables)
+        {
+            var newSignalNames = Database.MergeInternalVariableDatabase(internalVariables);
+            foreach (var internalVariable in Database.InternalVariables.Where(v => newSignalNames.Values.Contains(v.SignalName)).ToList())
+            {
+                AddToolBoxItems(internalVariable);
+                InternalVariableAdded?.Invoke(internalVariable, EventArgs.Empty);
+            }
+
+            return newSignalNames;
+        }
+
         /// <summary>Rebuilds the toolbox items from the variables the database holds (after a configuration change or a decompiled program).</summary>
         public void Refresh()
         {

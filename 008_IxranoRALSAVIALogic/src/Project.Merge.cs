@@ -3,8 +3,9 @@
  * definitions file. Schemes keep their names unless the project has them already; then they get
  * the first free numbered name and the rename is reported as a conflict. Signal aliases are taken
  * where the signal has none; a different alias already set is kept and reported. Internal
- * variables of the merged schemes get identifiers of this project; when too few are free the merge
- * is refused. Signal definitions (.bicsd) are the serialized signal configurations.
+ * variables of the merged schemes are added with new identifiers of this project (names made unique)
+ * and their get/set blocks are bound to them by the new signal names; when too few identifiers are
+ * free the merge is refused. Signal definitions (.bicsd) are the serialized signal configurations.
  */
 using System;
 using System.Collections.Generic;
@@ -168,7 +169,7 @@ namespace Ixrano.RALSAVIA.Logic
                     SignalDefinitionsMerged?.Invoke(merged, EventArgs.Empty);
                 }
 
-                InternalVariableManager.AddInternalVariables(internalVariables);
+                var mergeInformation = new MergeInformation(InternalVariableManager.MergeInternalVariables(internalVariables));
 
                 foreach (var signal in signals ?? new List<ISSignal>())
                 {
@@ -177,7 +178,7 @@ namespace Ixrano.RALSAVIA.Logic
 
                 foreach (var logicDiagram in logicDiagrams)
                 {
-                    MergeScheme(logicDiagram, mergeErrorDatas);
+                    MergeScheme(logicDiagram, mergeErrorDatas, mergeInformation);
                 }
             }
             catch (Exception e)
@@ -214,7 +215,7 @@ namespace Ixrano.RALSAVIA.Logic
             }
         }
 
-        private void MergeScheme(ISLogicDiagram logicDiagram, List<MergeErrorData> mergeErrorDatas)
+        private void MergeScheme(ISLogicDiagram logicDiagram, List<MergeErrorData> mergeErrorDatas, MergeInformation mergeInformation)
         {
             string name = logicDiagram.Name;
             string alias = string.IsNullOrEmpty(logicDiagram.Alias) ? logicDiagram.Name : logicDiagram.Alias;
@@ -244,7 +245,7 @@ namespace Ixrano.RALSAVIA.Logic
                 SchemaNameAlias = newAlias
             };
             AddSchema(newName, canvas);
-            canvas.CreateSchemeFromXml(logicDiagram, null, null, new MergeInformation());
+            canvas.CreateSchemeFromXml(logicDiagram, null, null, mergeInformation);
             canvas.RaiseSchemaChanged();
         }
     }

@@ -35,7 +35,8 @@ namespace Obvavia.InternalVariables
         public Tuple<int, int> GetDigitalIdentifierSpace() => _cidFactory.GetDigitalIdentifierSpace();
 
         /// <summary>
-        /// Adds an internal variable with a new digital signal identifier, or with its own one if it has one.
+        /// Adds an internal variable with a new digital signal identifier, or with its own one if it has one
+        /// (a variable read from a project has the free identifier that its saved signal name names).
         /// </summary>
         public void AddInternalVariable(InternalVariable internalVariable)
         {
@@ -45,9 +46,10 @@ namespace Obvavia.InternalVariables
             }
 
             ushort cid;
-            if (internalVariable.Cid.HasValue)
+            var ownCid = internalVariable.Cid ?? FreeIdentifierOfSignalName(internalVariable.SignalName);
+            if (ownCid.HasValue)
             {
-                cid = internalVariable.Cid.Value;
+                cid = ownCid.Value;
                 _cidFactory.AllocateIdentifier(cid);
             }
             else
@@ -71,6 +73,13 @@ namespace Obvavia.InternalVariables
 
             _cidFactory.AllocateIdentifier(cid);
             AddWithIdentifier(internalVariable, cid);
+        }
+
+        private ushort? FreeIdentifierOfSignalName(string signalName)
+        {
+            var space = GetDigitalIdentifierSpace();
+            return Enumerable.Range(space.Item1, space.Item2 - space.Item1 + 1).Select(id => (ushort?)id).FirstOrDefault(
+                id => _cidFactory.GetSignalNameForIdentifier(id.Value) == signalName && !_cidFactory.IsIdentifierAllocated(id.Value));
         }
 
         private void AddWithIdentifier(InternalVariable internalVariable, ushort cid)

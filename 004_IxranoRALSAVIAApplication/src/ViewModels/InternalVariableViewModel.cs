@@ -1,6 +1,7 @@
 namespace Ixrano.RALSAVIA.Application.ViewModels
 {
     using System;
+    using System.Windows.Input;
 
     using Ixrano.RALSAVIA.Logic;
 
@@ -22,6 +23,8 @@ namespace Ixrano.RALSAVIA.Application.ViewModels
 	    public event EventHandler NoMoreSpaceForInternalVariables;
 	    private readonly ProjectHandler _projectHandler;
 	    private InternalVariableManager _internalVariableManager => _projectHandler.Project.InternalVariableManager;
+
+        private ICommand _addVariableCommand;
 
         private CategoryBase _selectedCategoryBase;
 	    public CategoryBase SelectedCategoryBase
@@ -47,6 +50,8 @@ namespace Ixrano.RALSAVIA.Application.ViewModels
         }
 
         public ObservableCollection<CategoryBase> InternalVariables => _internalVariableManager.InternalVariables;    
+
+        public ICommand AddVariableCommand => _addVariableCommand ?? (_addVariableCommand = new RelayCommand(param => AddVariable(), param => true));
 
 		public void AddVariable()
 		{
