@@ -2,18 +2,21 @@ using System;
 using System.Configuration;
 using System.IO;
 using Ixrano.Taldanex.Infrastructure;
+using GlobalConfigurationManager = Ixrano.RALSAVIA.Infrastructure.Configuration.ConfigurationManager;
 
 namespace Ixrano.Taldanex.ApplicationFramework
 {
     /// <summary>
     /// Program properties read from the appSettings of the application's configuration, and whether the
-    /// TALDANEX3 application configuration lies beside the program.
+    /// TALDANEX3 application configuration lies beside the program. The language is the one kept in the
+    /// global configuration, the application configuration's while there is none.
     /// </summary>
     public static class PropertiesHandler
     {
         public static bool DoesTaldanex3ApplicationConfigExist => File.Exists(Path.Combine(AppContext.BaseDirectory, "TALDANEX3Application.config"));
 
-        public static string CurrentRalsaviaLanguage => GetValueOfKey("RALSAVIALanguage");
+        public static string CurrentRalsaviaLanguage =>
+            string.IsNullOrEmpty(GlobalConfigurationManager.GlobalConfiguration?.RalsaviaLanguage) ? GetValueOfKey("RALSAVIALanguage") : GlobalConfigurationManager.GlobalConfiguration.RalsaviaLanguage;
 
         public static string UpdatePath => GetValueOfKey("UpdatePath");
 

@@ -138,6 +138,13 @@ namespace Ixrano.RALSAVIA.Application
             // Configuration.
             Infrastructure.Configuration.ConfigurationManager.Configuration = new Ixrano.RALSAVIA.Application.ConfigurationProperties.Configuration(localConfigReaderWriter);
 
+            // The global configuration keeps only keys it has: a first start gets the shipped one.
+            if (!File.Exists(globalConfigPath))
+            {
+                Directory.CreateDirectory(globalCconfigFolder);
+                File.Copy(Path.Combine(currentDirectory, "RalsaviaApplicationGlobal.config"), globalConfigPath);
+            }
+
             ConfigurationProperties.IConfigurationReaderWriter globalConfigReaderWriter = new ConfigurationProperties.ConfigurationReaderWriter(globalConfigPath);
             Infrastructure.Configuration.ConfigurationManager.GlobalConfiguration = new ConfigurationProperties.GlobalConfiguration(globalConfigReaderWriter);
 
