@@ -4,7 +4,9 @@
  * schemes (with their aliases) it is used in.
  */
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.ComponentModel;
+using System.Linq;
 using System.Runtime.CompilerServices;
 using Obvavia.Graph;
 using Ixrano.RALSAVIA.Infrastructure;
@@ -43,6 +45,10 @@ namespace Ixrano.RALSAVIA.Logic.ToolBoxItems
 
         /// <summary>Scheme name -> alias of the item in that scheme.</summary>
         public Dictionary<string, string> UsedInSchemes { get; } = new Dictionary<string, string>();
+
+        /// <summary>The schemes of <see cref="UsedInSchemes"/>, for the toolbox item's scheme menu.</summary>
+        public ObservableCollection<SchemeInformation> UsedInSchemesList =>
+            new ObservableCollection<SchemeInformation>(UsedInSchemes.Select(s => new SchemeInformation(s.Key, s.Value)));
 
         /// <summary>Set whenever a scheme is added to or removed from <see cref="UsedInSchemes"/>.</summary>
         public bool UsedInSchemesListChanged { get; set; }
@@ -111,6 +117,7 @@ namespace Ixrano.RALSAVIA.Logic.ToolBoxItems
         public void RefreshUsage()
         {
             OnPropertyChanged(nameof(UsedInSchemes));
+            OnPropertyChanged(nameof(UsedInSchemesList));
             OnPropertyChanged(nameof(HasAlias));
         }
 
@@ -119,6 +126,7 @@ namespace Ixrano.RALSAVIA.Logic.ToolBoxItems
             UsedInSchemes[schemeName] = alias;
             UsedInSchemesListChanged = true;
             OnPropertyChanged(nameof(UsedInSchemes));
+            OnPropertyChanged(nameof(UsedInSchemesList));
         }
 
         public void RemoveUsedInScheme(string schemeName)
@@ -127,6 +135,7 @@ namespace Ixrano.RALSAVIA.Logic.ToolBoxItems
             {
                 UsedInSchemesListChanged = true;
                 OnPropertyChanged(nameof(UsedInSchemes));
+                OnPropertyChanged(nameof(UsedInSchemesList));
             }
         }
 
