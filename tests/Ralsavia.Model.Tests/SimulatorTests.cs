@@ -100,15 +100,17 @@ namespace Ralsavia.Model.Tests
             Assert.Equal(new[] { false, false, false, false, true, true, false }, r.Ticks(x, o, false, true, true, true, true, true, false));
         }
 
-        [Fact]
-        public void OffDelayTimerHoldsAfterTheInputDrops()
+        [Theory]
+        [InlineData(new[] { true, true, false, false, false }, new[] { true, true, true, true, false })]
+        // A time run presets an input that is off as just gone off.
+        [InlineData(new[] { false, false, false }, new[] { true, true, false })]
+        public void OffDelayTimerFollowsItsInputOnAndHoldsAfterTheInputDrops(bool[] input, bool[] output)
         {
             var r = new Rig();
             var x = r.In();
             var o = r.Gate("OffDelayTimer", Rig.DOut, x, r.Const(200, Rig.Ms));
             r.Start(100);
-            // The first pass only creates the state.
-            Assert.Equal(new[] { false, true, true, true, false }, r.Ticks(x, o, true, true, false, false, false));
+            Assert.Equal(output, r.Ticks(x, o, input));
         }
 
         [Fact]

@@ -149,8 +149,8 @@ namespace Ralsavia.Model.Schematics.Simulation
             {
                 // First pass, create signal state
 
-                state.SetSignal(Output, true);
                 state.SetSignal(Output, false);
+                state.SetSignal(Output, input || state.GetSignal<AnalogSignal>(Time).Value.Value > 0);
 
                 state.SetState(this, input ? Unit.Zero : state.GetSignal<AnalogSignal>(Time), false);
             }
