@@ -114,6 +114,21 @@ namespace Ralsavia.Model.Tests
         }
 
         [Fact]
+        public void TimerRunsOnFromAStateDecodedWithoutUnit()
+        {
+            var r = new Rig();
+            var x = r.In();
+            var t = r.Op("Timer");
+            var o = r.Gate(t, Rig.DOut, x, r.Const(500, Rig.Ms));
+            r.Start(100);
+            r.Set(x, true);
+            r.State.SetState(r.Node<Timer>(t), new Measure(Rig.One, 300));
+            r.Run();
+            Assert.Null(r.Signal(o).Error);
+            Assert.True(r.D(o));
+        }
+
+        [Fact]
         public void TimerIsOnForItsTimeAfterTheRisingFlank()
         {
             var r = new Rig();

@@ -23,7 +23,8 @@ namespace Ixrano.Units
 
         /// <summary>
         /// This measure converted to the given unit: v * Factor + Offset gives the value in the base
-        /// unit, from which the target unit's offset and factor are taken back out.
+        /// unit, from which the target unit's offset and factor are taken back out. A dimensionless
+        /// measure is taken as it is in any unit.
         /// </summary>
         public Measure this[Unit unit]
         {
@@ -32,6 +33,7 @@ namespace Ixrano.Units
                 if (unit is null) throw new ArgumentNullException(nameof(unit));
                 if (unit.PhysicalQuantity != Unit.PhysicalQuantity)
                 {
+                    if (Unit.PhysicalQuantity == PhysicalQuantity.Dimensionless) return new Measure(unit, Value);
                     throw new InvalidOperationException($"Cannot convert {Unit.Name} ({Unit.PhysicalQuantity}) to {unit.Name} ({unit.PhysicalQuantity})");
                 }
 
