@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text;
 using Newtonsoft.Json;
 using Ixrano.Message;
+using Ixrano.Message.Serialization.Json;
 using Ixrano.SignalConfiguration;
 using Ixrano.Units;
 using Ixrano.Units.Repository;
@@ -325,6 +326,17 @@ namespace Obvavia.SignalConfig
                 json.WriteEndObject();
 
                 json.WriteEndObject();
+            }
+            else
+            {
+                // Other methods (boolean tables of digital signals) in the form the message serializer reads back.
+                var serializer = new Newtonsoft.Json.JsonSerializer
+                {
+                    TypeNameHandling = TypeNameHandling.Auto,
+                    TypeNameAssemblyFormatHandling = TypeNameAssemblyFormatHandling.Simple
+                };
+                serializer.Converters.Add(new TypedValueJsonConverter());
+                serializer.Serialize(json, computationalMethod, typeof(ComputationalMethod));
             }
         }
     }
