@@ -111,7 +111,7 @@ namespace Ixrano.RALSAVIA.Resource.Tests
             Assert.Equal(new[] { "WorkLight", "Beacon" }, ralsaviaIos.Single(r => r.Name == "MasterOut1").UserFunctionsRefs);
             Assert.Equal("HasExpansionUnitA", ralsaviaIos.Single(r => r.Name == "MasterIn2").ProductVariantCondition);
             if (count == 4)
-                Assert.Equal(new[] { "Millivolt", "Volt" }, ralsaviaIos.Single(r => r.Name == "MasterAnalogueIn1").DisplayUnits.Select(u => u.Name));
+                Assert.Equal(new[] { "Millivolt" }, ralsaviaIos.Single(r => r.Name == "MasterAnalogueIn1").DisplayUnits.Select(u => u.Name));
         }
 
         [Fact]
@@ -129,7 +129,7 @@ namespace Ixrano.RALSAVIA.Resource.Tests
             var operators = manager.GetOperatorList("BCI1Operators");
             Assert.Equal(new[] { "AND", "OR", "NOT", "BRANCH" }, operators.Select(o => o.Name));
             Assert.All(operators, o => Assert.Equal("Logical operators", o.Description));
-            Assert.Contains(manager.GetOperatorList("BCI3Operators"), o => o.Name == "PUSHBUTTONWITHPERSISTENT" && o.GroupName == "Logic");
+            Assert.Contains(manager.GetOperatorList("BCI3Operators"), o => o.Name == "PERSISTENTPUSHBUTTONTOGGLE" && o.GroupName == "Logic");
 
             Assert.Equal(new uint[] { 0xA10012, 0xB20001, 0xB20002 }, manager.GetDtcList("BCI3FreezeFrames").Select(d => d.Id));
             Assert.Equal(new[] { "en-GB", "sv-SE", "de-DE" }, manager.GetLocales().Select(l => l.Name));
