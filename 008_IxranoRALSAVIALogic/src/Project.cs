@@ -285,8 +285,8 @@ namespace Ixrano.RALSAVIA.Logic
         }
 
         /// <summary>
-        /// The error code of the configuration for a language error, or null: a common language error
-        /// is looked up in the general list, an ECU-specific one in the specific list.
+        /// The error code of the configuration for a language error, or null: a common language or
+        /// program error is looked up in the general list, an ECU-specific one in the specific list.
         /// </summary>
         public IErrorCode GetErrorCode(IBicLanguageError error)
         {
@@ -296,7 +296,7 @@ namespace Ixrano.RALSAVIA.Logic
             }
 
             string identifier = error.ErrorCode.ToString();
-            bool common = error.LanguageErrorType == LanguageErrorType.CommonBicLanguage;
+            bool common = error.LanguageErrorType == LanguageErrorType.CommonBicLanguage || error.LanguageErrorType == LanguageErrorType.CommonBicProgram;
             var package = Product?.ConfigurationPackage;
             IEnumerable<IErrorCode> codes = package != null
                 ? (common ? package.GeneralErrorCodes : package.SpecificErrorCodes) ?? new List<IErrorCode>()
