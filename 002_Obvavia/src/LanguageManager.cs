@@ -50,6 +50,12 @@ namespace Obvavia
 
         public IBicProgram CompileBic(bool createStandardProgram, uint licenseSerialNumberFingerprint, Guid programIdentifier)
         {
+            // The errors stay on the BIC, its schemas, items and connections, as VerifyBic leaves them.
+            if (!VerifyBic())
+            {
+                throw new CompilationException("The BIC configuration has errors and can not be compiled.");
+            }
+
             var compiler = _database.GetLanguageCompiler();
             var programData = compiler.Compile(Trace, _bic, _database).ToList();
             var numberOfSignalConfigurationBytes = _database.SignalConfigurationDatabase.SignalConfigurations.Any()
