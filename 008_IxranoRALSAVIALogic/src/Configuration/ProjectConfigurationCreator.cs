@@ -82,7 +82,7 @@ namespace Ixrano.RALSAVIA.Logic.Configuration
         private static ProjectConfiguration Create(ILanguageManager languageManager, ProductBase product, ConfigurationPackage package,
             IResourceManager resourceManager, EcuLanguageVersionSupport support)
         {
-            var itemManager = new ItemManager(languageManager, package, resourceManager.GetFunctionObjects());
+            var itemManager = new ItemManager(languageManager, package, resourceManager.GetFunctionObjects(), resourceManager.GetFunctionInterface);
 
             product.MasterHardwareTree = BuildTree(package.MasterTreeSpecification, itemManager);
             product.SignalTree = BuildTree(package.SignalTreeSpecification, itemManager);
