@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Obvavia;
 using Obvavia.Errors;
+using Ixrano.RALSAVIA.Infrastructure;
 using Ixrano.RALSAVIA.Logic;
 using Ixrano.RALSAVIA.Logic.Configuration;
 using Ixrano.RALSAVIA.Logic.ToolBoxItems;
@@ -24,7 +25,7 @@ namespace RALSAVIA.Logic.Tests
             var resources = ResourceFactory.ResourceManager;
             var package = new ConfigurationPackage(resources, "2500001");
             var languageManager = new LanguageManagerFactory().CreateOfflineInstance(package.EcuProtocol.SystemExecution, package.EcuProtocol.LanguageVersion);
-            var items = new ItemManager(languageManager, package, resources.GetFunctionObjects());
+            var items = new ItemManager(languageManager, package, resources.GetFunctionObjects(), resources.GetFunctionInterface);
 
             var database = languageManager.Database;
             Assert.Equal(database.GetAllInputs().Count() + database.GetAllOutputs().Count(), items.SignalManager.Signals.Count());
@@ -33,6 +34,14 @@ namespace RALSAVIA.Logic.Tests
             Assert.IsType<ToolBoxItemOutput>(items.SignalManager.GetSignal("BWE-MasterOut1"));
             Assert.NotNull(items.OperatorManager.GetOperator("And"));
             Assert.Equal(new[] { "WorkLight", "Beacon" }, items.FunctionObjects.Select(f => f.FunctionObject.Name));
+            // A function object with a function interface is a switch carrying the interface's FIDs.
+            var workLight = Assert.IsType<ToolBoxItemIxranoDefinedSwitchFunctionObject>(items.FunctionObjects[0]);
+            Assert.Equal(ItemType.FUNCTION_OBJECT_IXRANO_DEFINED_SWITCH, workLight.ItemType);
+            Assert.Equal(("F1001", "1001", "WorkLightImage"), (workLight.FunctionInterface.Fid, workLight.FunctionInterface.LowerFid, workLight.FunctionInterface.ImageId));
+            Assert.IsNotType<ToolBoxItemIxranoDefinedSwitchFunctionObject>(items.FunctionObjects[1]);
+            // The persistent operators get the texts of the data set.
+            Assert.All(new[] { "PersistentToggle", "PersistentSetReset", "PersistentPushButtonToggle", "PersistentSampleAndHold" },
+                name => Assert.NotNull(items.OperatorManager.GetOperator(name).Description));
 
             // The master tree: a group with the two function objects, then master input 1.
             var master = ProjectConfigurationCreator.BuildTree(package.MasterTreeSpecification, items);
