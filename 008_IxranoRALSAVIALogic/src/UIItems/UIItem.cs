@@ -215,7 +215,6 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
             set { SetValue(PossibleToChangeEvaluationStateProperty, value); }
         }
 
-        /// <summary>The settings panel shown in the block while it is expanded.</summary>
         /// <summary>True while the item is the shadow that follows the mouse during a drag from the toolbox.</summary>
         public bool IsUsedAsDragAndDropShadow { get; set; }
 
