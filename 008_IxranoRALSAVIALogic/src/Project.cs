@@ -213,21 +213,6 @@ namespace Ixrano.RALSAVIA.Logic
             canvas.RaiseSchemaChanged();
         }
 
-        public void ChangeScheme(string schemeName)
-        {
-            ChangeSchemeEvent?.Invoke(schemeName);
-        }
-
-        public void ChangeSimulationScheme(string schemeName)
-        {
-            ChangeSimulationSchemeEvent?.Invoke(schemeName);
-        }
-
-        public void ChangeDiagnoseScheme(string schemeName)
-        {
-            ChangeDiagnoseSchemeEvent?.Invoke(schemeName);
-        }
-
         /// <summary>Closes the content: schemes, current canvas, name and path; the configuration stays until replaced.</summary>
         public void Clear()
         {
