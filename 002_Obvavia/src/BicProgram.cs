@@ -80,6 +80,8 @@ namespace Obvavia
             this.LoadProgramFromString(bicProgram);
 	        this.InterpretProgramHeader();
             this._programData = _programDataQueue.ToArray();
+            this.MaximumNumberOfSignalConfigurationBytes =
+                this.EcuLanguageVersion >= Version.Parse("1.2.0.0") || this.EcuName == "BCI3" ? 1984 : 0;
         }
 
         public BicProgram(string ecuName, Version ecuLanguageVersion, bool standardProgram, uint licenseSerialNumberFingerprint,
