@@ -114,7 +114,7 @@ namespace Obvavia.Database
 
         internal static bool CheckLanguageVersionFormat(string languageVersion)
         {
-            return System.Text.RegularExpressions.Regex.IsMatch(languageVersion, "\\A[0-9]{1,3}.[0-9]{1,3}.[0-9]{1,3}.[0-9]{1,3}\\Z");
+            return System.Text.RegularExpressions.Regex.IsMatch(languageVersion, "\\A[0-9]{1,3}\\.[0-9]{1,3}\\.[0-9]{1,3}\\.[0-9]{1,3}\\Z");
         }
         
         private static List<uint> ConvertIdStringToList(string idString)
