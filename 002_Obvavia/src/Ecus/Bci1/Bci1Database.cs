@@ -585,7 +585,7 @@ namespace Obvavia.Ecus.Bci1
             AddExpansionDigitalOrInstrumentOutputPin("BWE-ExpansionFOut4", "BWE-ExpansionFOut4Bool", 63695, "BWE-ExpansionFOut4PWMFrequency", 63516, "BWE-ExpansionFOut4PWMDutyCycle", 63517, ElectricalCharacteristic.HighSide);
             AddExpansionDigitalOrInstrumentOutputPin("BWE-ExpansionFOut5", "BWE-ExpansionFOut5Bool", 63696, "BWE-ExpansionFOut5PWMFrequency", 63518, "BWE-ExpansionFOut5PWMDutyCycle", 63519, ElectricalCharacteristic.HighSide);
             AddDigitalOrInstrumentOutputPin6("BWE-ExpansionFOut6", "BWE-ExpansionFOut6Bool", 63697, "BWE-ExpansionFOut6PWMFrequency", 63520, "BWE-ExpansionFOut6PWMDutyCycle", 63521, ElectricalCharacteristic.HighSide);
-            AddDigitalOrInstrumentOutputPin7("BWE-ExpansionFOut7", "BWE-ExpansionOut7Bool", 63698, "BWE-ExpansionOut7PWMFrequency", 63730, "BWE-ExpansionFOut7PWMDutyCycle", 63731, ElectricalCharacteristic.PushPull);
+            AddDigitalOrInstrumentOutputPin7("BWE-ExpansionFOut7", "BWE-ExpansionFOut7Bool", 63698, "BWE-ExpansionFOut7PWMFrequency", 63730, "BWE-ExpansionFOut7PWMDutyCycle", 63731, ElectricalCharacteristic.PushPull);
 
             // Expansion G Digital and Instrument Pin Signal Set
             AddExpansionDigitalOrInstrumentOutputPin("BWE-ExpansionGOut1", "BWE-ExpansionGOut1Bool", 63699, "BWE-ExpansionGOut1PWMFrequency", 63522, "BWE-ExpansionGOut1PWMDutyCycle", 63523, ElectricalCharacteristic.HighSide);
