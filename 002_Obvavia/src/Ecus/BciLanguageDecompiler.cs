@@ -131,6 +131,18 @@ namespace Obvavia.Ecus
 				byte driver = TryDequeueNextProgramDataByte("RetrieveInternalVariablesFromBicProgramString");
 				byte cidHighByte = TryDequeueNextProgramDataByte("RetrieveInternalVariablesFromBicProgramString");
 				byte cidLowByte = TryDequeueNextProgramDataByte("RetrieveInternalVariablesFromBicProgramString");
+				if (driver != 0x01
+					&& driver != 0x02
+					&& driver != 0x03
+					&& driver != 0x28
+					&& driver != 0x25
+					&& driver != 0x29
+					&& driver != 0x26
+					&& driver != 0x27)
+				{
+					TryDequeueNextProgramDataByte("RetrieveInternalVariablesFromBicProgramString");
+					TryDequeueNextProgramDataByte("RetrieveInternalVariablesFromBicProgramString");
+				}
 
 				uint cid = GetCid(cidHighByte, cidLowByte);
 				Output output = FindOutputInDatabase(cid);
