@@ -94,9 +94,10 @@ namespace Obvavia.LanguageModel
                 allResistanceSignals = allResistanceInputPins.ConvertAll(x => (IResistanceInputPin)x);
                 var firstResistor = allResistanceSignals.First();
 
-                if (allResistanceSignals.Any(x => x.ResistanceRange != firstResistor.ResistanceRange && x.Name == firstResistor.Name))
+                foreach (var item in allResistanceInputPins)
                 {
-                    foreach (var item in allResistanceInputPins)
+                    var pin = (IResistanceInputPin)item;
+                    if (allResistanceSignals.Any(x => x.ResistanceRange != pin.ResistanceRange && x.Name == pin.Name))
                     {
                         item.AddCommonLanguageError(CommonBicLanguageErrorCodes.DifferentResistanceMeasurement, "Identical resistance input pins use different resistance range");
                     }
