@@ -43,14 +43,21 @@ namespace Obvavia.LanguageModel.ConnectorUpdateStrategies
 
         private void UpdateConnectorsWithUnit(IReadOnlyCollection<Connector> connectors, Unit unit)
         {
+            var changed = false;
             foreach (var c in connectors)
             {
                 if (c.Unit == unit)
                 {
-                    return;
+                    continue;
                 }
 
                 c.Unit = unit;
+                changed = true;
+            }
+
+            if (!changed)
+            {
+                return;
             }
 
             foreach (var c in connectors.Where(c => c.IsConnected))
