@@ -90,6 +90,7 @@ namespace Obvavia.LanguageModel.Inputs
             IsDigital = inputToReplicate.IsDigital;
             IsDefinedFromParameter = inputToReplicate.IsDefinedFromParameter;
             SignalConfiguration = inputToReplicate.SignalConfiguration;
+            J1939ErrorHandlingEnabled = inputToReplicate.J1939ErrorHandlingEnabled;
         }
 
         /// <inheritdoc cref="Item.ReplicateForSchema(Schema)"/>
