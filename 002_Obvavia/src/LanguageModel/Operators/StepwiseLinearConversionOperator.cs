@@ -53,7 +53,7 @@ namespace Obvavia.LanguageModel.Operators
         public StepwiseLinearConversionOperator(Schema parentSchema, StepwiseLinearConversionOperator itemToReplicate)
             : base(parentSchema, itemToReplicate)
         {
-            DataPoints = itemToReplicate.DataPoints;
+            DataPoints = itemToReplicate.DataPoints?.ToList();
         }
 
         public override Item ReplicateForSchema(Schema parentSchema)
