@@ -17,8 +17,11 @@ namespace Obvavia.SignalConfig
         public static string GetChecksum(string jsonWithoutChecksum)
         {
             byte[] content = Encoding.UTF8.GetBytes(jsonWithoutChecksum);
-            var sha1 = new SHA1CryptoServiceProvider();
-            byte[] hashResult = sha1.ComputeHash(content);
+            byte[] hashResult;
+            using (var sha1 = new SHA1CryptoServiceProvider())
+            {
+                hashResult = sha1.ComputeHash(content);
+            }
 
             return Convert.ToBase64String(hashResult);
         }
