@@ -320,7 +320,8 @@ namespace Ixrano.RALSAVIA.Application
             }
             catch(Exception ex)
             {
-                string errorMessage = string.Format("Failed to load and/or apply skin. This affects the appearance (look and feel) of TALDANEX3Configurator.", ex.Message, ex.Source, ex.StackTrace);
+                string errorMessage = string.Format("Failed to load and/or apply skin. This affects the appearance (look and feel) of TALDANEX3Configurator. {0} {1}{2}{3}", ex.Message, ex.Source, Environment.NewLine, ex.StackTrace);
+                Taldanex.LogFramework.LogHandlerFactory.CommonLogHandler.WriteInfoLogEvent(errorMessage);
             }
         }
 
