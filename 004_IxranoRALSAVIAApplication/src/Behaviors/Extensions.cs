@@ -37,12 +37,16 @@ namespace Ixrano.RALSAVIA.Application.Behaviors
 
             if (listBoxItem != null)
             {
-                listBoxItem.MouseDoubleClick += new MouseButtonEventHandler(
-                     delegate (object obj, MouseButtonEventArgs args)
-                     {
-                         command.Execute(null);
-                     });
+                listBoxItem.MouseDoubleClick -= ListBoxItemMouseDoubleClick;
+                listBoxItem.MouseDoubleClick += ListBoxItemMouseDoubleClick;
             }
+        }
+
+        private static void ListBoxItemMouseDoubleClick(object sender, MouseButtonEventArgs args)
+        {
+            var dependencyObject = sender as DependencyObject;
+            ICommand command = dependencyObject == null ? null : GetListBoxItemDoubleClickToCommand(dependencyObject);
+            command?.Execute(null);
         }
 
         public static readonly DependencyProperty MouseLeftButtonDownProperty =
