@@ -335,6 +335,8 @@ namespace Ixrano.RALSAVIA.Application
 			// pin's presentation unit; the range from -5 to 105 fits percentages from 0 to 100.
 			foreach (UIInputOutput uiInputOutput in uiInputOutputs)
 			{
+				presentationUnit = string.Empty;
+
 				switch (uiInputOutput.Type)
 				{
 					case ItemType.ANALOG_INPUT:
