@@ -20,7 +20,7 @@ namespace Ixrano.RALSAVIA.Application
         {
             var cursor = Mouse.OverrideCursor;
             Mouse.OverrideCursor = null;
-            ExtendedMessageBox.SafeShow(Utils.GetText("ErrorSavingProjectHeader"), Utils.GetText("ErrorSavingProjectText"), ExtendedMessageBoxButton.YesNo, ExtendedMessageBoxImage.Warning);
+            ExtendedMessageBox.SafeShow(Utils.GetText("ErrorSavingProjectText"), Utils.GetText("ErrorSavingProjectHeader"), ExtendedMessageBoxButton.YesNo, ExtendedMessageBoxImage.Warning);
             Mouse.OverrideCursor = cursor;
         }
 
