@@ -252,11 +252,14 @@ namespace Ixrano.RALSAVIA.Application.DragDrop
                         _canvas.DragLeave -= CanvasDragLeave;
 
                         // Cleanup order after the drag: the adorner is destroyed first, then the
-                        // zones are collapsed, then the shadow item it displayed is destroyed.
+                        // zones are collapsed and removed, then the shadow item it displayed is destroyed.
                         _dragAdorner?.Destroy();
                         _canvas.Area1.Visibility = Visibility.Collapsed;
                         _canvas.Area2.Visibility = Visibility.Collapsed;
                         _canvas.Area3.Visibility = Visibility.Collapsed;
+                        _canvas.Children.Remove(_canvas.Area1);
+                        _canvas.Children.Remove(_canvas.Area2);
+                        _canvas.Children.Remove(_canvas.Area3);
                         _dragAdorner = null;
 
                         createdItem.Destroy();
