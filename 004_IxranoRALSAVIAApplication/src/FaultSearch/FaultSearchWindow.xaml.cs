@@ -58,6 +58,7 @@ namespace Ixrano.RALSAVIA.Application.FaultSearch
         /// null, MouseMove scrolls nothing.
         /// </summary>
         private Point? _lastDragPoint;
+        private Cursor _grabCursor;
         private bool _systemStatus;
         /// <summary>
         /// Each inner collection is one alternative set of item unique ids, and
@@ -150,7 +151,7 @@ namespace Ixrano.RALSAVIA.Application.FaultSearch
         }
 
         /// <summary>
-        /// Flags only the items of the canvas currently shown; other canvases are left as they are.
+        /// Flags the items of every canvas that has a snapshot, so switching entries keeps them consistent.
         /// Initialize passes true and WindowClosing passes false.
         /// </summary>
         private void FaultSearchMode(bool active)
@@ -159,7 +160,7 @@ namespace Ixrano.RALSAVIA.Application.FaultSearch
             if (_designerCanvas == null)
                 return;
 
-            foreach (var item in _designerCanvas.GetAllUIItems())
+            foreach (var item in _canvasSnapshots.Keys.SelectMany(c => c.GetAllUIItems()))
             {
                 item.ConnectedFaultSearchMode = active;
                 
@@ -297,6 +298,8 @@ namespace Ixrano.RALSAVIA.Application.FaultSearch
             }
             catch (Exception exc)
             {
+                LogHandlerFactory.CommonLogHandler.WriteSeriousLogEvent("Failed to calculate solutions: " +
+                                                                        exc.GetCompleteExceptionInfo());
                 _recommendationExists = false;
             }
         }
@@ -733,7 +736,8 @@ namespace Ixrano.RALSAVIA.Application.FaultSearch
 
             foundGessWindow.SchemaStatus = isSchemaEnabled;            
 
-            if (SelectedFaultSearchInData.Index == schema)
+            var selected = SelectedFaultSearchInData;
+            if (selected != null && selected.Index == schema)
             {
                 Dispatcher.BeginInvoke((Action)(() =>
                 {
@@ -770,7 +774,7 @@ namespace Ixrano.RALSAVIA.Application.FaultSearch
 
         /// <summary>
         /// Every input in all project schemes is reset, not only those of this window's entries.
-        /// Fault search mode is then left on the current canvas while it is still shown. Status
+        /// Fault search mode is then left on every snapshotted canvas while the current one is still shown. Status
         /// handling is disposed before the snapshots are restored. Last, the canvas is detached
         /// from the viewer, since a WPF element can have only one logical parent.
         /// </summary>
@@ -784,6 +788,7 @@ namespace Ixrano.RALSAVIA.Application.FaultSearch
             }
             FaultSearchMode(false);
             EndFaultSearch();
+            Logic.Project.Instance.ChangeDiagnoseSchemeEvent -= LoadCanvasBySchemeName;
             if (_schemaStatus != null)
             {
                 _schemaStatus.OnSchemaStatusChanged -= OnSchemaStatusChanged;
@@ -879,8 +884,14 @@ namespace Ixrano.RALSAVIA.Application.FaultSearch
                 if (mousePos.X <= FaultSearchScrollViewer.ViewportWidth &&
                     mousePos.Y <= FaultSearchScrollViewer.ViewportHeight) //make sure we still can use the scrollbars
                 {
-                    Cursor cur = new Cursor(System.Windows.Application.GetResourceStream(new Uri("pack://application:,,,/RALSAVIA;component/Resources/hand_grab.cur", UriKind.RelativeOrAbsolute)).Stream);
-                    FaultSearchScrollViewer.Cursor = cur;
+                    if (_grabCursor == null)
+                    {
+                        using (Stream cursorStream = System.Windows.Application.GetResourceStream(new Uri("pack://application:,,,/RALSAVIA;component/Resources/hand_grab.cur", UriKind.RelativeOrAbsolute)).Stream)
+                        {
+                            _grabCursor = new Cursor(cursorStream);
+                        }
+                    }
+                    FaultSearchScrollViewer.Cursor = _grabCursor;
                     _lastDragPoint = mousePos;
                     Mouse.Capture(FaultSearchScrollViewer);
                 }
