@@ -564,10 +564,13 @@ namespace Ixrano.RALSAVIA.Application.FaultSearch
 
 		private void WindowClosing(object sender, CancelEventArgs e)
 		{
-			// Clearing the content detaches the copied canvas from the scroll viewer, and the
-			// project's current canvas goes back to the one saved in Initialize.
+			// Clearing the content detaches the copied canvas from the scroll viewer, and, when a
+			// copy was made, the project's current canvas goes back to the one saved in Initialize.
 			FreezeFrameScrollViewer.Content = null;
-			Project.Instance.CurrentCanvas = _originalCanvas;
+			if (DesignerCanvas != null)
+			{
+				Project.Instance.CurrentCanvas = _originalCanvas;
+			}
 		}
 
 		private void ButtonCloseClick(object sender, RoutedEventArgs e)
