@@ -90,7 +90,7 @@ namespace Ixrano.RALSAVIA.Application.FaultSearch
                 {
                     _diagnosticCommunicationDispatcher.ReadFreezeFrame(readDtc, out RalsaviaFreezeFrame tmp, out _);
 
-                    if (tmp != null && !_activeFreezeFrames.ContainsKey(dtc.Id))
+                    if (tmp != null && !_activeFreezeFrames.ContainsKey(readDtc.UniqueId))
                     {
                         freezeFrames.Add(tmp);
                     }
