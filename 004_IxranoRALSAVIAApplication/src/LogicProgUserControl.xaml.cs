@@ -1151,7 +1151,7 @@ namespace Ixrano.RALSAVIA.Application
             var i = 0;
             foreach (var introductionTime in selectedVehicleGeneration.IntroductionTimes)
             {
-                if (introductionTime.EcuReference.ToString().Equals(masterCompleteNumber))
+                if (introductionTime.EcuReference.ToString().Equals(masterCompleteNumber, StringComparison.OrdinalIgnoreCase))
                 {
                     svg0 = selectedVehicleGeneration.IntroductionTimes[i].Sop;
                     if (i + 1 >= selectedVehicleGeneration.IntroductionTimes.Count)
@@ -1722,6 +1722,7 @@ namespace Ixrano.RALSAVIA.Application
         /// </summary>
         private void SilentlyLoadCanvases()
         {
+            List<SchemeAndStatus> schemesAndStatuses = _project.SchemesAndStatuses.ToList();
             Task.Factory.StartNew(() =>
             {
                 Dispatcher.Invoke(new Action(() =>
@@ -1731,7 +1732,7 @@ namespace Ixrano.RALSAVIA.Application
                     _canvasScrollViewer.HorizontalScrollBarVisibility = ScrollBarVisibility.Hidden;
                 }));
 
-                foreach (SchemeAndStatus schemeAndStatus in _project.SchemesAndStatuses)
+                foreach (SchemeAndStatus schemeAndStatus in schemesAndStatuses)
                 {
                     DesignerCanvas tmpCanvas = schemeAndStatus.DesignerCanvas!;
                     // BeginInvoke only queues the attach; the loop below then blocks this
