@@ -329,7 +329,11 @@ namespace Ixrano.RALSAVIA.Application
             }
 
             UserControl.SilentMode = true;
-            ShowUserControl(UserControl);
+            Window w = null;
+            if (!UserControl.IsLoaded)
+            {
+                w = ShowUserControl(UserControl);
+            }
 
             if (UserControl.LoadFromVehicle())
             {
@@ -338,6 +342,12 @@ namespace Ixrano.RALSAVIA.Application
 
             UserControl.CloseProject();
             UserControl.SilentMode = false;
+
+            if (w != null)
+            {
+                w.Content = null;
+                w.Close();
+            }
         }
 
         /// <summary>
