@@ -46,6 +46,7 @@ namespace Ixrano.RALSAVIA.Application
                     CommunicationFactory.CreateReconfigData(expansionUnitExecution.Reconfig.ReconfigID,expansionUnitExecution.Reconfig.ReconfigValue)).ToList();
                 LogHandlerFactory.CommonLogHandler.WriteInfoLogEvent("User are performing a reconfiguration of the vehicle.");
 
+                _progressResult = ProgressResult.Pending;
                 DiagnosticCommunicationDispatcher.PerformReconfigurations(reconfigData);
                 FlashProgress(Utils.GetText("PerformingReconfigurationHeader"));
                 _progressBar = null;
