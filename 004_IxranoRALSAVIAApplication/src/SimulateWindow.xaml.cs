@@ -981,6 +981,7 @@ namespace Ixrano.RALSAVIA.Application
 
             this.ScenarioPresenter.Content = null;
             this.InteractivePresenter.Content = null;
+            this.TimeSimulationPresenter.Content = null;
         }
 
         private void EnableStateComboBox(bool enable)
