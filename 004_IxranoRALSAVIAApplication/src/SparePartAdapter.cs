@@ -53,6 +53,7 @@ namespace Ixrano.RALSAVIA.Application
         {
             try
             {
+                _progressResult = default(ProgressResult);
                 LogHandlerFactory.CommonLogHandler.WriteInfoLogEvent("User requested spare part adaption.");
 
                 DiagnosticCommunicationDispatcher.PerformSparePartAdaption();
