@@ -267,8 +267,12 @@ namespace Ixrano.RALSAVIA.Application
                 case System.Windows.Input.Key.Escape:
                     if (_ioPresenter != null)
                     {
+                        var editBox = _ioPresenter.Content as TextBox;
+                        if (editBox != null)
+                            TearDownNameChange(editBox);
                         _ioPresenter.Content = _previousIoPresentationTextBlock;
                     }
+                    _isEditing = false;
                     break;
                 case System.Windows.Input.Key.Return:
                     if (_ioPresenter.Content is TextBox)
