@@ -94,7 +94,10 @@ namespace Ixrano.RALSAVIA.Application
                 encoderToPng.Frames.Add(BitmapFrame.Create(renderBitmap));
                 encoderToPng.Save(ms);
 
-                System.Windows.Clipboard.SetDataObject(new System.Drawing.Bitmap(ms));
+                using (var streamBitmap = new System.Drawing.Bitmap(ms))
+                {
+                    System.Windows.Clipboard.SetDataObject(new System.Drawing.Bitmap(streamBitmap));
+                }
                 ms.Close();
             }
 
