@@ -58,9 +58,9 @@ namespace Ixrano.RALSAVIA.Application.ValueConverters
 				// DataContext carries the whole SchemeInformation, so bindings and handlers on the
 				// menu item see the scheme record.
 				var menuItem = new MenuItem() { Header = textBlock, DataContext = item.Value };
-				// The direct cast throws InvalidCastException if the third value is present but is
-				// not a ToolBoxItem.
-				if (Project.Instance.ToolBoxItemStatusManager.GetIfItemHasErrors((ToolBoxItem)values[2], schemeName))
+				// A third value that is not a ToolBoxItem (for example, not yet resolved) is treated
+				// as having no errors.
+				if (values[2] is ToolBoxItem && Project.Instance.ToolBoxItemStatusManager.GetIfItemHasErrors((ToolBoxItem)values[2], schemeName))
 				{
 					var image = new Image
 					{
