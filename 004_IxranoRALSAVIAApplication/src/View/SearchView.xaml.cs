@@ -14,6 +14,7 @@ namespace Ixrano.RALSAVIA.Application.View
         {
             this.InitializeComponent();
             Loaded += SearchViewLoaded;
+            Unloaded += SearchViewUnloaded;
         }
 
         private SearchViewModel SearchViewModel { get; set; }
@@ -22,9 +23,22 @@ namespace Ixrano.RALSAVIA.Application.View
         {
             if (!(DataContext is SearchViewModel)) throw new ApplicationException("SearchView must be coupled with a SearchViewModel");
 
+            if (SearchViewModel != null)
+            {
+                SearchViewModel.SetSearchFocusEvent -= SetSearchFocus;
+            }
+
             SearchViewModel = DataContext as SearchViewModel;
             SearchViewModel.SetSearchFocusEvent += SetSearchFocus;
             SetSearchFocus();
+        }
+
+        private void SearchViewUnloaded(object sender, RoutedEventArgs e)
+        {
+            if (SearchViewModel != null)
+            {
+                SearchViewModel.SetSearchFocusEvent -= SetSearchFocus;
+            }
         }
 
         ~SearchView()
