@@ -15,16 +15,18 @@ namespace Ixrano.RALSAVIA.Application.ViewModels.DialogServices
                 rootPath = null;
             }
 
-            var browserDialog = new FolderBrowserDialog { SelectedPath = rootPath };
-            var result = browserDialog.ShowDialog();
-
-            if (result != DialogResult.OK)
+            using (var browserDialog = new FolderBrowserDialog { SelectedPath = rootPath })
             {
-                return false;
-            }
+                var result = browserDialog.ShowDialog();
 
-            selectedDirectory = browserDialog.SelectedPath;
-            return true;
+                if (result != DialogResult.OK)
+                {
+                    return false;
+                }
+
+                selectedDirectory = browserDialog.SelectedPath;
+                return true;
+            }
         }
     }
 }
