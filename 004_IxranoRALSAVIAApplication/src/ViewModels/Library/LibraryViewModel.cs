@@ -185,7 +185,12 @@ namespace Ixrano.RALSAVIA.Application.ViewModels.Library
                                      | NotifyFilters.DirectoryName,
                         Filter = "*.*"
                     };
-                    _fileSystemWatcher.Changed += (sender, args) => UpdateLibraryItems();
+                    FileSystemEventHandler onLibraryChanged = (sender, args) =>
+                        System.Windows.Application.Current.Dispatcher.BeginInvoke(new Action(UpdateLibraryItems));
+                    _fileSystemWatcher.Changed += onLibraryChanged;
+                    _fileSystemWatcher.Created += onLibraryChanged;
+                    _fileSystemWatcher.Deleted += onLibraryChanged;
+                    _fileSystemWatcher.Renamed += (sender, args) => onLibraryChanged(sender, args);
                 }
 
                 _fileSystemWatcher.EnableRaisingEvents = true;
