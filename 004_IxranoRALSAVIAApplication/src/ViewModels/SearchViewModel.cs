@@ -55,7 +55,10 @@ namespace Ixrano.RALSAVIA.Application.ViewModels
 
         public void ClearSearchContexts()
         {
-            _searchContexts.Clear();
+            lock (this)
+            {
+                _searchContexts.Clear();
+            }
             SearchText = string.Empty;
         }
 
