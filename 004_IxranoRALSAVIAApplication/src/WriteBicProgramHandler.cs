@@ -337,16 +337,21 @@ namespace Ixrano.RALSAVIA.Application
 
         private bool SaveBackupOfBicProgramInEcu()
         {
+            string path = null;
+            XElement serializedProject = null;
+            bool hasUserConfirmedProjectFilePath = false;
+            bool userProjectClosed = false;
 
             try
             {
-                string path = Project.ProjectFilePath;
+                path = Project.ProjectFilePath;
 
-                XElement serializedProject = Project.SerializeProject();
+                serializedProject = Project.SerializeProject();
 
-                bool hasUserConfirmedProjectFilePath = ProjectHandler.HasUserConfirmedProjectFilePath;
+                hasUserConfirmedProjectFilePath = ProjectHandler.HasUserConfirmedProjectFilePath;
 
                 ProjectHandler.CloseProject();
+                userProjectClosed = true;
 
                 LogHandlerFactory.CommonLogHandler.WriteInfoLogEvent("Read BIC program from BCI to backup");
                 ProjectHandler.LoadFromVehicle();
@@ -356,13 +361,33 @@ namespace Ixrano.RALSAVIA.Application
                 ProjectHandler.CloseProject();
 
                 ISProject iSProject = Project.DeserializeProject(serializedProject);
-                ProjectHandler.LoadProject(path, iSProject);
+                if (!ProjectHandler.LoadProject(path, iSProject))
+                {
+                    LogHandlerFactory.CommonLogHandler.WriteWarningLogEvent("Could not reload the project after saving backup of bic program in ECU.");
+                    return false;
+                }
                 ProjectHandler.HasUserConfirmedProjectFilePath = hasUserConfirmedProjectFilePath;
 
             }
             catch (Exception exception)
             {
                 LogHandlerFactory.CommonLogHandler.WriteWarningLogEvent("Error when saving backup of bic program in ECU: " + exception.Message);
+
+                if (userProjectClosed)
+                {
+                    try
+                    {
+                        if (Project.ProjectExists)
+                            ProjectHandler.CloseProject();
+
+                        if (ProjectHandler.LoadProject(path, Project.DeserializeProject(serializedProject)))
+                            ProjectHandler.HasUserConfirmedProjectFilePath = hasUserConfirmedProjectFilePath;
+                    }
+                    catch (Exception reloadException)
+                    {
+                        LogHandlerFactory.CommonLogHandler.WriteWarningLogEvent("Could not reload the project: " + reloadException.Message);
+                    }
+                }
 
                 SaveBackupFailed();
 
@@ -496,18 +521,19 @@ namespace Ixrano.RALSAVIA.Application
         {
             lock (this)
             {
-                if (_progressBar == null)
+                ProgressBar progressBar = _progressBar;
+                if (progressBar == null)
                     return;
 
                 string logMessage = $"Progress Overall: {progress.OverAllProgress} Result {progress.ProgressResult}";
                 LogHandlerFactory.CommonLogHandler.WriteDeveloperLogEvent(logMessage);
 
                 //Set progress value of the flashing dialog.
-                _progressBar.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(delegate
+                progressBar.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(delegate
                 {
                     if (progress.OverAllProgress > 0)
                     {
-                        _progressBar.SetProgress(progress.OverAllProgress);
+                        progressBar.SetProgress(progress.OverAllProgress);
                     }
                 }));
 
@@ -522,14 +548,14 @@ namespace Ixrano.RALSAVIA.Application
                     string writeProgress = "Write OverAllProgress: " + progress.OverAllProgress;
                     LogHandlerFactory.CommonLogHandler.WriteInfoLogEvent(writeProgress);
 
-                    _progressBar.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() =>
+                    progressBar.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() =>
                     {
-                        _progressBar.SetProgressLabel(Utils.GetText("WriteFailedText"));
-                        _progressBar.SetProgressImage(ProgressImageEnum.Error);
-                        _progressBar.OkButtonVisibility = System.Windows.Visibility.Visible;
+                        progressBar.SetProgressLabel(Utils.GetText("WriteFailedText"));
+                        progressBar.SetProgressImage(ProgressImageEnum.Error);
+                        progressBar.OkButtonVisibility = System.Windows.Visibility.Visible;
                         if (progress.OverAllProgress == 0)
                         {
-                            _progressBar.SetProgress(10);
+                            progressBar.SetProgress(10);
                         }
                     }));
 
@@ -537,20 +563,20 @@ namespace Ixrano.RALSAVIA.Application
                 }
                 else if (progress.ProgressResult == ProgressResult.Succedded)
                 {
-                    _progressBar.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(delegate
+                    progressBar.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(delegate
                     {
-                        _progressBar.SetProgress(100);
+                        progressBar.SetProgress(100);
                     }));
 
                     LogHandlerFactory.CommonLogHandler.WriteInfoLogEvent("Done.");
                     string writeSucceeded = "Write succedded: " + progress.OverAllProgress;
                     LogHandlerFactory.CommonLogHandler.WriteInfoLogEvent(writeSucceeded);
 
-                    _progressBar.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() =>
+                    progressBar.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() =>
                     {
-                        _progressBar.SetProgressLabel(Utils.GetText("WriteSucceededText"));
-                        _progressBar.SetProgressImage(ProgressImageEnum.Ok);
-                        _progressBar.OkButtonVisibility = System.Windows.Visibility.Visible;
+                        progressBar.SetProgressLabel(Utils.GetText("WriteSucceededText"));
+                        progressBar.SetProgressImage(ProgressImageEnum.Ok);
+                        progressBar.OkButtonVisibility = System.Windows.Visibility.Visible;
                     }));
 
                     _writeToEcuSucceeded = true;
@@ -559,18 +585,18 @@ namespace Ixrano.RALSAVIA.Application
                 {
                     if (progress.OverAllProgress < 25)
                     {
-                        _progressBar.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() =>
+                        progressBar.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() =>
                         {
-                            _progressBar.SetProgressLabel(Utils.GetText("WritingText"));
+                            progressBar.SetProgressLabel(Utils.GetText("WritingText"));
                         }));
 
                         LogHandlerFactory.CommonLogHandler.WriteInfoLogEvent("Writing configuration to BCI");
                     }
                     else if (progress.OverAllProgress == 25)
                     {
-                        _progressBar.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() =>
+                        progressBar.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() =>
                         {
-                            _progressBar.SetProgressLabel(Utils.GetText("WritingSOPSToCOOText"));
+                            progressBar.SetProgressLabel(Utils.GetText("WritingSOPSToCOOText"));
                         }));
 
                         LogHandlerFactory.CommonLogHandler.WriteInfoLogEvent("Done.");
@@ -579,9 +605,9 @@ namespace Ixrano.RALSAVIA.Application
                     }
                     else if (progress.OverAllProgress == 75)
                     {
-                        _progressBar.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() =>
+                        progressBar.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() =>
                         {
-                            _progressBar.SetProgressLabel(Utils.GetText("WritingSOPSToICLText"));
+                            progressBar.SetProgressLabel(Utils.GetText("WritingSOPSToICLText"));
                         }));
 
                         LogHandlerFactory.CommonLogHandler.WriteInfoLogEvent("Done.");
