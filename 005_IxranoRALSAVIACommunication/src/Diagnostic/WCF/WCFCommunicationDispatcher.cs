@@ -773,9 +773,8 @@ namespace Ixrano.RALSAVIA.Communication.Diagnostic.WCF
          // A second call returns at once, because _disposed is already true.
          if (_disposed) return;
 
-         // Runs for both the explicit and the finalizer path, since the disposing argument is not
-         // consulted.
-         WcfSession.Dispose();
+         // The session is released only on the explicit path. The finalizer leaves it untouched.
+         if (disposing) WcfSession.Dispose();
          _disposed = true;
       }
 
