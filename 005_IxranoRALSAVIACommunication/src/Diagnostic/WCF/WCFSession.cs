@@ -112,13 +112,25 @@ namespace Ixrano.RALSAVIA.Communication.Diagnostic.WCF
             try
             {
                 // Only a channel in the Opened state is closed and disposed, together with its
-                // factory; otherwise nothing is closed.
+                // factory; otherwise the channel and factory are aborted.
                 if (CommunicationProxy != null && ((IClientChannel)CommunicationProxy).State == CommunicationState.Opened)
                 {
                     ((IClientChannel)CommunicationProxy).Close();
                     ((IClientChannel)CommunicationProxy).Dispose();
 
                     _duplexChannelFactory.Close();
+                }
+                else
+                {
+                    if (CommunicationProxy != null)
+                    {
+                        ((IClientChannel)CommunicationProxy).Abort();
+                    }
+
+                    if (_duplexChannelFactory != null)
+                    {
+                        _duplexChannelFactory.Abort();
+                    }
                 }
             }
             catch (Exception ex)
