@@ -227,6 +227,26 @@ namespace Ixrano.RALSAVIA.Logic
             }
 
             Initialize();
+            Loaded += ConnectionLoaded;
+            Unloaded += ConnectionUnloaded;
+        }
+
+        private void ConnectionLoaded(object sender, RoutedEventArgs e)
+        {
+            ConnectionUnloaded(sender, e);
+            if (Source != null)
+                Source.PropertyChanged += ConnectorPropertyChanged;
+            if (Target != null)
+                Target.PropertyChanged += ConnectorPropertyChanged;
+            RecalculatePosition();
+        }
+
+        private void ConnectionUnloaded(object sender, RoutedEventArgs e)
+        {
+            if (Source != null)
+                Source.PropertyChanged -= ConnectorPropertyChanged;
+            if (Target != null)
+                Target.PropertyChanged -= ConnectorPropertyChanged;
         }
 
         /// <summary>
@@ -701,6 +721,8 @@ namespace Ixrano.RALSAVIA.Logic
                         MappingMode = BrushMappingMode.Absolute,
                         SpreadMethod = GradientSpreadMethod.Repeat
                     };
+
+                    IsAnalogConnection = false;
                 }
             }
 
