@@ -81,7 +81,7 @@ namespace Ixrano.RALSAVIA.Logic
                 _sourceConnector.ParentUiItem.TimeMode ||
                 _designerCanvas.IsLocked)
             {   
-                RemoveAdornerLayer(_designerCanvas);
+                RevertChanges();
                 return;
             }
 
@@ -244,6 +244,20 @@ namespace Ixrano.RALSAVIA.Logic
                     if (_originalConnection != null)
                     {
                         _originalConnection.Visibility = Visibility.Visible;
+                        if (!_designerCanvas.Children.Contains(_originalConnection))
+                        {
+                            IConnection restored = _designerCanvas.Schema.Connect(_originalConnection.Source.InterfaceConnector, _originalConnection.Target.InterfaceConnector);
+                            if (restored != null)
+                            {
+                                var restoredConnection = new Connection(_originalConnection.Source, _originalConnection.Target) {HasErrors = restored.HasErrors};
+                                _connectionManager.Connections.Add(restoredConnection);
+                                _designerCanvas.UndoRedoHandler.AddUndoableItem(new AddConnection(restoredConnection, _designerCanvas));
+                                _designerCanvas.Children.Add(restoredConnection);
+                                _designerCanvas.SchemaChanged(Operation.Connect, restoredConnection.Source.ParentUiItem);
+                                _designerCanvas.SchemaChanged(Operation.Connect, restoredConnection.Target.ParentUiItem);
+                                restoredConnection.RecalculatePosition();
+                            }
+                        }
                     }
                 }
                 else
@@ -335,6 +349,7 @@ namespace Ixrano.RALSAVIA.Logic
         private void HitTesting(Point hitPoint)
         {
             var depObj = _designerCanvas.InputHitTest(hitPoint) as DependencyObject;
+            var previousConnector = HitConnector;
 
             bool connectorHit = false;
 
@@ -375,6 +390,12 @@ namespace Ixrano.RALSAVIA.Logic
                     connectorHit = true;
                 }
                 depObj = VisualTreeHelper.GetParent(depObj);
+            }
+
+            if (connectorHit && previousConnector != null &&
+                (HitConnector == null || !previousConnector.ParentUiItem.Equals(HitConnector.ParentUiItem)))
+            {
+                previousConnector.ParentUiItem.SetConnectorStyle(null);
             }
 
             if (!connectorHit && HitConnector != null)
