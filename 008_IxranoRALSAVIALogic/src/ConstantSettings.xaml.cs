@@ -358,7 +358,7 @@ public partial class ConstantSettings
                 ConstantUnitComboBox.ItemsSource = _constantUnitsDictionary;
             }
 
-            if (Item.InternalState.Unit.PhysicalQuantity != selectedQuantity)
+            if (Item.InternalState.Unit?.PhysicalQuantity != selectedQuantity)
             {
                 ConstantUnitComboBox.SelectedValue = Item.InternalState.Unit = defaultUnit;
                 OnValueChanged();
@@ -480,7 +480,9 @@ public partial class ConstantSettings
             return;
         }
 
-        if (textBox.Text.Length > 0 && !regex.IsMatch(textBox.Text) && !_errorHandled)
+        var errorHandled = _errorHandled;
+        _errorHandled = false;
+        if (textBox.Text.Length > 0 && !regex.IsMatch(textBox.Text) && !errorHandled)
         {
             if (textBox.Text.Length == 1 && textBox.Text.Equals("-"))
             {
