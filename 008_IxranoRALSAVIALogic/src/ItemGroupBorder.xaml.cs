@@ -298,7 +298,7 @@ namespace Ixrano.RALSAVIA.Logic
         protected override void OnMouseMove(MouseEventArgs e)
         {
             // Only left-button drags move the border; plain hovering returns at once.
-            if (Mouse.LeftButton != MouseButtonState.Pressed)
+            if (Mouse.LeftButton != MouseButtonState.Pressed || (!_borderMoving && !_borderIsMoving))
                 return;
             var dragCanvas = Utility.GetDesignerCanvas(this);
             // Without a canvas there is nothing to drag against, so the event is swallowed.
@@ -404,6 +404,7 @@ namespace Ixrano.RALSAVIA.Logic
             base.OnMouseLeftButtonUp(e);
             // Capture is released on every button-up, even when no drag happened.
             Mouse.Capture(null);
+            _borderMoving = false;
             // Done is reported only when a move actually started, and the flag reset makes the
             // next drag report start again.
             if (_borderIsMoving)
@@ -523,9 +524,9 @@ namespace Ixrano.RALSAVIA.Logic
 
             foreach (var item in GroupItems)
             {
-                // Width follows the last item at least as wide as the running value, minus 3 px:
+                // Width follows the widest item, minus 3 px:
                 // widths 100 then 90 give 97, since 90 < 97 leaves it unchanged.
-                if (item.ActualWidth >= largestWidth)
+                if (item.ActualWidth - groupBorderPadding > largestWidth)
                     largestWidth = item.ActualWidth - groupBorderPadding;
 
                 tempHeight += item.ActualHeight;
