@@ -109,7 +109,7 @@ namespace Ixrano.RALSAVIA.Logic
                 _speed = value;
                 // Inverse of the Period setter: with that same TickSize, Speed 4 gives Period 25,
                 // and any fraction is truncated.
-                _period = _speed > 0 ? (long)((decimal)(int)TickSize / _speed) : 0;
+                _period = _speed > 0 ? (long)((decimal)TickSize / _speed) : 0;
             }
         }
 
