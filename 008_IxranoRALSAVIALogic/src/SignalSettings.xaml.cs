@@ -183,10 +183,12 @@ public partial class SignalSettings
             return;
         }
 
-        // Predicts the resulting text: the typed text is inserted at the caret, or replaces
-        // everything when the whole text is selected. For example, "12" with the caret at the end
+        // Predicts the resulting text: the typed text replaces the selection, or is inserted at the
+        // caret when nothing is selected. For example, "12" with the caret at the end
         // plus a typed "a" gives "12a", which fails to parse and is rejected.
-        var currentTextBoxContent = senderTextBox.Text.Insert(senderTextBox.SelectionStart, e.Text);
+        var currentTextBoxContent = senderTextBox.Text
+            .Remove(senderTextBox.SelectionStart, senderTextBox.SelectionLength)
+            .Insert(senderTextBox.SelectionStart, e.Text);
         if (senderTextBox.Text.Length > 0)
         {
             if (senderTextBox.SelectionLength.Equals(senderTextBox.Text.Length))
@@ -325,31 +327,30 @@ public partial class SignalSettings
                                     content.SignalValueTextBox.Text = SignalValueTextBox.Text;
                                     item.Value = ConvertValue(Item, item);
                                     item.RaiseItemUpdated();
+                                }
+                            }
+                        }
+                    }
+                }
 
-                                    // For each such sibling, inputs with the same ID inside every
-                                    // function object on this canvas also receive the text and the
-                                    // unconverted value.
-                                    if (parentCanvas.Children.OfType<UIFunctionObject>().Any())
+                // Inputs with the same ID inside every function object on this canvas also
+                // receive the text and the unconverted value.
+                if (parentCanvas.Children.OfType<UIFunctionObject>().Any())
+                {
+                    foreach (var functionObject in parentCanvas.Children.OfType<UIFunctionObject>())
+                    {
+                        foreach (var fItem in functionObject.DesignerCanvas.Children.OfType<UIInput>().Where(i => i.ID.Equals(Item.ID)))
+                        {
+                            if (fItem.Template.FindName("PART_SignalSettings", fItem) is ContentControl eSignalSettingsElement)
+                            {
+                                if (VisualTreeHelper.GetChild(eSignalSettingsElement, 0) is
+                                    ContentPresenter eSignalSettingsPresenter)
+                                {
+                                    if (eSignalSettingsPresenter.Content is SignalSettings eContent)
                                     {
-                                        foreach (var functionObject in parentCanvas.Children.OfType<UIFunctionObject>())
-                                        {
-                                            foreach (var fItem in functionObject.DesignerCanvas.Children.OfType<UIInput>().Where(i => i.ID.Equals(Item.ID)))
-                                            {
-                                                if (fItem.Template.FindName("PART_SignalSettings", fItem) is ContentControl eSignalSettingsElement)
-                                                {
-                                                    if (VisualTreeHelper.GetChild(eSignalSettingsElement, 0) is
-                                                        ContentPresenter eSignalSettingsPresenter)
-                                                    {
-                                                        if (eSignalSettingsPresenter.Content is SignalSettings eContent)
-                                                        {
-                                                            eContent.SignalValueTextBox.Text = SignalValueTextBox.Text;
-                                                            fItem.Value = Item.Value;
-                                                            fItem.RaiseItemUpdated();
-                                                        }
-                                                    }
-                                                }
-                                            }
-                                        }
+                                        eContent.SignalValueTextBox.Text = SignalValueTextBox.Text;
+                                        fItem.Value = Item.Value;
+                                        fItem.RaiseItemUpdated();
                                     }
                                 }
                             }
