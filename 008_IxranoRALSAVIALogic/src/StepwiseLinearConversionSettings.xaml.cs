@@ -73,6 +73,7 @@ namespace Ixrano.RALSAVIA.Logic
         /// clear the grid selection that the move needs.
         /// </summary>
         private bool _buttonClicked;
+        private bool _restoringSelection;
 
         public event PropertyChangedEventHandler PropertyChanged;
 
@@ -231,6 +232,7 @@ namespace Ixrano.RALSAVIA.Logic
                 // their values are set.
                 Dispatcher.BeginInvoke(DispatcherPriority.ContextIdle, new Action(() =>
                 {
+                    _restoringSelection = true;
                     if (Item.InputUnit != null)
                     {
 
@@ -272,6 +274,7 @@ namespace Ixrano.RALSAVIA.Logic
                             this.UpdateOutputPresentations();
                         }
                     }
+                    _restoringSelection = false;
                 }));
             }
         }
@@ -599,6 +602,10 @@ namespace Ixrano.RALSAVIA.Logic
         /// </summary>
         private void ValueDataGrid_OnCellEditEnding(object sender, DataGridCellEditEndingEventArgs e)
         {
+            if (e.EditAction == DataGridEditAction.Cancel)
+            {
+                return;
+            }
             TextBox textBox = e.EditingElement as TextBox;
             var index = e.Row.GetIndex();
             int holder;
@@ -979,6 +986,11 @@ namespace Ixrano.RALSAVIA.Logic
             UpdateOutputPresentations();
             CreateChartControl();
 
+            if (_restoringSelection)
+            {
+                return;
+            }
+
             this.Project.HasUnsavedChanges = true;
             this.Project.ValidateProject();
             this.ParentCanvas.SchemaChanged(Operation.Update, this.Item);
@@ -986,8 +998,7 @@ namespace Ixrano.RALSAVIA.Logic
 
         /// <summary>
         /// The check runs before the add, so the table stops at 33 rows: at 32 a row is added, at
-        /// 33 it is refused. The new zero row is written to DataPoints, but OnValueChanged is not
-        /// called.
+        /// 33 it is refused. The new zero row is written to DataPoints, then OnValueChanged runs.
         /// </summary>
         private void AddRowButton_OnClick(object sender, RoutedEventArgs e)
         {
@@ -998,6 +1009,7 @@ namespace Ixrano.RALSAVIA.Logic
             this.Values.Add(new StepwiseLinearConversionValue { XValue = 0, YValue = 0 });
             this.RefreshValues();
             this.UpdateButtons();
+            OnValueChanged();
         }
 
         /// <summary>
@@ -1099,6 +1111,7 @@ namespace Ixrano.RALSAVIA.Logic
         /// </summary>
         private void MoveUpButton_OnClick(object sender, RoutedEventArgs e)
         {
+            _buttonClicked = false;
             if(GridTable.SelectedIndex <= 0)
             {
                 return;
@@ -1119,6 +1132,7 @@ namespace Ixrano.RALSAVIA.Logic
 
         private void MoveDownButton_OnClick(object sender, RoutedEventArgs e)
         {
+            _buttonClicked = false;
             // With no selection SelectedIndex is -1, which passes this check but fails the
             // single-selection check below, so nothing moves.
             if (GridTable.SelectedIndex >= GridTable.Items.Count - 1)
