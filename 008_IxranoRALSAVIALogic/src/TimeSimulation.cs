@@ -150,8 +150,8 @@ namespace Ixrano.RALSAVIA.Logic
 			// Each calculation starts from a reset state plus presets and constants, so repeated
 			// calls give the same timeline for the same inputs.
 			InitializeState(State);
-			// Never changed below, so the maximum-time cutoff applies in every run.
-			var infiniteSimulation = true;
+			// The maximum-time cutoff applies only when a maximum is needed or has been set.
+			var infiniteSimulation = NeedMaxSimulationTime || MaxSimulationTimeInSeconds > 0;
 
 			// Ticks count milliseconds, matching the TimeSpan.FromMilliseconds calls below; for
 			// example, 5 seconds gives a cutoff at tick 5000.
