@@ -1005,7 +1005,7 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
 
       /// <summary>
       /// Escape is marked handled so it does not bubble further. Every key is forwarded, and keys
-      /// other than Escape and Return only clear IsLocked, leaving the TextBox in place.
+      /// other than Escape and Return change nothing, leaving the TextBox in place.
       /// </summary>
       private void TbKeyDown(object sender, KeyEventArgs e)
       {
@@ -1033,7 +1033,7 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
       {
          if (Mouse.LeftButton == MouseButtonState.Pressed)
          {
-            SimulateKeyDown(Content, Key.Return);
+            SimulateKeyDown(sender, Key.Return);
          }
          else
          {
@@ -1092,7 +1092,10 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
          {
             descriptionTextBlock.FontWeight = FontWeights.Bold;
          }
-         IsLocked = false;
+         if (key == Key.Escape || key == Key.Return)
+         {
+            IsLocked = false;
+         }
       }
 
       /// <summary>
