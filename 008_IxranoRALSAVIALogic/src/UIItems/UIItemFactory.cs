@@ -545,6 +545,8 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
                     return new UIPulseGenerator(uiPulseGenerator);
                 case UIPushButton uiPushButton:
                     return new UIPushButton(uiPushButton);
+                case UIBooleanSwitch uiBooleanSwitch:
+                    return new UIBooleanSwitch(uiBooleanSwitch);
             }
 
 
