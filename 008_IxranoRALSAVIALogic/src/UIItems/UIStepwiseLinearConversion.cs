@@ -263,12 +263,12 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
                 // Backing fields are written directly, so nothing is pushed back to the language
                 // item; index 0 of each connector list must exist.
                 _inputUnit = (Unit)slcOperator.InputConnectors[0].Unit;
-                // Here the unit's Name is shown, not the UnitManager presentation name that the
-                // setters use; a null unit shows ?.
-                InputUnitPresentation = _inputUnit?.Name ?? "?";
+                // The UnitManager presentation name is shown, as in the setters; a null unit
+                // shows ?.
+                InputUnitPresentation = (_inputUnit != null ? UnitManager.GetPresentationName(_inputUnit) : null) ?? "?";
 
                 _outputUnit = (Unit)slcOperator.OutputConnectors[0].Unit;
-                OutputUnitPresentation = _outputUnit?.Name ?? "?";
+                OutputUnitPresentation = (_outputUnit != null ? UnitManager.GetPresentationName(_outputUnit) : null) ?? "?";
 
                 // ToList builds a new list, so this field does not share a list object with the
                 // item's data points.
