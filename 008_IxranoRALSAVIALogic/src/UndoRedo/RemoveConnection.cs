@@ -69,8 +69,8 @@ namespace Ixrano.RALSAVIA.Logic.UndoRedo
                 _connection.Source.IsConnected = false;
                 _connection.Target.IsConnected = false;
                 // Both ends are reported, so each parent item receives its own SchemaChanged call.
-                _designerCanvas.SchemaChanged(Interface.Operation.Connect, _connection.Source.ParentUiItem);
-                _designerCanvas.SchemaChanged(Interface.Operation.Connect, _connection.Target.ParentUiItem);
+                _designerCanvas.SchemaChanged(Interface.Operation.Disconnect, _connection.Source.ParentUiItem);
+                _designerCanvas.SchemaChanged(Interface.Operation.Disconnect, _connection.Target.ParentUiItem);
             }
         }
 
