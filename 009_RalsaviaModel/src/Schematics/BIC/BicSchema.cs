@@ -68,7 +68,7 @@ namespace Ralsavia.Model.Schematics.BIC
         {
             foreach (ISchematic item in Schematics)
             {
-                if (item is IFunctionObject func)
+                if (item is IFunctionObject func && func.Schema != null)
                 {
                     foreach (T elem in func.Schema.GetDeepSchematics<T>())
                     {
