@@ -76,6 +76,11 @@ namespace Ralsavia.Model.Schematics.Design
                 throw new Exception($"Unknown connector type: {typeToRemove}");
             }
 
+            if (!groupTemplate.CanAddConnectors)
+            {
+                throw new Exception($"Connector group {typeToRemove} not editable");
+            }
+
             if (this.InputConnectors.Length <= groupTemplate.MinCount)
             {
                 throw new Exception("Minimum connector count already reached");
