@@ -28,12 +28,17 @@ namespace Ralsavia.Model.Simulation.Algorithms
     {
       var connectionsBySource = schema.GetDeepSchematics<IConnection>().GroupBy(x => (Node)x.SourceNode).ToDictionary(x => x.Key, x => x.ToList());
       var todo = new HashQueue<Node>(connectionsBySource.Keys.Where(IsSource));
+      var stalled = 0;
       while (todo.Count > 0)
       {
         var node = todo.Dequeue();
         var order = Visit(node);
+        stalled = order == VisitOrder.None ? stalled + 1 : 0;
         if (order == VisitOrder.None && !IsVisited(node))
-          todo.Enqueue(node);
+        {
+          if (stalled <= todo.Count)
+            todo.Enqueue(node);
+        }
         else
           _visitOrder.Enqueue(new VisitInfo(node, order));
         if (connectionsBySource.ContainsKey(node))
@@ -49,7 +54,7 @@ namespace Ralsavia.Model.Simulation.Algorithms
                   _signals.Add(bridge.OppositeConnector);
                 else
                 {
-                  foreach (var otherConn in connectionsBySource[func])
+                  foreach (var otherConn in connectionsBySource.TryGetValue(func, out var funcConns) ? funcConns : new List<IConnection>())
                   {
                     if (otherConn.Source is IBridgeConnector otherBridge
                         && connection.Target.Equals(otherBridge.OppositeConnector))
