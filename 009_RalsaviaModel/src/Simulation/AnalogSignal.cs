@@ -119,7 +119,7 @@ namespace Ralsavia.Model.Simulation
             if (s1 is null && s2 is null) return false;
             if (s1 is null || s2 is null) return true;
 
-            return s1.Value != (Measure)s2;
+            return (Measure)s1 != (Measure)s2;
         }
     }
 }
