@@ -172,7 +172,7 @@ namespace Ralsavia.Model.Simulation
             var inputConnectors = gate.GetInputConnectors(ConnectorUsage.Implied);
             return inputConnectors[0].SignalType switch
             {
-                SignalType.Analogue =>
+                SignalType.Analogue or SignalType.Instrument or SignalType.Potentiometer =>
                     new AnalogBranch(gate.UniqueId, gate.Parent.UniqueId, this.TargetWorkspace),
                 SignalType.Digital =>
                     new DigitalBranch(gate.UniqueId, gate.Parent.UniqueId, this.TargetWorkspace),
@@ -186,7 +186,7 @@ namespace Ralsavia.Model.Simulation
             var inputConnectors = gate.GetInputConnectors(ConnectorUsage.Implied);
             return inputConnectors[0].SignalType switch
             {
-                SignalType.Analogue =>
+                SignalType.Analogue or SignalType.Instrument or SignalType.Potentiometer =>
                     new AnalogDelay(gate.UniqueId, gate.Parent.UniqueId, gate.StateId, gate.Unit, this.TargetWorkspace),
                 SignalType.Digital =>
                     new DigitalDelay(gate.UniqueId, gate.Parent.UniqueId, gate.StateId, this.TargetWorkspace),
@@ -200,7 +200,7 @@ namespace Ralsavia.Model.Simulation
             var inputConnectors = gate.GetInputConnectors(ConnectorUsage.Implied);
             return inputConnectors[0].SignalType switch
             {
-                SignalType.Analogue =>
+                SignalType.Analogue or SignalType.Instrument or SignalType.Potentiometer =>
                     new AnalogSampleAndHold(gate.UniqueId, gate.Parent.UniqueId, gate.StateId, gate.Unit, this.TargetWorkspace),
                 SignalType.Digital =>
                     new DigitalSampleAndHold(gate.UniqueId, gate.Parent.UniqueId, gate.StateId, this.TargetWorkspace),
@@ -214,7 +214,7 @@ namespace Ralsavia.Model.Simulation
             IConnector[] inputConnectors = gate.GetInputConnectors(ConnectorUsage.Implied).Union(gate.GetInputConnectors(ConnectorUsage.Default)).ToArray();
             return inputConnectors[0].SignalType switch
             {
-                SignalType.Analogue =>
+                SignalType.Analogue or SignalType.Instrument or SignalType.Potentiometer =>
                     new AnalogSwitch(gate.UniqueId, gate.Parent.UniqueId, (gate as ISelection)?.Points, this.TargetWorkspace),
                 SignalType.Digital =>
                     new DigitalSwitch(gate.UniqueId, gate.Parent.UniqueId, (gate as ISelection)?.Points, this.TargetWorkspace),
