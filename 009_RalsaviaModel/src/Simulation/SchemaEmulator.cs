@@ -5,6 +5,7 @@ using Ixrano.Units;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -39,7 +40,7 @@ namespace Ralsavia.Model.Simulation
         {
             Dispose(true);
         } 
-        protected virtual async void Dispose(bool disposing)
+        protected virtual void Dispose(bool disposing)
         {
             if (disposing)
             {
@@ -49,7 +50,7 @@ namespace Ralsavia.Model.Simulation
                     _source.Cancel();
                     if (_timer != null)
                     {
-                        await _timer;
+                        _timer.Wait();
                     }
                 }
             }
@@ -196,9 +197,13 @@ namespace Ralsavia.Model.Simulation
                     Task.Delay(_period).Wait(_source.Token);
                 }
             }
-            catch (Exception)
+            catch (OperationCanceledException)
             {
                 //Just close off
+            }
+            catch (Exception ex)
+            {
+                Trace.TraceError("Simulation loop stopped: " + ex);
             }
         }
         #endregion
