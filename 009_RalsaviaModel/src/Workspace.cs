@@ -70,7 +70,7 @@ namespace Ralsavia.Model
         {
             foreach (var schematic in schema.Schematics)
             {
-                _schematics.Remove(schematic.UniqueId);
+                RemoveSchematic(schematic);
             }
         }
 
