@@ -83,10 +83,28 @@ namespace Ralsavia.Model.Workspaces.Simulation
           var newList = new List<Guid>();
           newList.AddRange(listToAdd);
           newList.AddRange(currentList);
-          foreach (var c in combination)
-            BreakChain(recommendationsChain, recommendations, c, newList);
+          BreakCombination(recommendationsChain, recommendations, combination, 0, newList);
         }
       }
+    }
+
+    private void BreakCombination(List<(List<Guid> chain, List<Guid> previousElementsInChain, int id)> recommendationsChain, List<List<Guid>> recommendations, List<List<Guid>> combination, int index, List<Guid> listToAdd)
+    {
+      if (index == combination.Count)
+      {
+        if (!recommendations.Any(
+          r => r.All(listToAdd.Contains)
+          && r.Count == listToAdd.Count)
+        )
+        {
+          recommendations.Add(listToAdd);
+        }
+        return;
+      }
+      var partialRecommendations = new List<List<Guid>>();
+      BreakChain(recommendationsChain, partialRecommendations, combination[index], new List<Guid>(listToAdd));
+      foreach (var partial in partialRecommendations)
+        BreakCombination(recommendationsChain, recommendations, combination, index + 1, partial);
     }
 
     private List<List<List<Guid>>> GetAllCombinations(List<(List<Guid>, int)> lists)
