@@ -20,6 +20,7 @@ namespace Ixrano.RALSAVIA.PresentationFramework
          get { return _values; }
          set
          {
+            if (_values != null) _values.CollectionChanged -= _values_CollectionChanged;
             _values = value;
             _values.CollectionChanged += _values_CollectionChanged;
             if (_values.Count > 0)
@@ -67,7 +68,7 @@ namespace Ixrano.RALSAVIA.PresentationFramework
       {
          get { return type; }
          set 
-         { if (Type != ChartViewer.ChartType.ClusteredColumns || Type != ChartViewer.ChartType.StackedColumns)
+         { if (value != ChartViewer.ChartType.ClusteredColumns && value != ChartViewer.ChartType.StackedColumns)
             {
                scaledLine = new System.Windows.Shapes.Polyline();
                scaledLine.StrokeThickness = 2;
@@ -245,7 +246,7 @@ namespace Ixrano.RALSAVIA.PresentationFramework
                         Ellipse dot = new Ellipse();
                         dot.Width = scaledLine.StrokeThickness * valueSize;
                         dot.Height = dot.Width;
-                        dot.Fill = brushList[0];
+                        dot.Fill = BrushList[0];
                         dot.ToolTip = BarValue[0].ToString();
                         parent.Children.Add(dot);
                         Canvas.SetLeft(dot, point.X - dot.Width / 2);
@@ -423,7 +424,7 @@ namespace Ixrano.RALSAVIA.PresentationFramework
                      }
                      stapel.Height = height;
 
-                     stapel.Fill = BrushList[i];
+                     stapel.Fill = BrushList[i % BrushList.Count];
                      stapel.ToolTip = value;
                      if (Type == ChartViewer.ChartType.ClusteredColumns && BarValue.Count > 1)
                      {
@@ -481,7 +482,7 @@ namespace Ixrano.RALSAVIA.PresentationFramework
                previousConfig.ChartSize = conf.ChartSize;
                previousConfig.PixelsInStepX = conf.PixelsInStepX;
                previousConfig.PixelsInStepY = conf.PixelsInStepY;
-               if (scaledLine.IsVisible == false)
+               if (scaledLine.Parent == null)
                {
                   parent.Children.Add(scaledLine);
                }
