@@ -1225,7 +1225,7 @@ namespace Ixrano.RALSAVIA.PresentationFramework
             {
                 useUniqueDataSeriesColor = value;
 
-                if (value)
+                if (value && this.ChartData != null)
                 {
                     setUniqueDataColorForSeries();
                 }
@@ -1628,6 +1628,7 @@ namespace Ixrano.RALSAVIA.PresentationFramework
                     {
                         if (!serie.visibilityCondition.IsVisible)
                         {
+                            serie.visibilityCondition.Click -= new RoutedEventHandler(visibilityCondition_Click);
                             serie.visibilityCondition.Click += new RoutedEventHandler(visibilityCondition_Click);
                         }
                         this.rightCanvas.Children.Add(serie.visibilityCondition);
@@ -1875,7 +1876,7 @@ namespace Ixrano.RALSAVIA.PresentationFramework
                 ChartSerie serie = i.Current;
                 if (serie.Values != null && serie.Values.Count > 0 && serie.Values[0] != null)
                 {
-                    if (serie.Values[0].Count > numberOfSamples)
+                    if (serie.Values.Count > numberOfSamples)
                     {
                         numberOfSamples = serie.Values.Count;
                     }
