@@ -968,10 +968,9 @@ namespace Ixrano.RALSAVIA.PresentationFramework
         /// <param name="color">The color</param>
         public void SetTextBackgroundColor(Brush color)
         {
-            // The window background takes the given brush, while the document viewer always gets
-            // light gray whatever brush is passed.
+            // The window background and the document viewer both take the given brush.
             this.Background = color;
-            this.richTextBox.Background = Brushes.LightGray;
+            this.richTextBox.Background = color;
         }
 
         /// <summary>
