@@ -32,6 +32,7 @@ namespace Ixrano.RALSAVIA.Resource.PhysicalQuantity
         {
             Id = (int)plc.GetAttribute("ID").ToLong().GetValueOrDefault();
             Name = plc.GetAttribute("Name").ToString();
+            NamePresentation = plc.GetAttribute("NamePresentation")?.ToString() ?? Name;
             Units = plc.Children
                 .Where(p => p.Type == "Unit")
                 .Select(x => new RalsaviaUnit(x, physicalQuantities, this))
