@@ -287,8 +287,10 @@ namespace Ixrano.RALSAVIA.Serialize.LogicDiagramEnvelope.Version2
                 double left = double.Parse(Utils.GetMandatoryXmlElementValue(customText, nameof(Infrastructure.Serialize.Project.Model.Interface.ISCustomCanvasText.Left)), CultureInfo.InvariantCulture);
                 double top = double.Parse(Utils.GetMandatoryXmlElementValue(customText, nameof(Infrastructure.Serialize.Project.Model.Interface.ISCustomCanvasText.Top)), CultureInfo.InvariantCulture);
                 string connectedItemId = Utils.GetOptionalXmlElementValue(customText, "ConnectedItemID");
-                double itemLeft = double.Parse(Utils.GetOptionalXmlElementValue(customText, "ItemLeft"), CultureInfo.InvariantCulture);
-                double itemTop = double.Parse(Utils.GetOptionalXmlElementValue(customText, "ItemTop"), CultureInfo.InvariantCulture);
+                string itemLeftValue = Utils.GetOptionalXmlElementValue(customText, "ItemLeft");
+                string itemTopValue = Utils.GetOptionalXmlElementValue(customText, "ItemTop");
+                double itemLeft = string.IsNullOrEmpty(itemLeftValue) ? default(double) : double.Parse(itemLeftValue, CultureInfo.InvariantCulture);
+                double itemTop = string.IsNullOrEmpty(itemTopValue) ? default(double) : double.Parse(itemTopValue, CultureInfo.InvariantCulture);
 
                 var customCanvasText = new Infrastructure.Serialize.Project.Model.Interface.CustomCanvasText(text, left, top, connectedItemId, itemLeft, itemTop);
                 customTexts.Add(customCanvasText);
