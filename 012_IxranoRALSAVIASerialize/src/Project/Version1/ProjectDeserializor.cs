@@ -394,8 +394,10 @@ namespace Ixrano.RALSAVIA.Serialize.Project.Version1
                 double left = double.Parse(Utils.GetMandatoryXmlElementValue(customCanvasText, "Left"), CultureInfo.InvariantCulture);
                 double top = double.Parse(Utils.GetMandatoryXmlElementValue(customCanvasText, "Top"), CultureInfo.InvariantCulture);
                 string connectedItemId = Utils.GetOptionalXmlElementValue(customCanvasText, "ConnectedItemID");
-                double itemLeft = double.Parse(Utils.GetOptionalXmlElementValue(customCanvasText, "ItemLeft"), CultureInfo.InvariantCulture);
-                double itemTop = double.Parse(Utils.GetOptionalXmlElementValue(customCanvasText, "ItemTop"), CultureInfo.InvariantCulture);
+                string itemLeftValue = Utils.GetOptionalXmlElementValue(customCanvasText, "ItemLeft");
+                string itemTopValue = Utils.GetOptionalXmlElementValue(customCanvasText, "ItemTop");
+                double itemLeft = string.IsNullOrEmpty(itemLeftValue) ? default(double) : double.Parse(itemLeftValue, CultureInfo.InvariantCulture);
+                double itemTop = string.IsNullOrEmpty(itemTopValue) ? default(double) : double.Parse(itemTopValue, CultureInfo.InvariantCulture);
 
                 CustomCanvasText serializeCustomCanvasText = new CustomCanvasText(customText, left, top, connectedItemId, itemLeft, itemTop);
                 customCanvasTextList.Add(serializeCustomCanvasText);
