@@ -132,7 +132,15 @@ namespace CustomLanguagesInstaller
             var readerSettings = new XmlReaderSettings();
             readerSettings.ValidationType = ValidationType.Schema;
             ValidationEventHandler eventHandler = new ValidationEventHandler(ValidationEventHandler);
-            doc.Schemas.Add("", reader);
+            try
+            {
+                doc.Schemas.Add("", reader);
+            }
+            finally
+            {
+                reader.Close();
+                xmlSchemaStream.Dispose();
+            }
             doc.Load(cultureAndRegionFile);
             doc.Validate(eventHandler);
 
@@ -143,11 +151,12 @@ namespace CustomLanguagesInstaller
 
         static private int LogError(int errorCode, string refInfo, string message, Exception exception)
         {
+            message = string.Format(message, refInfo);
             if(useVerboseLog && exception != null)
             {
                 message = message + "\n" + exception.Message;
             }
-            Console.WriteLine(message, refInfo);
+            Console.WriteLine(message);
 
             return errorCode;
         }
@@ -202,7 +211,7 @@ namespace CustomLanguagesInstaller
 
                 // 4. Generate supplemental culture
                 var builder = new CultureAndRegionInfoBuilder((string)cultureCode.Value, CultureAndRegionModifiers.None);
-                var baseCulture = new RegionInfo((string)basedOnName.Value);
+                var baseCulture = new RegionInfo(CultureInfo.CreateSpecificCulture(foundInstalledCultureFor_basedOnCulture.Name).Name);
                 builder.LoadDataFromCultureInfo(foundInstalledCultureFor_basedOnCulture);
                 builder.LoadDataFromRegionInfo(baseCulture);
                 builder.Parent = foundInstalledCultureFor_basedOnCulture;                
