@@ -26,7 +26,16 @@ namespace Ixrano.Taldanex.ConditionFramework
             _subscriptionHandler = SubscriptionHandler.Instance;
         }
 
-        public static ConditionFactory Instance => _instance ?? (_instance = new ConditionFactory());
+        public static ConditionFactory Instance
+        {
+            get
+            {
+                lock (CriticalSectionLock)
+                {
+                    return _instance ?? (_instance = new ConditionFactory());
+                }
+            }
+        }
 
         public ILogHandler LogHandler { private get; set; }
 
@@ -125,7 +134,10 @@ namespace Ixrano.Taldanex.ConditionFramework
                 foreach (var variableSupplier in _supplierRegistry[type])
                 {
                     foundVariable = variableSupplier.GetVariable(type, name);
-                    break;
+                    if (foundVariable != null)
+                    {
+                        break;
+                    }
                 }
             }
 
