@@ -94,7 +94,12 @@ namespace Ixrano.Taldanex.ConditionFramework.Evaluation
             
             lock (_lockObject)
             {
-                if (ConditionChanged(condition, newResult) || !successful)
+                if (!successful)
+                {
+                    _conditionsPreviousAnswer.Remove(condition);
+                }
+
+                if (!successful || ConditionChanged(condition, newResult))
                 {
                     try
                     {
