@@ -6,7 +6,7 @@ namespace Ixrano.Taldanex.ConditionFramework.Nodes
     {
         private readonly bool _value;
 
-        public ConstantBoolNode(bool value) : base(NodeType.String)
+        public ConstantBoolNode(bool value) : base(NodeType.Bool)
         {
             _value = value;
         }
