@@ -182,7 +182,9 @@ namespace Ixrano.Taldanex.ConditionFramework.Nodes
                     if (variable != null)
                     {
                         var isNumericVariable = (IVariableDataType) variable;
-                        if (isNumericVariable.DataType == Infrastructure.IGDT.DataType.String)
+                        if (isNumericVariable.DataType == Infrastructure.IGDT.DataType.String ||
+                            isNumericVariable.DataType == Infrastructure.IGDT.DataType.Float ||
+                            isNumericVariable.DataType == Infrastructure.IGDT.DataType.Int)
                         {
                             valString = variable.GetValue();
                         }
