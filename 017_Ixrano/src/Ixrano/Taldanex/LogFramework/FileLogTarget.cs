@@ -152,7 +152,8 @@ namespace Ixrano.Taldanex.LogFramework
 				{
 					Directory.CreateDirectory(fileName);
 				}
-				_stream = new StreamWriter(fileInfo.FullName, append, Encoding.ASCII) {AutoFlush = true};
+				_stream?.Close();
+				_stream = new StreamWriter(fileInfo.FullName, append, new UTF8Encoding(false)) {AutoFlush = true};
 			}
 			catch
 			{
