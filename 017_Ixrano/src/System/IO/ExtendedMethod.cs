@@ -6,7 +6,7 @@ namespace System.IO
 	{
 		public static void Rename(this FileInfo fileInfo, string newName)
 		{
-			fileInfo.MoveTo(newName);
+			fileInfo.MoveTo(Path.Combine(fileInfo.DirectoryName, newName));
 		}
 	}
 }
