@@ -142,7 +142,7 @@ namespace Ixrano.Taldanex.MVVMFramework.Converters
                 throw new ArgumentNullException("html");
             }
 
-            if (!Dispatcher.CurrentDispatcher.CheckAccess())
+            if (Application.Current != null && !Application.Current.Dispatcher.CheckAccess())
             {
                 throw new NotSupportedException("Conversion has to be called on GUI thread. Otherwise images cannot be instantiated for example.");
             }
@@ -348,7 +348,9 @@ namespace Ixrano.Taldanex.MVVMFramework.Converters
                     $"Expected content to be of Block type and not a document. Returning contents of document instead");
                 var doc = loaded as FlowDocument;
                 var oneHolyNewBlock = new Section();
-                oneHolyNewBlock.Blocks.AddRange(doc.Blocks);
+                var blocks = new List<Block>(doc.Blocks);
+                doc.Blocks.Clear();
+                oneHolyNewBlock.Blocks.AddRange(blocks);
                 returnValue = oneHolyNewBlock;
             }
 
