@@ -58,7 +58,10 @@ namespace Ixrano.Taldanex.MVVMFramework.Converters.System.Windows.Controls
                 };
 
                 FrameworkContentElement document;
-                Html2FlowdocumentConverter.TryParseHtml(html, isCompleteDocument, Html2FlowdocumentConverter.ExpectedContentType.Document, out document, settings);
+                if (!Html2FlowdocumentConverter.TryParseHtml(html, isCompleteDocument, Html2FlowdocumentConverter.ExpectedContentType.Document, out document, settings))
+                {
+                    return false;
+                }
 
                 ReflectionHelpers.SetContent(reader, document);
 
