@@ -95,6 +95,8 @@ namespace System.Windows.Controls.SDP3Extensions
         if ((bool)e.NewValue)
         {
           dependencyPropertyDescriptor.AddValueChanged(listView, ListViewItemsSourceValueChanged);
+          listView.Loaded += ListViewLoaded;
+          listView.Unloaded += ListViewUnloaded;
           var listViewState = new ListViewState(listView);
           // Sources that are not observable, such as arrays or plain lists, get no subscription.
           // For them only a replacement of ItemsSource triggers a resize.
@@ -110,6 +112,8 @@ namespace System.Windows.Controls.SDP3Extensions
         else
         {
           dependencyPropertyDescriptor.RemoveValueChanged(listView, ListViewItemsSourceValueChanged);
+          listView.Loaded -= ListViewLoaded;
+          listView.Unloaded -= ListViewUnloaded;
           // Only the first entry found for this list view is unsubscribed. The sweep below then
           // removes every entry for it and every entry whose list view was collected.
           var listViewState = _listViewStates.Where(lvs => listView == lvs.ListView).FirstOrDefault();
@@ -130,6 +134,21 @@ namespace System.Windows.Controls.SDP3Extensions
           }
         }
       }
+    }
+
+    private static void ListViewLoaded(object sender, RoutedEventArgs e)
+    {
+      var listView = (ListView)sender;
+      var dependencyPropertyDescriptor = System.ComponentModel.DependencyPropertyDescriptor.FromProperty(ItemsControl.ItemsSourceProperty, typeof(ListView));
+      dependencyPropertyDescriptor.RemoveValueChanged(listView, ListViewItemsSourceValueChanged);
+      dependencyPropertyDescriptor.AddValueChanged(listView, ListViewItemsSourceValueChanged);
+      ListViewItemsSourceValueChanged(listView, EventArgs.Empty);
+    }
+
+    private static void ListViewUnloaded(object sender, RoutedEventArgs e)
+    {
+      var dependencyPropertyDescriptor = System.ComponentModel.DependencyPropertyDescriptor.FromProperty(ItemsControl.ItemsSourceProperty, typeof(ListView));
+      dependencyPropertyDescriptor.RemoveValueChanged((ListView)sender, ListViewItemsSourceValueChanged);
     }
 
     /// <summary>
