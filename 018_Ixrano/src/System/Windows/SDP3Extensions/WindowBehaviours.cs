@@ -216,7 +216,7 @@ namespace System.Windows.SDP3Extensions
           return;
         // Marking the key handled stops Space from reaching the controls of the window being
         // closed.
-        if (_allowedAbortKeys.Contains(e.Key))
+        if (_allowedAbortKeys.Contains(e.Key) && GetCanForceCloseWithPanicKey(w))
         {
           w.ForceClose();
           e.Handled = true;
@@ -268,22 +268,28 @@ namespace System.Windows.SDP3Extensions
       if (window == null)
         return;
       var action = dependencyPropertyChangedEventArgs.NewValue as Action;
+      window.PreviewKeyDown -= OnPanicPreviewKeyDown;
       if (action == null)
         return;
-      // Each non-null value adds its own lambda handler, which cannot be unsubscribed. Setting two
-      // actions in turn therefore makes Space run both. The key is not marked handled, so Space
-      // still reaches the focused control.
-      window.PreviewKeyDown += (sender, args) =>
+      // One shared handler per window runs the current action, so Space runs only the latest
+      // value. The key is not marked handled, so Space still reaches the focused control.
+      window.PreviewKeyDown += OnPanicPreviewKeyDown;
+    }
+
+    private static void OnPanicPreviewKeyDown(object sender, KeyEventArgs args)
+    {
+      var window = sender as Window;
+      if (window == null)
+        return;
+      List<Key> allowedAbortKeys = new List<Key>()
+          {
+              Key.Space
+          };
+      var action = GetActionToBeCalledOnPanic(window);
+      if (action != null && allowedAbortKeys.Contains(args.Key))
       {
-        List<Key> allowedAbortKeys = new List<Key>()
-            {
-                Key.Space
-            };
-        if (allowedAbortKeys.Contains(args.Key))
-        {
-          action();
-        }
-      };
+        action();
+      }
     }
 
     #endregion
