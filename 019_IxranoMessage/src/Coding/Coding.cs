@@ -101,11 +101,50 @@ namespace Ixrano.Message.Coding
                     scaling.ByteOrder);
                 var internalValue = CodedToInternalValueConverter.Convert(codedValueFromMessage, parameter.Length, scaling);
                 InternalToPhysicalValueConverter.Convert(internalValue, scaling);
+
+                var codedValueRead = InternalToCodedValueConverter.Convert(internalValue, parameter.Length, scaling.Encoding, scaling.ByteOrder);
+                System.Collections.BitArray codedValueExpected;
+
+                switch (parameter.ConstantType)
+                {
+                    case ConstantType.Internal:
+                        codedValueExpected = InternalToCodedValueConverter.Convert(parameter.Value, parameter.Length, scaling.Encoding, scaling.ByteOrder);
+                        break;
+                    case ConstantType.Physical:
+                        var expectedInternalValue = PhysicalToInternalValueConverter.Convert(parameter.Value, scaling);
+                        codedValueExpected = InternalToCodedValueConverter.Convert(expectedInternalValue, parameter.Length, scaling.Encoding, scaling.ByteOrder);
+                        break;
+                    default:
+                        throw new Exception($"Could not decode parameter constant with constant type: {parameter.ConstantType}");
+                }
+
+                if (!AreBitsEqual(codedValueRead, codedValueExpected))
+                {
+                    throw new Exception("The constant read from the message does not match the constant of the message definition.");
+                }
             }
             catch (Exception e)
             {
                 throw new DecodeException(parameter, bytePositionBehindPreviousParameter, e);
             }
+        }
+
+        private static bool AreBitsEqual(System.Collections.BitArray first, System.Collections.BitArray second)
+        {
+            if (first.Length != second.Length)
+            {
+                return false;
+            }
+
+            for (var i = 0; i < first.Length; i++)
+            {
+                if (first[i] != second[i])
+                {
+                    return false;
+                }
+            }
+
+            return true;
         }
 
         private static PhysicalValue GetPhysicalValueFromMessage(
