@@ -27,6 +27,7 @@ namespace Ixrano.Taldanex.UpdateFramework.InstallAlgorithm
         public void Install(string downloadedFileFullPath, string installFileFullPath, Action<IInstallProgress> installProgress)
         {
             System.IO.Stream stream = null;
+            ZipFile zip = null;
             try
             {
                 if (!FileSystemCommunicator.FileExists(downloadedFileFullPath))
@@ -36,7 +37,7 @@ namespace Ixrano.Taldanex.UpdateFramework.InstallAlgorithm
 
                 stream = FileSystemCommunicator.ReadFile(downloadedFileFullPath);
 
-                var zip = ZipFile.Read(stream);
+                zip = ZipFile.Read(stream);
 
                 if (zip.Entries.Count == 0)
                 {
@@ -69,6 +70,7 @@ namespace Ixrano.Taldanex.UpdateFramework.InstallAlgorithm
             }
             finally
             {
+                zip?.Dispose();
                 stream?.Close(); // could be null if not downloaded
             }
         }
