@@ -69,7 +69,7 @@ namespace Ixrano.Taldanex.UpdateFramework.Update.Interpreter
         internal Structure GetStructure(string incrementPath)
         {
             using (FileStream strStructure = new FileStream(Path.Combine(incrementPath, @"Structure.struct"),
-                FileMode.Open))
+                FileMode.Open, FileAccess.Read))
             {
                 XmlSerializer structureSerializer = new XmlSerializer(typeof(Structure));
                 return (Structure)structureSerializer.Deserialize(strStructure);
