@@ -50,7 +50,6 @@ namespace Ixrano.Taldanex.UpdateFramework
                 if(FileSystem.FileExists(temporaryInstallPath))
                 {
                     FileSystem.DeleteDirectory(temporaryInstallPath);
-                    FileSystem.DeleteFile(downloadedFilePath);
                 }
 
                 InstallAlgorithm.Install(downloadedFilePath, temporaryInstallPath, installProgress);
