@@ -46,7 +46,7 @@ namespace Obvavia.LanguageModel.Operators
         protected AnalogueSwitchOperator(Schema parentSchema, AnalogueSwitchOperator switchOperator)
             : base(parentSchema, switchOperator)
         {
-            this.DataPoints = switchOperator.DataPoints;
+            this.DataPoints = switchOperator.DataPoints?.ToList();
         }
         #pragma warning restore IDE0051 // Remove unused private members
 
