@@ -41,5 +41,23 @@ namespace Obvavia.Tests
             lm.Database.RemoveInternalVariable(pump);
             Assert.DoesNotContain(lm.Database.GetAllInputs(), i => i.Name == pump.SignalName + "GET");
         }
+
+        [Fact]
+        public void InternalVariableDeclaredAfterAnInstrumentOutputIsFoundWhenDecompiling()
+        {
+            var lm = TestSchemas.Manager("BCI3");
+            var pump = new InternalVariable("Pump");
+            lm.Database.AddInternalVariable(pump);
+            var schema = lm.Bic.CreateAndAddSchema();
+            schema.Wire(schema.Input(lm, "BWE-EngineOilPressure"), schema.Output(lm, "BWE-MasterOut1"));
+            schema.Wire(schema.Input(lm, "BWE-EG1PTOEngaged"), schema.Output(lm, pump.SignalName + "SET"));
+            schema.Wire(schema.Input(lm, pump.SignalName + "GET"), schema.Output(lm, "BWE-ActivateEG1PTO"));
+            Assert.True(lm.VerifyBic());
+
+            var other = TestSchemas.Manager("BCI3");
+            other.DecompileBicProgram(new BicProgramFactory().CreateInstance(lm.CompileBic().CompleteBicProgram));
+            Assert.Equal(pump.Cid, other.Database.InternalVariables.Single().Cid);
+            Assert.Equal(TestSchemas.Describe(schema), TestSchemas.Describe(other.Bic.Schemas.Single()));
+        }
     }
 }
