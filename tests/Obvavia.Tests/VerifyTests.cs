@@ -106,5 +106,19 @@ namespace Obvavia.Tests
             Assert.Equal(add.InputConnectors[0].Unit, add.InputConnectors[1].Unit);
             Assert.Equal(add.InputConnectors[0].Unit, add.OutputConnectors[0].Unit);
         }
+
+        [Fact]
+        public void OnlyIdenticalResistancePinsWithDifferentRangesAreReported()
+        {
+            var lm = TestSchemas.Manager("BCI3");
+            var schema = lm.Bic.CreateAndAddSchema();
+            var other = schema.Input(lm, "BWE-MasterAnalogueInput1Resistance");
+            var low = schema.Input(lm, "BWE-MasterAnalogueInput2Resistance");
+            var high = schema.Input(lm, "BWE-MasterAnalogueInput2Resistance");
+            ((Obvavia.LanguageModel.Inputs.IResistanceInputPin)low).ResistanceRange = Obvavia.LanguageModel.Inputs.ResistanceRange.Low;
+            lm.VerifyBic();
+            bool Reported(IItem pin) => pin.Errors.Any(e => e.ErrorCode == (uint)CommonBicLanguageErrorCodes.DifferentResistanceMeasurement);
+            Assert.Equal(new[] { false, true, true }, new[] { other, low, high }.Select(Reported));
+        }
     }
 }
