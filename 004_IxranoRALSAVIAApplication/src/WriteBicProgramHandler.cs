@@ -261,6 +261,7 @@ namespace Ixrano.RALSAVIA.Application
         {
             // Write BIC program to ECU
 
+            _writeToEcuSucceeded = false;
             if (fidsItems.Count > 0 || ReplaceFids)
             {
                 DiagnosticCommunicationDispatcher.WriteBicProgramFids(bicProgram.CompleteBicProgram, fidsItems, ReplaceFids);
