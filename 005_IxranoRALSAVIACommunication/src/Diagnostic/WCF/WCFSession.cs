@@ -2,7 +2,7 @@
  * Creates a duplex TCP (localhost) client to a local diagnostic service, exposing the channel as
  * CommunicationProxy and the callback object that receives service-to-client calls. The
  * constructor builds and opens the channel synchronously, logging warnings rather than throwing on
- * setup failures. Dispose or the finalizer later closes the channel once.
+ * setup failures. Dispose later closes the channel once, or the finalizer aborts it.
  */
 using System;
 using System.ServiceModel;
@@ -45,14 +45,14 @@ namespace Ixrano.RALSAVIA.Communication.Diagnostic.WCF
         }
 
         /// <summary>
-        /// The disposing flag is ignored; both paths close communication, and _disposed keeps it to
-        /// a single attempt.
+        /// Both paths release communication once, kept to a single attempt by _disposed; the
+        /// finalizer only aborts, so that thread never blocks on a close.
         /// </summary>
         private void Dispose(bool disposing)
         {
             if (!_disposed)
             {
-                CloseCommunication();
+                CloseCommunication(disposing);
                 _disposed = true;
             }
         }
@@ -107,13 +107,13 @@ namespace Ixrano.RALSAVIA.Communication.Diagnostic.WCF
             }
         }
 
-        private void CloseCommunication()
+        private void CloseCommunication(bool close)
         {
             try
             {
                 // Only a channel in the Opened state is closed and disposed, together with its
-                // factory; otherwise the channel and factory are aborted.
-                if (CommunicationProxy != null && ((IClientChannel)CommunicationProxy).State == CommunicationState.Opened)
+                // factory, on an explicit Dispose; otherwise the channel and factory are aborted.
+                if (close && CommunicationProxy != null && ((IClientChannel)CommunicationProxy).State == CommunicationState.Opened)
                 {
                     ((IClientChannel)CommunicationProxy).Close();
                     ((IClientChannel)CommunicationProxy).Dispose();
