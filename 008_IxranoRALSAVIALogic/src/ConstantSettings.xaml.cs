@@ -226,7 +226,7 @@ public partial class ConstantSettings
     /// <summary>
     /// Runs before typed text reaches the box. The pattern accepts digits with an optional leading
     /// minus. If the box is empty or fully selected, digits or a lone "-" pass. Otherwise the input
-    /// is inserted at the caret and the result is checked: "12" plus "a" gives "12a", which shows
+    /// replaces the selection and the result is checked: "12" plus "a" gives "12a", which shows
     /// the hint and is blocked, while "-" at position 0 gives "-12", which passes.
     /// </summary>
     private void ValidateText(object sender, TextCompositionEventArgs e)
@@ -246,13 +246,13 @@ public partial class ConstantSettings
             }
         }
 
-        if (!regex.IsMatch(textBox.Text.Insert(textBox.SelectionStart, e.Text.Trim())))
+        if (!regex.IsMatch(textBox.Text.Remove(textBox.SelectionStart, textBox.SelectionLength).Insert(textBox.SelectionStart, e.Text.Trim())))
         {
             _errorHandled = true;
             TriggerInvalidInput();
         }
 
-        e.Handled = !regex.IsMatch(textBox.Text.Insert(textBox.SelectionStart, e.Text.Trim()));
+        e.Handled = !regex.IsMatch(textBox.Text.Remove(textBox.SelectionStart, textBox.SelectionLength).Insert(textBox.SelectionStart, e.Text.Trim()));
     }
 
     /// <summary>
