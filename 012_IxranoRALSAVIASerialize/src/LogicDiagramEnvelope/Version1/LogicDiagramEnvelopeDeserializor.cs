@@ -396,8 +396,10 @@ namespace Ixrano.RALSAVIA.Serialize.LogicDiagramEnvelope.Version1
                 double top = double.Parse(Utils.GetMandatoryXmlElementValue(customCanvasElement, "Top"), System.Globalization.CultureInfo.InvariantCulture);
                 string connectedItemID = Utils.GetOptionalXmlElementValue(customCanvasElement, "ConnectedItemID");
 
-                double desiredItemLeft = double.Parse(Utils.GetOptionalXmlElementValue(customCanvasElement, "ItemLeft"), System.Globalization.CultureInfo.InvariantCulture);
-                double desiredItemTop = double.Parse(Utils.GetOptionalXmlElementValue(customCanvasElement, "ItemTop"), System.Globalization.CultureInfo.InvariantCulture);
+                string itemLeftValue = Utils.GetOptionalXmlElementValue(customCanvasElement, "ItemLeft");
+                string itemTopValue = Utils.GetOptionalXmlElementValue(customCanvasElement, "ItemTop");
+                double desiredItemLeft = string.IsNullOrEmpty(itemLeftValue) ? default(double) : double.Parse(itemLeftValue, System.Globalization.CultureInfo.InvariantCulture);
+                double desiredItemTop = string.IsNullOrEmpty(itemTopValue) ? default(double) : double.Parse(itemTopValue, System.Globalization.CultureInfo.InvariantCulture);
 
                 ModelCustomCanvasText modelCustomCanvasText =
                     new ModelCustomCanvasText(customText, left, top, connectedItemID, desiredItemLeft, desiredItemTop);
