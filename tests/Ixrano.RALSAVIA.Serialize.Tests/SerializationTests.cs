@@ -98,6 +98,26 @@ namespace Ixrano.RALSAVIA.Serialize.Tests
         }
 
         [Theory]
+        [InlineData("project")]
+        [InlineData("envelope")]
+        [InlineData("scheme")]
+        public void CustomTextWithoutItemPosition_IsReadWithZeroPosition(string kind)
+        {
+            var projectParser = SerializationFactory.CreateProjectParser();
+            var envelopeParser = SerializationFactory.CreateLogicDiagramEnvelopeParser();
+            XElement xml = kind == "project" ? projectParser.SerializeProject(SampleProject())
+                : envelopeParser.SerializeLogicDiagramEnvelope(new Envelope("3", "2", "1", "1", ProductType.Truck, Diagram("Main", false), null));
+            if (kind == "scheme")
+                xml = xml.Element("Scheme");
+            xml.Descendants().Where(e => e.Name == "ItemLeft" || e.Name == "ItemTop").Remove();
+
+            ISCustomCanvasText text = kind == "project" ? projectParser.DeserializeProject(xml).LogicDiagrams[0].CustomCanvasTexts[0]
+                : envelopeParser.DeserializeLogicDiagramEnvelope(xml).LogicDiagram.CustomCanvasTexts[0];
+
+            Assert.Equal(("A1", 5.5, 0d, 0d), (text.ItemID, text.Left, text.ItemLeft, text.ItemTop));
+        }
+
+        [Theory]
         [InlineData("project", "<Project><MajorVersion>1</MajorVersion></Project>", "Failed to deserialize project")]
         [InlineData("project", "<Project><ProjectFileVersion>9</ProjectFileVersion></Project>", "Unsupported project version")]
         [InlineData("envelope", "<LogicDiagramEnvelope><LogicDiagramEnvelopeVersion>2</LogicDiagramEnvelopeVersion></LogicDiagramEnvelope>", "Failed to deserialize logic diagram envelope")]
