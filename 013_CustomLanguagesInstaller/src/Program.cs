@@ -78,7 +78,7 @@ namespace CustomLanguagesInstaller
             }
             catch (Exception ex)
             {
-                Console.WriteLine("ERROR: An unexpected error occured when running program with arguments {0}: " + ex.Message, string.Join(" ", args));
+                Console.WriteLine("ERROR: An unexpected error occured when running program with arguments {0}: {1}", string.Join(" ", args), ex.Message);
                 return 9;
             }
         }
@@ -269,7 +269,7 @@ namespace CustomLanguagesInstaller
             }
             catch(Exception ex)
             {
-                Console.WriteLine("ERROR: Unexpected error when attempting registration of supplemental culture {0}: " + ex.Message, cultureAndRegionFile);
+                Console.WriteLine("ERROR: Unexpected error when attempting registration of supplemental culture {0}: {1}", cultureAndRegionFile, ex.Message);
                 return 29;
             }
 
