@@ -67,6 +67,22 @@ namespace CustomLanguagesInstaller.Tests
         }
 
         [Fact]
+        public void Install_BasedOnNeutralCulture_TakesItsSpecificRegion()
+        {
+            var (code, output) = Run("-i", DataFile("<Name>x-b</Name><BasedOn>fa</BasedOn>"));
+            Assert.Equal(0, code);
+            Assert.Equal("IR", XElement.Load(Path.Combine(store, "x-b.xml")).Element("Region").Value);
+        }
+
+        [Fact]
+        public void Install_MissingFileWithBracesInPath_VerboseGivesCode21()
+        {
+            var (code, output) = Run("-i", Path.Combine(Path.GetTempPath(), "{" + Guid.NewGuid() + "}.xml"), "-v");
+            Assert.Equal(21, code);
+            Assert.Contains("could not be found or parsed", output);
+        }
+
+        [Fact]
         public void Uninstall_CultureTheRuntimeDoesNotList_IsCancelledWithWarning()
         {
             var (code, output) = Run("-u", Culture, "-v");
