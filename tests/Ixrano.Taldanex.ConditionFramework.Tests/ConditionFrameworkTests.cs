@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 using Ixrano.Taldanex.ConditionFramework.Exceptions;
 using Ixrano.Taldanex.Infrastructure.Conditions;
@@ -153,6 +154,23 @@ namespace Ixrano.Taldanex.ConditionFramework.Tests
             supplier.Set("door", "True");
             Thread.Sleep(400);
             Assert.Equal(count, listener.Calls.Count);
+        }
+
+        [Fact]
+        public void Subscription_AfterFailedEvaluation_TellsListenerOfValidFalseAgain()
+        {
+            var supplier = Register("Rec").Set("door", "False");
+            var condition = Factory.CreateCondition(Cond(Var("door", "Rec", "bool")));
+            var listener = new Listener();
+            var handler = Factory.GetSubscriptionHandler();
+
+            handler.RegisterPrenumeration(condition, listener);
+            Assert.True(WaitFor(() => listener.Calls.Count == 1));
+            supplier.Set("door", "unreadable");
+            Assert.True(WaitFor(() => listener.Calls.Contains((false, false))));
+            supplier.Set("door", "False");
+            Assert.True(WaitFor(() => listener.Calls.ToArray()[^1] == (false, true)));
+            handler.UnregisterPrenumeration(condition, listener);
         }
     }
 }
