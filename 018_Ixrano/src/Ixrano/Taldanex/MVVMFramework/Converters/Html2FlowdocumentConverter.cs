@@ -101,7 +101,7 @@ namespace Ixrano.Taldanex.MVVMFramework.Converters
             out string elementAsString,
             HtmlToFlowDocumentConversionSettings settings)
         {
-            if (!Dispatcher.CurrentDispatcher.CheckAccess())
+            if (Application.Current != null && !Application.Current.Dispatcher.CheckAccess())
             {
                 throw new NotSupportedException("ParseHtml has to be called on GUI thread");
             }
@@ -276,7 +276,7 @@ namespace Ixrano.Taldanex.MVVMFramework.Converters
                 throw new InvalidOperationException("Instantiation of FlowDocument has to be called on STA thread");
             }
 
-            if (!Dispatcher.CurrentDispatcher.CheckAccess())
+            if (Application.Current != null && !Application.Current.Dispatcher.CheckAccess())
             {
                 throw new NotSupportedException("TryInstantiateDocument has to be called on GUI thread");
             }
@@ -371,7 +371,7 @@ namespace Ixrano.Taldanex.MVVMFramework.Converters
         {
             try
             {
-                if (!Dispatcher.CurrentDispatcher.CheckAccess())
+                if (Application.Current != null && !Application.Current.Dispatcher.CheckAccess())
                 {
                     throw new NotSupportedException("TryParseHtml has to be called on GUI thread");
                 }
@@ -437,7 +437,7 @@ namespace Ixrano.Taldanex.MVVMFramework.Converters
             out string elementAsString,
             HtmlToFlowDocumentConversionSettings settings = null)
         {
-            if (!Dispatcher.CurrentDispatcher.CheckAccess())
+            if (Application.Current != null && !Application.Current.Dispatcher.CheckAccess())
             {
                 throw new NotSupportedException("TryParseHtml has to be called on GUI thread");
             }
