@@ -85,7 +85,7 @@ namespace Ixrano.Taldanex.UpdateFramework
             }
 
             Structure structure;
-            using (var fileStream = new FileStream(Path.Combine(temporaryInstallPath, "Structure.struct"), FileMode.Open))
+            using (var fileStream = new FileStream(Path.Combine(temporaryInstallPath, "Structure.struct"), FileMode.Open, FileAccess.Read))
             {
                 XmlSerializer xmlSerializer = new XmlSerializer(typeof(Structure));
                 structure = (Structure)xmlSerializer.Deserialize(fileStream);
