@@ -52,6 +52,16 @@ namespace Ixrano.Taldanex.LogFramework.Tests
         }
 
         [Fact]
+        public void FileLogTarget_KeepsNonAsciiCharacters()
+        {
+            var path = Path.Combine(_root, "utf.log");
+            var target = LogHandlerFactory.CreateFileLogTarget(LogType.Application, path);
+            target.WriteInfoLogEvent("Användare Åsa");
+            target.Close();
+            Assert.EndsWith("\tAnvändare Åsa", File.ReadAllLines(path)[0]);
+        }
+
+        [Fact]
         public void CreateFileLogTarget_WithoutPath_GivesNull()
         {
             Assert.Null(LogHandlerFactory.CreateFileLogTarget(LogType.Application, ""));
