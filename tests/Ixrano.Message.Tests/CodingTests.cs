@@ -89,6 +89,10 @@ namespace Ixrano.Message.Tests
         }
 
         [Fact]
+        public void Decode_WrongConstant_ThrowsDecodeException()
+            => Assert.Throws<DecodeException>(() => MessageCoding.Decode(new byte[] { 0xDC, 0x00, 0xFF, 0xFE, 0x00, 0x10, 0xA4 }, Definition()));
+
+        [Fact]
         public void Decode_TooShortMessage_ThrowsDecodeException()
         {
             var exception = Assert.Throws<DecodeException>(() => MessageCoding.Decode(new byte[] { 0xDC, 0x00, 0xFF }, Definition()));
