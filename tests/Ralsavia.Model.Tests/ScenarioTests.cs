@@ -94,5 +94,19 @@ namespace Ralsavia.Model.Tests
             Assert.Equal(new[] { c.UniqueId }, recommendations[0]);
             Assert.Equal(new[] { a.UniqueId, b.UniqueId }.OrderBy(g => g), recommendations[1].OrderBy(g => g));
         }
+
+        [Fact]
+        public void RecommendationsJoinTheBranchesThatAnAndNeeds()
+        {
+            var r = new Rig();
+            IItem a = r.In(Rig.D1), b = r.In(Rig.D2), c = r.In(Rig.D3), d = r.In("BWE-ED2PTOEngaged");
+            IItem n1 = r.Op("Not"), n2 = r.Op("Not"), or1 = r.Op("Or"), or2 = r.Op("Or");
+            r.Wire(a, n1).Wire(n1, or1, 0).Wire(b, or1, 1).Wire(c, n2).Wire(n2, or2, 0).Wire(d, or2, 1);
+            var o = r.Gate("And", Rig.DOut, or1, or2);
+            r.Start();
+            var recommendations = new RecommendationsSearcher(r.Lm, Bic.Units).GetRecommendationsToActivateOutput(r.Node<DigitalOutput>(o));
+            var expected = new[] { (a, c), (a, d), (b, c), (b, d) }.Select(p => string.Join(",", new[] { p.Item1.UniqueId, p.Item2.UniqueId }.OrderBy(g => g)));
+            Assert.Equal(expected.OrderBy(x => x), recommendations.Select(l => string.Join(",", l.OrderBy(g => g))).OrderBy(x => x));
+        }
     }
 }

@@ -139,6 +139,17 @@ namespace Ralsavia.Model.Tests
         }
 
         [Fact]
+        public void ASelfHoldingLoopDoesNotHangTheSimulator()
+        {
+            var r = new Rig();
+            var x = r.In();
+            var or = r.Op("Or");
+            var o = r.Gate(or, Rig.DOut, x);
+            r.Wire(or, or, 1);
+            Assert.True(System.Threading.Tasks.Task.Run(() => r.Start()).Wait(5000));
+        }
+
+        [Fact]
         public void PulseGeneratorPulsesAtItsPeriod()
         {
             var r = new Rig();
