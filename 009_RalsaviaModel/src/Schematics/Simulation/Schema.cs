@@ -77,7 +77,7 @@ namespace Ralsavia.Model.Schematics.Simulation
         {
             foreach (var schematic in Schematics)
             {
-                if (schematic is IFunctionObject fo)
+                if (schematic is IFunctionObject fo && fo.Schema != null)
                 {
                     foreach (var iteration in fo.Schema.GetDeepSchematics<T>())
                     {
