@@ -2106,7 +2106,7 @@ namespace Ixrano.RALSAVIA.Application
 
             foreach (Connection connection in CurrentProject.CurrentCanvas.GetAllConnections())
             {
-                ((UIElement)connection).UpdateLayout();
+                connection.UpdateLayout();
             }
 
             foreach (UIItem uiItem in CurrentProject.CurrentCanvas.GetAllUIItems())
@@ -2297,7 +2297,7 @@ namespace Ixrano.RALSAVIA.Application
                 UIItem? item = Canvas.GetItemThatHasMouseOver();
                 if (item is UIFunctionObject functionObject)
                 {
-                    UIItem? innerItem = ((DesignerCanvas)functionObject.DesignerCanvas).GetItemThatHasMouseOver();
+                    UIItem? innerItem = functionObject.DesignerCanvas.GetItemThatHasMouseOver();
                     if (innerItem != null)
                     {
                         item = innerItem;

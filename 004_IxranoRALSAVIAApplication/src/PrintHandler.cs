@@ -43,7 +43,7 @@ namespace Ixrano.RALSAVIA.Application
         uiFunctionObject.IsExpanded = false;
         uiFunctionObject.DetachCanvasFromContent();
       }
-      List<Viewbox> itemContainers = (List<Viewbox>) null;
+      List<Viewbox> itemContainers = null;
       FlowDocument document;
       if (selectPrintDialog.IsFunctionsSelected)
         document = this.CreateFunctionFlowDocument(out itemContainers);
@@ -58,7 +58,7 @@ namespace Ixrano.RALSAVIA.Application
         title = Utils.GetText("ConnectionChartText");
       else
         title = Utils.GetText("ValidateChartText");
-      System.Windows.Input.Mouse.OverrideCursor = (System.Windows.Input.Cursor) null;
+      System.Windows.Input.Mouse.OverrideCursor = null;
       FlowDocViewer flowDocViewer = new FlowDocViewer(title, document) { Owner = System.Windows.Application.Current.MainWindow };
       try
       {
@@ -72,7 +72,7 @@ namespace Ixrano.RALSAVIA.Application
       if (itemContainers == null)
         return;
       foreach (Viewbox viewbox in itemContainers)
-        viewbox.Child = (UIElement) null;
+        viewbox.Child = null;
     }
 
     private FlowDocument CreateUsedPinsFlowDocument()
@@ -80,45 +80,45 @@ namespace Ixrano.RALSAVIA.Application
       List<ToolBoxItemInputOutput> source = Project.Instance.ToolBoxItemStatusManager.GetAllPhysicalPinsInUse();
       FlowDocument destination = new FlowDocument();
       Table table = new Table();
-      BlockUIContainer block1 = new BlockUIContainer((UIElement) Utils.CreateImage("pack://application:,,,/RALSAVIA;component/Resources/ixrano.jpg"));
-      destination.Blocks.Add((Block) block1);
+      BlockUIContainer block1 = new BlockUIContainer(Utils.CreateImage("pack://application:,,,/RALSAVIA;component/Resources/ixrano.jpg"));
+      destination.Blocks.Add(block1);
       Bold bold = new Bold();
       bold.FontSize = 16.0;
-      bold.Inlines.Add((Inline) new Run(Utils.GetText("ConnectionChartText") + "\n"));
+      bold.Inlines.Add(new Run(Utils.GetText("ConnectionChartText") + "\n"));
       Paragraph paragraph = new Paragraph();
-      paragraph.Inlines.Add((Inline) bold);
-      destination.Blocks.Add((Block) paragraph);
-      destination.Blocks.Add((Block) table);
+      paragraph.Inlines.Add(bold);
+      destination.Blocks.Add(paragraph);
+      destination.Blocks.Add(table);
       table.Columns.Add(new TableColumn());
       table.Columns.Add(new TableColumn());
       table.Columns.Add(new TableColumn());
       table.RowGroups.Add(new TableRowGroup());
       table.RowGroups[0].Rows.Add(new TableRow());
       TableRow row = table.RowGroups[0].Rows[0];
-      row.Background = (Brush) Brushes.Silver;
-      row.Cells.Add(new TableCell((Block) new Paragraph((Inline) new Bold((Inline) new Run(Utils.GetText("IoAliasText"))))));
-      row.Cells.Add(new TableCell((Block) new Paragraph((Inline) new Bold((Inline) new Run(Utils.GetText("IoNamePresentationText"))))));
-      row.Cells.Add(new TableCell((Block) new Paragraph((Inline) new Bold((Inline) new Run(Utils.GetText("PinText"))))));
-      row.Cells.Add(new TableCell((Block) new Paragraph((Inline) new Bold((Inline) new Run(Utils.GetText("SignalTypeText"))))));
+      row.Background = Brushes.Silver;
+      row.Cells.Add(new TableCell(new Paragraph(new Bold(new Run(Utils.GetText("IoAliasText"))))));
+      row.Cells.Add(new TableCell(new Paragraph(new Bold(new Run(Utils.GetText("IoNamePresentationText"))))));
+      row.Cells.Add(new TableCell(new Paragraph(new Bold(new Run(Utils.GetText("PinText"))))));
+      row.Cells.Add(new TableCell(new Paragraph(new Bold(new Run(Utils.GetText("SignalTypeText"))))));
       for (int index = 0; index < source.Count; ++index)
       {
         int number = index + 1;
         table.RowGroups[0].Rows.Add(new TableRow());
         row = table.RowGroups[0].Rows[number];
         if (index % 2 != 0)
-          row.Background = (Brush) Brushes.AliceBlue;
+          row.Background = Brushes.AliceBlue;
         ToolBoxItemInputOutput tbItem = source[index];
-        row.Cells.Add(new TableCell((Block) new Paragraph((Inline) new Run(((ToolBoxItem) tbItem).PresentationText))));
-        row.Cells.Add(new TableCell((Block) new Paragraph((Inline) new Run(((ToolBoxItem) tbItem).OriginalPresentationText))));
-        row.Cells.Add(new TableCell((Block) new Paragraph((Inline) new Run(tbItem.PhysicalPin))));
-        this.PrintIconAndIoName(row, (ToolBoxItem) tbItem);
+        row.Cells.Add(new TableCell(new Paragraph(new Run(tbItem.PresentationText))));
+        row.Cells.Add(new TableCell(new Paragraph(new Run(tbItem.OriginalPresentationText))));
+        row.Cells.Add(new TableCell(new Paragraph(new Run(tbItem.PhysicalPin))));
+        this.PrintIconAndIoName(row, tbItem);
       }
       return destination;
     }
 
     private void PrintIconAndIoName(TableRow row, ToolBoxItem tbItem)
     {
-      System.Windows.Controls.Image image = (System.Windows.Controls.Image) null;
+      System.Windows.Controls.Image image = null;
       if (tbItem.ItemType == ItemType.DIGITAL_INPUT)
       {
         if (tbItem.BicItem is IDigitalInputPin bicItem)
@@ -157,9 +157,9 @@ namespace Ixrano.RALSAVIA.Application
       }
       Paragraph paragraph = new Paragraph();
       if (image != null)
-        paragraph.Inlines.Add((UIElement) image);
+        paragraph.Inlines.Add(image);
       paragraph.Inlines.Add(this.GetPresentationForItemType(tbItem.ItemType));
-      row.Cells.Add(new TableCell((Block) paragraph));
+      row.Cells.Add(new TableCell(paragraph));
     }
 
     private string GetPresentationForItemType(ItemType itemType)
@@ -185,48 +185,48 @@ namespace Ixrano.RALSAVIA.Application
     {
       FlowDocument destination = new FlowDocument();
       itemContainers = new List<Viewbox>();
-      BlockUIContainer block1 = new BlockUIContainer((UIElement) Utils.CreateImage("pack://application:,,,/RALSAVIA;component/Resources/ixrano.jpg"));
-      destination.Blocks.Add((Block) block1);
+      BlockUIContainer block1 = new BlockUIContainer(Utils.CreateImage("pack://application:,,,/RALSAVIA;component/Resources/ixrano.jpg"));
+      destination.Blocks.Add(block1);
       Bold bold1 = new Bold();
       bold1.FontSize = 30.0;
-      bold1.Inlines.Add((Inline) new Run("\n\n\n" + Utils.GetText("LogicDiagramsText")));
+      bold1.Inlines.Add(new Run("\n\n\n" + Utils.GetText("LogicDiagramsText")));
       Paragraph paragraph1 = new Paragraph();
       paragraph1.TextAlignment = TextAlignment.Center;
-      paragraph1.Inlines.Add((Inline) bold1);
-      destination.Blocks.Add((Block) paragraph1);
+      paragraph1.Inlines.Add(bold1);
+      destination.Blocks.Add(paragraph1);
       Run projectNameRun = new Run(this._project.ProjectName);
       Paragraph paragraph2 = new Paragraph();
       paragraph2.TextAlignment = TextAlignment.Center;
-      paragraph2.Inlines.Add((Inline) projectNameRun);
-      destination.Blocks.Add((Block) paragraph2);
+      paragraph2.Inlines.Add(projectNameRun);
+      destination.Blocks.Add(paragraph2);
       foreach (SchemeAndStatus schemesAndStatuse in this._project.SchemesAndStatuses)
       {
-        destination.Blocks.Add((Block) new Paragraph((Inline) new Run("\f"))
+        destination.Blocks.Add(new Paragraph(new Run("\f"))
         {
-          BreakPageBefore = true
+            BreakPageBefore = true
         });
         bold1 = new Bold();
         bold1.FontSize = 22.0;
-        bold1.Inlines.Add((Inline) new Run(schemesAndStatuse.SchemeNameAlias));
+        bold1.Inlines.Add(new Run(schemesAndStatuse.SchemeNameAlias));
         paragraph1 = new Paragraph();
         paragraph1.TextAlignment = TextAlignment.Center;
-        paragraph1.Inlines.Add((Inline) bold1);
-        destination.Blocks.Add((Block) paragraph1);
+        paragraph1.Inlines.Add(bold1);
+        destination.Blocks.Add(paragraph1);
         Run run = new Run(schemesAndStatuse.DesignerCanvas.SchemeDescription);
         paragraph1 = new Paragraph();
         paragraph1.TextAlignment = TextAlignment.Center;
-        paragraph1.Inlines.Add((Inline) run);
-        destination.Blocks.Add((Block) paragraph1);
+        paragraph1.Inlines.Add(run);
+        destination.Blocks.Add(paragraph1);
         Viewbox viewbox = new Viewbox();
-        viewbox.Child = (UIElement) schemesAndStatuse.DesignerCanvas;
+        viewbox.Child = schemesAndStatuse.DesignerCanvas;
         viewbox.MaxWidth = 650.0;
         viewbox.IsEnabled = false;
         itemContainers.Add(viewbox);
-        BlockUIContainer block2 = new BlockUIContainer((UIElement) viewbox);
-        destination.Blocks.Add((Block) block2);
+        BlockUIContainer block2 = new BlockUIContainer(viewbox);
+        destination.Blocks.Add(block2);
         List<ToolBoxItemInputOutput> allPinsInUseOnCanvas = schemesAndStatuse.DesignerCanvas.GetAllPinsInUseOnCanvas();
         Table table = new Table();
-        destination.Blocks.Add((Block) table);
+        destination.Blocks.Add(table);
         table.Columns.Add(new TableColumn());
         table.Columns.Add(new TableColumn());
         table.Columns.Add(new TableColumn());
@@ -234,23 +234,23 @@ namespace Ixrano.RALSAVIA.Application
         table.RowGroups.Add(new TableRowGroup());
         table.RowGroups[0].Rows.Add(new TableRow());
         TableRow row1 = table.RowGroups[0].Rows[0];
-        row1.Background = (Brush) Brushes.Silver;
-        row1.Cells.Add(new TableCell((Block) new Paragraph((Inline) new Bold((Inline) new Run(Utils.GetText("IoAliasText"))))));
-        row1.Cells.Add(new TableCell((Block) new Paragraph((Inline) new Bold((Inline) new Run(Utils.GetText("IoNamePresentationText"))))));
-        row1.Cells.Add(new TableCell((Block) new Paragraph((Inline) new Bold((Inline) new Run(Utils.GetText("PinText"))))));
-        row1.Cells.Add(new TableCell((Block) new Paragraph((Inline) new Bold((Inline) new Run(Utils.GetText("SignalTypeText"))))));
+        row1.Background = Brushes.Silver;
+        row1.Cells.Add(new TableCell(new Paragraph(new Bold(new Run(Utils.GetText("IoAliasText"))))));
+        row1.Cells.Add(new TableCell(new Paragraph(new Bold(new Run(Utils.GetText("IoNamePresentationText"))))));
+        row1.Cells.Add(new TableCell(new Paragraph(new Bold(new Run(Utils.GetText("PinText"))))));
+        row1.Cells.Add(new TableCell(new Paragraph(new Bold(new Run(Utils.GetText("SignalTypeText"))))));
         for (int index = 0; index < allPinsInUseOnCanvas.Count; ++index)
         {
           int number = index + 1;
           table.RowGroups[0].Rows.Add(new TableRow());
           row1 = table.RowGroups[0].Rows[number];
           if (index % 2 != 0)
-            row1.Background = (Brush) Brushes.AliceBlue;
+            row1.Background = Brushes.AliceBlue;
           ToolBoxItemInputOutput tbItem = allPinsInUseOnCanvas[index];
-          row1.Cells.Add(new TableCell((Block) new Paragraph((Inline) new Run(((ToolBoxItem) tbItem).PresentationText))));
-          row1.Cells.Add(new TableCell((Block) new Paragraph((Inline) new Run(((ToolBoxItem) tbItem).OriginalPresentationText))));
-          row1.Cells.Add(new TableCell((Block) new Paragraph((Inline) new Run(tbItem.PhysicalPin))));
-          this.PrintIconAndIoName(row1, (ToolBoxItem) tbItem);
+          row1.Cells.Add(new TableCell(new Paragraph(new Run(tbItem.PresentationText))));
+          row1.Cells.Add(new TableCell(new Paragraph(new Run(tbItem.OriginalPresentationText))));
+          row1.Cells.Add(new TableCell(new Paragraph(new Run(tbItem.PhysicalPin))));
+          this.PrintIconAndIoName(row1, tbItem);
         }
       }
       List<UIFunctionObject> source = new List<UIFunctionObject>();
@@ -258,37 +258,37 @@ namespace Ixrano.RALSAVIA.Application
         source.AddRange(schemesAndStatuse.DesignerCanvas.GetAllUIItems().OfType<UIFunctionObject>());
       if (source.Count > 0)
       {
-        destination.Blocks.Add((Block) new Paragraph((Inline) new Run("\f"))
+        destination.Blocks.Add(new Paragraph(new Run("\f"))
         {
-          BreakPageBefore = true
+            BreakPageBefore = true
         });
         bold1 = new Bold();
         bold1.FontSize = 22.0;
-        bold1.Inlines.Add((Inline) new Run(Utils.GetText("FunctionObjectsText")));
+        bold1.Inlines.Add(new Run(Utils.GetText("FunctionObjectsText")));
         paragraph1 = new Paragraph();
         paragraph1.TextAlignment = TextAlignment.Center;
-        paragraph1.Inlines.Add((Inline) bold1);
-        destination.Blocks.Add((Block) paragraph1);
+        paragraph1.Inlines.Add(bold1);
+        destination.Blocks.Add(paragraph1);
         foreach (UIFunctionObject uiFunctionObject in source)
         {
-          destination.Blocks.Add((Block) new Paragraph((Inline) new Run("\f"))
+          destination.Blocks.Add(new Paragraph(new Run("\f"))
           {
-            BreakPageBefore = true
+              BreakPageBefore = true
           });
           bold1 = new Bold();
           bold1.FontSize = 16.0;
-          bold1.Inlines.Add((Inline) new Run(uiFunctionObject.ToolBoxItem.PresentationText));
+          bold1.Inlines.Add(new Run(uiFunctionObject.ToolBoxItem.PresentationText));
           paragraph1 = new Paragraph();
           paragraph1.TextAlignment = TextAlignment.Center;
-          paragraph1.Inlines.Add((Inline) bold1);
-          destination.Blocks.Add((Block) paragraph1);
+          paragraph1.Inlines.Add(bold1);
+          destination.Blocks.Add(paragraph1);
           Viewbox viewbox = new Viewbox();
-          viewbox.Child = (UIElement) uiFunctionObject.DesignerCanvas;
+          viewbox.Child = uiFunctionObject.DesignerCanvas;
           viewbox.MaxWidth = 650.0;
           viewbox.IsEnabled = false;
           itemContainers.Add(viewbox);
-          BlockUIContainer block = new BlockUIContainer((UIElement) viewbox);
-          destination.Blocks.Add((Block) block);
+          BlockUIContainer block = new BlockUIContainer(viewbox);
+          destination.Blocks.Add(block);
         }
       }
       return destination;
@@ -298,23 +298,23 @@ namespace Ixrano.RALSAVIA.Application
     {
       List<ErrorData> projectErrors = this._project.GetProjectErrors();
       FlowDocument destination = new FlowDocument();
-      BlockUIContainer block1 = new BlockUIContainer((UIElement) Utils.CreateImage("pack://application:,,,/RALSAVIA;component/Resources/ixrano.jpg"));
-      destination.Blocks.Add((Block) block1);
+      BlockUIContainer block1 = new BlockUIContainer(Utils.CreateImage("pack://application:,,,/RALSAVIA;component/Resources/ixrano.jpg"));
+      destination.Blocks.Add(block1);
       Bold bold = new Bold();
       bold.FontSize = 16.0;
-      bold.Inlines.Add((Inline) new Run(Utils.GetText("ValidateChartText") + "\n"));
+      bold.Inlines.Add(new Run(Utils.GetText("ValidateChartText") + "\n"));
       Paragraph paragraph1 = new Paragraph();
-      paragraph1.Inlines.Add((Inline) bold);
-      destination.Blocks.Add((Block) paragraph1);
+      paragraph1.Inlines.Add(bold);
+      destination.Blocks.Add(paragraph1);
       if (projectErrors.Count == 0)
       {
         bold = new Bold();
         bold.FontSize = 12.0;
-        bold.Inlines.Add((Inline) new Run(Utils.GetText("AllLogicDiagramsAreCorrectMessage")));
+        bold.Inlines.Add(new Run(Utils.GetText("AllLogicDiagramsAreCorrectMessage")));
         Paragraph paragraph2 = new Paragraph();
         paragraph2.TextAlignment = TextAlignment.Left;
-        paragraph2.Inlines.Add((Inline) bold);
-        destination.Blocks.Add((Block) paragraph2);
+        paragraph2.Inlines.Add(bold);
+        destination.Blocks.Add(paragraph2);
         return destination;
       }
       IEnumerable<BicProgramErrorData> source1 = projectErrors.OfType<BicProgramErrorData>();
@@ -322,46 +322,46 @@ namespace Ixrano.RALSAVIA.Application
       {
         bold = new Bold();
         bold.FontSize = 12.0;
-        bold.Inlines.Add((Inline) new Run(Utils.GetText("BicProgramErrorsMessage")));
+        bold.Inlines.Add(new Run(Utils.GetText("BicProgramErrorsMessage")));
         Paragraph paragraph2 = new Paragraph();
         paragraph2.TextAlignment = TextAlignment.Left;
-        paragraph2.Inlines.Add((Inline) bold);
-        destination.Blocks.Add((Block) paragraph2);
-        foreach (IErrorCode errorCode in source1.SelectMany<BicProgramErrorData, IErrorCode>((Func<BicProgramErrorData, IEnumerable<IErrorCode>>) (err => err.ErrorCodes)))
+        paragraph2.Inlines.Add(bold);
+        destination.Blocks.Add(paragraph2);
+        foreach (IErrorCode errorCode in source1.SelectMany<BicProgramErrorData, IErrorCode>(err => err.ErrorCodes))
         {
           FlowDocumentScrollViewer documentScrollViewer = new FlowDocumentScrollViewer();
           documentScrollViewer.Document = destination;
-          Taldanex.MVVMFramework.Converters.System.Windows.Controls.ControlExtensions.TryParseAndAppendHtml((Control) documentScrollViewer, errorCode.Description);
-          documentScrollViewer.Document = (FlowDocument) null;
+          Taldanex.MVVMFramework.Converters.System.Windows.Controls.ControlExtensions.TryParseAndAppendHtml(documentScrollViewer, errorCode.Description);
+          documentScrollViewer.Document = null;
         }
       }
-      foreach (IGrouping<string, ItemErrorData> grouping in projectErrors.OfType<ItemErrorData>().GroupBy<ItemErrorData, string>((Func<ItemErrorData, string>) (err => err.SchemaNameAlias)))
+      foreach (IGrouping<string, ItemErrorData> grouping in projectErrors.OfType<ItemErrorData>().GroupBy<ItemErrorData, string>(err => err.SchemaNameAlias))
       {
         bold = new Bold();
         bold.FontSize = 12.0;
-        bold.Inlines.Add((Inline) new Run(grouping.Key));
+        bold.Inlines.Add(new Run(grouping.Key));
         Paragraph paragraph2 = new Paragraph();
         paragraph2.TextAlignment = TextAlignment.Left;
-        paragraph2.Inlines.Add((Inline) bold);
-        destination.Blocks.Add((Block) paragraph2);
+        paragraph2.Inlines.Add(bold);
+        destination.Blocks.Add(paragraph2);
         foreach (ItemErrorData itemErrorData in grouping)
         {
           Paragraph paragraph3 = new Paragraph();
           paragraph3.Padding = new Thickness(0.0, 5.0, 0.0, 0.0);
-          paragraph3.Inlines.Add((Inline) new Underline((Inline) new Run(itemErrorData.AffectedItem.PresentationText)));
-          destination.Blocks.Add((Block) paragraph3);
+          paragraph3.Inlines.Add(new Underline(new Run(itemErrorData.AffectedItem.PresentationText)));
+          destination.Blocks.Add(paragraph3);
           if (itemErrorData.ErrorCodes != null)
           {
             foreach (IErrorCode errorCode in itemErrorData.ErrorCodes)
             {
               FlowDocumentScrollViewer documentScrollViewer = new FlowDocumentScrollViewer();
               documentScrollViewer.Document = destination;
-              Taldanex.MVVMFramework.Converters.System.Windows.Controls.ControlExtensions.TryParseAndAppendHtml((Control) documentScrollViewer, errorCode.Description);
-              documentScrollViewer.Document = (FlowDocument) null;
+              Taldanex.MVVMFramework.Converters.System.Windows.Controls.ControlExtensions.TryParseAndAppendHtml(documentScrollViewer, errorCode.Description);
+              documentScrollViewer.Document = null;
             }
           }
         }
-        destination.Blocks.Add((Block) new Paragraph((Inline) new Run("\n")));
+        destination.Blocks.Add(new Paragraph(new Run("\n")));
       }
       return destination;
     }

@@ -95,14 +95,14 @@ namespace Ixrano.RALSAVIA.Application
                     return;
                 }
                 _progressBar.Dispatcher.BeginInvoke(DispatcherPriority.Normal,
-                    (Action)(() =>
+                    () =>
                     {
                         // Set the progress information in progress bar
                         if (progress.OverAllProgress > 0)
                         {
                             _progressBar.SetProgress(progress.OverAllProgress);
                         }
-                    })
+                    }
                 );
 
                 _progressResult = progress.ProgressResult;
@@ -113,7 +113,7 @@ namespace Ixrano.RALSAVIA.Application
                     LogHandlerFactory.CommonLogHandler.WriteSeriousLogEvent($"Reconfiguration. Error message: {progress.ServerErrorInfo.Message}");
                     LogHandlerFactory.CommonLogHandler.WriteInfoLogEvent($"Reconfiguration OverAllProgress: {progress.OverAllProgress}");
                     _progressBar.Dispatcher.BeginInvoke(DispatcherPriority.Normal,
-                        (Action)(() =>
+                        () =>
                         {
                             _progressBar.SetProgressLabel(Utils.GetText("ReconfigurationFailedMessage"));
                             _progressBar.SetProgressImage(ProgressImageEnum.Error);
@@ -124,17 +124,17 @@ namespace Ixrano.RALSAVIA.Application
                                 // If nothing is performed set it to something.
                                 _progressBar.SetProgress(10);
                             }
-                        })
+                        }
                     );
                 }
                 // If the progress is done, close the progress dialog
                 else if (progress.ProgressResult == ProgressResult.Succedded)
                 {
                     _progressBar.Dispatcher.BeginInvoke(DispatcherPriority.Normal,
-                        (Action)(() =>
+                        () =>
                         {
                             _progressBar.SetProgress(100);
-                        })
+                        }
                     );
 
                     LogHandlerFactory.CommonLogHandler.WriteInfoLogEvent("Done.");
@@ -147,20 +147,20 @@ namespace Ixrano.RALSAVIA.Application
                     if (progress.OverAllProgress < 25)
                     {
                         _progressBar.Dispatcher.BeginInvoke(DispatcherPriority.Normal,
-                            (Action)(() =>
+                            () =>
                             {
                                 _progressBar.SetProgressLabel(Utils.GetText("ReconfigurationVehicleText"));
-                            })
+                            }
                         );
                         LogHandlerFactory.CommonLogHandler.WriteInfoLogEvent("Reconfigurating the vehicle.");
                     }
                     else if (progress.OverAllProgress == 25)
                     {
                         _progressBar.Dispatcher.BeginInvoke(DispatcherPriority.Normal,
-                            (Action)(() =>
+                            () =>
                             {
                                 _progressBar.SetProgressLabel(Utils.GetText("WritingSOPSToCOOText"));
-                            })
+                            }
                         );
                         LogHandlerFactory.CommonLogHandler.WriteInfoLogEvent("Done.");
                         LogHandlerFactory.CommonLogHandler.WriteInfoLogEvent("Writing SOPS to COO");
@@ -168,10 +168,10 @@ namespace Ixrano.RALSAVIA.Application
                     else if (progress.OverAllProgress == 75)
                     {
                         _progressBar.Dispatcher.BeginInvoke(DispatcherPriority.Normal,
-                            (Action)(() =>
+                            () =>
                             {
                                 _progressBar.SetProgressLabel(Utils.GetText("WritingSOPSToICLText"));
-                            })
+                            }
                         );
                         LogHandlerFactory.CommonLogHandler.WriteInfoLogEvent("Done.");
                         LogHandlerFactory.CommonLogHandler.WriteInfoLogEvent("Writing SOPS to ICL");
@@ -192,21 +192,21 @@ namespace Ixrano.RALSAVIA.Application
         private void ResetProgress()
         {
             _progressBar.Dispatcher.BeginInvoke(DispatcherPriority.Normal,
-                                (Action)(() =>
+                                () =>
                                 {
-                                        if (_progressBar != null)
+                                    if (_progressBar != null)
                                     {
                                         _progressBar.IsCloseable = true;
                                         _progressBar.Close();
                                         _progressBar = null;
                                     }
-                                })
+                                }
                             );
         }
 
         private void CloseProgressDialog()
         {
-            System.Windows.Application.Current.Dispatcher.BeginInvoke((Action)(() =>
+            System.Windows.Application.Current.Dispatcher.BeginInvoke(() =>
             {
                 if (_progressBar != null && _progressBar.IsLoaded && _progressBar.IsVisible)
                 {
@@ -214,7 +214,7 @@ namespace Ixrano.RALSAVIA.Application
                     _progressBar.SetProgressImage(ProgressImageEnum.Error);
                     _progressBar.OkButtonVisibility = Visibility.Visible;
                 }
-            }));
+            });
         }
         #endregion 
     }

@@ -104,14 +104,14 @@ namespace Ixrano.RALSAVIA.Application
                     return;
                 }
                 _progressBar.Dispatcher.BeginInvoke(DispatcherPriority.Normal,
-                    (Action)(() =>
+                    () =>
                     {
                         // Set the progress information in progress bar
                         if (progress.OverAllProgress > 0)
                         {
                             _progressBar.SetProgress(progress.OverAllProgress);
                         }
-                    })
+                    }
                 );
 
                 _progressResult = progress.ProgressResult;
@@ -122,7 +122,7 @@ namespace Ixrano.RALSAVIA.Application
                     LogHandlerFactory.CommonLogHandler.WriteSeriousLogEvent($"Spare part adapting. Error message: {progress.ServerErrorInfo.Message}");
                     LogHandlerFactory.CommonLogHandler.WriteInfoLogEvent($"Spare part adapting OverAllProgress: {progress.OverAllProgress}");
                     _progressBar.Dispatcher.BeginInvoke(DispatcherPriority.Normal,
-                        (Action)(() =>
+                        () =>
                         {
                             _progressBar.SetProgressLabel(Utils.GetText("SparePartAdaptionFailedText"));
                             _progressBar.SetProgressImage(ProgressImageEnum.Error);
@@ -133,17 +133,17 @@ namespace Ixrano.RALSAVIA.Application
                                 // If nothing is performed set it to something.
                                 _progressBar.SetProgress(10);
                             }
-                        })
+                        }
                     );
                 }
                 // If the progress is done, close the progress dialog
                 else if (progress.ProgressResult == ProgressResult.Succedded)
                 {
                     _progressBar.Dispatcher.BeginInvoke(DispatcherPriority.Normal,
-                        (Action)(() =>
+                        () =>
                         {
                             _progressBar.SetProgress(100);
-                        })
+                        }
                     );
 
                     LogHandlerFactory.CommonLogHandler.WriteInfoLogEvent("Done.");
@@ -156,10 +156,10 @@ namespace Ixrano.RALSAVIA.Application
                     if (progress.OverAllProgress < 25)
                     {
                         _progressBar.Dispatcher.BeginInvoke(DispatcherPriority.Normal,
-                            (Action)(() =>
+                            () =>
                             {
                                 _progressBar.SetProgressLabel(Utils.GetText("SparePartAdaptingTheBciText"));
-                            })
+                            }
                         );
                         LogHandlerFactory.CommonLogHandler.WriteInfoLogEvent("Spare part adapting the BCI");
 
@@ -167,10 +167,10 @@ namespace Ixrano.RALSAVIA.Application
                     else if (progress.OverAllProgress == 25)
                     {
                         _progressBar.Dispatcher.BeginInvoke(DispatcherPriority.Normal,
-                            (Action)(() =>
+                            () =>
                             {
                                 _progressBar.SetProgressLabel(Utils.GetText("WritingSOPSToCOOText"));
-                            })
+                            }
                         );
                         LogHandlerFactory.CommonLogHandler.WriteInfoLogEvent("Done.");
                         LogHandlerFactory.CommonLogHandler.WriteInfoLogEvent("Writing SOPS to COO");
@@ -179,10 +179,10 @@ namespace Ixrano.RALSAVIA.Application
                     else if (progress.OverAllProgress == 75)
                     {
                         _progressBar.Dispatcher.BeginInvoke(DispatcherPriority.Normal,
-                            (Action)(() =>
+                            () =>
                             {
                                 _progressBar.SetProgressLabel(Utils.GetText("WritingSOPSToICLText"));
-                            })
+                            }
                         );
                         LogHandlerFactory.CommonLogHandler.WriteInfoLogEvent("Done.");
                         LogHandlerFactory.CommonLogHandler.WriteInfoLogEvent("Writing SOPS to ICL");
@@ -203,21 +203,21 @@ namespace Ixrano.RALSAVIA.Application
         private void ResetProgress()
         {
             _progressBar.Dispatcher.BeginInvoke(DispatcherPriority.Normal,
-                                (Action)(() =>
+                                () =>
                                 {
-                                        if (_progressBar != null)
+                                    if (_progressBar != null)
                                     {
                                         _progressBar.IsCloseable = true;
                                         _progressBar.Close();
                                         _progressBar = null;
                                     }
-                                })
+                                }
                             );
         }
 
         private void CloseProgressDialog()
         {
-            System.Windows.Application.Current.Dispatcher.BeginInvoke((Action)(() =>
+            System.Windows.Application.Current.Dispatcher.BeginInvoke(() =>
             {
                 if (_progressBar != null && _progressBar.IsLoaded && _progressBar.IsVisible)
                 {
@@ -225,7 +225,7 @@ namespace Ixrano.RALSAVIA.Application
                     _progressBar.SetProgressImage(ProgressImageEnum.Error);
                     _progressBar.OkButtonVisibility = Visibility.Visible;
                 }
-            }));
+            });
         }
         #endregion 
     }

@@ -551,7 +551,7 @@ namespace Ixrano.RALSAVIA.Logic
 
                 foreach (var itemGroupBorder in canvas.Children.OfType<ItemGroupBorder>())
                 {
-                    var groupBorder = itemGroupBorder as ItemGroupBorder;
+                    var groupBorder = itemGroupBorder;
                     if (groupBorder != null && groupBorder.GroupItems.Contains(ParentUiItem))
                     {
                         connectorInfo.DesignerItemLeft = Canvas.GetLeft(itemGroupBorder) - 16 - (8 * (groupBorder.GroupItems.IndexOf(ParentUiItem)));

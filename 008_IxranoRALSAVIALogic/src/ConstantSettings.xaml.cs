@@ -149,7 +149,7 @@ public partial class ConstantSettings
         {
             // Queued at Render priority so the focus and selection work runs after the visibility
             // change has been processed, not inside it.
-            Dispatcher.BeginInvoke(DispatcherPriority.Render, (Action)(() =>
+            Dispatcher.BeginInvoke(DispatcherPriority.Render, () =>
             {
                 ConstantValueTextBox.Focus();
 
@@ -184,7 +184,7 @@ public partial class ConstantSettings
                     textBox.PreviewMouseDown += ComboBox_PreviewMouseDown;
                     textBox.PreviewMouseUp += ComboBox_MouseUp;
                 }
-            }));
+            });
         }
     }
 

@@ -88,7 +88,7 @@ namespace Ixrano.RALSAVIA.Logic
                                 // Default numbers continue after the database count plus the
                                 // variables made in this call: with 4 in the database and 1
                                 // already made, the next is 6.
-                                int variableNumber = ((Obvavia.InternalVariables.IInternalVariableDatabase)Project.Instance.LanguageManager.Database).InternalVariables.Count() + newInternalVariables.Count + 1;
+                                int variableNumber = Project.Instance.LanguageManager.Database.InternalVariables.Count() + newInternalVariables.Count + 1;
                                 varName = UIResources.Get<string>("RALSAVIA", "VariableText") + " " + variableNumber.ToString();
                             }
 

@@ -326,7 +326,7 @@ namespace Ixrano.RALSAVIA.Logic
 
                 // Values are keyed by the gate's StateId.Id as an int; a gate with no value in the
                 // reply keeps its previous state.
-                if (values.TryGetValue((int)gate.StateId.Id, out var v))
+                if (values.TryGetValue(gate.StateId.Id, out var v))
                 {
                     // The raw value is cast to Fraction and taken to be in the gate's own unit.
                     State.SetState(gate, new Measure(gate.Unit, (Fraction)v), true);
@@ -354,7 +354,7 @@ namespace Ixrano.RALSAVIA.Logic
                     return;
                 }
 
-                if (values.TryGetValue((int)gate.StateId.Id, out var v))
+                if (values.TryGetValue(gate.StateId.Id, out var v))
                 {
                     State.SetState(gate, v, true);
                 }
@@ -383,7 +383,7 @@ namespace Ixrano.RALSAVIA.Logic
                     return;
                 }
 
-                if (values.TryGetValue((int)gate.StateId.Id, out var v))
+                if (values.TryGetValue(gate.StateId.Id, out var v))
                 {
                     State.SetState(gate, new Measure(gate.Unit, (Fraction)v), true);
                 }
@@ -412,7 +412,7 @@ namespace Ixrano.RALSAVIA.Logic
                     return;
                 }
 
-                if (values.TryGetValue((int)gate.StateId.Id, out var v))
+                if (values.TryGetValue(gate.StateId.Id, out var v))
                 {
                     State.SetState(gate, v, true);
                 }

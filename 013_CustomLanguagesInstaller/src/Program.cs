@@ -192,7 +192,7 @@ namespace CustomLanguagesInstaller
 
                 // 2. Check if culture code has been installed
                 var definedCultures = CultureInfo.GetCultures(CultureTypes.UserCustomCulture);
-                CultureInfo foundInstalledCultureFor_cultureCode = definedCultures.Where(x => x.Name.Equals((string)cultureCode.Value, StringComparison.OrdinalIgnoreCase)).FirstOrDefault();
+                CultureInfo foundInstalledCultureFor_cultureCode = definedCultures.Where(x => x.Name.Equals(cultureCode.Value, StringComparison.OrdinalIgnoreCase)).FirstOrDefault();
 
                 if (foundInstalledCultureFor_cultureCode != null)
                 {
@@ -202,7 +202,7 @@ namespace CustomLanguagesInstaller
 
                 // 3. Check if "based on" culture code has been installed
                 var availableInstalledCultures = CultureInfo.GetCultures(CultureTypes.AllCultures);
-                CultureInfo foundInstalledCultureFor_basedOnCulture = availableInstalledCultures.Where(x => x.Name.Equals((string)basedOnName.Value, StringComparison.OrdinalIgnoreCase)).FirstOrDefault();
+                CultureInfo foundInstalledCultureFor_basedOnCulture = availableInstalledCultures.Where(x => x.Name.Equals(basedOnName.Value, StringComparison.OrdinalIgnoreCase)).FirstOrDefault();
                 if (foundInstalledCultureFor_basedOnCulture == null)
                 {
                     return LogError(23, basedOnName.Value, "ERROR: The culture to base the supplemental culture on {0} was not found", null);
@@ -210,7 +210,7 @@ namespace CustomLanguagesInstaller
 
 
                 // 4. Generate supplemental culture
-                var builder = new CultureAndRegionInfoBuilder((string)cultureCode.Value, CultureAndRegionModifiers.None);
+                var builder = new CultureAndRegionInfoBuilder(cultureCode.Value, CultureAndRegionModifiers.None);
                 var baseCulture = new RegionInfo(CultureInfo.CreateSpecificCulture(foundInstalledCultureFor_basedOnCulture.Name).Name);
                 builder.LoadDataFromCultureInfo(foundInstalledCultureFor_basedOnCulture);
                 builder.LoadDataFromRegionInfo(baseCulture);

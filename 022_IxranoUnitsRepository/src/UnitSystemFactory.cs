@@ -23,8 +23,8 @@ namespace Ixrano.Units.Repository
 			// UnitRepository can find it.
 			var unitSystems = new[]
 			{
-				((byte)typeof(SI).GetCustomAttribute<UnitSystemAttribute>().Id,  typeof(SI).GetCustomAttribute<UnitSystemAttribute>().Name,  typeof(SI)),
-				((byte)typeof(RalsaviaSI).GetCustomAttribute<UnitSystemAttribute>().Id, typeof(RalsaviaSI).GetCustomAttribute<UnitSystemAttribute>().Name, typeof(RalsaviaSI))
+				(typeof(SI).GetCustomAttribute<UnitSystemAttribute>().Id,  typeof(SI).GetCustomAttribute<UnitSystemAttribute>().Name,  typeof(SI)),
+				(typeof(RalsaviaSI).GetCustomAttribute<UnitSystemAttribute>().Id, typeof(RalsaviaSI).GetCustomAttribute<UnitSystemAttribute>().Name, typeof(RalsaviaSI))
 			};
 
 			// ToDictionary throws if two systems share an id or a name, which keeps ids and names

@@ -70,7 +70,7 @@ namespace Ixrano.Taldanex.ApplicationFramework.Workflow
             if (SubroutineActivityDeclaration.AllowedReturnValues.Any(v => v.Equals(subroutineResult)))
             {
                 if (SubroutineActivityDeclaration.NextActivities.TryGetValue(
-                    (ActivityResult)subroutineResult, out nextActivity))
+                    subroutineResult, out nextActivity))
                     return nextActivity;
                 if (SubroutineActivityDeclaration.DefaultNextActivity != null)
                 {

@@ -1104,7 +1104,7 @@ namespace Obvavia.Ecus
                 var programTable = new List<byte>{(byte)Command.MetaData};
                 if (tempProgramCode.Count > 0xFF)
                 {
-                    programTable.Add((byte)0xFF);
+                    programTable.Add(0xFF);
                     programTable.InsertRange(programTable.Count, tempProgramCode.GetRange(0, 0xFF));
                     tempProgramCode.RemoveRange(0, 0xFF);
                 }

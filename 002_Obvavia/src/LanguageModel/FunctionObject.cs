@@ -37,7 +37,7 @@ namespace Obvavia.LanguageModel
         }
 
         public FunctionObject(FunctionObjectType type, ushort identifier)
-            : base("FunctionObject", LanguageItemType.FunctionObject, (IInputConnectorsUpdateStrategy)null, (IOutputConnectorsUpdateStrategy)null)
+            : base("FunctionObject", LanguageItemType.FunctionObject, null, null)
         {
             Type = type;
             Identifier = identifier;
@@ -56,7 +56,7 @@ namespace Obvavia.LanguageModel
 
         public override Item ReplicateForSchema(Schema parentSchema)
         {
-            return new FunctionObject((Schema)parentSchema, this);
+            return new FunctionObject(parentSchema, this);
         }
 
         public Schema Schema { get; }

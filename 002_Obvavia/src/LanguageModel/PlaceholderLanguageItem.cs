@@ -41,7 +41,7 @@ namespace Obvavia.LanguageModel
         /// No update strategies are supplied; connectors are managed through the add and remove
         /// methods below.
         /// </summary>
-        public PlaceholderLanguageItem() : base("Placeholder", LanguageItemType.Placeholder, (IInputConnectorsUpdateStrategy)null, (IOutputConnectorsUpdateStrategy)null)
+        public PlaceholderLanguageItem() : base("Placeholder", LanguageItemType.Placeholder, null, null)
         {
 
         }

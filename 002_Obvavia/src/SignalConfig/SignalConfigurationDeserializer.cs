@@ -279,7 +279,7 @@ namespace Obvavia.SignalConfig
                     int denom = BitConverter.ToInt32(data.DequeueArrayReverse(4), 0);
                     int offset = BitConverter.ToInt32(data.DequeueArrayReverse(4), 0);
 
-                    return ComputationalMethodFactory.CreateLinear((double)numer, (double)offset, (double)denom);
+                    return ComputationalMethodFactory.CreateLinear(numer, offset, denom);
 
                 // Interval
                 case 0b_0011:

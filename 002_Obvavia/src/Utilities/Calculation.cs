@@ -62,7 +62,7 @@ namespace Obvavia.Utilities
                 power++;
             }
 
-            return value == 1 && power > 0 ? power : (int?)null;
+            return value == 1 && power > 0 ? power : null;
         }
 
         private static long Gcd(long a, long b)

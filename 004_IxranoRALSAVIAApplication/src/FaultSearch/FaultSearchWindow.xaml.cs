@@ -714,12 +714,12 @@ namespace Ixrano.RALSAVIA.Application.FaultSearch
         /// </summary>
         private void OnFreezeFrameMismatch()
         {
-            Dispatcher.BeginInvoke((Action)(() =>
+            Dispatcher.BeginInvoke(() =>
             {
                 ShowMessage("FreezeFrameMismatchText");
-             
 
-            }));
+
+            });
         }
 
         /// <summary>
@@ -739,12 +739,12 @@ namespace Ixrano.RALSAVIA.Application.FaultSearch
             var selected = SelectedFaultSearchInData;
             if (selected != null && selected.Index == schema)
             {
-                Dispatcher.BeginInvoke((Action)(() =>
+                Dispatcher.BeginInvoke(() =>
                 {
                     IsSchemaEnabled = isSchemaEnabled;
                     _faultSearchWorker.SetSchemaDegradationStatus(!isSchemaEnabled);
                     SystemStatus = (FaultSearchInDatas.All(x => x.SchemaStatus));
-                }));
+                });
             }
         }
 

@@ -512,7 +512,7 @@ namespace Ixrano.RALSAVIA.Application.FaultSearch
 			// If we got a function object we want to check if there is an item on top of that object instead
 			if (tmpItem is UIFunctionObject)
 			{
-				UIItem tmpUiItem = ((DesignerCanvas)((UIFunctionObject)tmpItem).DesignerCanvas).GetItemThatHasMouseOver();
+				UIItem tmpUiItem = ((UIFunctionObject)tmpItem).DesignerCanvas.GetItemThatHasMouseOver();
 				// The nested item replaces the function object only when one is found; otherwise
 				// the function object itself is described.
 				if (tmpUiItem != null)

@@ -53,7 +53,7 @@ namespace Ixrano.RALSAVIA.Application.ViewModels
                 return;
             }
 
-            SchemeAndStatuses = project.SchemesAndStatuses as ObservableCollection<SchemeAndStatus>;
+            SchemeAndStatuses = project.SchemesAndStatuses;
         }
     }
 }

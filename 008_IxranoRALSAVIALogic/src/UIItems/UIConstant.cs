@@ -138,7 +138,7 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
                 base.SaveUniqueLanguageManagerItem(uniqueItem);
 
                 // Link state of uiconstant with constant in language model.
-                this.InternalState.Update(constant.Value, (Ixrano.Units.Unit)((Obvavia.Graph.IItem)constant).OutputConnectors[0].Unit, false);
+                this.InternalState.Update(constant.Value, (Ixrano.Units.Unit)constant.OutputConnectors[0].Unit, false);
             }
         }
 

@@ -27,7 +27,7 @@ namespace Ixrano.Taldanex.ConditionFramework.Nodes
                     var variable = supplier.GetVariable(_type, _name);
                     if (variable != null)
                     {
-                        var valueString = ((IVariable) variable).GetValue();
+                        var valueString = variable.GetValue();
                         value = bool.Parse(valueString);
                         return true;
                     }
@@ -228,7 +228,7 @@ namespace Ixrano.Taldanex.ConditionFramework.Nodes
                     var variable = supplier.GetVariable(_type, _name);
                     if (variable != null)
                     {
-                        var valueString = ((IVariable) variable).GetValue();
+                        var valueString = variable.GetValue();
                         value = double.Parse(valueString, System.Globalization.NumberStyles.Float,
                             System.Globalization.CultureInfo.InvariantCulture);
                         return true;
@@ -295,7 +295,7 @@ namespace Ixrano.Taldanex.ConditionFramework.Nodes
                     var variable = supplier.GetVariable(_type, _name);
                     if (variable != null)
                     {
-                        var valueString = ((IVariable) variable).GetValue();
+                        var valueString = variable.GetValue();
                         value = long.Parse(valueString, System.Globalization.NumberStyles.Float,
                             System.Globalization.CultureInfo.InvariantCulture);
                         return true;

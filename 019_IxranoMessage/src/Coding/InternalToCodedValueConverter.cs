@@ -105,7 +105,7 @@ namespace Ixrano.Message.Coding
                 throw new InvalidLengthException("Can't load bit array for 32-bit unsigned integer with a given bit length shorter than 1 or longer than 32.");
             }
 
-            var max = (uint)(0xFFFFFFFF >> (32 - (int)bitLength));
+            var max = 0xFFFFFFFF >> (32 - (int)bitLength);
 
             OverflowIfOutsideLimits(input, 0, max);
 
@@ -173,7 +173,7 @@ namespace Ixrano.Message.Coding
 
             ThrowIfOutsideLimits(bitLength, 1, 32);
 
-            var max = (int)(0x7FFFFFFF >> (32 - (int)bitLength));
+            var max = 0x7FFFFFFF >> (32 - (int)bitLength);
             var min = int.MinValue >> (32 - (int)bitLength);
 
             OverflowIfOutsideLimits(input, min, max);
@@ -192,7 +192,7 @@ namespace Ixrano.Message.Coding
 
             if (bitLength > 1)
             {
-                max = (int)(0x7FFFFFFF >> (32 - (int)bitLength));
+                max = 0x7FFFFFFF >> (32 - (int)bitLength);
                 min = -max;
             }
 
@@ -238,7 +238,7 @@ namespace Ixrano.Message.Coding
 
             if (bitLength > 1)
             {
-                max = (int)(0x7FFFFFFF >> (32 - (int)bitLength));
+                max = 0x7FFFFFFF >> (32 - (int)bitLength);
                 min = -max;
             }
 

@@ -16,7 +16,7 @@ namespace Obvavia.LanguageModel.Inputs
 
         public UnknownInput()
             : base("UnknownInput", PossibleSignalType.Any, new List<SignalRepresentation>(),
-                InputType.UnknownInput, (Unit)null)
+                InputType.UnknownInput, null)
         {
         }
 

@@ -30,7 +30,7 @@ namespace Obvavia.LanguageModel.Operators
 
             // This is the second input. The unit system is cast to SI to read its Millisecond
             // unit.
-            AddInputConnectorInternal(PossibleSignalType.Analogue, ConnectorUsage.Time, ((SI)UnitRepository.GetUnitSystem<RalsaviaSI>()).Millisecond);
+            AddInputConnectorInternal(PossibleSignalType.Analogue, ConnectorUsage.Time, UnitRepository.GetUnitSystem<RalsaviaSI>().Millisecond);
 
             AddOutputConnectorInternal(PossibleSignalType.Digital, ConnectorUsage.Implied, null);
         }

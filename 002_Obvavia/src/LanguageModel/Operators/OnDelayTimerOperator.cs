@@ -31,7 +31,7 @@ namespace Obvavia.LanguageModel.Operators
 
             // The time connector is created second, after the signal input. Its millisecond unit
             // comes from the SI-cast unit system.
-            AddInputConnectorInternal(PossibleSignalType.Analogue, ConnectorUsage.Time, ((SI)UnitRepository.GetUnitSystem<RalsaviaSI>()).Millisecond);
+            AddInputConnectorInternal(PossibleSignalType.Analogue, ConnectorUsage.Time, UnitRepository.GetUnitSystem<RalsaviaSI>().Millisecond);
 
             AddOutputConnectorInternal(PossibleSignalType.Digital, ConnectorUsage.Implied, null);
         }

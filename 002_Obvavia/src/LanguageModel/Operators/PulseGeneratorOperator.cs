@@ -25,7 +25,7 @@ namespace Obvavia.LanguageModel.Operators
         public PulseGeneratorOperator()
             : base("PulseGenerator", OperatorType.PulseGenerator)
         {
-            AddInputConnectorInternal(PossibleSignalType.Analogue, ConnectorUsage.Time, ((SI)UnitRepository.GetUnitSystem<RalsaviaSI>()).Millisecond);
+            AddInputConnectorInternal(PossibleSignalType.Analogue, ConnectorUsage.Time, UnitRepository.GetUnitSystem<RalsaviaSI>().Millisecond);
             AddOutputConnectorInternal(PossibleSignalType.Digital, ConnectorUsage.Implied, null);
         }
 

@@ -11,7 +11,7 @@ namespace Ixrano.RALSAVIA.Application.ViewModels.SelectVehicle
 
             if (endOfIntroductionTime != null)
             {
-                this.EndOfIntroductionTime = (uint?)endOfIntroductionTime.Sop;
+                this.EndOfIntroductionTime = endOfIntroductionTime.Sop;
             }
 
             this.IntroducedCompleteNumber = startOfIntroductionTime.EcuReference;

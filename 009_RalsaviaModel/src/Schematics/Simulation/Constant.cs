@@ -20,7 +20,7 @@ namespace Ralsavia.Model.Schematics.Simulation
 
         internal override void UpdateSignals(SchemaState state, VisitOrder order)
         {
-            (Output as AnalogConnector)[state] = Value;
+            Output[state] = Value;
         }
     }
 }

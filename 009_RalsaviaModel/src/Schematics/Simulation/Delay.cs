@@ -22,7 +22,7 @@ namespace Ralsavia.Model.Schematics.Simulation
 		{
 			var value = state.GetState(this);
 			var input = state.GetSignal(Input);
-			state.SetSignal(Output as AnalogConnector, value?.Value ?? Unit.Zero);
+			state.SetSignal(Output, value?.Value ?? Unit.Zero);
 			state.SetState(this, input, false);
 		}
 	}
@@ -42,7 +42,7 @@ namespace Ralsavia.Model.Schematics.Simulation
 
 		protected override bool UpdateState(DigitalSignal current, SchemaState state)
 		{
-			state.SetSignal(Output as DigitalConnector, current?.Value ?? false);
+			state.SetSignal(Output, current?.Value ?? false);
 			return state.GetSignal(Input);
 		}
 	}

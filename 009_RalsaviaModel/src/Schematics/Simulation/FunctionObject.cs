@@ -62,12 +62,12 @@ namespace Ralsavia.Model.Schematics.Simulation
         {
             if (connector.Direction == SignalDirection.Output)
             {
-                state.SetSignal((AnalogConnector) connector,
+                state.SetSignal(connector,
                     state.GetSignal(connector.OppositeConnector as AnalogConnector));
             }
             else
             {
-                state.SetSignal(connector.OppositeConnector as AnalogConnector, state.GetSignal((AnalogConnector) connector));
+                state.SetSignal(connector.OppositeConnector as AnalogConnector, state.GetSignal(connector));
             }
         }
 
@@ -75,13 +75,13 @@ namespace Ralsavia.Model.Schematics.Simulation
         {
             if (connector.Direction == SignalDirection.Output)
             {
-                state.SetSignal((DigitalConnector) connector,
+                state.SetSignal(connector,
                     state.GetSignal(connector.OppositeConnector as DigitalConnector));
             }
             else
             {
                 state.SetSignal(connector.OppositeConnector as DigitalConnector,
-                    state.GetSignal((DigitalConnector) connector));
+                    state.GetSignal(connector));
             }
         }
 

@@ -16,7 +16,7 @@ namespace Ralsavia.Model.Schematics.Simulation
         {
             ws.UnitSystem.TryGetUnit("ms", out _msUnit);
 
-            Input = (AnalogConnector) GetInputConnectors(ConnectorUsage.Time).Cast<AnalogConnector>().SingleOrDefault();
+            Input = GetInputConnectors(ConnectorUsage.Time).Cast<AnalogConnector>().SingleOrDefault();
             Output = (DigitalConnector) OutputConnectors[0];
         }
 

@@ -12,8 +12,8 @@ namespace Ralsavia.Model.Schematics.Simulation
         public ArithSubDiv(Guid uniqueId, Guid parentId, SimulationWorkspace ws)
             : base(uniqueId, parentId, ws)
         {
-            X = (AnalogConnector) GetInputConnectors(ConnectorUsage.Left).Cast<AnalogConnector>().SingleOrDefault();
-            Y = (AnalogConnector) GetInputConnectors(ConnectorUsage.Right).Cast<AnalogConnector>().SingleOrDefault();
+            X = GetInputConnectors(ConnectorUsage.Left).Cast<AnalogConnector>().SingleOrDefault();
+            Y = GetInputConnectors(ConnectorUsage.Right).Cast<AnalogConnector>().SingleOrDefault();
             Output = (AnalogConnector)OutputConnectors[0];
         }
 
@@ -272,8 +272,8 @@ namespace Ralsavia.Model.Schematics.Simulation
         public Compare(Guid uniqueId, Guid parentId, SimulationWorkspace ws)
             : base(uniqueId, parentId, ws)
         {
-            X = (AnalogConnector)GetInputConnectors(ConnectorUsage.Left).Cast<AnalogConnector>().SingleOrDefault();
-            Y = (AnalogConnector)GetInputConnectors(ConnectorUsage.Right).Cast<AnalogConnector>().SingleOrDefault();
+            X = GetInputConnectors(ConnectorUsage.Left).Cast<AnalogConnector>().SingleOrDefault();
+            Y = GetInputConnectors(ConnectorUsage.Right).Cast<AnalogConnector>().SingleOrDefault();
             Output = (DigitalConnector)OutputConnectors[0];
         }
 

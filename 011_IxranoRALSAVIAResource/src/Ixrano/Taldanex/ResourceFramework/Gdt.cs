@@ -17,17 +17,17 @@ namespace Ixrano.Taldanex.ResourceFramework
 
         public long? ToLong()
         {
-            return long.TryParse(_value, NumberStyles.Integer, CultureInfo.InvariantCulture, out var l) ? l : (long?)null;
+            return long.TryParse(_value, NumberStyles.Integer, CultureInfo.InvariantCulture, out var l) ? l : null;
         }
 
         public double? ToDouble()
         {
-            return double.TryParse(_value, NumberStyles.Float, CultureInfo.InvariantCulture, out var d) ? d : (double?)null;
+            return double.TryParse(_value, NumberStyles.Float, CultureInfo.InvariantCulture, out var d) ? d : null;
         }
 
         public bool? ToBool()
         {
-            return bool.TryParse(_value, out var b) ? b : (bool?)null;
+            return bool.TryParse(_value, out var b) ? b : null;
         }
 
         public override string ToString()

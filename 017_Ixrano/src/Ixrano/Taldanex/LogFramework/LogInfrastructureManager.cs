@@ -100,7 +100,7 @@ namespace Ixrano.Taldanex.LogFramework
             long minimumSizeToReserve = 1073741824; // 1 Gb
 
             int maxLimitLogAge = maxAge < 90 && maxAge > minimumDaysToReserve ? maxAge : 90; // don't save more than 90 days
-            long maxLimitLogSize = maxSize < 2147483648 && maxSize > minimumSizeToReserve ? (long)maxSize : 2147483648; // don't save more than 2 Gb
+            long maxLimitLogSize = maxSize < 2147483648 && maxSize > minimumSizeToReserve ? maxSize : 2147483648; // don't save more than 2 Gb
 
             CleaningRules defaultCleaningRules = new CleaningRules()
             {

@@ -23,7 +23,7 @@ namespace System.Windows.SDP3Extensions
     /// </summary>
     public static readonly DependencyProperty CanCloseProperty =
         DependencyProperty.RegisterAttached("CanClose", typeof(bool), typeof(Window),
-            new PropertyMetadata((bool)true, OnCanCloseChanged));
+            new PropertyMetadata(true, OnCanCloseChanged));
 
     /// <summary>
     /// Hooks a window's Closing and Closed events at most once. The handler delegates keep the
@@ -136,7 +136,7 @@ namespace System.Windows.SDP3Extensions
 
     public static void SetCanClose(DependencyObject d, bool value)
     {
-      d.SetValue(CanCloseProperty, (bool)value);
+      d.SetValue(CanCloseProperty, value);
     }
 
     public static bool GetCanClose(DependencyObject d)
