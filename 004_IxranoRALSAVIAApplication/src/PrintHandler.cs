@@ -35,10 +35,10 @@ namespace Ixrano.RALSAVIA.Application
         return;
       System.Windows.Input.Mouse.OverrideCursor = System.Windows.Input.Cursors.Wait;
       RalsaviaManager.Instance.FunctionObjectWindowHandler.Clear();
-      List<UIFunctionObject> source1 = new List<UIFunctionObject>();
-      foreach (SchemeAndStatus schemesAndStatuse in this._project.SchemesAndStatuses)
-        source1.AddRange(schemesAndStatuse.DesignerCanvas.GetAllUIItems().OfType<UIFunctionObject>());
-      foreach (UIFunctionObject uiFunctionObject in source1)
+      List<UIFunctionObject> functionObjects = new List<UIFunctionObject>();
+      foreach (SchemeAndStatus schemeAndStatus in this._project.SchemesAndStatuses)
+        functionObjects.AddRange(schemeAndStatus.DesignerCanvas.GetAllUIItems().OfType<UIFunctionObject>());
+      foreach (UIFunctionObject uiFunctionObject in functionObjects)
       {
         uiFunctionObject.IsExpanded = false;
         uiFunctionObject.DetachCanvasFromContent();
@@ -199,7 +199,7 @@ namespace Ixrano.RALSAVIA.Application
       paragraph2.TextAlignment = TextAlignment.Center;
       paragraph2.Inlines.Add(projectNameRun);
       destination.Blocks.Add(paragraph2);
-      foreach (SchemeAndStatus schemesAndStatuse in this._project.SchemesAndStatuses)
+      foreach (SchemeAndStatus schemeAndStatus in this._project.SchemesAndStatuses)
       {
         destination.Blocks.Add(new Paragraph(new Run("\f"))
         {
@@ -207,24 +207,24 @@ namespace Ixrano.RALSAVIA.Application
         });
         bold1 = new Bold();
         bold1.FontSize = 22.0;
-        bold1.Inlines.Add(new Run(schemesAndStatuse.SchemeNameAlias));
+        bold1.Inlines.Add(new Run(schemeAndStatus.SchemeNameAlias));
         paragraph1 = new Paragraph();
         paragraph1.TextAlignment = TextAlignment.Center;
         paragraph1.Inlines.Add(bold1);
         destination.Blocks.Add(paragraph1);
-        Run run = new Run(schemesAndStatuse.DesignerCanvas.SchemeDescription);
+        Run run = new Run(schemeAndStatus.DesignerCanvas.SchemeDescription);
         paragraph1 = new Paragraph();
         paragraph1.TextAlignment = TextAlignment.Center;
         paragraph1.Inlines.Add(run);
         destination.Blocks.Add(paragraph1);
         Viewbox viewbox = new Viewbox();
-        viewbox.Child = schemesAndStatuse.DesignerCanvas;
+        viewbox.Child = schemeAndStatus.DesignerCanvas;
         viewbox.MaxWidth = 650.0;
         viewbox.IsEnabled = false;
         itemContainers.Add(viewbox);
         BlockUIContainer block2 = new BlockUIContainer(viewbox);
         destination.Blocks.Add(block2);
-        List<ToolBoxItemInputOutput> allPinsInUseOnCanvas = schemesAndStatuse.DesignerCanvas.GetAllPinsInUseOnCanvas();
+        List<ToolBoxItemInputOutput> allPinsInUseOnCanvas = schemeAndStatus.DesignerCanvas.GetAllPinsInUseOnCanvas();
         Table table = new Table();
         destination.Blocks.Add(table);
         table.Columns.Add(new TableColumn());
@@ -254,8 +254,8 @@ namespace Ixrano.RALSAVIA.Application
         }
       }
       List<UIFunctionObject> source = new List<UIFunctionObject>();
-      foreach (SchemeAndStatus schemesAndStatuse in this._project.SchemesAndStatuses)
-        source.AddRange(schemesAndStatuse.DesignerCanvas.GetAllUIItems().OfType<UIFunctionObject>());
+      foreach (SchemeAndStatus schemeAndStatus in this._project.SchemesAndStatuses)
+        source.AddRange(schemeAndStatus.DesignerCanvas.GetAllUIItems().OfType<UIFunctionObject>());
       if (source.Count > 0)
       {
         destination.Blocks.Add(new Paragraph(new Run("\f"))
@@ -317,8 +317,8 @@ namespace Ixrano.RALSAVIA.Application
         destination.Blocks.Add(paragraph2);
         return destination;
       }
-      IEnumerable<BicProgramErrorData> source1 = projectErrors.OfType<BicProgramErrorData>();
-      if (source1.Any<BicProgramErrorData>())
+      IEnumerable<BicProgramErrorData> bicProgramErrors = projectErrors.OfType<BicProgramErrorData>();
+      if (bicProgramErrors.Any<BicProgramErrorData>())
       {
         bold = new Bold();
         bold.FontSize = 12.0;
@@ -327,7 +327,7 @@ namespace Ixrano.RALSAVIA.Application
         paragraph2.TextAlignment = TextAlignment.Left;
         paragraph2.Inlines.Add(bold);
         destination.Blocks.Add(paragraph2);
-        foreach (IErrorCode errorCode in source1.SelectMany<BicProgramErrorData, IErrorCode>(err => err.ErrorCodes))
+        foreach (IErrorCode errorCode in bicProgramErrors.SelectMany<BicProgramErrorData, IErrorCode>(err => err.ErrorCodes))
         {
           FlowDocumentScrollViewer documentScrollViewer = new FlowDocumentScrollViewer();
           documentScrollViewer.Document = destination;

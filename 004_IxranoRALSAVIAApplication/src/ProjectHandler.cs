@@ -2100,17 +2100,17 @@ namespace Ixrano.RALSAVIA.Application
 
 
             var fidsTypeInstance = new fidsType() { fi = FidsEncoded.ToArray() };
-            string s = null;
+            string encodedFids = null;
 
             try
             {
-                s = (new EncoderFactory().CreateObjectEncoder()).EncodeContent<fidsType>(fidsTypeInstance);
+                encodedFids = (new EncoderFactory().CreateObjectEncoder()).EncodeContent<fidsType>(fidsTypeInstance);
             }
             catch (Exception)
             {
                 throw;
             }
-            return s;
+            return encodedFids;
         }
 
         /// <summary>

@@ -269,7 +269,7 @@ namespace Ixrano.RALSAVIA.PresentationFramework
                   {
                      if (point.X <= 0)
                      {
-                        pc.Clear(); //Bug fix
+                        pc.Clear();
                      }
                   }
                   pc.Add(point);
@@ -387,8 +387,8 @@ namespace Ixrano.RALSAVIA.PresentationFramework
                   {
                      double value = BarValue[i];
                      //Unless specified otherwise by user, StapleLeft can remain constant
-                     Rectangle stapel = new Rectangle();
-                     stapel.StrokeDashArray = dc;
+                     Rectangle bar = new Rectangle();
+                     bar.StrokeDashArray = dc;
                      double relativeValue = 0;
                      double relativeToZeroValue = 0;
                      double top = 0;
@@ -422,22 +422,22 @@ namespace Ixrano.RALSAVIA.PresentationFramework
                      {
                         height = 1;
                      }
-                     stapel.Height = height;
+                     bar.Height = height;
 
-                     stapel.Fill = BrushList[i % BrushList.Count];
-                     stapel.ToolTip = value;
+                     bar.Fill = BrushList[i % BrushList.Count];
+                     bar.ToolTip = value;
                      if (Type == ChartViewer.ChartType.ClusteredColumns && BarValue.Count > 1)
                      {
-                        stapel.Width = conf.ColumnWidth / BarValue.Count;
-                        Canvas.SetLeft(stapel, stapleXOffset + i * conf.ColumnWidth / BarValue.Count);
+                        bar.Width = conf.ColumnWidth / BarValue.Count;
+                        Canvas.SetLeft(bar, stapleXOffset + i * conf.ColumnWidth / BarValue.Count);
                      }
                      else
                      {
-                        stapel.Width = conf.ColumnWidth;
-                        Canvas.SetLeft(stapel, stapleXOffset);
+                        bar.Width = conf.ColumnWidth;
+                        Canvas.SetLeft(bar, stapleXOffset);
                      }
-                     Canvas.SetTop(stapel, top);
-                     parent.Children.Add(stapel);
+                     Canvas.SetTop(bar, top);
+                     parent.Children.Add(bar);
                      if (value > 0)
                      {
                         positiveAccumulation -= value * conf.PixelsInStepY;

@@ -146,11 +146,11 @@ namespace Ixrano.RALSAVIA.PresentationFramework
             double startY = config.yScaleMax;
 
             double res;
-            double rres;
+            double scaledXResolution;
             int precision;
             double rounded;
             TextBlock tb;
-            double ff;
+            double scaledYResolution;
 
             if (Type != ChartType.ClusteredColumns && Type != ChartType.StackedColumns && Type != ChartType.FixedSizeLog)
             {
@@ -164,10 +164,10 @@ namespace Ixrano.RALSAVIA.PresentationFramework
                         rounded = startX;
                         if (config.xResolution != 0)
                         {
-                            rres = config.xResolution;
-                            while (rres < 1)
+                            scaledXResolution = config.xResolution;
+                            while (scaledXResolution < 1)
                             {
-                                rres *= 10;
+                                scaledXResolution *= 10;
                                 precision++;
                             }
                             rounded = Math.Round(startX, precision);
@@ -191,7 +191,7 @@ namespace Ixrano.RALSAVIA.PresentationFramework
             int yRes = 0;
             if (config.yResolution < 1 && config.yResolution != 0)
             {
-                for (ff = config.yResolution; ff < 1; ff *= 10)
+                for (scaledYResolution = config.yResolution; scaledYResolution < 1; scaledYResolution *= 10)
                 {
                     yRes++;
                 }
@@ -203,25 +203,25 @@ namespace Ixrano.RALSAVIA.PresentationFramework
                 res = ii * config.PixelsInStepY - vScrollOffset;
                 if (res >= 0 && res <= verticalAxisLabelExtent.Height + 0)
                 {
-                    string tmpVal = startY.ToString();
-                    if (tmpVal.IndexOf(".") != -1)
+                    string yLabelText = startY.ToString();
+                    if (yLabelText.IndexOf(".") != -1)
                     {
-                        if (tmpVal.IndexOf(".") < tmpVal.Length - 3)
+                        if (yLabelText.IndexOf(".") < yLabelText.Length - 3)
                         {
-                            tmpVal = tmpVal.Substring(0, tmpVal.IndexOf(".") + 3);
+                            yLabelText = yLabelText.Substring(0, yLabelText.IndexOf(".") + 3);
                         }
                     }
-                    if (tmpVal.IndexOf(",") != -1)
+                    if (yLabelText.IndexOf(",") != -1)
                     {
-                        if (tmpVal.IndexOf(",") < tmpVal.Length - 3)
+                        if (yLabelText.IndexOf(",") < yLabelText.Length - 3)
                         {
-                            tmpVal = tmpVal.Substring(0, tmpVal.IndexOf(",") + 3);
+                            yLabelText = yLabelText.Substring(0, yLabelText.IndexOf(",") + 3);
                         }
                     }
-                    TextBlock ysc = new TextBlock(new Run(tmpVal));
-                    verticalAxisCanvas.Children.Add(ysc);
-                    Canvas.SetLeft(ysc, 0);
-                    Canvas.SetTop(ysc, res - 8);
+                    TextBlock yLabel = new TextBlock(new Run(yLabelText));
+                    verticalAxisCanvas.Children.Add(yLabel);
+                    Canvas.SetLeft(yLabel, 0);
+                    Canvas.SetTop(yLabel, res - 8);
                 }
 
                 startY -= yAxisGridSize;
@@ -1358,7 +1358,7 @@ namespace Ixrano.RALSAVIA.PresentationFramework
             int precision;
             double rounded;
             TextBlock tb;
-            double ff;
+            double scaledYResolution;
             if (Type != ChartType.ClusteredColumns && Type != ChartType.StackedColumns && Type != ChartType.FixedSizeLog)
             {
 
@@ -1371,10 +1371,10 @@ namespace Ixrano.RALSAVIA.PresentationFramework
                         rounded = startX;
                         if (config.xResolution != 0)
                         {
-                            double rres = config.xResolution;
-                            while (rres < 1)
+                            double scaledXResolution = config.xResolution;
+                            while (scaledXResolution < 1)
                             {
-                                rres *= 10;
+                                scaledXResolution *= 10;
                                 precision++;
                             }
                             rounded = Math.Round(startX, precision);
@@ -1398,7 +1398,7 @@ namespace Ixrano.RALSAVIA.PresentationFramework
             int yRes = 0;
             if (config.yResolution < 1 && config.yResolution !=0)
             {
-                for (ff = config.yResolution; ff < 1; ff *= 10)
+                for (scaledYResolution = config.yResolution; scaledYResolution < 1; scaledYResolution *= 10)
                 {
                     yRes++;
                 }
@@ -1409,25 +1409,25 @@ namespace Ixrano.RALSAVIA.PresentationFramework
                 res = i * config.PixelsInStepY - vScrollOffset;
                 if (res >= 0 && res <= verticalAxisLabelExtent.Height + 0)
                 {
-                    string tmpVal = startY.ToString();
-                    if (tmpVal.IndexOf(".") != -1)
+                    string yLabelText = startY.ToString();
+                    if (yLabelText.IndexOf(".") != -1)
                     {
-                        if (tmpVal.IndexOf(".") < (tmpVal.Length - 3))
+                        if (yLabelText.IndexOf(".") < (yLabelText.Length - 3))
                         {
-                            tmpVal = tmpVal.Substring(0, tmpVal.IndexOf(".") + 3);
+                            yLabelText = yLabelText.Substring(0, yLabelText.IndexOf(".") + 3);
                         }
                     }
-                    if (tmpVal.IndexOf(",") != -1)
+                    if (yLabelText.IndexOf(",") != -1)
                     {
-                        if (tmpVal.IndexOf(",") < (tmpVal.Length - 3))
+                        if (yLabelText.IndexOf(",") < (yLabelText.Length - 3))
                         {
-                            tmpVal = tmpVal.Substring(0, tmpVal.IndexOf(",")+3);
+                            yLabelText = yLabelText.Substring(0, yLabelText.IndexOf(",")+3);
                         }
                     }
-                    TextBlock ysc = new TextBlock(new Run(tmpVal));
-                    verticalAxisCanvas.Children.Add(ysc);
-                    Canvas.SetLeft(ysc, 0);
-                    Canvas.SetTop(ysc, res - 8);
+                    TextBlock yLabel = new TextBlock(new Run(yLabelText));
+                    verticalAxisCanvas.Children.Add(yLabel);
+                    Canvas.SetLeft(yLabel, 0);
+                    Canvas.SetTop(yLabel, res - 8);
                 }
                 startY -= yAxisGridSize;
                 startY = (double)Decimal.Round((decimal)startY, yRes);
@@ -1701,12 +1701,12 @@ namespace Ixrano.RALSAVIA.PresentationFramework
                     {
                         double toffset = XGridSize * 4 * config.xResolution;
                         string sval = (xValue - toffset).ToString();
-                        TextBlock ysc = new TextBlock();
-                        ysc.Text = sval;
-                        chartCanvas.Children.Add(ysc);
-                        Canvas.SetTop(ysc, config.ChartSize.Height);
-                        Canvas.SetLeft(ysc, rightMostGridXPos-(toffset*config.PixelsInStepX));
-                        Panel.SetZIndex(ysc, -10);
+                        TextBlock timeLabel = new TextBlock();
+                        timeLabel.Text = sval;
+                        chartCanvas.Children.Add(timeLabel);
+                        Canvas.SetTop(timeLabel, config.ChartSize.Height);
+                        Canvas.SetLeft(timeLabel, rightMostGridXPos-(toffset*config.PixelsInStepX));
+                        Panel.SetZIndex(timeLabel, -10);
                     }
 
                     xValue += xAxisGridSize;
@@ -1840,10 +1840,10 @@ namespace Ixrano.RALSAVIA.PresentationFramework
                     double rounded = xValue;
                     if (config.xResolution != 0)
                     {
-                        double rres = config.xResolution;
-                        while (rres < 1)
+                        double scaledXResolution = config.xResolution;
+                        while (scaledXResolution < 1)
                         {
-                            rres *= 10;
+                            scaledXResolution *= 10;
                             precision++;
                         }
                         rounded = Math.Round(xValue, precision);

@@ -40,16 +40,16 @@ namespace Ixrano.RALSAVIA.Application.ConfigurationProperties
         /// </summary>
         internal string GetVersionExtension()
         {
-            var tmp = string.Empty;
+            var extension = string.Empty;
             if (ReleaseType != ReleaseType.Release)
             {
-                tmp = tmp + ' ' + ReleaseType;
+                extension = extension + ' ' + ReleaseType;
             }
             if (ReleaseName != string.Empty)
             {
-                tmp = tmp + " [" + ReleaseName + ']';
+                extension = extension + " [" + ReleaseName + ']';
             }
-            return tmp;
+            return extension;
         }
 
         public string LogFilePath => GetValueOfKey("LogFilePath");

@@ -701,10 +701,10 @@ namespace Ixrano.RALSAVIA.Application.FaultSearch
         /// </summary>
         private void OnFreezeFrameAvailable(Ixrano.RALSAVIA.DiagnosticInterface.RalsaviaFreezeFrame frame)
         {
-            var foundGessWindow = FaultSearchInDatas.SingleOrDefault(x => x.Index == frame.DegradationNetIndex);
-            if (foundGessWindow != null)
+            var faultSearchInData = FaultSearchInDatas.SingleOrDefault(x => x.Index == frame.DegradationNetIndex);
+            if (faultSearchInData != null)
             {
-                foundGessWindow.FreezeFrameData = frame.ProgramSnapshot;
+                faultSearchInData.FreezeFrameData = frame.ProgramSnapshot;
             }
         }
 
@@ -729,12 +729,12 @@ namespace Ixrano.RALSAVIA.Application.FaultSearch
         /// </summary>
         private void OnSchemaStatusChanged(int schema, bool isSchemaEnabled)
         {
-            var foundGessWindow = FaultSearchInDatas.SingleOrDefault(x => x.Index == schema);
+            var faultSearchInData = FaultSearchInDatas.SingleOrDefault(x => x.Index == schema);
 
-            if (foundGessWindow == null)
+            if (faultSearchInData == null)
                 return;
 
-            foundGessWindow.SchemaStatus = isSchemaEnabled;            
+            faultSearchInData.SchemaStatus = isSchemaEnabled;            
 
             var selected = SelectedFaultSearchInData;
             if (selected != null && selected.Index == schema)

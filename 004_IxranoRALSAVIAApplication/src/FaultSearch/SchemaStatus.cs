@@ -88,11 +88,11 @@ namespace Ixrano.RALSAVIA.Application.FaultSearch
                 _diagnosticCommunicationDispatcher.ReadDtc(dtc.Id, out RalsaviaDtc readDtc, out _);
                 if (readDtc != null && !_activeFreezeFrames.ContainsKey(readDtc.UniqueId))
                 {
-                    _diagnosticCommunicationDispatcher.ReadFreezeFrame(readDtc, out RalsaviaFreezeFrame tmp, out _);
+                    _diagnosticCommunicationDispatcher.ReadFreezeFrame(readDtc, out RalsaviaFreezeFrame readFreezeFrame, out _);
 
-                    if (tmp != null && !_activeFreezeFrames.ContainsKey(readDtc.UniqueId))
+                    if (readFreezeFrame != null && !_activeFreezeFrames.ContainsKey(readDtc.UniqueId))
                     {
-                        freezeFrames.Add(tmp);
+                        freezeFrames.Add(readFreezeFrame);
                     }
                 }
             }

@@ -97,8 +97,8 @@ namespace Ralsavia.Model.Design
 
             switch (gate)
             {
-                case BicGate bog:
-                    return new Schematics.Design.Gate(bog.BicInterface, TargetWorkspace, new Schematics.Design.Gate.Definition(bog.BicInterface));
+                case BicGate bicGate:
+                    return new Schematics.Design.Gate(bicGate.BicInterface, TargetWorkspace, new Schematics.Design.Gate.Definition(bicGate.BicInterface));
 
                 default:
                     return null;
@@ -112,8 +112,8 @@ namespace Ralsavia.Model.Design
 
             switch (gate)
             {
-                case BicGate bog:
-                    return new Schematics.Design.StatefulGate(bog.BicInterface as Obvavia.LanguageModel.Operators.IOperatorWithState, gate.Unit, TargetWorkspace, new Schematics.Design.Gate.Definition(bog.BicInterface));
+                case BicGate bicGate:
+                    return new Schematics.Design.StatefulGate(bicGate.BicInterface as Obvavia.LanguageModel.Operators.IOperatorWithState, gate.Unit, TargetWorkspace, new Schematics.Design.Gate.Definition(bicGate.BicInterface));
 
                 default:
                     return null;

@@ -18,14 +18,14 @@ namespace Ixrano.RALSAVIA.Application.ViewModels.SelectVehicle
             {
                 for(var i=0; i<this._vehicleGeneration.IntroductionTimes.Count; i++)
                 {
-                    var endOfveh = this._vehicleGeneration.IntroductionTimes[i];
-                    IIntroductionTime startOfNextVeh = null;
+                    var introductionTime = this._vehicleGeneration.IntroductionTimes[i];
+                    IIntroductionTime nextIntroductionTime = null;
                     if (i + 1 < this._vehicleGeneration.IntroductionTimes.Count)
                     {
-                        startOfNextVeh = this._vehicleGeneration.IntroductionTimes[i + 1];
+                        nextIntroductionTime = this._vehicleGeneration.IntroductionTimes[i + 1];
                     }
 
-                    this.IntroductionTimes.Add(new IntroductionTimeViewModel(endOfveh, startOfNextVeh));
+                    this.IntroductionTimes.Add(new IntroductionTimeViewModel(introductionTime, nextIntroductionTime));
                 }
 
                 if (this.IntroductionTimes.Count > 0)

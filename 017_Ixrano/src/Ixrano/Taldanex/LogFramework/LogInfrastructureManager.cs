@@ -170,10 +170,10 @@ namespace Ixrano.Taldanex.LogFramework
 
                 if (oldestLogDir != null)
                 {
-                    int lastIndofUnderScore = oldestLogDir.Name.LastIndexOf("-");
-                    if (lastIndofUnderScore > 0)
+                    int lastHyphenIndex = oldestLogDir.Name.LastIndexOf("-");
+                    if (lastHyphenIndex > 0)
                     {
-                        DateTime dirInfoLogDate = DateTime.Parse(oldestLogDir.Name.Substring(0, lastIndofUnderScore));
+                        DateTime dirInfoLogDate = DateTime.Parse(oldestLogDir.Name.Substring(0, lastHyphenIndex));
                         oldestDate = (oldestDate < dirInfoLogDate ? oldestDate : dirInfoLogDate);
                     }
                     else

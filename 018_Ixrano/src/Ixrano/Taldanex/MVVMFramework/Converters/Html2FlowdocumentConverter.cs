@@ -347,11 +347,11 @@ namespace Ixrano.Taldanex.MVVMFramework.Converters
                 LogHandlerFactory.CommonLogHandler.WriteWarningLogEvent(
                     $"Expected content to be of Block type and not a document. Returning contents of document instead");
                 var doc = loaded as FlowDocument;
-                var oneHolyNewBlock = new Section();
+                var section = new Section();
                 var blocks = new List<Block>(doc.Blocks);
                 doc.Blocks.Clear();
-                oneHolyNewBlock.Blocks.AddRange(blocks);
-                returnValue = oneHolyNewBlock;
+                section.Blocks.AddRange(blocks);
+                returnValue = section;
             }
 
             if (returnValue == null)
