@@ -145,8 +145,7 @@ namespace CustomLanguagesInstaller
             doc.Validate(eventHandler);
 
             // 3. Extract definition of culture and region of xml file
-            XPathNavigator navigator = doc.CreateNavigator();
-            return navigator;
+            return doc.CreateNavigator();
         }
 
         static private int LogError(int errorCode, string refInfo, string message, Exception exception)

@@ -107,8 +107,7 @@ namespace Ixrano.Taldanex.UpdateFramework
             }
 
             var applications = ExtractApplicationNames(applicationsString);
-            var copyResult = CopyFiles(temporaryInstallPath, applications);
-            return copyResult;
+            return CopyFiles(temporaryInstallPath, applications);
         }
 
         internal bool CopyFiles(string path, List<string> applications)
@@ -185,9 +184,7 @@ namespace Ixrano.Taldanex.UpdateFramework
 
             var applications = applicationsString.Trim().Split(';');
             var applicationList = applications.Select(s => s.Trim()).ToList();
-            var result = applicationList.Distinct().Where(s => !string.IsNullOrWhiteSpace(s)).ToList();
-            
-            return result;
+            return applicationList.Distinct().Where(s => !string.IsNullOrWhiteSpace(s)).ToList();
         }
 
         internal void SendInstallProgress(Action<IInstallProgress> installProgressAction, int progress)

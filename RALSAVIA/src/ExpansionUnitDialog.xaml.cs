@@ -121,9 +121,7 @@ namespace Ixrano.RALSAVIA.Application
 				}
 			}
 
-			var reconfigurationsPerformed = RalsaviaManager.Instance.ReconfigurationHandler.PerformReconfigurations(selectedEnterprises);
-
-			return reconfigurationsPerformed;
+			return RalsaviaManager.Instance.ReconfigurationHandler.PerformReconfigurations(selectedEnterprises);
 		}
 
 		private void CancelButtonClick(object sender, RoutedEventArgs e)

@@ -38,8 +38,7 @@ namespace Ixrano.Taldanex.ApplicationFramework.Workflow
       System.Threading.Tasks.Task.Run(() => activityProgressCallBack(activityProgressData, workflow));
 
       _wh.WaitOne();
-      var nextActivity = this.DisplayActivityDeclaration.DefaultNextActivity;
-      return nextActivity;
+      return this.DisplayActivityDeclaration.DefaultNextActivity;
     }
 
     #endregion

@@ -41,8 +41,7 @@ namespace Ixrano.Taldanex.ApplicationFramework.Workflow
             }
             if (matchingCases.Count() == 1)
             {
-                var candidate = matchingCases.ElementAt(0).Value;
-                return candidate;
+                return matchingCases.ElementAt(0).Value;
             }
             if (SwitchOnEnumActivityDeclaration.DefaultNextActivity != null)
             {

@@ -68,8 +68,7 @@ namespace Ixrano.Taldanex.ConditionFramework.Evaluation
 
                 if (namedConditions.ContainsKey(name))
                 {
-                    var res = namedConditions[name];
-                    return res;
+                    return namedConditions[name];
                 }
             }
             throw new Exception("StoredCondition [type " + type+ "]: name:" + name + " Not Found");

@@ -30,10 +30,7 @@ namespace Ixrano.Taldanex.UpdateFramework.Update
             {
                 try
                 {
-                    object content = deserializer.ReadObject(stream);
-
-                    UpdatesToHaveIndex obj = (UpdatesToHaveIndex)content;
-                    return obj;
+                    return (UpdatesToHaveIndex)deserializer.ReadObject(stream);
                 }
                 catch (SerializationException)
                 {

@@ -95,8 +95,7 @@ namespace Obvavia.SignalConfig
         public int GetSignalNameSuffixForIdentifier(ushort id)
         {
             var idSpace = IdentifierToIdSpace(id);
-            var idIndex = (id - idSpace.IdentifierStart + 1);
-            return idIndex;
+            return id - idSpace.IdentifierStart + 1;
         }
 
         public bool IsIdentifierAllocated(ushort id)

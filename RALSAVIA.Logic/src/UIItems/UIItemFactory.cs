@@ -240,8 +240,7 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
                 throw new InvalidDataException(message);
             }
 
-            var retVal = new UIInput(deserializedInput, toolBoxItemInput);
-            return retVal;
+            return new UIInput(deserializedInput, toolBoxItemInput);
         }
 
         /// <summary>
@@ -292,9 +291,7 @@ namespace Ixrano.RALSAVIA.Logic.UIItems
                 }
             }
 
-            var retVal = new UIOutput(deserializedOutput, toolBoxItemOutput);
-
-            return retVal;
+            return new UIOutput(deserializedOutput, toolBoxItemOutput);
         }
 
         /// <summary>

@@ -372,8 +372,7 @@ namespace Ixrano.RALSAVIA.Serialize.LogicDiagramEnvelope.Version1
 
             string usage = Utils.GetOptionalXmlElementValue(connectorElement, "Usage");
 
-            ISConnector connector = new ModelConnector(id, parentId, name, usage, direction);
-            return connector;
+            return new ModelConnector(id, parentId, name, usage, direction);
         }
 
         /// <summary>

@@ -71,8 +71,7 @@ namespace Ixrano.RALSAVIA.Serialize.LogicDiagramEnvelope.Version2
             }
 
             // Create diagram
-            LogicDiagram diagram = new LogicDiagram(schemeName, schemeNameAlias, schemeNameChangeAllowed, schemeIsLocked, description, items, connections, customTexts);
-            return diagram;
+            return new LogicDiagram(schemeName, schemeNameAlias, schemeNameChangeAllowed, schemeIsLocked, description, items, connections, customTexts);
         }
 
         private static List<Infrastructure.Serialize.Project.Model.Interface.ISItem> DeserializeItems(XElement itemsElement)
@@ -149,8 +148,7 @@ namespace Ixrano.RALSAVIA.Serialize.LogicDiagramEnvelope.Version2
             }
 
             List<Infrastructure.Serialize.Project.Model.Interface.ISConnector> outputConnectors = outputConnectorElement.Elements("Connector").Select(DeserializeConnector).ToList();
-            Operator op = new Operator(itemType, left, top, id, uniqueID, inputConnectors, outputConnectors, data, unit1, unit2);
-            return op;
+            return new Operator(itemType, left, top, id, uniqueID, inputConnectors, outputConnectors, data, unit1, unit2);
         }
 
         /// <summary>
@@ -183,8 +181,7 @@ namespace Ixrano.RALSAVIA.Serialize.LogicDiagramEnvelope.Version2
             var inputConnectors = new List<Infrastructure.Serialize.Project.Model.Interface.ISConnector>();
             var outputConnectors = new List<Infrastructure.Serialize.Project.Model.Interface.ISConnector>() { DeserializeConnector(inputElement.Element("Connector")) };
 
-            Input input = new Input(itemType, left, top, id, uniqueID, resistanceRange2, inputConnectors, outputConnectors, userDefinedName, unit);
-            return input;
+            return new Input(itemType, left, top, id, uniqueID, resistanceRange2, inputConnectors, outputConnectors, userDefinedName, unit);
         }
 
         /// <summary>
@@ -219,8 +216,7 @@ namespace Ixrano.RALSAVIA.Serialize.LogicDiagramEnvelope.Version2
             List<Infrastructure.Serialize.Project.Model.Interface.ISConnector> inputConnectors = outputElement.Elements("Connector").Select(DeserializeConnector).ToList();
             List<Infrastructure.Serialize.Project.Model.Interface.ISConnector> outputConnectors = new List<Infrastructure.Serialize.Project.Model.Interface.ISConnector>();
 
-            Output output = new Output(itemType, left, top, id, uniqueID, electricalCharacteristics2, inputConnectors, outputConnectors, userDefinedName, unit);
-            return output;
+            return new Output(itemType, left, top, id, uniqueID, electricalCharacteristics2, inputConnectors, outputConnectors, userDefinedName, unit);
         }
 
         /// <summary>
@@ -251,8 +247,7 @@ namespace Ixrano.RALSAVIA.Serialize.LogicDiagramEnvelope.Version2
             }
 
             List<Infrastructure.Serialize.Project.Model.Interface.ISConnector> outputConnectors = outputConnectorElement.Elements("FunctionObjectConnector").Select(DeserializeConnector).ToList();
-            FunctionObject functionObject = new FunctionObject(type, left, top, id, uniqueID, identifier, logicDiagram, inputConnectors, outputConnectors);
-            return functionObject;
+            return new FunctionObject(type, left, top, id, uniqueID, identifier, logicDiagram, inputConnectors, outputConnectors);
         }
 
         /// <summary>
@@ -268,8 +263,7 @@ namespace Ixrano.RALSAVIA.Serialize.LogicDiagramEnvelope.Version2
             IoDirection direction = (IoDirection)Enum.Parse(typeof(IoDirection), Utils.GetMandatoryXmlElementValue(connectorElement, nameof(Connector.Direction)));
             string userDefinedUsage = Utils.GetOptionalXmlElementValue(connectorElement, nameof(Connector.Usage));
 
-            Connector connector = new Connector(id, parentId, name, userDefinedUsage, direction);
-            return connector;
+            return new Connector(id, parentId, name, userDefinedUsage, direction);
         }
 
         private static List<Infrastructure.Serialize.Project.Model.Interface.ISCustomCanvasText> DeserializeCustomCanvasTexts(XElement customCanvasTextElement)

@@ -24,8 +24,7 @@ namespace Obvavia.Ecus.Bci3
             {
                 bicLanguageVersion = DatabaseFactory.CreateBicLanguageVersion("1.5.0.0");
             }
-            EcuLanguageVersion result = new Obvavia.Database.EcuLanguageVersion(ecuLanguageVersion, status, bicLanguageVersion);
-            return result;
+            return new Obvavia.Database.EcuLanguageVersion(ecuLanguageVersion, status, bicLanguageVersion);
         }
     }
 }

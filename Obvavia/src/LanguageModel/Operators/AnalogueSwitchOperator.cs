@@ -66,8 +66,7 @@ namespace Obvavia.LanguageModel.Operators
                 return null;
             }
 
-            var connector = AddInputConnectorInternal(PossibleSignalType.Analogue, ConnectorUsage.Implied, defaultUnit);
-            return connector;
+            return AddInputConnectorInternal(PossibleSignalType.Analogue, ConnectorUsage.Implied, defaultUnit);
         }
 
         /// <summary>

@@ -241,9 +241,7 @@ namespace Ixrano.Taldanex.LogFramework
         private static long UsedLoggingSpace(string dirPath)
         {
             DirectoryInfo logStructure = new DirectoryInfo(dirPath);
-            long spaceOcupiedByLog = (logStructure.Exists) ? DirSize(logStructure) : 0;
-
-            return spaceOcupiedByLog;
+            return (logStructure.Exists) ? DirSize(logStructure) : 0;
         }
         private static long DirSize(DirectoryInfo d)
         {

@@ -26,8 +26,7 @@ namespace Obvavia.Ecus.Bci3.Inputs
         /// </summary>
         public override Graph.Item ReplicateForSchema(LanguageModel.Schema parentSchema)
         {
-            DistanceCounter returnItem = new DistanceCounter(parentSchema, this);
-            return returnItem;
+            return new DistanceCounter(parentSchema, this);
         }
 
         protected override void CheckSpecialConnectionRules()

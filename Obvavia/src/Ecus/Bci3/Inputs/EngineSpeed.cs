@@ -25,8 +25,7 @@ namespace Obvavia.Ecus.Bci3.Inputs
         /// </summary>
         public override Graph.Item ReplicateForSchema(LanguageModel.Schema parentSchema)
         {
-            EngineSpeed returnItem = new EngineSpeed(parentSchema, this);
-            return returnItem;
+            return new EngineSpeed(parentSchema, this);
         }
 
         protected override void CheckSpecialConnectionRules()

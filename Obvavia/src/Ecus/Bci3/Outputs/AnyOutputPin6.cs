@@ -26,8 +26,7 @@ namespace Obvavia.Ecus.Bci3.Outputs
         /// </summary>
         public override Graph.Item ReplicateForSchema(LanguageModel.Schema parentSchema)
         {
-            AnyOutputPin6 returnItem = new AnyOutputPin6(parentSchema, this);
-            return returnItem;
+            return new AnyOutputPin6(parentSchema, this);
         }
     }
 }

@@ -27,8 +27,7 @@ namespace Obvavia.Ecus.Bci3.Outputs
         /// </summary>
         public override Graph.Item ReplicateForSchema(LanguageModel.Schema parentSchema)
         {
-            AnyOutputPin7 returnItem = new AnyOutputPin7(parentSchema, this);
-            return returnItem;
+            return new AnyOutputPin7(parentSchema, this);
         }
 
         protected override void CheckSpecialConnectionRules()

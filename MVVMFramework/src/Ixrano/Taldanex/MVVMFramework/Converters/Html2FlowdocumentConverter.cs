@@ -131,8 +131,7 @@ namespace Ixrano.Taldanex.MVVMFramework.Converters
         private static string PrepareRawHtml(string rawHtml)
         {
             var doctype = "<!DOCTYPE html [ <!ENTITY nbsp \"&#x00A0;\"> ]>";
-            string output = doctype + rawHtml;
-            return output;
+            return doctype + rawHtml;
         }
 
         private static string Convert(string html, bool isCompleteDocument, ExpectedContentType expectedType, HtmlToFlowDocumentConversionSettings settings = null)
