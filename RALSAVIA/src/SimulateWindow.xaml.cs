@@ -847,8 +847,7 @@ namespace Ixrano.RALSAVIA.Application
                 if (p.X <= _scrollViewer.ViewportWidth && p.Y <= _scrollViewer.ViewportHeight)
                 {
                     Cursor moveCursor =
-                        new Cursor(System.Windows.Application.GetResourceStream(
-                            new Uri("pack://application:,,,/RALSAVIA;component/Resources/hand_grab.cur", UriKind.RelativeOrAbsolute)).Stream);
+                        Utils.GetCursor("hand_grab.cur");
                     _scrollViewer.Cursor = moveCursor;
                     _lastDragPoint = p;
                     // Capturing the mouse keeps move events arriving while the cursor leaves the
@@ -881,7 +880,7 @@ namespace Ixrano.RALSAVIA.Application
             }
             else
             {
-                Cursor moveCursor = new Cursor(System.Windows.Application.GetResourceStream(new Uri("pack://application:,,,/RALSAVIA;component/Resources/hand_normal.cur", UriKind.RelativeOrAbsolute)).Stream);
+                Cursor moveCursor = Utils.GetCursor("hand_normal.cur");
                 _scrollViewer.Cursor = moveCursor;
                 _scrollViewer.ReleaseMouseCapture();
                 _lastDragPoint = null;
@@ -1572,8 +1571,7 @@ namespace Ixrano.RALSAVIA.Application
         private void EnablePanningButton_OnChecked(object sender, RoutedEventArgs e)
         {
             Cursor moveCursor =
-                new Cursor(System.Windows.Application.GetResourceStream(
-                    new Uri("pack://application:,,,/RALSAVIA;component/Resources/hand_normal.cur", UriKind.RelativeOrAbsolute)).Stream);
+                Utils.GetCursor("hand_normal.cur");
             _scrollViewer.Cursor = moveCursor;
             this._isSimulationPanningEnabled = true;
         }

@@ -63,6 +63,26 @@ namespace Ixrano.RALSAVIA.Application
         }
 
         /// <summary>
+        /// The cursor in the given file of the application's Resources folder. Each cursor is loaded
+        /// once and kept; its resource stream is closed after loading.
+        /// </summary>
+        public static System.Windows.Input.Cursor GetCursor(string fileName)
+        {
+            if (!Cursors.TryGetValue(fileName, out var cursor))
+            {
+                using (Stream stream = System.Windows.Application.GetResourceStream(new Uri("pack://application:,,,/RALSAVIA;component/Resources/" + fileName, UriKind.RelativeOrAbsolute)).Stream)
+                {
+                    cursor = new System.Windows.Input.Cursor(stream);
+                }
+                Cursors[fileName] = cursor;
+            }
+            return cursor;
+        }
+
+        private static readonly System.Collections.Generic.Dictionary<string, System.Windows.Input.Cursor> Cursors =
+            new System.Collections.Generic.Dictionary<string, System.Windows.Input.Cursor>();
+
+        /// <summary>
         /// Export a specific canvas to a png file
         /// </summary>
         /// <param name="surface">The surface to export</param>

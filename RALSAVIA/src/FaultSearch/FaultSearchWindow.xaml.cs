@@ -58,7 +58,6 @@ namespace Ixrano.RALSAVIA.Application.FaultSearch
         /// null, MouseMove scrolls nothing.
         /// </summary>
         private Point? _lastDragPoint;
-        private Cursor _grabCursor;
         private bool _systemStatus;
         /// <summary>
         /// Each inner collection is one alternative set of item unique ids, and
@@ -884,14 +883,7 @@ namespace Ixrano.RALSAVIA.Application.FaultSearch
                 if (mousePos.X <= FaultSearchScrollViewer.ViewportWidth &&
                     mousePos.Y <= FaultSearchScrollViewer.ViewportHeight) //make sure we still can use the scrollbars
                 {
-                    if (_grabCursor == null)
-                    {
-                        using (Stream cursorStream = System.Windows.Application.GetResourceStream(new Uri("pack://application:,,,/RALSAVIA;component/Resources/hand_grab.cur", UriKind.RelativeOrAbsolute)).Stream)
-                        {
-                            _grabCursor = new Cursor(cursorStream);
-                        }
-                    }
-                    FaultSearchScrollViewer.Cursor = _grabCursor;
+                    FaultSearchScrollViewer.Cursor = Utils.GetCursor("hand_grab.cur");
                     _lastDragPoint = mousePos;
                     Mouse.Capture(FaultSearchScrollViewer);
                 }
@@ -919,7 +911,7 @@ namespace Ixrano.RALSAVIA.Application.FaultSearch
             }
             else
             {
-                Cursor cur = new Cursor(System.Windows.Application.GetResourceStream(new Uri("pack://application:,,,/RALSAVIA;component/Resources/hand_normal.cur", UriKind.RelativeOrAbsolute)).Stream);
+                Cursor cur = Utils.GetCursor("hand_normal.cur");
                 FaultSearchScrollViewer.Cursor = cur;
                 FaultSearchScrollViewer.ReleaseMouseCapture();
                 _lastDragPoint = null;
@@ -987,7 +979,7 @@ namespace Ixrano.RALSAVIA.Application.FaultSearch
         /// </summary>
         private void EnablePanningButton_OnChecked(object sender, RoutedEventArgs e)
         {
-            Cursor cur = new Cursor(System.Windows.Application.GetResourceStream(new Uri("pack://application:,,,/RALSAVIA;component/Resources/hand_normal.cur", UriKind.RelativeOrAbsolute)).Stream);
+            Cursor cur = Utils.GetCursor("hand_normal.cur");
             FaultSearchScrollViewer.Cursor = cur;
 
         }

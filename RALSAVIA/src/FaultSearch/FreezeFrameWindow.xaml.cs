@@ -284,10 +284,7 @@ namespace Ixrano.RALSAVIA.Application.FaultSearch
 					&& mousePosition.Y <= FreezeFrameScrollViewer.ViewportHeight)
 				{
 					var cursor =
-						new Cursor(
-							System.Windows.Application.GetResourceStream(
-								new Uri("pack://application:,,,/RALSAVIA;component/Resources/hand_grab.cur",
-									UriKind.RelativeOrAbsolute)).Stream);
+						Utils.GetCursor("hand_grab.cur");
 					FreezeFrameScrollViewer.Cursor = cursor;
 					_lastDragPoint = mousePosition;
 					// Capture keeps MouseMove events arriving while the pointer is dragged, until
@@ -322,10 +319,7 @@ namespace Ixrano.RALSAVIA.Application.FaultSearch
 				// Releasing any other button ends only the current drag: panning stays enabled,
 				// and the open-hand cursor shows that another drag can start.
 				var cursor =
-					new Cursor(
-						System.Windows.Application.GetResourceStream(
-							new Uri("pack://application:,,,/RALSAVIA;component/Resources/hand_normal.cur", UriKind.RelativeOrAbsolute))
-							.Stream);
+					Utils.GetCursor("hand_normal.cur");
 				FreezeFrameScrollViewer.Cursor = cursor;
 				FreezeFrameScrollViewer.ReleaseMouseCapture();
 				_lastDragPoint = null;
@@ -481,9 +475,7 @@ namespace Ixrano.RALSAVIA.Application.FaultSearch
 			// Turning the toggle on only switches to the open-hand cursor; this handler does not
 			// set PanningEnabled.
 			var cursor =
-				new Cursor(
-					System.Windows.Application.GetResourceStream(new Uri("pack://application:,,,/RALSAVIA;component/Resources/hand_normal.cur", UriKind.RelativeOrAbsolute))
-						.Stream);
+				Utils.GetCursor("hand_normal.cur");
 			FreezeFrameScrollViewer.Cursor = cursor;
 		}
 
