@@ -103,22 +103,7 @@ namespace Ixrano.Message.Coding
                 InternalToPhysicalValueConverter.Convert(internalValue, scaling);
 
                 var codedValueRead = InternalToCodedValueConverter.Convert(internalValue, parameter.Length, scaling.Encoding, scaling.ByteOrder);
-                System.Collections.BitArray codedValueExpected;
-
-                switch (parameter.ConstantType)
-                {
-                    case ConstantType.Internal:
-                        codedValueExpected = InternalToCodedValueConverter.Convert(parameter.Value, parameter.Length, scaling.Encoding, scaling.ByteOrder);
-                        break;
-                    case ConstantType.Physical:
-                        var expectedInternalValue = PhysicalToInternalValueConverter.Convert(parameter.Value, scaling);
-                        codedValueExpected = InternalToCodedValueConverter.Convert(expectedInternalValue, parameter.Length, scaling.Encoding, scaling.ByteOrder);
-                        break;
-                    default:
-                        throw new Exception($"Could not decode parameter constant with constant type: {parameter.ConstantType}");
-                }
-
-                if (!AreBitsEqual(codedValueRead, codedValueExpected))
+                if (!codedValueRead.Cast<bool>().SequenceEqual(CodeConstant(parameter, scaling).Cast<bool>()))
                 {
                     throw new Exception("The constant read from the message does not match the constant of the message definition.");
                 }
@@ -127,24 +112,6 @@ namespace Ixrano.Message.Coding
             {
                 throw new DecodeException(parameter, bytePositionBehindPreviousParameter, e);
             }
-        }
-
-        private static bool AreBitsEqual(System.Collections.BitArray first, System.Collections.BitArray second)
-        {
-            if (first.Length != second.Length)
-            {
-                return false;
-            }
-
-            for (var i = 0; i < first.Length; i++)
-            {
-                if (first[i] != second[i])
-                {
-                    return false;
-                }
-            }
-
-            return true;
         }
 
         private static PhysicalValue GetPhysicalValueFromMessage(
@@ -328,26 +295,30 @@ namespace Ixrano.Message.Coding
 
             try
             {
-                System.Collections.BitArray codedValue;
-
-                switch (constant.ConstantType)
-                {
-                    case ConstantType.Internal:
-                        codedValue = InternalToCodedValueConverter.Convert(constant.Value, constant.Length, constant.Scaling.Encoding, constant.Scaling.ByteOrder);
-                        break;
-                    case ConstantType.Physical:
-                        var internalValue = PhysicalToInternalValueConverter.Convert(constant.Value, constant.Scaling);
-                        codedValue = InternalToCodedValueConverter.Convert(internalValue, constant.Length, constant.Scaling.Encoding, constant.Scaling.ByteOrder);
-                        break;
-                    default:
-                        throw new Exception($"Could not encode parameter constant with constant type: {constant.ConstantType}");
-                }
-
+                var codedValue = CodeConstant(constant, constant.Scaling);
                 CodedValueInjector.Inject(data, codedValue, constant.Position, constant.Length, bytePositionBehindPreviousParameter, out bytePositionAfterThisParameter);
             }
             catch (Exception e)
             {
                 throw new EncodeException(constant, bytePositionBehindPreviousParameter, e);
+            }
+        }
+
+        /// <summary>
+        /// The coded bits of a constant: its value as an internal value, or its physical value
+        /// converted to an internal one, coded with the given scaling.
+        /// </summary>
+        private static System.Collections.BitArray CodeConstant(ParameterConstant constant, Scaling scaling)
+        {
+            switch (constant.ConstantType)
+            {
+                case ConstantType.Internal:
+                    return InternalToCodedValueConverter.Convert(constant.Value, constant.Length, scaling.Encoding, scaling.ByteOrder);
+                case ConstantType.Physical:
+                    var internalValue = PhysicalToInternalValueConverter.Convert(constant.Value, scaling);
+                    return InternalToCodedValueConverter.Convert(internalValue, constant.Length, scaling.Encoding, scaling.ByteOrder);
+                default:
+                    throw new Exception($"Could not encode parameter constant with constant type: {constant.ConstantType}");
             }
         }
     }
