@@ -45,6 +45,27 @@ namespace Obvavia.Tests
             Assert.Equal(Describe(((ISignalConfigurationDatabase)lm.Database).AsReadonly()), Describe(copy));
             var copied = (InputCanSignalConfiguration)copy.SignalConfigurations.Single();
             Assert.Equal((0xFEF1u, 100u, (byte)0x21), (copied.Pgn, copied.CycleTime, copied.SourceAddress));
+
+            ((ISignalConfigurationDatabase)lm.Database).LoadFrom(copy);
+            Assert.Equal(Describe(copy), Describe(((ISignalConfigurationDatabase)lm.Database).AsReadonly()));
+        }
+
+        [Fact]
+        public void MergeThatRunsOutOfIdentifiersKeepsWhatWasThereAndFreesWhatItTook()
+        {
+            var lm = TestSchemas.Manager("BCI3");
+            var shared = InputCan();
+            var kept = new OutputCanSignalConfiguration("Lamps", Message(20, 0), 0xFF10, 50);
+            lm.Database.AddSignalConfiguration(shared);
+            lm.Database.AddSignalConfiguration(kept);
+            var other = TestSchemas.Manager("BCI3");
+            other.Database.AddSignalConfiguration(shared);
+            other.Database.AddSignalConfiguration(new OutputCanSignalConfiguration("Many", Message(100, 0), 0xFF11, 50));
+
+            Assert.Throws<NotEnoughIdentifiersException>(() => ((ISignalConfigurationDatabase)lm.Database).MergeWith(((ISignalConfigurationDatabase)other.Database).AsReadonly()));
+
+            Assert.Equal(new SignalConfiguration[] { shared, kept }, lm.Database.SignalConfigurations);
+            lm.Database.AddSignalConfiguration(new OutputCanSignalConfiguration("Rest", Message(89, 0), 0xFF12, 50));
         }
 
         [Fact]

@@ -47,24 +47,24 @@ namespace Obvavia.SignalConfig
                 return;
             }
             List<ushort> cidList = new List<ushort>();
-            //Iterate through each item in the parameter value collection.
-            //If it has a data type of int64, allocate a digital CID.
-            //Otherwise, allocate an analogue CID.
-            //This order is not the same order as the items are generated in,
-            //since they are generated one at a time.
-            foreach (ParameterValue pv in signalConfiguration.MessageDefinition.Parameters.Cast<ParameterValue>())
-            {
-                if (pv.Scaling.PhysicalDataType == DataType.Boolean)
-                {
-                    cidList.Add(_cidFactory.AllocateDigitalIdentifier());
-                }
-                else
-                {
-                    cidList.Add(_cidFactory.AllocateAnalogueIdentifier());
-                }
-            }
             try
             {
+                //Iterate through each item in the parameter value collection.
+                //If it has a data type of int64, allocate a digital CID.
+                //Otherwise, allocate an analogue CID.
+                //This order is not the same order as the items are generated in,
+                //since they are generated one at a time.
+                foreach (ParameterValue pv in signalConfiguration.MessageDefinition.Parameters.Cast<ParameterValue>())
+                {
+                    if (pv.Scaling.PhysicalDataType == DataType.Boolean)
+                    {
+                        cidList.Add(_cidFactory.AllocateDigitalIdentifier());
+                    }
+                    else
+                    {
+                        cidList.Add(_cidFactory.AllocateAnalogueIdentifier());
+                    }
+                }
                 AddSignalConfiguration(signalConfiguration, cidList, true);
             }
             catch (NotEnoughIdentifiersException)
@@ -171,6 +171,7 @@ namespace Obvavia.SignalConfig
         }
         public IReadOnlyDictionary<string, string> MergeWith(IReadOnlySignalConfigurationDatabase other)
         {
+            var alreadyHere = SignalConfigurations.ToList();
             try
             {
                 //First, try to deallocate the CIDs for the configurations
@@ -204,7 +205,7 @@ namespace Obvavia.SignalConfig
             catch (NotEnoughIdentifiersException)
             {
                 //Cleanup the added items if the operation fails.
-                foreach (SignalConfiguration sig in other.SignalConfigurations)
+                foreach (SignalConfiguration sig in other.SignalConfigurations.Except(alreadyHere))
                 {
                     RemoveSignalConfiguration(sig);
                 }
@@ -255,6 +256,10 @@ namespace Obvavia.SignalConfig
         /// </summary>
         public void ClearAll()
         {
+            foreach (var definedInputOutput in _itemsPerSignalConfiguration.Values.SelectMany(ios => ios))
+            {
+                DeallocateSignalIdentifier(Convert.ToUInt16(definedInputOutput.SignalIdentifier));
+            }
             _itemsPerSignalConfiguration = new Dictionary<SignalConfiguration, List<IMessageDefinedInputOutput>>();
         }
         /// <summary>
