@@ -63,6 +63,7 @@ namespace Ixrano.Taldanex.UpdateFramework
 
                 FileSystem.DeleteDirectory(temporaryInstallPath);
                 FileSystem.DeleteFile(downloadedFilePath);
+                throw new InstallFailedException($"{MethodBase.GetCurrentMethod().Name} Could not unpack increment {GetType().Name}", ex);
             }
             catch (Exception e)
             {

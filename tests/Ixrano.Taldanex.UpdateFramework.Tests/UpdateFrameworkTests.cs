@@ -194,7 +194,7 @@ namespace Ixrano.Taldanex.UpdateFramework.Tests
             bytes[at] = (byte)'X';
             File.WriteAllBytes(path, bytes);
 
-            DownloadAndInstallAll();
+            Assert.Throws<InstallFailedException>(() => DownloadAndInstallAll());
 
             var handler = Handler();
             Assert.False(handler.IsIncrementInstalled(1));
