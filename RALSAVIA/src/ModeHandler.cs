@@ -174,9 +174,9 @@ namespace Ixrano.RALSAVIA.Application
                 _shell.Closed += ShellClosed;
             }
             _shell.SetContent(content);
+            LoadSettings();
             SizeToFit(_shell);
             MoveIntoView(_shell);
-            LoadSettings();
 
             // A shell that is already showing just receives the new content; otherwise ShowDialog
             // blocks until the shell closes.
