@@ -97,6 +97,7 @@ namespace Ixrano.RALSAVIA.Application
             this.RalsaviaManager = RalsaviaManager.Instance;
             this.DiagnosticCommunicationDispatcher = CommunicationManager.DiagnosticCommunicationDispatcher;
             this.WriteBicProgramHandler = new WriteBicProgramHandler(this.Project, this, this.DiagnosticCommunicationDispatcher, this.RalsaviaManager, Ixrano.Taldanex.ApplicationFramework.AccessInternet.Factory.GetCheckInternet());
+            this.DialogServices = new ViewModels.DialogServices.DialogServices();
 
             // Both collections are get-only and are only cleared and refilled afterwards, so bound
             // views keep the same instance for the life of the application.
