@@ -256,9 +256,9 @@ namespace Obvavia.SignalConfig
         /// </summary>
         public void ClearAll()
         {
-            foreach (var definedInputOutput in _itemsPerSignalConfiguration.Values.SelectMany(ios => ios))
+            foreach (var signalConfiguration in SignalConfigurations.ToList())
             {
-                DeallocateSignalIdentifier(Convert.ToUInt16(definedInputOutput.SignalIdentifier));
+                RemoveSignalConfiguration(signalConfiguration);
             }
             _itemsPerSignalConfiguration = new Dictionary<SignalConfiguration, List<IMessageDefinedInputOutput>>();
         }
